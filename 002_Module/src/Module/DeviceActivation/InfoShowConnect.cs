@@ -1,0 +1,85 @@
+using COMMON;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Module.DeviceActivation
+{
+    /// <summary>
+    /// Step prompt for device activation with OK and cancel callbacks. Instance holds the most
+    /// recently awakened object.
+    /// </summary>
+    public class InfoShowConnect : MonoBehaviour
+    {
+        public static InfoShowConnect Instance;
+
+        private int mStep;
+        /// <summary>
+        /// Setting Step plays animator state "State" + step; steps 1 and 5 get the "_IOS" suffix,
+        /// so step 5 plays "State5_IOS". The ConnectState child always plays the state without the
+        /// suffix. Both animators are looked up on first use.
+        /// </summary>
+        public int Step { get => mStep; set { mStep = value; if (mAnimator == null) { mAnimator = GetComponent<Animator>(); } string state = "State" + mStep; 
+                    if (Step == 1 || Step == 5)
+                    {
+                        state += "_IOS";
+                    }
+                    mAnimator.Play(state);
+                    //转接板状态画面
+                    if(mConnectAnimator == null)
+                    {
+                        mConnectAnimator = transform.Find("Panel/ConnectState").GetComponent<Animator>();
+                    }
+                    mConnectAnimator.Play("State" + mStep);
+            } }
+
+        private System.Action mOKAction;
+        private System.Action mCancelAction;
+
+        private Animator mAnimator;
+        private Animator mConnectAnimator;
+        private void Awake()
+        {
+            Instance = this;
+
+        }
+        /// <summary>
+        /// 显示
+        /// </summary>
+        /// <param name="step">第几步</param>
+        /// <param name="okAction">"开始激活"执行的Action</param>
+        /// <param name="cancelAction">"返回"执行的Action</param>
+        public void ShowPrompt( int step,System.Action okAction = null, System.Action cancelAction = null)
+        {
+            // Step is set before the object is activated, so both animators must be reachable
+            // while it is still inactive.
+            Step = step;
+            // Both callbacks are replaced on every call, so a null leaves that button with no
+            // action.
+            mOKAction = okAction;
+            mCancelAction = cancelAction;
+            if (gameObject.activeSelf == false)
+            {
+                gameObject.SetActive(true);
+            }
+        }
+        public void ClosePrompt()
+        {
+            if (gameObject.activeSelf == true)
+            {
+                gameObject.SetActive(false);
+            }
+        }
+        public void OnOK()
+        {
+            mOKAction?.Invoke();
+        }
+
+        public void OnCancel()
+        {
+            mCancelAction?.Invoke();
+            // Cancel runs its callback and then hides the prompt; OK leaves the prompt open.
+            gameObject.SetActive(false);
+        }
+    }
+
+}

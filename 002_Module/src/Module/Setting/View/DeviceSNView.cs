@@ -1,0 +1,26 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Logic;
+using BRIREREL;
+using COMMON;
+using Base.CONTROL;
+
+namespace Module.Setting.View
+{
+    /// <summary>
+    /// Fetches the controller on Awake; it does nothing else.
+    /// </summary>
+    public class DeviceSNView : MonoBehaviour
+    {
+        private IControl mControl = null;
+
+        void Awake()
+        {
+            mControl = Base.CONTROL.ControllerFactory.GetControl(COMMON.GlobeValue.IsSimulator ? Base.CONTROL.ConnectMode.Simulator : Base.CONTROL.ConnectMode.GameDevice);
+        }
+
+        void OnDestroy()
+        {
+        }
+    }
+}

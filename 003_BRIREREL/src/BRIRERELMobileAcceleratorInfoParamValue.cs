@@ -1,0 +1,31 @@
+using Newtonsoft.Json;
+
+namespace BRIREREL
+{
+    /// <summary>
+    /// Three float components serialized as X, Y and Z, and all start at 0.
+    /// </summary>
+    public class BRIRERELMobileAcceleratorInfoParamValue : BRIRERELParamValue
+    {
+        [JsonProperty]
+        public float X
+        {
+            get;
+            set;
+        }
+
+        [JsonProperty]
+        public float Y
+        {
+            get;
+            set;
+        }
+
+        [JsonProperty]
+        public float Z
+        {
+            get;
+            set;
+        }
+    }
+}

@@ -4,6 +4,7 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Collections.Generic;
 using BRIREREL.Foundations;
+using BRIREREL.Robot.Advance;
 using COMMON;
 using UnityEngine;
 

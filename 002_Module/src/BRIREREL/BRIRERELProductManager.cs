@@ -21,7 +21,7 @@ namespace BRIREREL
         BRIRERELProductParamValue mProductParamValue = new BRIRERELProductParamValue(BRIRERELProductCategory.BRIRERELProductCategory_Unknown, BRIRERELProductType.BRIREREL_Unknown);
 
         //产品状态 Product status
-        private List<global::BRIRERELRobotDeviceType> mComponentList = new List<global::BRIRERELRobotDeviceType>();
+        private List<BRIRERELRobotDeviceType> mComponentList = new List<BRIRERELRobotDeviceType>();
         #endregion
 
         #region Events
@@ -102,7 +102,7 @@ namespace BRIREREL
 
         private void StartListen()
         {
-            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.Product_CompletedProductType, this, (result) =>
+            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELProductType, this, (result) =>
             {
                 if (result.Succeeded)
                 {
@@ -113,7 +113,7 @@ namespace BRIREREL
                 }
             });
 
-            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.Product_AvailableComponentList, this, (result) =>
+            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemEquipments, this, (result) =>
             {
                 if (result.Succeeded)
                 {

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using BRIREREL;
+using BRIREREL.Foundations;
 
 namespace BRIREREL
 {
@@ -45,7 +46,7 @@ namespace BRIREREL
 
             // The simulator and local connection modes use different controls; the choice is made
             // once here.
-            mControl = global::Base.CONTROL.ControllerFactory.GetControl(GlobeValue.IsSimulator ? global::Base.CONTROL.ConnectMode.Sim : global::Base.CONTROL.ConnectMode.Local);
+            mControl = global::Base.CONTROL.ControllerFactory.GetControl(GlobeValue.IsSimulator ? global::Base.CONTROL.ConnectMode.UnReal : global::Base.CONTROL.ConnectMode.Real);
             StartListen();
         }
 
@@ -66,9 +67,9 @@ namespace BRIREREL
         #region Private Method
         void StartListen()
         {
-            mControl.AddListener(BRIRERELKeys.RemoteController_SubscribeAccelerometerStatus, OnUpdateSubscribeAcceleratorInfoStatus, this);
-            mControl.AddListener(BRIRERELKeys.RemoteController_EnableGyroAttitudeAnglePush, OnUpdateEnableGyroAttitudeAnglePush, this);
-            mControl.AddListener(BRIRERELKeys.RemoteController_EnableGyroRotationRatePush, OnUpdateEnableGyroRotationRatePush, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemEnableAcceleratorSubscribe, OnUpdateSubscribeAcceleratorInfoStatus, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemEnableGyroAttitudeAngleSubscribe, OnUpdateEnableGyroAttitudeAnglePush, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemEnableGyroRotationRateSubscribe, OnUpdateEnableGyroRotationRatePush, this);
         }
 
         void OnUpdateSubscribeAcceleratorInfoStatus(params object[] args)

@@ -511,7 +511,7 @@ namespace COMMON
                 List<BRIRERELScratchProject> list = new List<BRIRERELScratchProject>();
                 foreach (BRIRERELScratchProject project in this.ScratchProjects)
                 {
-                    if (project.CodeType == DspCodeType.PYTHON)
+                    if (project.CodeType == DspCodeType.PYTHON_CODE)
                     {
                         list.Add(project);
                     }
@@ -527,7 +527,7 @@ namespace COMMON
                 List<BRIRERELScratchProject> list = new List<BRIRERELScratchProject>();
                 foreach (BRIRERELScratchProject project in this.ScratchProjects)
                 {
-                    if (project.CodeType == DspCodeType.BLOCKLY)
+                    if (project.CodeType == DspCodeType.BLOCK_SCRATCH)
                     {
                         list.Add(project);
                     }

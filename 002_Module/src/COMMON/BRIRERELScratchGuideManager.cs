@@ -105,7 +105,7 @@ namespace COMMON
                 this.Guides.Add(name, project);
             }
             project.Title = name;
-            project.CodeType = DspCodeType.BLOCKLY;
+            project.CodeType = DspCodeType.BLOCK_SCRATCH;
             project.ScratchDescription = scratchDescription;
             project.SaveWithAesEncrypt(this.GuidePathWithName(name), this.mEncryptKey, this.mEncryptVector);
         }

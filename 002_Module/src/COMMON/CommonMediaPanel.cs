@@ -1,7 +1,7 @@
 using System.Collections;
 using BRIREREL;
 using BRIREREL.Foundations;
-using BRIREREL.Foundations.BaseEventMachine;
+using static BRIREREL.Foundations.BaseEventMachine;
 using BRIREREL.Robot.Advance;
 using UnityEngine;
 using UnityEngine.UI;
@@ -86,7 +86,7 @@ namespace COMMON
         /// </summary>
         private void Awake()
         {
-            var connectMode = GlobeValue.IsSimulator ? Base.CONTROL.ConnectMode.Simulator : Base.CONTROL.ConnectMode.Real;
+            var connectMode = GlobeValue.IsSimulator ? Base.CONTROL.ConnectMode.UnReal : Base.CONTROL.ConnectMode.Real;
             mController = Base.CONTROL.ControllerFactory.GetControl(connectMode);
             StartRecordButton = transform.Find("StartRecordButton").GetComponent<Button>();
             StopRecordButton = transform.Find("StopRecordButton").GetComponent<Button>();
@@ -117,15 +117,15 @@ namespace COMMON
             EventMachine.Register(CommonEventID.EventID_InBackground, OnInBackGround);
             EventMachine.Register(CommonEventID.Event_FetchThumbnailSuceed, OnFetchThunailSuceed);
             EventMachine.Register(CommonEventID.Event_RecordVideoTimeUpdate, OnRecordingTimeUpdate);
-            mController.AddListener(BRIRERELKeys.IS_ROBOT_CONNECT, OnIsRobotConenct, this);
-            mController.AddListener(BRIRERELKeys.IS_CAMERA_INSERT, OnIsCameraInsert, this);
-            mController.AddListener(BRIRERELKeys.IS_SDCARD_INSERT, OnIsSDCardInsert, this);
-            mController.AddListener(BRIRERELKeys.IS_SDCARD_ERROR, OnIsSDCardError, this);
-            mController.AddListener(BRIRERELKeys.AVAILABLE_PHOTO_COUNT, OnAvailablePhotoCount, this);
-            mController.AddListener(BRIRERELKeys.AVAILABLE_RECORDINGTIME_INSECONDS, OnAvailableRecordingTimeInSeconds, this);
-            mController.AddListener(BRIRERELKeys.IS_SHOOTING_PHOTO, OnIsShootingPhoto, this);
-            mController.AddListener(BRIRERELKeys.IS_ROBOT_RECORDING, OnIsRobotRecording, this);
-            mController.AddListener(BRIRERELKeys.IS_ROBOMASTER_SYSTEM_SOUND_ENABLE, OnRobomasterSystemSoundEnabled, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnIsRobotConenct, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELCameraConnection, OnIsCameraInsert, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELCameraSDCardIsInserted, OnIsSDCardInsert, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELCameraSDCardHasError, OnIsSDCardError, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELCameraSDCardAvailablePhotoCount, OnAvailablePhotoCount, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELCameraSDCardAvailableRecordingTimeInSeconds, OnAvailableRecordingTimeInSeconds, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELCameraIsShootingPhoto, OnIsShootingPhoto, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELCameraIsRecording, OnIsRobotRecording, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemSoundEnabled, OnRobomasterSystemSoundEnabled, this);
             // Applies the connection state now instead of waiting for the first change event, so
             // the buttons match the current link at start.
             OnIsRobotConenct(mController.IsConnect());
@@ -162,15 +162,15 @@ namespace COMMON
             }
             if (mController != null)
             {
-                mController.RemoveListener(BRIRERELKeys.IS_ROBOT_CONNECT, OnIsRobotConenct, this);
-                mController.RemoveListener(BRIRERELKeys.IS_CAMERA_INSERT, OnIsCameraInsert, this);
-                mController.RemoveListener(BRIRERELKeys.IS_SDCARD_INSERT, OnIsSDCardInsert, this);
-                mController.RemoveListener(BRIRERELKeys.IS_SDCARD_ERROR, OnIsSDCardError, this);
-                mController.RemoveListener(BRIRERELKeys.AVAILABLE_PHOTO_COUNT, OnAvailablePhotoCount, this);
-                mController.RemoveListener(BRIRERELKeys.AVAILABLE_RECORDINGTIME_INSECONDS, OnAvailableRecordingTimeInSeconds, this);
-                mController.RemoveListener(BRIRERELKeys.IS_SHOOTING_PHOTO, OnIsShootingPhoto, this);
-                mController.RemoveListener(BRIRERELKeys.IS_ROBOT_RECORDING, OnIsRobotRecording, this);
-                mController.RemoveListener(BRIRERELKeys.IS_ROBOMASTER_SYSTEM_SOUND_ENABLE, OnRobomasterSystemSoundEnabled, this);
+                mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnIsRobotConenct, this);
+                mController.RemoveListener(BRIRERELKeys.BRIRERELCameraConnection, OnIsCameraInsert, this);
+                mController.RemoveListener(BRIRERELKeys.BRIRERELCameraSDCardIsInserted, OnIsSDCardInsert, this);
+                mController.RemoveListener(BRIRERELKeys.BRIRERELCameraSDCardHasError, OnIsSDCardError, this);
+                mController.RemoveListener(BRIRERELKeys.BRIRERELCameraSDCardAvailablePhotoCount, OnAvailablePhotoCount, this);
+                mController.RemoveListener(BRIRERELKeys.BRIRERELCameraSDCardAvailableRecordingTimeInSeconds, OnAvailableRecordingTimeInSeconds, this);
+                mController.RemoveListener(BRIRERELKeys.BRIRERELCameraIsShootingPhoto, OnIsShootingPhoto, this);
+                mController.RemoveListener(BRIRERELKeys.BRIRERELCameraIsRecording, OnIsRobotRecording, this);
+                mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemSoundEnabled, OnRobomasterSystemSoundEnabled, this);
             }
             EventMachine.Unregister(CommonEventID.EventID_InBackground, OnInBackGround);
             EventMachine.Unregister(CommonEventID.Event_FetchThumbnailSuceed, OnFetchThunailSuceed);

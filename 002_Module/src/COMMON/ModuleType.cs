@@ -1,4 +1,3 @@
-using LangData;
 namespace COMMON
 {
 	/// <summary>

@@ -117,7 +117,7 @@ namespace LOGIC
 
         }
 
-        private class StateInitialize : State<LogicRoot>
+        private class StateInitialize : BRIREREL.Foundations.State<LogicRoot>
         {
             public override void Enter(LogicRoot root)                //状态切换进入函数：开始时钟计时
             {
@@ -236,7 +236,7 @@ namespace LOGIC
             }
         }
 
-        private class StateLoginAndRegister : State<LogicRoot>
+        private class StateLoginAndRegister : BRIREREL.Foundations.State<LogicRoot>
         {
             public override void Enter(LogicRoot root)
             {
@@ -272,7 +272,7 @@ namespace LOGIC
             }
         }
 
-        private class StateGuidance : State<LogicRoot>
+        private class StateGuidance : BRIREREL.Foundations.State<LogicRoot>
         {
             public override void Enter(LogicRoot root)
             {
@@ -297,7 +297,7 @@ namespace LOGIC
             }
         }
 
-        private class StateFirmwareUpgrade : State<LogicRoot>
+        private class StateFirmwareUpgrade : BRIREREL.Foundations.State<LogicRoot>
         {
             public override void Enter(LogicRoot root)
             {
@@ -332,7 +332,7 @@ namespace LOGIC
             }
         }
 
-        private class StateMenu : State<LogicRoot>       
+        private class StateMenu : BRIREREL.Foundations.State<LogicRoot>       
         {
             public override void Enter(LogicRoot root)
             {
@@ -392,7 +392,7 @@ namespace LOGIC
             }
         }
 
-        private class StateModule : State<LogicRoot>
+        private class StateModule : BRIREREL.Foundations.State<LogicRoot>
         {
             public override void Enter(LogicRoot root)
             {
@@ -425,7 +425,7 @@ namespace LOGIC
             }
         }
 
-        private class StateEnd : State<LogicRoot>
+        private class StateEnd : BRIREREL.Foundations.State<LogicRoot>
         {
             public override void Enter(LogicRoot root)
             {

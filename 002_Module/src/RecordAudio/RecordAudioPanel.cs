@@ -187,11 +187,11 @@ namespace RecordAudio
             mScrollRectDragProxy.OnDragAction += OnDragTest;
             InitView();
             
-            mControl = ControllerFactory.GetControl(GlobeValue.IsSimulator? ConnectMode.SDK: ConnectMode.Wifi);
-            mControl.AddListener(BRIRERELKeys.ConnectStateKeyIsConnect,OnRobotConnect,this);
+            mControl = ControllerFactory.GetControl(GlobeValue.IsSimulator? ConnectMode.UnReal: ConnectMode.Real);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection,OnRobotConnect,this);
             OnRobotConnect(mControl.IsConnect());
             //客户端主动查询
-            Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.ALGKeyPlaySoundStatus, this,
+            Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemPlaySoundStatus, this,
                 result =>
                 {
                     if (result.Succeeded)
@@ -275,7 +275,7 @@ namespace RecordAudio
             mScrollRectDragProxy.OnDragAction -= OnDragTest;
             
             Singleton<BRIRERELServiceManager>.Instance.Command.StopListening(this);
-            ControllerFactory.GetControl(GlobeValue.IsSimulator? ConnectMode.SDK: ConnectMode.Wifi).RemoveListener(BRIRERELKeys.ConnectStateKeyIsConnect,OnRobotConnect,this);
+            ControllerFactory.GetControl(GlobeValue.IsSimulator? ConnectMode.UnReal: ConnectMode.Real).RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection,OnRobotConnect,this);
             StopSoundFile(mPlaySoundID);
         }
 
@@ -512,7 +512,7 @@ namespace RecordAudio
             var val = new BRIRERELFileInfoParamValue();
             val.FilePath = pFilePath;
             val.FileID = pFileID;
-            Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.ALKeyTransSoundFile,val,
+            Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemPushFile,val,
                 result =>
                 {
                     pCallBack?.Invoke(result.Succeeded);
@@ -536,7 +536,7 @@ namespace RecordAudio
             val.PlayInterval = 0;
             val.PlayTimes = 1;
         }
-        Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.ALKeyPlaySoundCtrl, val,
+        Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemPlaySound, val,
                 result =>
                 {
                     pCallBack?.Invoke(result.Succeeded);
@@ -548,7 +548,7 @@ namespace RecordAudio
         var val = new BRIRERELPlaySoundCtrlParamValue();
         val.SoundID = pFileID;
         val.PlayMode = BRIRERELPlaySoundMode.Stop;
-        Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.ALKeyPlaySoundCtrl, val, null);
+        Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemPlaySound, val, null);
     }
     #endregion
     

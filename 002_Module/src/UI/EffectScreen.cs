@@ -285,7 +285,7 @@ namespace UI
         /// <summary>
         /// mState is set in each Enter, so the SetState guards skip re-entering the current state.
         /// </summary>
-        private class StateNormal : State<EffectScreen>
+        private class StateNormal : BRIREREL.Foundations.State<EffectScreen>
         {
             public override void Enter(EffectScreen root)
             {
@@ -302,7 +302,7 @@ namespace UI
             }
         }
 
-        private class StateDead : State<EffectScreen>
+        private class StateDead : BRIREREL.Foundations.State<EffectScreen>
         {
             float mCurrBWOffset = 0;
             float mBWOffset = 1;
@@ -322,7 +322,7 @@ namespace UI
             }
         }
 
-        private class StateWait : State<EffectScreen>
+        private class StateWait : BRIREREL.Foundations.State<EffectScreen>
         {
             float mCurrNoiseOffset = 0, mNoiseOffset = 0;
             float mCurrColorOffset = 0, mColorOffset = 0;

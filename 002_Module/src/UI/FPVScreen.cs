@@ -40,7 +40,7 @@ namespace UI
 
             mIsInterferance = false;
 
-            mController.AddListener(BRIRERELKeys.IS_CONNECTED, OnRobotIsConnect, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotIsConnect, this);
             EventMachine.Register(CommonEventID.Event_RobotBeHited, OnRobotBehited);
             EventMachine.Register(CommonEventID.Event_RobotFire, OnRobotFire);
             EventMachine.Register(CommonEventID.Event_RobotInterference, OnRobotInterference);
@@ -51,7 +51,7 @@ namespace UI
         {
             // mController is set to null here and rebuilt in OnEnable, so the listener must be
             // removed before that assignment.
-            mController.RemoveListener(BRIRERELKeys.IS_CONNECTED, OnRobotIsConnect, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotIsConnect, this);
             mController = null;
 
             // Only real mode started the video listener and audio, so only real mode stops them.
@@ -213,7 +213,7 @@ namespace UI
 
             // Pulls the current connection state once, so the EffectScreen gets a value even if no
             // change event fires after setup.
-            mController.PullValue(BRIRERELKeys.IS_CONNECTED, OnRobotIsConnect);
+            mController.PullValue(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotIsConnect);
         }
 
         /// <summary>

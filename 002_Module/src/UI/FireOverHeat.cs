@@ -155,8 +155,8 @@ namespace UI
             mCanvasGroup = GetComponent<CanvasGroup>();
             #endregion
 
-            mController = ControllerFactory.GetControl(GlobeValue.IsSimulator? ConnectMode.Simulator : ConnectMode.Robomaster);
-            mController.AddListener(BRIRERELKeys.GAME_INFO, OnGunCoolDown, this);
+            mController = ControllerFactory.GetControl(GlobeValue.IsSimulator? ConnectMode.UnReal : ConnectMode.Real);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemGunCoolDown, OnGunCoolDown, this);
             EventMachine.Register(CommonEventID.Event_ReticleTypeChange, OnReticleTypeChange);
             EventMachine.Register(CommonEventID.Event_GamePadC1, OnGamePadC1);
             // Writes the stored reticle type back to itself, likely so listeners such as
@@ -170,7 +170,7 @@ namespace UI
         }
         private void OnDestroy()
         {
-            mController.RemoveListener(BRIRERELKeys.GAME_INFO, OnGunCoolDown, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemGunCoolDown, OnGunCoolDown, this);
             EventMachine.Unregister(CommonEventID.Event_ReticleTypeChange, OnReticleTypeChange);
             EventMachine.Unregister(CommonEventID.Event_GamePadC1, OnGamePadC1);
         }

@@ -40,7 +40,7 @@ namespace UI
             mRight = transform.Find("Right/Image").GetComponent<RectTransform>();
             mTop = transform.Find("Top/Image").GetComponent<RectTransform>();
 
-            Controller.AddListener(BRIRERELKeys.GIMBAL_ATTITUDE, OnGimbalAttitude, this);
+            Controller.AddListener(BRIRERELKeys.BRIRERELGimbalAttitude, OnGimbalAttitude, this);
 
             bool enable = SettingManager.GetValue<bool>("Display", "FPVGimbalScaleEnable");
             // Deactivating here does not cancel the listeners, so the setting can still turn the
@@ -51,7 +51,7 @@ namespace UI
 
         private void OnDestroy()
         {
-            Controller.RemoveListener(BRIRERELKeys.GIMBAL_ATTITUDE, OnGimbalAttitude, this);
+            Controller.RemoveListener(BRIRERELKeys.BRIRERELGimbalAttitude, OnGimbalAttitude, this);
 
             SettingManager.GetSettingData("Display", "FPVGimbalScaleEnable").StopListener(OnFPVGimbalScaleEnable);
         }
@@ -79,7 +79,7 @@ namespace UI
                 // Reads the mController field directly and not the Controller property, so it
                 // relies on Awake having created it first.
                 if (mController.IsConnect()
-                    && !mController.GetWorkingDeviceIDList().Contains(BRIRERELRobotDeviceType.BODY_GIMBAL))
+                    && !mController.GetWorkingDeviceIDList().Contains(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_GIMBAL))
                 {
                     gameObject.SetActive(false);
                 }

@@ -24,14 +24,14 @@ namespace UI
         {
             mController = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real);
 
-            mController.AddListener(BRIRERELKeys.ROBOMASTER_SYSTEM_CURRENT_HP, OnRobomasterSystemCurrentHP, this);
-            mController.AddListener(BRIRERELKeys.ROBOMASTER_SYSTEM_TOTAL_HP, OnRobomasterSystemTotalHP, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemCurrentHP, OnRobomasterSystemCurrentHP, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemTotalHP, OnRobomasterSystemTotalHP, this);
         }
 
         private void OnDestroy()
         {
-            mController.RemoveListener(BRIRERELKeys.ROBOMASTER_SYSTEM_CURRENT_HP, OnRobomasterSystemCurrentHP, this);
-            mController.RemoveListener(BRIRERELKeys.ROBOMASTER_SYSTEM_TOTAL_HP, OnRobomasterSystemTotalHP, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemCurrentHP, OnRobomasterSystemCurrentHP, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemTotalHP, OnRobomasterSystemTotalHP, this);
         }
 
         public void OnRobomasterSystemCurrentHP(params object[] args)

@@ -41,7 +41,7 @@ namespace UI
             {
                 // Reads ProductType from the manager rather than the productType argument, so both
                 // must agree when the event fires.
-                if (BRIREREL.ProductIdentifyManager.defaultManager().ProductType == BRIREREL.BRIRERELProductType.RoboMasterEP)
+                if (BRIREREL.ProductIdentifyManager.defaultManager().ProductType == BRIREREL.BRIRERELProductType.RoboMaster_EP)
                 {
                     // A missing asset leaves the current one in place instead of clearing it.
                     if (EP_Sprite != null)
@@ -58,7 +58,7 @@ namespace UI
                 }
 
             }
-            if (BRIREREL.ProductIdentifyManager.defaultManager().ProductType == BRIREREL.BRIRERELProductType.RoboMasterEP)
+            if (BRIREREL.ProductIdentifyManager.defaultManager().ProductType == BRIREREL.BRIRERELProductType.RoboMaster_EP)
             {
                 if (EP_Object != null)
                     EP_Object.SetActive(true);
@@ -78,7 +78,7 @@ namespace UI
             var pText = this.GetComponent<Text>();
             if (pText != null)
             {
-                if (BRIREREL.ProductIdentifyManager.defaultManager().ProductType == BRIREREL.BRIRERELProductType.RoboMasterEP)
+                if (BRIREREL.ProductIdentifyManager.defaultManager().ProductType == BRIREREL.BRIRERELProductType.RoboMaster_EP)
                 {
                     if (EP_String != null)
                     {
@@ -98,7 +98,7 @@ namespace UI
             var pVideoPlayer = this.GetComponent<VideoPlayer>();
             if (pVideoPlayer != null)
             {
-                if (BRIREREL.ProductIdentifyManager.defaultManager().ProductType == BRIREREL.BRIRERELProductType.RoboMasterEP)
+                if (BRIREREL.ProductIdentifyManager.defaultManager().ProductType == BRIREREL.BRIRERELProductType.RoboMaster_EP)
                 {
                     if (EP_VideoClip != null)
                     {

@@ -3,7 +3,7 @@ using BRIREREL;
 using BRIREREL.Foundations;
 using COMMON;
 using Newtonsoft.Json;
-using LAB;
+using Module.LAB;
 
 namespace Virtual
 {
@@ -17,7 +17,7 @@ namespace Virtual
         /// </summary>
         public override void Stop(params object[] args)
         {
-            mControl.RemoveListener(BRIRERELKeys.ArmorUnderAttack, OnTriggerUnderAttack, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELArmorUnderAttack, OnTriggerUnderAttack, this);
             if (mControl.IsConnect())
             {
                 mControl.SendDetectionEnable(BRIRERELDetectionType.ALL, null);
@@ -32,7 +32,7 @@ namespace Virtual
                 if (path == "attacked")
                 {
                     if (mControl.IsConnect()) {
-                        mControl.AddListener(BRIRERELKeys.ArmorUnderAttack, OnTriggerUnderAttack, this);
+                        mControl.AddListener(BRIRERELKeys.BRIRERELArmorUnderAttack, OnTriggerUnderAttack, this);
                     }
                 }
                 else if (path == "dection")
@@ -40,7 +40,7 @@ namespace Virtual
                     // Throws when type is missing or not an integer; unknown values map to Unknown
                     // detection.
                     VisualDectionHumanType type = (VisualDectionHumanType) Int32.Parse(msg.Args["type"]);
-                    BRIRERELDetectionType detectionType = BRIRERELDetectionType.Unknown;
+                    BRIRERELDetectionType detectionType = BRIRERELDetectionType.BRIRERELDetectionTypeUnknonw;
                     if (type == VisualDectionHumanType.Face)
                     {
                         detectionType = BRIRERELDetectionType.Face;
@@ -51,7 +51,7 @@ namespace Virtual
                     }
                     else
                     {
-                        detectionType = BRIRERELDetectionType.Unknown;
+                        detectionType = BRIRERELDetectionType.BRIRERELDetectionTypeUnknonw;
                     }
                     if (mControl.IsConnect())
                     {

@@ -1,6 +1,6 @@
 using BRIREREL;
 using BRIREREL.Foundations;
-using LAB;
+using Module.LAB;
 using MathEx.UnityEngine;
 using System;
 using COMMON;

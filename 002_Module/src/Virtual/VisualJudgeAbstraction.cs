@@ -1,6 +1,6 @@
 using COMMON;
 
-using LAB;
+using Module.LAB;
 using MathEx.UnityEngine;
 using UnityEngine;
 

@@ -4,7 +4,7 @@ using Base.TOOL;
 using BRIREREL.Foundations;
 using MathEx.UnityEngine;
 using COMMON;
-using LAB;
+using Module.LAB;
 using UnityEngine;
 
 namespace Virtual

@@ -16,7 +16,7 @@ using COMMON;
 using Base.AppService;
 using ValnoRex.Internal;
 using ValnoRex;
-using Internal;
+using BRIREREL.Base.Service.Internal;
 using UnityEngine;
 using Module.RobotFactory.System;
 
@@ -492,7 +492,7 @@ namespace BRIREREL.Activation
             // differ.
             UpdateOfflineActivateStatus(BRIRERELOfflineActivateStatus.OfflineActivateSendRequest, "Robot: Send Activate Request To Server, SN = " + m_CurrentSerialNumber);
 
-            var httpService = new BRIRERELHttpService(BRIRERELServerURLManager.defaultManager().GetURLString(BRIRERELServerURL.RobotActivation, NetworkConst.isDebug));
+            var httpService = new BRIRERELHttpService(BRIRERELServerURLManager.defaultManager().GetURLString(Base.Service.BRIRERELServerURL.RobotActivation, NetworkConst.isDebug));
             httpService.SendParams = parameters;
             httpService.Tag = sn;
             httpService.ContentType = "application/x-www-form-urlencoded";
@@ -520,7 +520,7 @@ namespace BRIREREL.Activation
 
             // A transport success with an empty body falls into the error branch below and is
             // classed by the error value alone.
-            if (error == BRIRERELHttpError.NoError && !string.IsNullOrEmpty(message))
+            if (error == BRIRERELHttpError.None && !string.IsNullOrEmpty(message))
             {
                 Dictionary<string, string> responseDict = null;
                 try

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using BRIREREL.Base.Service;
-using BRIREREL.COMMON;
+using COMMON;
 using BRIREREL.Foundations;
 using BRIREREL.Robot.Service;
 using BRIREREL.Features;

@@ -1,5 +1,5 @@
 using BRIREREL.Base.Service;
-using BRIREREL.COMMON;
+using COMMON;
 using BRIREREL.Foundations;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-using Base.AppService.Analytics;
+using Base.Analytic;
 using COMMON;
 namespace Base.AppService
 {

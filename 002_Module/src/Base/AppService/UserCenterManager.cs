@@ -5,6 +5,7 @@ using System.Text;
 using System.Security.Cryptography;
 using DG.Tweening;
 using BRIREREL.Foundations;
+using BRIREREL.Base.Service;
 using BRIREREL.Robot.Service;
 using COMMON;
 using Base.ExceptionHandler;

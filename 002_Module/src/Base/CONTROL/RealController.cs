@@ -61,7 +61,7 @@ namespace Base.CONTROL
             // The fire lock is set on start, so firing stays blocked until something clears it.
             StartCoroutine(GunLockCountdown());
             GunLock = true;
-            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemGimbalAttitude, this, delegate (BRIRERELResult result)
+            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELGimbalAttitude, this, delegate (BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -71,7 +71,7 @@ namespace Base.CONTROL
                         mGimbalAttitude.Pitch = paramValue.pitch;
                         mGimbalAttitude.Yaw = paramValue.yaw;
                         mGimbalAttitude.YawOpposite = paramValue.yawOpposite;
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemGimbalAttitude,
+                        Listener.Send(BRIRERELKeys.BRIRERELGimbalAttitude,
                             paramValue.pitch, paramValue.yaw, paramValue.roll, paramValue.yawOpposite, paramValue.pitchSpeed, paramValue.yawSpeed, paramValue.rollSpeed);
                     }
                 }
@@ -101,25 +101,25 @@ namespace Base.CONTROL
                     Debuger.Log("log_ver1.0", "RealController----->BRIRERELRobomasterSystemConnection mIsConnect: " + mIsConnect);
                 }
             }, true);
-            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemFirstTapFinished, this, delegate (BRIRERELResult result)
+            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterGamePadConnection, this, delegate (BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
                     bool tempMessage = result.Value.BoolValue;
                     if(tempMessage)
                     {
-                        BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemSetChassisLED);
-                        BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemGimbalRecenter);
+                        BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemLEDLightEffect);
+                        BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELGimbalResetPosition);
                     }
-                    Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemFirstTapFinished, tempMessage);
+                    Listener.Send(BRIRERELKeys.BRIRERELRobomasterGamePadConnection, tempMessage);
                 }
             }, true);
-            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELDeviceFireOdd, this, delegate (BRIRERELResult result)
+            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELGimbalConnection, this, delegate (BRIRERELResult result)
             {
                 if (result.Succeeded && result.Value.BoolValue)
                 {
-                    BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemSetChassisLED);
-                    BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemGimbalRecenter);
+                    BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemLEDLightEffect);
+                    BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELGimbalResetPosition);
                 }
             }, true);
             BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemTaskStatus, this, delegate (BRIRERELResult result)
@@ -142,7 +142,7 @@ namespace Base.CONTROL
                     }
                 }
             }, true);
-            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemDeviceConnectionStateList, this,
+            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemWorkingDevices, this,
             delegate (BRIRERELResult result)
             {
                 if (result.Succeeded)
@@ -157,17 +157,17 @@ namespace Base.CONTROL
                         }
                         // For each of these four device types, an event fires only when its
                         // presence changes between the old and new lists.
-                        if (temp.Contains(BRIRERELRobotDeviceType.Gimbal) != WorkingDeviceList.Contains(BRIRERELRobotDeviceType.Gimbal))
+                        if (temp.Contains(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_GIMBAL) != WorkingDeviceList.Contains(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_GIMBAL))
                         {
-                            COMMON.EventMachine.SendEvent(COMMON.CommonEventID.Event_RobotGimbalConnect, temp.Contains(BRIRERELRobotDeviceType.Gimbal));
+                            COMMON.EventMachine.SendEvent(COMMON.CommonEventID.Event_RobotGimbalConnect, temp.Contains(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_GIMBAL));
                         }
-                        if (temp.Contains(BRIRERELRobotDeviceType.WaterGun) != WorkingDeviceList.Contains(BRIRERELRobotDeviceType.WaterGun))
+                        if (temp.Contains(BRIRERELRobotDeviceType.WATER_GUN) != WorkingDeviceList.Contains(BRIRERELRobotDeviceType.WATER_GUN))
                         {
-                            COMMON.EventMachine.SendEvent(COMMON.CommonEventID.Event_RobotWaterGunConnect, temp.Contains(BRIRERELRobotDeviceType.WaterGun));
+                            COMMON.EventMachine.SendEvent(COMMON.CommonEventID.Event_RobotWaterGunConnect, temp.Contains(BRIRERELRobotDeviceType.WATER_GUN));
                         }
-                        if (temp.Contains(BRIRERELRobotDeviceType.Arm) != WorkingDeviceList.Contains(BRIRERELRobotDeviceType.Arm))
+                        if (temp.Contains(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_ARM) != WorkingDeviceList.Contains(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_ARM))
                         {
-                            COMMON.EventMachine.SendEvent(COMMON.CommonEventID.Event_RobotArmConnect, temp.Contains(BRIRERELRobotDeviceType.Arm));
+                            COMMON.EventMachine.SendEvent(COMMON.CommonEventID.Event_RobotArmConnect, temp.Contains(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_ARM));
                         }
                         if (temp.Contains(BRIRERELRobotDeviceType.Claw) != WorkingDeviceList.Contains(BRIRERELRobotDeviceType.Claw))
                         {
@@ -176,7 +176,7 @@ namespace Base.CONTROL
                         // The list is replaced only after the comparisons above, since they read
                         // the old contents.
                         WorkingDeviceList = temp;
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemDeviceConnectionStateList, WorkingDeviceList);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemWorkingDevices, WorkingDeviceList);
                         Debuger.Log("log_ver1.0", "working devices num:" + GetWorkingDeviceIDList().Count);
                         for (int i = 0; i < GetWorkingDeviceIDList().Count; i++)
                         {
@@ -185,7 +185,7 @@ namespace Base.CONTROL
                     }
                 }
             }, true);
-            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemDeviceConnectionStateMessageList, this,
+            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemExceptions, this,
             delegate (BRIRERELResult result)
             {
                 if (result.Succeeded)
@@ -212,7 +212,7 @@ namespace Base.CONTROL
                             tmpList.ContainsKey((BRIRERELRobotDeviceType)type);
                             tmpList[(BRIRERELRobotDeviceType)type].Add((int)listParam.list[i]);
                         }
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemDeviceConnectionStateMessageList, listParam.list);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemExceptions, listParam.list);
                         GetWorkingDeviceMessageList().AddRange(listParam.list);
                     }
                 }
@@ -245,17 +245,17 @@ namespace Base.CONTROL
                 {
                     case 0:
                         {
-                            BRIRERELServiceManager.Instance.Command.directSendValue(BRIRERELKeys.BRIRERELRobomasterSystemGimbalControlMode, (ulong)0);
+                            BRIRERELServiceManager.Instance.Command.directSendValue(BRIRERELKeys.BRIRERELGimbalControlMode, (ulong)0);
                             break;
                         }
                     case 1:
                         {
-                            BRIRERELServiceManager.Instance.Command.directSendValue(BRIRERELKeys.BRIRERELRobomasterSystemGimbalControlMode, (ulong)1);
+                            BRIRERELServiceManager.Instance.Command.directSendValue(BRIRERELKeys.BRIRERELGimbalControlMode, (ulong)1);
                             break;
                         }
                     case 2:
                         {
-                            BRIRERELServiceManager.Instance.Command.directSendValue(BRIRERELKeys.BRIRERELRobomasterSystemGimbalControlMode, (ulong)0);
+                            BRIRERELServiceManager.Instance.Command.directSendValue(BRIRERELKeys.BRIRERELGimbalControlMode, (ulong)0);
                             break;
                         }
                 }
@@ -269,25 +269,25 @@ namespace Base.CONTROL
         public override void SendWifiSSID(string ssid)
         {
             Debuger.Warning("log_ver1.0", "---------->Send Wifi SSID : " + ssid);
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemWiFiLinkRouterSSID, new BRIRERELStringParamValue(ssid), null);
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELWiFiLinkSSID, new BRIRERELStringParamValue(ssid), null);
         }
 
         public override void SendWifiPassword(string password)
         {
             Debuger.Warning("log_ver1.0", "---------->Send Wifi password");
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemWiFiLinkRouterPassword, new BRIRERELStringParamValue(password), null);
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELWiFiLinkPassword, new BRIRERELStringParamValue(password), null);
         }
 
         public override void SendWifiReboot()
         {
             Debuger.Warning("log_ver1.0", "---------->Send Wifi Reboot");
-            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemWiFiLinkReboot, null);
+            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELWiFiLinkReboot, null);
         }
 
         public override void SendRebootDevice()
         {
             Debuger.Warning("log_ver1.0", "---------->Send Reboot Device");
-            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRoboMasterSystemRebootDevice, null);
+            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterBatteryReboot, null);
         }
 
         public override void SendCountryCode(string countryCode)
@@ -310,7 +310,7 @@ namespace Base.CONTROL
                 {
                     countryParam.isSupport5G = true;
                 }
-                BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemCountryCode, countryParam, null);
+                BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELAirLinkCountryCode, countryParam, null);
                 Debuger.Log("log_ver1.0", "设置国家码为:" + countryCode);
             }
         }
@@ -324,23 +324,23 @@ namespace Base.CONTROL
             // so unsubscribing reaches the same owner.
             if (listener == null)
                 listener = this;
-            if (key == BRIRERELKeys.BRIRERELRobomasterSystemDeviceName)
+            if (key == BRIRERELKeys.BRIRERELRobomasterSystemSerialNumber)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemDeviceName, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemSerialNumber, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemDeviceName, result.Value.StringValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemSerialNumber, result.Value.StringValue);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemCameraIsRecording)
+            else if (key == BRIRERELKeys.BRIRERELCameraIsRecording)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemCameraIsRecording, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELCameraIsRecording, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemCameraIsRecording, result.Value.BoolValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELCameraIsRecording, result.Value.BoolValue);
                     }
                 }, true);
             }
@@ -354,115 +354,115 @@ namespace Base.CONTROL
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemConnectionStrength)
+            else if (key == BRIRERELKeys.BRIRERELAirLinkSignalQuality)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemConnectionStrength, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELAirLinkSignalQuality, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemConnectionStrength, result.Value.IntValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELAirLinkSignalQuality, result.Value.IntValue);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemWiFiLinkMode)
+            else if (key == BRIRERELKeys.BRIRERELWiFiLinkMode)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemWiFiLinkMode, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELWiFiLinkMode, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
                         mLinkMode = (LinkMode)result.Value.IntValue;
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemWiFiLinkMode, mLinkMode);
+                        Listener.Send(BRIRERELKeys.BRIRERELWiFiLinkMode, mLinkMode);
                         Debuger.Log("log_ver1.0", "RealController----->BRIRERELWiFiLinkMode mLinkMode: " + mLinkMode);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemWiFiLinkCurrentChannelNumber)
+            else if (key == BRIRERELKeys.BRIRERELWiFiLinkCurrentChannelNumber)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemWiFiLinkCurrentChannelNumber, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELWiFiLinkCurrentChannelNumber, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemWiFiLinkCurrentChannelNumber, result.Value.IntValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELWiFiLinkCurrentChannelNumber, result.Value.IntValue);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemRobotID)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterBatteryPowerPercent)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemRobotID, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterBatteryPowerPercent, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemRobotID, result.Value.IntValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterBatteryPowerPercent, result.Value.IntValue);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemTakeVideoStopReason)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterGamePadBatteryPercent)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemTakeVideoStopReason, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterGamePadBatteryPercent, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemTakeVideoStopReason, result.Value.LongValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterGamePadBatteryPercent, result.Value.LongValue);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemDomainLUTVersion)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemTotalMileage)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemDomainLUTVersion, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemTotalMileage, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemDomainLUTVersion, result.Value.LongValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemTotalMileage, result.Value.LongValue);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemDomainVersion)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemTotalDrivingTime)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemDomainVersion, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemTotalDrivingTime, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemDomainVersion, result.Value.LongValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemTotalDrivingTime, result.Value.LongValue);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemWiFiLinkRouterSSID)
+            else if (key == BRIRERELKeys.BRIRERELWiFiLinkSSID)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemWiFiLinkRouterSSID, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELWiFiLinkSSID, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
                         BRIRERELStringParamValue stringParam = result.Value as BRIRERELStringParamValue;
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemWiFiLinkRouterSSID, stringParam.value);
+                        Listener.Send(BRIRERELKeys.BRIRERELWiFiLinkSSID, stringParam.value);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemWiFiLinkRouterPassword)
+            else if (key == BRIRERELKeys.BRIRERELWiFiLinkPassword)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemWiFiLinkRouterPassword, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELWiFiLinkPassword, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
                         BRIRERELStringParamValue stringParam = result.Value as BRIRERELStringParamValue;
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemWiFiLinkRouterPassword, stringParam.value);
+                        Listener.Send(BRIRERELKeys.BRIRERELWiFiLinkPassword, stringParam.value);
                     }
                 }, true);
-            }else if(key == BRIRERELKeys.BRIRERELRobomasterSystemVisionDetectionEnable)
+            }else if(key == BRIRERELKeys.BRIRERELVisionDetectionEnable)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemVisionDetectionEnable, listener,
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELVisionDetectionEnable, listener,
                     delegate (BRIRERELResult result)
                     {
                     if (result.Succeeded)
                     {
                         BRIRERELDetectionEnableParamValue paramValue = result.Value as BRIRERELDetectionEnableParamValue;
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemVisionDetectionEnable, paramValue.type);
+                        Listener.Send(BRIRERELKeys.BRIRERELVisionDetectionEnable, paramValue.type);
                         Debuger.Log("log_ver1.0", "RealController:-----> 当前的视觉功能为：" +paramValue.type);
                         }
                     }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemVisionRedTargetNotify)
+            else if (key == BRIRERELKeys.BRIRERELVisionMarkerRunningStatus)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemVisionRedTargetNotify, listener,
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELVisionMarkerRunningStatus, listener,
                     delegate (BRIRERELResult result)
                     {
                         if (result.Succeeded)
@@ -470,14 +470,14 @@ namespace Base.CONTROL
                             BRIRERELVisionRunningStatusParamValue paramValue = result.Value as BRIRERELVisionRunningStatusParamValue;
                             if (paramValue != null)
                             {
-                                Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemVisionRedTargetNotify, paramValue.Rects);
+                                Listener.Send(BRIRERELKeys.BRIRERELVisionMarkerRunningStatus, paramValue.Rects);
                             }
                         }
                     }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemVisionBlueTargetNotify)
+            else if (key == BRIRERELKeys.BRIRERELVisionHeadAndShoulderStatus)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemVisionBlueTargetNotify, listener,
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELVisionHeadAndShoulderStatus, listener,
                     delegate (BRIRERELResult result)
                     {
                         if (result.Succeeded)
@@ -485,14 +485,14 @@ namespace Base.CONTROL
                             BRIRERELVisionRunningStatusParamValue paramValue = result.Value as BRIRERELVisionRunningStatusParamValue;
                             if (paramValue != null)
                             {
-                                Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemVisionBlueTargetNotify, paramValue.Rects);
+                                Listener.Send(BRIRERELKeys.BRIRERELVisionHeadAndShoulderStatus, paramValue.Rects);
                             }
                         }
                     }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemVisionDetectionNotify)
+            else if (key == BRIRERELKeys.BRIRERELVisionHumanDetectionRunningStatus)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemVisionDetectionNotify, listener,
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELVisionHumanDetectionRunningStatus, listener,
                     delegate (BRIRERELResult result)
                     {
                         if (result.Succeeded)
@@ -500,14 +500,14 @@ namespace Base.CONTROL
                             BRIRERELVisionRunningStatusParamValue paramValue = result.Value as BRIRERELVisionRunningStatusParamValue;
                             if (paramValue != null)
                             {
-                                Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemVisionDetectionNotify, paramValue.Rects, paramValue.Status,paramValue.ExceptionCode);
+                                Listener.Send(BRIRERELKeys.BRIRERELVisionHumanDetectionRunningStatus, paramValue.Rects, paramValue.Status,paramValue.ExceptionCode);
                             }
                         }
                     }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemVisionAllyNotify)
+            else if (key == BRIRERELKeys.BRIRERELVisionTrackingRunningStatus)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemVisionAllyNotify, listener,
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELVisionTrackingRunningStatus, listener,
                     delegate (BRIRERELResult result)
                     {
                         if (result.Succeeded)
@@ -515,14 +515,14 @@ namespace Base.CONTROL
                             BRIRERELVisionRunningStatusParamValue paramValue = result.Value as BRIRERELVisionRunningStatusParamValue;
                             if (paramValue != null)
                             {
-                                Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemVisionAllyNotify, paramValue.Rects, paramValue.Status, paramValue.ExceptionCode);
+                                Listener.Send(BRIRERELKeys.BRIRERELVisionTrackingRunningStatus, paramValue.Rects, paramValue.Status, paramValue.ExceptionCode);
                             }
                         }
                     }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemVisionEnemyNotify)
+            else if (key == BRIRERELKeys.BRIRERELVisionAimbotRunningStatus)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemVisionEnemyNotify, listener,
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELVisionAimbotRunningStatus, listener,
                     delegate (BRIRERELResult result)
                     {
                         if (result.Succeeded)
@@ -530,403 +530,403 @@ namespace Base.CONTROL
                             BRIRERELVisionRunningStatusParamValue paramValue = result.Value as BRIRERELVisionRunningStatusParamValue;
                             if (paramValue != null)
                             {
-                                Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemVisionEnemyNotify, paramValue.Rects);
+                                Listener.Send(BRIRERELKeys.BRIRERELVisionAimbotRunningStatus, paramValue.Rects);
                             }
                         }
                     }, false);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemUserConfirm)
+            else if (key == BRIRERELKeys.BRIRERELVisionUserConfirm)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemUserConfirm, listener,
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELVisionUserConfirm, listener,
                     delegate (BRIRERELResult result)
                     {
                         if (result.Succeeded)
                         {
-                            Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemUserConfirm, result.Value.BoolValue);
+                            Listener.Send(BRIRERELKeys.BRIRERELVisionUserConfirm, result.Value.BoolValue);
                         }
                     }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemUserCancel)
+            else if (key == BRIRERELKeys.BRIRERELVisionUserCancel)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemUserCancel, listener,
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELVisionUserCancel, listener,
                     delegate (BRIRERELResult result)
                     {
                         if (result.Succeeded)
                         {
-                            Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemUserCancel, result.Value.BoolValue);
+                            Listener.Send(BRIRERELKeys.BRIRERELVisionUserCancel, result.Value.BoolValue);
                         }
                     }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemArmorEnterResetIDMode)
+            else if (key == BRIRERELKeys.BRIRERELArmorResetStatus)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemArmorEnterResetIDMode, listener,
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELArmorResetStatus, listener,
                     delegate (BRIRERELResult result)
                     {
                         if (result.Succeeded)
                         {
-                            Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemArmorEnterResetIDMode, result.Value.BoolValue);
+                            Listener.Send(BRIRERELKeys.BRIRERELArmorResetStatus, result.Value.BoolValue);
                         }
                     }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemArmorCancelResetIDMode)
+            else if (key == BRIRERELKeys.BRIRERELArmorResetStatus)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemArmorCancelResetIDMode, listener,
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELArmorResetStatus, listener,
                     delegate (BRIRERELResult result)
                     {
                         if (result.Succeeded)
                         {
-                            Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemArmorCancelResetIDMode, result.Value.BoolValue);
+                            Listener.Send(BRIRERELKeys.BRIRERELArmorResetStatus, result.Value.BoolValue);
                         }
                     }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemArmorResetIDStart)
+            else if (key == BRIRERELKeys.BRIRERELArmorResetStatus)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemArmorResetIDStart, listener,
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELArmorResetStatus, listener,
                     delegate (BRIRERELResult result)
                     {
                         if (result.Succeeded)
                         {
-                            Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemArmorResetIDStart, result.Value.BoolValue);
+                            Listener.Send(BRIRERELKeys.BRIRERELArmorResetStatus, result.Value.BoolValue);
                         }
                     }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemArmorResetIDFailed)
+            else if (key == BRIRERELKeys.BRIRERELArmorResetStatus)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemArmorResetIDFailed, listener,
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELArmorResetStatus, listener,
                     delegate (BRIRERELResult result)
                     {
                         if (result.Succeeded)
                         {
-                            Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemArmorResetIDFailed, result.Value.BoolValue);
+                            Listener.Send(BRIRERELKeys.BRIRERELArmorResetStatus, result.Value.BoolValue);
                         }
                     }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemArmorResetIDComplete)
+            else if (key == BRIRERELKeys.BRIRERELArmorResetStatus)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemArmorResetIDComplete, listener,
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELArmorResetStatus, listener,
                     delegate (BRIRERELResult result)
                     {
                         if (result.Succeeded)
                         {
-                            Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemArmorResetIDComplete, result.Value.LongValue);
+                            Listener.Send(BRIRERELKeys.BRIRERELArmorResetStatus, result.Value.LongValue);
                         }
                     }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemRobomasterClawConnection)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterClawConnection)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemRobomasterClawConnection, listener,
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterClawConnection, listener,
                 delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemRobomasterClawConnection, result.Value.BoolValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterClawConnection, result.Value.BoolValue);
                         Debuger.Log("log_ver1.0", "BRIRERELRobomasterClawConnection " + result.Value.BoolValue);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemRobomasterArmConnection)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterArmConnection)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemRobomasterArmConnection, listener,
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterArmConnection, listener,
                 delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemRobomasterArmConnection, result.Value.BoolValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterArmConnection, result.Value.BoolValue);
                         Debuger.Log("log_ver1.0", "BRIRERELRobomasterArmConnection " + result.Value.BoolValue);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemRobomasterTOFConnection)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterTOFConnection)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemRobomasterTOFConnection, listener,
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterTOFConnection, listener,
                 delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemRobomasterTOFConnection, result.Value.BoolValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterTOFConnection, result.Value.BoolValue);
                         Debuger.Log("log_ver1.0", "BRIRERELRobomasterTOFConnection " + result.Value.BoolValue);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemRobomasterServoConnection)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterServoConnection)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemRobomasterServoConnection, listener,
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterServoConnection, listener,
                 delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemRobomasterServoConnection, result.Value.BoolValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterServoConnection, result.Value.BoolValue);
                         Debuger.Log("log_ver1.0", "BRIRERELRobomasterServoConnection " + result.Value.BoolValue);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemRobomasterSensorAdapterConnection)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSensorAdapterConnection)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemRobomasterSensorAdapterConnection, listener,
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSensorAdapterConnection, listener,
                 delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemRobomasterSensorAdapterConnection, result.Value.BoolValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSensorAdapterConnection, result.Value.BoolValue);
                         Debuger.Log("log_ver1.0", "BRIRERELRobomasterSensorAdapterConnection " + result.Value.BoolValue);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemRobomasterTOFOnlineModules)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterTOFOnlineModules)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemRobomasterTOFOnlineModules, listener,
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterTOFOnlineModules, listener,
                 delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
                         BRIRERELListParamValue temp = (BRIRERELListParamValue)result.Value;
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemRobomasterTOFOnlineModules, temp.list);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterTOFOnlineModules, temp.list);
                         Debuger.Log("log_ver1.0", "BRIRERELRobomasterTOFOnlineModules " + temp.list.Count);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemRobomasterServoOnlineModules)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterServoOnlineModules)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemRobomasterServoOnlineModules, listener,
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterServoOnlineModules, listener,
                 delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
                         BRIRERELListParamValue temp = (BRIRERELListParamValue)result.Value;
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemRobomasterServoOnlineModules, temp.list);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterServoOnlineModules, temp.list);
                         Debuger.Log("log_ver1.0", "BRIRERELRobomasterServoOnlineModules " + temp.list.Count);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemRobomasterSensorAdapterOnlineModules)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSensorAdapterOnlineModules)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemRobomasterSensorAdapterOnlineModules, listener,
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSensorAdapterOnlineModules, listener,
                 delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
                         BRIRERELListParamValue temp = (BRIRERELListParamValue)result.Value;
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemRobomasterSensorAdapterOnlineModules, temp.list);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSensorAdapterOnlineModules, temp.list);
                         Debuger.Log("log_ver1.0", "BRIRERELRobomasterSensorAdapterOnlineModules " + temp.list.Count);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemRobomasterTOFDistance)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterTOFInfoSubscribe)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemRobomasterTOFDistance, listener,
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterTOFInfoSubscribe, listener,
                 delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
                         DJITOFDistanceParamValue temp = (DJITOFDistanceParamValue)result.Value;
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemRobomasterTOFDistance, temp.DistanceDatas);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterTOFInfoSubscribe, temp.DistanceDatas);
                     }
                 }, true);
             }
-            else if(key == BRIRERELKeys.BRIRERELRobomasterSystemArmReachLimit)
+            else if(key == BRIRERELKeys.BRIRERELRobomasterArmPositionSubscribe)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemArmReachLimit, listener,
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterArmPositionSubscribe, listener,
                 delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
                         BRIRERELVector2DIntParamValue temp = (BRIRERELVector2DIntParamValue)result.Value;
                         Vector2 tv2 = new Vector2(temp.X, temp.Y);
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemArmReachLimit, tv2);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterArmPositionSubscribe, tv2);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemArmReachLimitX)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterArmReachLimitX)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemArmReachLimitX, listener,
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterArmReachLimitX, listener,
                 delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemArmReachLimitX, result.Value.BoolValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterArmReachLimitX, result.Value.BoolValue);
                         Debuger.Log("log_ver1.0", "BRIRERELRobomasterArmReachLimitX " + result.Value.BoolValue);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemArmReachLimitY)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterArmReachLimitY)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemArmReachLimitY, listener,
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterArmReachLimitY, listener,
                 delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemArmReachLimitY, result.Value.BoolValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterArmReachLimitY, result.Value.BoolValue);
                         Debuger.Log("log_ver1.0", "BRIRERELRobomasterArmReachLimitY " + result.Value.BoolValue);
                     }
                 }, true);
             }
-            else if(key == BRIRERELKeys.BRIRERELRobomasterSystemArmControlMode)
+            else if(key == BRIRERELKeys.BRIRERELRobomasterArmControlMode)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemArmControlMode, listener,
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterArmControlMode, listener,
                 delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
                         BRIRERELArmControlMode tMode = (BRIRERELArmControlMode)(int)result.Value.LongValue;
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemArmControlMode, tMode);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterArmControlMode, tMode);
                         Debuger.Log("log_ver1.0", "BRIRERELRobomasterArmControlMode " + tMode);
                     }
                 }, true);
             }
-            else if(key == BRIRERELKeys.BRIRERELRobomasterSystemArmPositionSubscribe)
+            else if(key == BRIRERELKeys.BRIRERELRobomasterClawInfoSubscribe)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemArmPositionSubscribe, listener,
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterClawInfoSubscribe, listener,
                 delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemArmPositionSubscribe, result.Value.LongValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterClawInfoSubscribe, result.Value.LongValue);
                         Debuger.Log("log_ver1.0", "BRIRERELRobomasterArmPositionSubscribe " + result.Value.LongValue);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemServoInfoSubscribe)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterServoInfoSubscribe)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemServoInfoSubscribe, listener,
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterServoInfoSubscribe, listener,
                 delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
                         BRIRERELServoInfoSubscribeParamValue temp = (BRIRERELServoInfoSubscribeParamValue)result.Value;
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemServoInfoSubscribe, temp.Datas);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterServoInfoSubscribe, temp.Datas);
                     }
                 }, true);
             }
-            else if(key == BRIRERELKeys.BRIRERELRobomasterSystemSensorAdapterDataSubscribe)
+            else if(key == BRIRERELKeys.BRIRERELRobomasterSensorAdapterInfoSubscribe)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemSensorAdapterDataSubscribe, listener, 
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSensorAdapterInfoSubscribe, listener, 
                 delegate (BRIRERELResult result) 
                 {
                     if (result.Succeeded)
                     {
                         BRIRERELSensorAdapterDataSubscribeParamValue temp = (BRIRERELSensorAdapterDataSubscribeParamValue)result.Value;
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemSensorAdapterDataSubscribe, temp.SensorAdapterData);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSensorAdapterInfoSubscribe, temp.SensorAdapterData);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemArmServoID)
+            else if (key == BRIRERELKeys.BRIRERELMainControllerArmServoID)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemArmServoID, listener,
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELMainControllerArmServoID, listener,
                 delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
                         BRIRERELArmServoIDParamValue temp = (BRIRERELArmServoIDParamValue)result.Value;
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemArmServoID, temp);
+                        Listener.Send(BRIRERELKeys.BRIRERELMainControllerArmServoID, temp);
                         Debuger.Log("log_ver1.0", "BRIRERELMainControllerArmServoID:  MainServoID:" + temp.MainServoID+",ViceServoID:" + temp.ViceServoID);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemCameraVideoFormat)
+            else if (key == BRIRERELKeys.BRIRERELCameraVideoFormat)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemCameraVideoFormat, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELCameraVideoFormat, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemCameraVideoFormat, (BRIRERELCameraVideoFormat)result.Value.IntValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELCameraVideoFormat, (BRIRERELCameraVideoFormat)result.Value.IntValue);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemCameraAntiFlickeringType)
+            else if (key == BRIRERELKeys.BRIRERELCameraAntiFlicker)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemCameraAntiFlickeringType, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELCameraAntiFlicker, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemCameraAntiFlickeringType, (BRIRERELCameraAntiFlickerType)result.Value.IntValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELCameraAntiFlicker, (BRIRERELCameraAntiFlickerType)result.Value.IntValue);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemBitRate)
+            else if (key == BRIRERELKeys.BRIRERELCameraVideoTransRate)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemBitRate, listener,
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELCameraVideoTransRate, listener,
                     delegate (BRIRERELResult result)
                     {
                         if (result.Succeeded)
                         {
-                            Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemBitRate, result.Value.IntValue);
+                            Listener.Send(BRIRERELKeys.BRIRERELCameraVideoTransRate, result.Value.IntValue);
                         }
                     }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemCameraTakePhotoSelfTimer)
+            else if (key == BRIRERELKeys.BRIRERELCameraIsShootingPhoto)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemCameraTakePhotoSelfTimer, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELCameraIsShootingPhoto, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
                         bool b = result.Value.BoolValue;
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemCameraTakePhotoSelfTimer, b);
+                        Listener.Send(BRIRERELKeys.BRIRERELCameraIsShootingPhoto, b);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemCameraAntiFlickeringSelfTimer)
+            else if (key == BRIRERELKeys.BRIRERELCameraConnection)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemCameraAntiFlickeringSelfTimer, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELCameraConnection, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
                         bool b = result.Value.BoolValue;
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemCameraAntiFlickeringSelfTimer, b);
+                        Listener.Send(BRIRERELKeys.BRIRERELCameraConnection, b);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemCameraVideoSelfTimer)
+            else if (key == BRIRERELKeys.BRIRERELCameraSDCardHasError)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemCameraVideoSelfTimer, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELCameraSDCardHasError, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
                         bool b = result.Value.BoolValue;
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemCameraVideoSelfTimer, b);
+                        Listener.Send(BRIRERELKeys.BRIRERELCameraSDCardHasError, b);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemCameraCurrentShutterSpeed)
+            else if (key == BRIRERELKeys.BRIRERELCameraSDCardAvailablePhotoCount)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemCameraCurrentShutterSpeed, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELCameraSDCardAvailablePhotoCount, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
                         long b = result.Value.LongValue;
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemCameraCurrentShutterSpeed, b);
+                        Listener.Send(BRIRERELKeys.BRIRERELCameraSDCardAvailablePhotoCount, b);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemCameraCurrentAperture)
+            else if (key == BRIRERELKeys.BRIRERELCameraSDCardAvailableRecordingTimeInSeconds)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemCameraCurrentAperture, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELCameraSDCardAvailableRecordingTimeInSeconds, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
                         long b = result.Value.LongValue;
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemCameraCurrentAperture, b);
+                        Listener.Send(BRIRERELKeys.BRIRERELCameraSDCardAvailableRecordingTimeInSeconds, b);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemSDCardIsInserted)
+            else if (key == BRIRERELKeys.BRIRERELCameraSDCardIsInserted)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemSDCardIsInserted, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELCameraSDCardIsInserted, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
                         bool b = result.Value.BoolValue;
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemSDCardIsInserted, b);
+                        Listener.Send(BRIRERELKeys.BRIRERELCameraSDCardIsInserted, b);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemSDCardLeftCapacity)
+            else if (key == BRIRERELKeys.BRIRERELCameraSDCardIsFull)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemSDCardLeftCapacity, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELCameraSDCardIsFull, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
                         bool b = result.Value.BoolValue;
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemSDCardLeftCapacity, b);
+                        Listener.Send(BRIRERELKeys.BRIRERELCameraSDCardIsFull, b);
                     }
                 }, true);
             }
@@ -940,9 +940,9 @@ namespace Base.CONTROL
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemArmorUnderAttack)
+            else if (key == BRIRERELKeys.BRIRERELArmorUnderAttack)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemArmorUnderAttack, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELArmorUnderAttack, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
@@ -950,60 +950,60 @@ namespace Base.CONTROL
                         if (armorParam != null)
                         {
                             Debuger.Warning("log_ver1.0", "BRIRERELArmorUnderAttackParamValue index: " + armorParam.index + "\tPlayer: " + armorParam.playerID);
-                            Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemArmorUnderAttack, armorParam.index, (int)armorParam.damage, armorParam.playerID, armorParam.attackType);
+                            Listener.Send(BRIRERELKeys.BRIRERELArmorUnderAttack, armorParam.index, (int)armorParam.damage, armorParam.playerID, armorParam.attackType);
                         }
                     }
                 }, false);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemRemainSkyStarBullet)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemCurrentBullets)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemRemainSkyStarBullet, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemCurrentBullets, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemRemainSkyStarBullet, result.Value.IntValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemCurrentBullets, result.Value.IntValue);
                     }
                 }, false);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemLaserPosition)
+            else if (key == BRIRERELKeys.BRIRERELVisionLaserPosition)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemLaserPosition, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELVisionLaserPosition, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
                         BRIRERELLaserPositionParamValue laserParam = result.Value as BRIRERELLaserPositionParamValue;
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemLaserPosition, new UnityEngine.Vector2(laserParam.X, laserParam.Y));
+                        Listener.Send(BRIRERELKeys.BRIRERELVisionLaserPosition, new UnityEngine.Vector2(laserParam.X, laserParam.Y));
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemDigitalZoom)
+            else if (key == BRIRERELKeys.BRIRERELCameraDigitalZoomFactor)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemDigitalZoom, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELCameraDigitalZoomFactor, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemDigitalZoom, result.Value.IntValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELCameraDigitalZoomFactor, result.Value.IntValue);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemCameraAudioTimer)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemSoundEnabled)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemCameraAudioTimer, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemSoundEnabled, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemCameraAudioTimer, result.Value.BoolValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemSoundEnabled, result.Value.BoolValue);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemAbilitiesAttackNotify)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemUnderAbilitiesAttack)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemAbilitiesAttackNotify, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemUnderAbilitiesAttack, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
                         BRIRERELAbilitiesAttackParamValue attackParam = result.Value as BRIRERELAbilitiesAttackParamValue;
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemAbilitiesAttackNotify, attackParam.playerID, attackParam.skillID, attackParam.deviceID);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemUnderAbilitiesAttack, attackParam.playerID, attackParam.skillID, attackParam.deviceID);
                     }
                 }, true);
             }
@@ -1019,30 +1019,30 @@ namespace Base.CONTROL
                             // A running state stores the skill key and the idle state clears it.
                             // Other states keep the last key, and only kCustomSkillRunning sets
                             // the custom flag.
-                            if (paramValue.state == BRIRERELScratchState.kRunning)
+                            if (paramValue.state == BRIRERELScratchState.Running)
                             {
                                 mRunningSkillId = paramValue.key;
                             }
-                            else if (paramValue.state == BRIRERELScratchState.kIdle)
+                            else if (paramValue.state == BRIRERELScratchState.BRIREREL_SCRATCH_RUN_STATE_IDLE)
                             {
                                 mRunningSkillId = null;
                             }
-                            mIsRunningCustomSkill = paramValue.state == BRIRERELScratchState.kCustomSkillRunning;
+                            mIsRunningCustomSkill = paramValue.state == BRIRERELScratchState.CustomSkillRunning;
                             Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemScratchState, paramValue.state, paramValue.key, paramValue.blockId, paramValue.variables, paramValue.lists, paramValue.blockExecuteState);
                         }
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemCustomUIAttributeInfo)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemCustomUIAttribute)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemCustomUIAttributeInfo, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemCustomUIAttribute, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
                         BRIRERELCustomUIAttributeInfoParamValue paramValue = result.Value as BRIRERELCustomUIAttributeInfoParamValue;
                         if (paramValue != null)
                         {
-                            Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemCustomUIAttributeInfo, paramValue);
+                            Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemCustomUIAttribute, paramValue);
                         }
                     }
                 }, true);
@@ -1073,45 +1073,45 @@ namespace Base.CONTROL
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemSpeedInfo)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterChassisSpeed)
             {
                 // These two are owned by this controller, whatever listener the caller passes.
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemSpeedInfo, (object)this, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterChassisSpeed, (object)this, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
                         RMRobomasterChassisSpeedParamValue paramValue = result.Value as RMRobomasterChassisSpeedParamValue;
                         if (paramValue != null)
                         {
-                            Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemSpeedInfo, paramValue.xSpeed, paramValue.ySpeed, paramValue.zSpeed);
+                            Listener.Send(BRIRERELKeys.BRIRERELRobomasterChassisSpeed, paramValue.xSpeed, paramValue.ySpeed, paramValue.zSpeed);
                         }
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemChassisMode)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterChassisMode)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemChassisMode, (object)this, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterChassisMode, (object)this, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
                         BRIRERELChassisModeParamValue paramValue = result.Value as BRIRERELChassisModeParamValue;
                         if (paramValue != null)
                         {
-                            Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemChassisMode, paramValue);
+                            Listener.Send(BRIRERELKeys.BRIRERELRobomasterChassisMode, paramValue);
                         }
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemMainControllerESCEncodingStatus)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterMainControllerEscEncodingStatus)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemMainControllerESCEncodingStatus, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterMainControllerEscEncodingStatus, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
                         BRIRERELEscEncodingStatusParamValue paramValue = result.Value as BRIRERELEscEncodingStatusParamValue;
                         if (paramValue != null)
                         {
-                            Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemMainControllerESCEncodingStatus, paramValue);
+                            Listener.Send(BRIRERELKeys.BRIRERELRobomasterMainControllerEscEncodingStatus, paramValue);
                         }
                     }
                 }, true);
@@ -1127,77 +1127,77 @@ namespace Base.CONTROL
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemMaxHP)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemTotalHP)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemMaxHP, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemTotalHP, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemMaxHP, result.Value.FloatValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemTotalHP, result.Value.FloatValue);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemCurrentCoolDownOfFrictionWheel)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemGunCoolDown)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemCurrentCoolDownOfFrictionWheel, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemGunCoolDown, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemCurrentCoolDownOfFrictionWheel, result.Value.IntValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemGunCoolDown, result.Value.IntValue);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemMaxCoolDownOfFrictionWheel)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemGunCoolDown)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemMaxCoolDownOfFrictionWheel, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemGunCoolDown, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemMaxCoolDownOfFrictionWheel, result.Value.IntValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemGunCoolDown, result.Value.IntValue);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemRobotBulletNumber)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemTotalBullets)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemRobotBulletNumber, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemTotalBullets, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
                         int b = result.Value.IntValue;
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemRobotBulletNumber, b);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemTotalBullets, b);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemRobotColor)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemGameColorConfig)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemRobotColor, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemGameColorConfig, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
                         BRIRERELGameColorConfigParamValue color = (BRIRERELGameColorConfigParamValue)result.Value;
                         // The 0..255 channels become Unity 0..1 colour values. SendRobotColor
                         // reverses this with truncation, so 0.5 sends 127.
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemRobotColor, new UnityEngine.Color(color.R / 255.0f, color.G / 255.0f, color.B / 255.0f));
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemGameColorConfig, new UnityEngine.Color(color.R / 255.0f, color.G / 255.0f, color.B / 255.0f));
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemPlayerID)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemGameRoleConfig)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemPlayerID, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemGameRoleConfig, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemPlayerID, result.Value);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemGameRoleConfig, result.Value);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemPhotoMode)
+            else if (key == BRIRERELKeys.BRIRERELCameraMode)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemPhotoMode, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELCameraMode, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemPhotoMode, (BRIRERELCameraMode)(int)result.Value.LongValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELCameraMode, (BRIRERELCameraMode)(int)result.Value.LongValue);
                     }
                 }, true);
             }
@@ -1268,83 +1268,83 @@ namespace Base.CONTROL
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemGameExecuting)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemIsGameRunning)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemGameExecuting, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemIsGameRunning, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemGameExecuting, result.Value.BoolValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemIsGameRunning, result.Value.BoolValue);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemChassisInverted)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterGamePadMouseLeftButton)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemChassisInverted, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterGamePadMouseLeftButton, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemChassisInverted, result.Value.BoolValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterGamePadMouseLeftButton, result.Value.BoolValue);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemChassisForward)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterGamePadMouseRightButton)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemChassisForward, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterGamePadMouseRightButton, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemChassisForward, result.Value.BoolValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterGamePadMouseRightButton, result.Value.BoolValue);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemChassisTwisting)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterGamePadC1)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemChassisTwisting, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterGamePadC1, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemChassisTwisting, result.Value.BoolValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterGamePadC1, result.Value.BoolValue);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemChassisBackward)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterGamePadC2)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemChassisBackward, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterGamePadC2, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemChassisBackward, result.Value.BoolValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterGamePadC2, result.Value.BoolValue);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemChassisLeftward)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterGamePadFire)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemChassisLeftward, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterGamePadFire, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemChassisLeftward, result.Value.BoolValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterGamePadFire, result.Value.BoolValue);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemChassisRightward)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterGamePadFn)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemChassisRightward, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterGamePadFn, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemChassisRightward, result.Value.BoolValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterGamePadFn, result.Value.BoolValue);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemBulletRemaining)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemCurrentBullets)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemBulletRemaining, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemCurrentBullets, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemBulletRemaining, (int)result.Value.LongValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemCurrentBullets, (int)result.Value.LongValue);
                     }
                 }, true);
             }
@@ -1378,23 +1378,23 @@ namespace Base.CONTROL
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemDeviceLanguage)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemSpeakerLanguage)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemDeviceLanguage, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemSpeakerLanguage, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemDeviceLanguage, result.Value.LongValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemSpeakerLanguage, result.Value.LongValue);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemDeviceVolume)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemSpeakerVolumn)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemDeviceVolume, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemSpeakerVolumn, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemDeviceVolume, result.Value.LongValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemSpeakerVolumn, result.Value.LongValue);
                     }
                 }, true);
             }
@@ -1429,137 +1429,137 @@ namespace Base.CONTROL
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemMobileAcceleratorInfoPushEnabled)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemEnableAcceleratorSubscribe)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemMobileAcceleratorInfoPushEnabled, (object)listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemEnableAcceleratorSubscribe, (object)listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
                         BRIRERELBoolParamValue paramValue = (BRIRERELBoolParamValue)result.Value;
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemMobileAcceleratorInfoPushEnabled, paramValue.BoolValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemEnableAcceleratorSubscribe, paramValue.BoolValue);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemMobileGyroAttitudeAnglePushEnabled)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemEnableGyroAttitudeAngleSubscribe)
             {
                 // These subscriptions are owned by the Listener object, not the listener argument,
                 // so RemoveListener with that argument will not stop them.
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemMobileGyroAttitudeAnglePushEnabled, (object)Listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemEnableGyroAttitudeAngleSubscribe, (object)Listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
                         BRIRERELBoolParamValue paramValue = (BRIRERELBoolParamValue)result.Value;
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemMobileGyroAttitudeAnglePushEnabled, paramValue.BoolValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemEnableGyroAttitudeAngleSubscribe, paramValue.BoolValue);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemMobileGyroRotationRatePushEnabled)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemEnableGyroRotationRateSubscribe)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemMobileGyroRotationRatePushEnabled, (object)Listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemEnableGyroRotationRateSubscribe, (object)Listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
                         BRIRERELBoolParamValue paramValue = (BRIRERELBoolParamValue)result.Value;
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemMobileGyroRotationRatePushEnabled, paramValue.BoolValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemEnableGyroRotationRateSubscribe, paramValue.BoolValue);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemIMUCalibrateStatus)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterMainControllerIMUCalibrationState)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemIMUCalibrateStatus, (object)Listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterMainControllerIMUCalibrationState, (object)Listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
                         DJIIMUCalibrateStatusParamValue paramValue = (DJIIMUCalibrateStatusParamValue)result.Value;
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemIMUCalibrateStatus, paramValue.status);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterMainControllerIMUCalibrationState, paramValue.status);
                     }
                 }, false);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemIMUCalibrateCurrSide)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterMainControllerIMUCalibrationCurrSide)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemIMUCalibrateCurrSide, (object)Listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterMainControllerIMUCalibrationCurrSide, (object)Listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
                         DJIIMUCalibrateCurrSideParamValue paramValue = (DJIIMUCalibrateCurrSideParamValue)result.Value;
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemIMUCalibrateCurrSide, paramValue.curr_side);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterMainControllerIMUCalibrationCurrSide, paramValue.curr_side);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemIMUCalibrateCurrErrorID)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterMainControllerIMUCalibrationProgress)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemIMUCalibrateCurrErrorID, (object)Listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterMainControllerIMUCalibrationProgress, (object)Listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
                         BRIRERELLongParamValue paramValue = (BRIRERELLongParamValue)result.Value;
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemIMUCalibrateCurrErrorID, paramValue.LongValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterMainControllerIMUCalibrationProgress, paramValue.LongValue);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemIMUCalibrateLastErrorID)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterMainControllerIMUCalibrationFailCode)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemIMUCalibrateLastErrorID, (object)Listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterMainControllerIMUCalibrationFailCode, (object)Listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
                         BRIRERELLongParamValue paramValue = (BRIRERELLongParamValue)result.Value;
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemIMUCalibrateLastErrorID, paramValue.LongValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterMainControllerIMUCalibrationFailCode, paramValue.LongValue);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemIMUCalibrateLastErrorStatus)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterMainControllerIMUCalibrationFinishFlag)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemIMUCalibrateLastErrorStatus, (object)Listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterMainControllerIMUCalibrationFinishFlag, (object)Listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
                         BRIRERELLongParamValue paramValue = (BRIRERELLongParamValue)result.Value;
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemIMUCalibrateLastErrorStatus, paramValue.LongValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterMainControllerIMUCalibrationFinishFlag, paramValue.LongValue);
                     }
                 }, false);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemGimbalCalibrateStatus)
+            else if (key == BRIRERELKeys.BRIRERELGimbalCalibrationStatus)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemGimbalCalibrateStatus, (object)Listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELGimbalCalibrationStatus, (object)Listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
                         BRIRERELGimbalCalibrateStatusParamValue paramValue = (BRIRERELGimbalCalibrateStatusParamValue)result.Value;
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemGimbalCalibrateStatus, paramValue.status);
+                        Listener.Send(BRIRERELKeys.BRIRERELGimbalCalibrationStatus, paramValue.status);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemGimbalCalibrateCurrErrorID)
+            else if (key == BRIRERELKeys.BRIRERELGimbalCalibrationProgress)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemGimbalCalibrateCurrErrorID, (object)Listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELGimbalCalibrationProgress, (object)Listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
                         BRIRERELLongParamValue paramValue = (BRIRERELLongParamValue)result.Value;
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemGimbalCalibrateCurrErrorID, paramValue.LongValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELGimbalCalibrationProgress, paramValue.LongValue);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemWiFiLinkChannelSelectionMode)
+            else if (key == BRIRERELKeys.BRIRERELWiFiLinkChannelSelectionMode)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemWiFiLinkChannelSelectionMode, (object)Listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELWiFiLinkChannelSelectionMode, (object)Listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
                         BRIRERELLongParamValue paramValue = (BRIRERELLongParamValue)result.Value;
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemWiFiLinkChannelSelectionMode, paramValue.LongValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELWiFiLinkChannelSelectionMode, paramValue.LongValue);
                     }
                 }, true);
             }
-            else if (key == BRIRERELKeys.BRIRERELRoboMasterSystemCommonWiFiSignal)
+            else if (key == BRIRERELKeys.BRIRERELWiFiLinkSNR)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRoboMasterSystemCommonWiFiSignal, (object)Listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELWiFiLinkSNR, (object)Listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
                         BRIRERELWiFiSNRParamValue paramValue = (BRIRERELWiFiSNRParamValue)result.Value;
-                        Listener.Send(BRIRERELKeys.BRIRERELRoboMasterSystemCommonWiFiSignal, paramValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELWiFiLinkSNR, paramValue);
                     }
                 }, true);
             }
@@ -1573,14 +1573,14 @@ namespace Base.CONTROL
                         Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemLowPowerConsumption, tempValue.enable, tempValue.time);
                     }
                 }, true);
-            }else if(key == BRIRERELKeys.BRIRERELRobomasterSystemLowPowerConsumptionUpdate)
+            }else if(key == BRIRERELKeys.BRIRERELRobomasterSystemIsLowPowerConsumption)
             {
-                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemLowPowerConsumptionUpdate, listener, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemIsLowPowerConsumption, listener, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
                         BRIRERELBoolParamValue tempValue = (BRIRERELBoolParamValue)result.Value;
-                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemLowPowerConsumptionUpdate, tempValue.BoolValue);
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemIsLowPowerConsumption, tempValue.BoolValue);
                     }
                 }, true);
             }
@@ -1590,301 +1590,301 @@ namespace Base.CONTROL
         {
             if (listener == null)
                 listener = this;
-            if (key == BRIRERELKeys.BRIRERELRobomasterSystemDeviceName)
+            if (key == BRIRERELKeys.BRIRERELRobomasterSystemSerialNumber)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemDeviceName, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemSerialNumber, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemCameraIsRecording)
+            else if (key == BRIRERELKeys.BRIRERELCameraIsRecording)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemCameraIsRecording, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELCameraIsRecording, listener);
             }
             else if (key == BRIRERELKeys.BRIRERELRobomasterSystemFirmwareVersion)
             {
                 BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemFirmwareVersion, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemConnectionStrength)
+            else if (key == BRIRERELKeys.BRIRERELAirLinkSignalQuality)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemConnectionStrength, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELAirLinkSignalQuality, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemWiFiLinkMode)
+            else if (key == BRIRERELKeys.BRIRERELWiFiLinkMode)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemWiFiLinkMode, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELWiFiLinkMode, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemWiFiLinkCurrentChannelNumber)
+            else if (key == BRIRERELKeys.BRIRERELWiFiLinkCurrentChannelNumber)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemWiFiLinkCurrentChannelNumber, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELWiFiLinkCurrentChannelNumber, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemRobotID)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterBatteryPowerPercent)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemRobotID, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterBatteryPowerPercent, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemTakeVideoStopReason)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterGamePadBatteryPercent)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemTakeVideoStopReason, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterGamePadBatteryPercent, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemDomainLUTVersion)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemTotalMileage)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemDomainLUTVersion, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemTotalMileage, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemDomainVersion)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemTotalDrivingTime)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemDomainVersion, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemTotalDrivingTime, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemWiFiLinkRouterSSID)
+            else if (key == BRIRERELKeys.BRIRERELWiFiLinkSSID)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemWiFiLinkRouterSSID, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELWiFiLinkSSID, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemWiFiLinkRouterPassword)
+            else if (key == BRIRERELKeys.BRIRERELWiFiLinkPassword)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemWiFiLinkRouterPassword, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELWiFiLinkPassword, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemVisionDetectionEnable)
+            else if (key == BRIRERELKeys.BRIRERELVisionDetectionEnable)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemVisionDetectionEnable, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELVisionDetectionEnable, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemVisionRedTargetNotify)
+            else if (key == BRIRERELKeys.BRIRERELVisionMarkerRunningStatus)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemVisionRedTargetNotify, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELVisionMarkerRunningStatus, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemVisionBlueTargetNotify)
+            else if (key == BRIRERELKeys.BRIRERELVisionHeadAndShoulderStatus)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemVisionBlueTargetNotify, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELVisionHeadAndShoulderStatus, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemVisionDetectionNotify)
+            else if (key == BRIRERELKeys.BRIRERELVisionHumanDetectionRunningStatus)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemVisionDetectionNotify, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELVisionHumanDetectionRunningStatus, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemVisionAllyNotify)
+            else if (key == BRIRERELKeys.BRIRERELVisionTrackingRunningStatus)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemVisionAllyNotify, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELVisionTrackingRunningStatus, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemVisionEnemyNotify)
+            else if (key == BRIRERELKeys.BRIRERELVisionAimbotRunningStatus)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemVisionEnemyNotify, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELVisionAimbotRunningStatus, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemUserConfirm)
+            else if (key == BRIRERELKeys.BRIRERELVisionUserConfirm)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemUserConfirm, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELVisionUserConfirm, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemUserCancel)
+            else if (key == BRIRERELKeys.BRIRERELVisionUserCancel)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemUserCancel, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELVisionUserCancel, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemArmorEnterResetIDMode)
+            else if (key == BRIRERELKeys.BRIRERELArmorResetStatus)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemArmorEnterResetIDMode, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELArmorResetStatus, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemArmorCancelResetIDMode)
+            else if (key == BRIRERELKeys.BRIRERELArmorResetStatus)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemArmorCancelResetIDMode, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELArmorResetStatus, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemArmorResetIDComplete)
+            else if (key == BRIRERELKeys.BRIRERELArmorResetStatus)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemArmorResetIDComplete, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELArmorResetStatus, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemRobomasterArmConnection)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterArmConnection)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemRobomasterArmConnection, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterArmConnection, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemRobomasterClawConnection)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterClawConnection)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemRobomasterClawConnection, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterClawConnection, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemRobomasterSensorAdapterConnection)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSensorAdapterConnection)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemRobomasterSensorAdapterConnection, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSensorAdapterConnection, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemRobomasterTOFConnection)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterTOFConnection)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemRobomasterTOFConnection, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterTOFConnection, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemRobomasterServoConnection)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterServoConnection)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemRobomasterServoConnection, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterServoConnection, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemRobomasterTOFOnlineModules)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterTOFOnlineModules)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemRobomasterTOFOnlineModules, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterTOFOnlineModules, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemRobomasterServoOnlineModules)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterServoOnlineModules)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemRobomasterServoOnlineModules, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterServoOnlineModules, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemRobomasterSensorAdapterOnlineModules)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSensorAdapterOnlineModules)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemRobomasterSensorAdapterOnlineModules, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSensorAdapterOnlineModules, listener);
             }
-            else if(key == BRIRERELKeys.BRIRERELRobomasterSystemRobomasterTOFDistance)
+            else if(key == BRIRERELKeys.BRIRERELRobomasterTOFInfoSubscribe)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemRobomasterTOFDistance, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterTOFInfoSubscribe, listener);
             }
-            else if(key == BRIRERELKeys.BRIRERELRobomasterSystemArmReachLimit)
+            else if(key == BRIRERELKeys.BRIRERELRobomasterArmPositionSubscribe)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemArmReachLimit, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterArmPositionSubscribe, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemArmReachLimitX)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterArmReachLimitX)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemArmReachLimitX, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterArmReachLimitX, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemArmReachLimitY)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterArmReachLimitY)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemArmReachLimitY, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterArmReachLimitY, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemArmControlMode)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterArmControlMode)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemArmControlMode, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterArmControlMode, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemArmPositionSubscribe)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterClawInfoSubscribe)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemArmPositionSubscribe, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterClawInfoSubscribe, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemServoInfoSubscribe)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterServoInfoSubscribe)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemServoInfoSubscribe, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterServoInfoSubscribe, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemSensorAdapterDataSubscribe)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSensorAdapterInfoSubscribe)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemSensorAdapterDataSubscribe, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSensorAdapterInfoSubscribe, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemArmServoID)
+            else if (key == BRIRERELKeys.BRIRERELMainControllerArmServoID)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemArmServoID, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELMainControllerArmServoID, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemArmorResetIDStart)
+            else if (key == BRIRERELKeys.BRIRERELArmorResetStatus)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemArmorResetIDStart, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELArmorResetStatus, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemArmorResetIDFailed)
+            else if (key == BRIRERELKeys.BRIRERELArmorResetStatus)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemArmorResetIDFailed, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELArmorResetStatus, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemSDCardIsInserted)
+            else if (key == BRIRERELKeys.BRIRERELCameraSDCardIsInserted)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemSDCardIsInserted, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELCameraSDCardIsInserted, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemSDCardLeftCapacity)
+            else if (key == BRIRERELKeys.BRIRERELCameraSDCardIsFull)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemSDCardLeftCapacity, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELCameraSDCardIsFull, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemCameraVideoFormat)
+            else if (key == BRIRERELKeys.BRIRERELCameraVideoFormat)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemCameraVideoFormat, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELCameraVideoFormat, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemCameraAntiFlickeringType)
+            else if (key == BRIRERELKeys.BRIRERELCameraAntiFlicker)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemCameraAntiFlickeringType, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELCameraAntiFlicker, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemBitRate)
+            else if (key == BRIRERELKeys.BRIRERELCameraVideoTransRate)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemBitRate, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELCameraVideoTransRate, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemCameraTakePhotoSelfTimer)
+            else if (key == BRIRERELKeys.BRIRERELCameraIsShootingPhoto)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemCameraTakePhotoSelfTimer, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELCameraIsShootingPhoto, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemCameraAntiFlickeringSelfTimer)
+            else if (key == BRIRERELKeys.BRIRERELCameraConnection)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemCameraAntiFlickeringSelfTimer, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELCameraConnection, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemCameraVideoSelfTimer)
+            else if (key == BRIRERELKeys.BRIRERELCameraSDCardHasError)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemCameraVideoSelfTimer, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELCameraSDCardHasError, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemCameraCurrentShutterSpeed)
+            else if (key == BRIRERELKeys.BRIRERELCameraSDCardAvailablePhotoCount)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemCameraCurrentShutterSpeed, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELCameraSDCardAvailablePhotoCount, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemCameraCurrentAperture)
+            else if (key == BRIRERELKeys.BRIRERELCameraSDCardAvailableRecordingTimeInSeconds)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemCameraCurrentAperture, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELCameraSDCardAvailableRecordingTimeInSeconds, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemDigitalZoom)
+            else if (key == BRIRERELKeys.BRIRERELCameraDigitalZoomFactor)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemDigitalZoom, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELCameraDigitalZoomFactor, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemChassisMode)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterChassisMode)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemChassisMode, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterChassisMode, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemCameraAudioTimer)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemSoundEnabled)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemCameraAudioTimer, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemSoundEnabled, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemAbilitiesAttackNotify)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemUnderAbilitiesAttack)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemAbilitiesAttackNotify, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemUnderAbilitiesAttack, listener);
             }
             else if (key == BRIRERELKeys.BRIRERELRobomasterSystemScratchState)
             {
                 BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemScratchState, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemCustomUIAttributeInfo)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemCustomUIAttribute)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemCustomUIAttributeInfo, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemCustomUIAttribute, listener);
             }
             else if (key == BRIRERELKeys.BRIRERELRobomasterSystemScratchExecuteState)
             {
                 BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemScratchExecuteState, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemMainControllerESCEncodingStatus)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterMainControllerEscEncodingStatus)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemMainControllerESCEncodingStatus, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterMainControllerEscEncodingStatus, listener);
             }
             else if (key == BRIRERELKeys.BRIRERELRobomasterSystemSafeMode)
             {
                 BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemSafeMode, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemArmorUnderAttack)
+            else if (key == BRIRERELKeys.BRIRERELArmorUnderAttack)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemArmorUnderAttack, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELArmorUnderAttack, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemRemainSkyStarBullet)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemCurrentBullets)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemRemainSkyStarBullet, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemCurrentBullets, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemLaserPosition)
+            else if (key == BRIRERELKeys.BRIRERELVisionLaserPosition)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemLaserPosition, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELVisionLaserPosition, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemPhotoMode)
+            else if (key == BRIRERELKeys.BRIRERELCameraMode)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemPhotoMode, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELCameraMode, listener);
             }
             else if (key == BRIRERELKeys.BRIRERELRobomasterSystemBuffs)
             {
                 BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemBuffs, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemGameExecuting)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemIsGameRunning)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemGameExecuting, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemIsGameRunning, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemChassisInverted)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterGamePadMouseLeftButton)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemChassisInverted, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterGamePadMouseLeftButton, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemChassisForward)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterGamePadMouseRightButton)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemChassisForward, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterGamePadMouseRightButton, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemChassisTwisting)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterGamePadC1)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemChassisTwisting, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterGamePadC1, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemChassisBackward)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterGamePadC2)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemChassisBackward, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterGamePadC2, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemChassisLeftward)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterGamePadFire)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemChassisLeftward, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterGamePadFire, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemChassisRightward)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterGamePadFn)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemChassisRightward, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterGamePadFn, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemBulletRemaining)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemCurrentBullets)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemBulletRemaining, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemCurrentBullets, listener);
             }
             else if (key == BRIRERELKeys.BRIRERELRobomasterSystemSkillStatus)
             {
@@ -1894,13 +1894,13 @@ namespace Base.CONTROL
             {
                 BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemSightBeadPosition, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemDeviceLanguage)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemSpeakerLanguage)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemDeviceLanguage, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemSpeakerLanguage, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemDeviceVolume)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemSpeakerVolumn)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemDeviceVolume, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemSpeakerVolumn, listener);
             }
             else if (key == BRIRERELKeys.BRIRERELRobomasterSystemChassisSpeedLevel)
             {
@@ -1918,76 +1918,76 @@ namespace Base.CONTROL
             {
                 BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemCurrentHP, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemMaxHP)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemTotalHP)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemMaxHP, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemTotalHP, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemCurrentCoolDownOfFrictionWheel)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemGunCoolDown)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemCurrentCoolDownOfFrictionWheel, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemGunCoolDown, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemMaxCoolDownOfFrictionWheel)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemGunCoolDown)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemMaxCoolDownOfFrictionWheel, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemGunCoolDown, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemRobotBulletNumber)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemTotalBullets)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemRobotBulletNumber, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemTotalBullets, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemRobotColor)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemGameColorConfig)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemRobotColor, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemGameColorConfig, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemPlayerID)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemGameRoleConfig)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemPlayerID, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemGameRoleConfig, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemSpeedInfo)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterChassisSpeed)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemSpeedInfo, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterChassisSpeed, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemIMUCalibrateStatus)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterMainControllerIMUCalibrationState)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemIMUCalibrateStatus, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterMainControllerIMUCalibrationState, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemIMUCalibrateCurrSide)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterMainControllerIMUCalibrationCurrSide)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemIMUCalibrateCurrSide, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterMainControllerIMUCalibrationCurrSide, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemIMUCalibrateCurrErrorID)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterMainControllerIMUCalibrationProgress)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemIMUCalibrateCurrErrorID, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterMainControllerIMUCalibrationProgress, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemIMUCalibrateLastErrorID)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterMainControllerIMUCalibrationFailCode)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemIMUCalibrateLastErrorID, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterMainControllerIMUCalibrationFailCode, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemIMUCalibrateLastErrorStatus)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterMainControllerIMUCalibrationFinishFlag)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemIMUCalibrateLastErrorStatus, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterMainControllerIMUCalibrationFinishFlag, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemGimbalCalibrateStatus)
+            else if (key == BRIRERELKeys.BRIRERELGimbalCalibrationStatus)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemGimbalCalibrateStatus, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELGimbalCalibrationStatus, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemGimbalCalibrateCurrErrorID)
+            else if (key == BRIRERELKeys.BRIRERELGimbalCalibrationProgress)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemGimbalCalibrateCurrErrorID, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELGimbalCalibrationProgress, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRoboMasterSystemCommonWiFiSignal)
+            else if (key == BRIRERELKeys.BRIRERELWiFiLinkSNR)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRoboMasterSystemCommonWiFiSignal, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELWiFiLinkSNR, listener);
             }
-            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemWiFiLinkChannelSelectionMode)
+            else if (key == BRIRERELKeys.BRIRERELWiFiLinkChannelSelectionMode)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemWiFiLinkChannelSelectionMode, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELWiFiLinkChannelSelectionMode, listener);
             }
             else if (key == BRIRERELKeys.BRIRERELRobomasterSystemLowPowerConsumption)
             {
                 BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemLowPowerConsumption, listener);
-            }else if(key == BRIRERELKeys.BRIRERELRobomasterSystemLowPowerConsumptionUpdate)
+            }else if(key == BRIRERELKeys.BRIRERELRobomasterSystemIsLowPowerConsumption)
             {
-                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemLowPowerConsumptionUpdate, listener);
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterSystemIsLowPowerConsumption, listener);
             }
 
             // The local callback is removed for every key, even those with no robot subscription.
@@ -2019,7 +2019,7 @@ namespace Base.CONTROL
                 {
                     callback(result.Value.FloatValue);
                 }
-                else if (key == BRIRERELKeys.BRIRERELRobomasterSystemMaxHP)
+                else if (key == BRIRERELKeys.BRIRERELRobomasterSystemTotalHP)
                 {
                     callback(result.Value.FloatValue);
                 }
@@ -2032,20 +2032,20 @@ namespace Base.CONTROL
             {
                 if (result.Succeeded)
                 {
-                    if (result.Key == BRIRERELKeys.BRIRERELRobomasterSystemRobotColor)
+                    if (result.Key == BRIRERELKeys.BRIRERELRobomasterSystemGameColorConfig)
                     {
                         BRIRERELGameColorConfigParamValue color = (BRIRERELGameColorConfigParamValue)result.Value;
                         callback(new UnityEngine.Color(color.R / 255f, color.G / 255f, color.B / 255f));
                     }
-                    else if (result.Key == BRIRERELKeys.BRIRERELRobomasterSystemCameraAudioTimer)
+                    else if (result.Key == BRIRERELKeys.BRIRERELRobomasterSystemSoundEnabled)
                     {
                         callback(result.Value.BoolValue);
                     }
-                    else if (result.Key == BRIRERELKeys.BRIRERELRobomasterSystemCameraLightingBrightness)
+                    else if (result.Key == BRIRERELKeys.BRIRERELRobomasterSystemLeftHeadlightBrightness)
                     {
                         callback(result.Value.LongValue);
                     }
-                    else if (result.Key == BRIRERELKeys.BRIRERELRobomasterSystemCameraAntiFlickeringType)
+                    else if (result.Key == BRIRERELKeys.BRIRERELCameraAntiFlicker)
                     {
                         callback((int)result.Value.LongValue);
                     }
@@ -2060,11 +2060,11 @@ namespace Base.CONTROL
                     {
                         callback(result.Value.BoolValue);
                     }
-                    else if (result.Key == BRIRERELKeys.BRIRERELRobomasterSystemIMUCalibrateRequired)
+                    else if (result.Key == BRIRERELKeys.BRIRERELRobomasterMainControllerIMUCalibrationFinishFlag)
                     {
                         callback(result.Value.BoolValue);
                     }
-                    else if (result.Key == BRIRERELKeys.BRIRERELRobomasterSystemGimbalCalibrateRequired)
+                    else if (result.Key == BRIRERELKeys.BRIRERELGimbalCalibrationStatus)
                     {
                         // This inner check always passes, since the outer branch already requires
                         // success.
@@ -2073,14 +2073,14 @@ namespace Base.CONTROL
                             callback(result.Value.BoolValue);
                         }
                     }
-                    else if (result.Key == BRIRERELKeys.BRIRERELRobomasterSystemDeviceName)
+                    else if (result.Key == BRIRERELKeys.BRIRERELRobomasterSystemSerialNumber)
                     {
                         if (result.Succeeded)
                         {
                             callback(result.Value.StringValue);
                         }
                     }
-                    else if (result.Key == BRIRERELKeys.BRIRERELRobomasterSystemGimbalAttitude)
+                    else if (result.Key == BRIRERELKeys.BRIRERELGimbalAttitude)
                     {
                         if (result.Succeeded)
                         {
@@ -2138,7 +2138,7 @@ namespace Base.CONTROL
             param |= gYawBack << 45;
             param |= ctrlMode << 46;
 
-            BRIRERELServiceManager.Instance.Command.directSendValue(BRIRERELKeys.BRIRERELRobomasterSystemRemoteControl, param);
+            BRIRERELServiceManager.Instance.Command.directSendValue(BRIRERELKeys.BRIRERELMainControllerVirtualStick, param);
         }
 
         public override void SendFire(long id, int isFromRecorder = 0)
@@ -2147,7 +2147,7 @@ namespace Base.CONTROL
             // sent, so the robot always gets a fire frame.
             if (ControlLock || GunLock || GunLockCoundown > 0)
                 id = 0;
-            BRIRERELServiceManager.Instance.Command.directSendValue(BRIRERELKeys.BRIRERELRobomasterSystemGimbalFire, (ulong)id);
+            BRIRERELServiceManager.Instance.Command.directSendValue(BRIRERELKeys.BRIRERELRobomasterWaterGunWaterGunFire, (ulong)id);
             if (id == 1)
             {
                 // The fire event is raised only while mFireTime equals the full mFireClock value.
@@ -2155,7 +2155,7 @@ namespace Base.CONTROL
                 // passes zero and is reset.
                 if (mFireTime == mFireClock)
                 {
-                    Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemGimbalFire);
+                    Listener.Send(BRIRERELKeys.BRIRERELRobomasterWaterGunWaterGunFire);
                 }
                 // While id stays 1, mFireTime counts down by the frame time. Once it reaches zero
                 // or less it returns to mFireClock (0.12 s), so the event repeats about every 0.12
@@ -2182,12 +2182,12 @@ namespace Base.CONTROL
             armControlParamValue.Channel2 = (int)(Mathf.Lerp(-660, 660, (chanel2 + 1) * 0.5f) + 1024);
             armControlParamValue.Channel3 = (int)(Mathf.Lerp(-660, 660, (chanel3 + 1) * 0.5f) + 1024);
             armControlParamValue.Channel4 = (int)(Mathf.Lerp(-660, 660, (chanel4 + 1) * 0.5f) + 1024);
-            BRIRERELServiceManager.Instance.Command.directSendValue(BRIRERELKeys.BRIRERELRobomasterSystemArmControl, armControlParamValue.EncodeNumber());
+            BRIRERELServiceManager.Instance.Command.directSendValue(BRIRERELKeys.BRIRERELRobomasterArmCtrl, armControlParamValue.EncodeNumber());
         }
 
         public override void SendRoboticArmCalibrate(Action<bool> callback)
         {
-            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRoboticArmSystemCalibrate, delegate(BRIRERELResult res)
+            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterArmCalibration, delegate(BRIRERELResult res)
             {
                 if (callback != null && callback.Target != null && callback.Target.ToString() != "null")
                 {
@@ -2201,7 +2201,7 @@ namespace Base.CONTROL
             BRIRERELArmServoIDParamValue paramValue = new BRIRERELArmServoIDParamValue();
             paramValue.MainServoID = mainServoID;
             paramValue.ViceServoID = viceServoID;
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemArmServoID, paramValue, delegate (BRIRERELResult res)
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELMainControllerArmServoID, paramValue, delegate (BRIRERELResult res)
             {
                 if (callback != null && callback.Target != null && callback.Target.ToString() != "null")
                 {
@@ -2215,7 +2215,7 @@ namespace Base.CONTROL
             BRIRERELArmServoIDParamValue paramValue = new BRIRERELArmServoIDParamValue();
             paramValue.MainServoID = BRIRERELArmServoIDParamValue.kInvalidServoID;
             paramValue.ViceServoID = BRIRERELArmServoIDParamValue.kInvalidServoID;
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemArmServoID, paramValue, delegate (BRIRERELResult res)
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELMainControllerArmServoID, paramValue, delegate (BRIRERELResult res)
             {
                 if (callback != null && callback.Target != null && callback.Target.ToString() != "null")
                 {
@@ -2228,7 +2228,7 @@ namespace Base.CONTROL
         {
             BRIRERELLongParamValue paramValue = new BRIRERELLongParamValue();
             paramValue.value = (int)mode;
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemArmControlMode, paramValue, delegate (BRIRERELResult res)
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterArmControlMode, paramValue, delegate (BRIRERELResult res)
             {
                 if (callback != null && callback.Target != null && callback.Target.ToString() != "null")
                 {
@@ -2239,20 +2239,20 @@ namespace Base.CONTROL
 
         public override void SendDeviceLEDColor(BRIRERELRobotDeviceType deviceType, DJILEDColorParamValue colorParamValue)
         {
-            if (deviceType == BRIRERELRobotDeviceType.SensorAdapterLed1 || deviceType == BRIRERELRobotDeviceType.SensorAdapterLed2 || deviceType == BRIRERELRobotDeviceType.SensorAdapterLed3 || deviceType == BRIRERELRobotDeviceType.SensorAdapterLed4)
+            if (deviceType == BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_MIXBOARD_SENSOR_HUB || deviceType == BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_MIXBOARD_SENSOR_HUB || deviceType == BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_MIXBOARD_SENSOR_HUB || deviceType == BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_MIXBOARD_SENSOR_HUB)
             {
                 //ArmLED
-                BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemArmLEDControl, colorParamValue, null);
+                BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSensorAdapterLEDColor, colorParamValue, null);
             }
-            else if (deviceType == BRIRERELRobotDeviceType.ClawLed1 || deviceType == BRIRERELRobotDeviceType.ClawLed2 || deviceType == BRIRERELRobotDeviceType.ClawLed3 || deviceType == BRIRERELRobotDeviceType.ClawLed4)
+            else if (deviceType == BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_SERVO || deviceType == BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_SERVO || deviceType == BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_SERVO || deviceType == BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_SERVO)
             {
                 //ClawLED
-                BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemClawLEDControl, colorParamValue, null);
+                BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterServoLEDColor, colorParamValue, null);
             }
-            else if (deviceType == BRIRERELRobotDeviceType.TofLed1 || deviceType == BRIRERELRobotDeviceType.TofLed2 || deviceType == BRIRERELRobotDeviceType.TofLed3 || deviceType == BRIRERELRobotDeviceType.TofLed4 || deviceType == BRIRERELRobotDeviceType.TofLed5 || deviceType == BRIRERELRobotDeviceType.TofLed6)
+            else if (deviceType == BRIRERELRobotDeviceType.ROBOT_DEVICE_TOF || deviceType == BRIRERELRobotDeviceType.ROBOT_DEVICE_TOF || deviceType == BRIRERELRobotDeviceType.ROBOT_DEVICE_TOF || deviceType == BRIRERELRobotDeviceType.ROBOT_DEVICE_TOF || deviceType == BRIRERELRobotDeviceType.ROBOT_DEVICE_TOF || deviceType == BRIRERELRobotDeviceType.ROBOT_DEVICE_TOF)
             {
                 //ToFLED
-                BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemTofLEDControl, colorParamValue, null);
+                BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterTOFLEDColor, colorParamValue, null);
             }
             else
             {
@@ -2280,7 +2280,7 @@ namespace Base.CONTROL
             else
             {
                 mCurrZoom = zoom;
-                BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemDigitalZoom, zoom);
+                BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELCameraDigitalZoomFactor, zoom);
             }
         }
 
@@ -2295,7 +2295,7 @@ namespace Base.CONTROL
                 // Without the snap, truncation could keep it one short of the target forever.
                 mCurrZoom = Mathf.Abs(mTargetZoom - mCurrZoom) < 6 ? mTargetZoom : mCurrZoom;
                 Debuger.Log("log_ver1.0", "LerpCameraDigitalZoom:" + mCurrZoom);
-                BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemDigitalZoom, mCurrZoom);
+                BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELCameraDigitalZoomFactor, mCurrZoom);
                 yield return true;
             }
         }
@@ -2358,7 +2358,7 @@ namespace Base.CONTROL
             playerArmor.SkillA = BRIRERELSkillID.kBarrelHeat;
             playerArmor.SkillB = BRIRERELSkillID.kAmmunition;
             skillTable.AddPlayer(playerArmor);
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemPlayerSkillConfiguration, skillTable);
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemConfigSkillTable, skillTable);
         }
 
         public override void SendRobotColor(UnityEngine.Color color)
@@ -2367,7 +2367,7 @@ namespace Base.CONTROL
             paramValue.R = (int)(color.r * 255);
             paramValue.G = (int)(color.g * 255);
             paramValue.B = (int)(color.b * 255);
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemRobotColor, paramValue);
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemGameColorConfig, paramValue);
         }
 
         public override void SendRobotHeadLightBrightness(float brightness)
@@ -2375,8 +2375,8 @@ namespace Base.CONTROL
             // The same value goes to both the camera light and the robot light, truncated to a
             // whole number.
             BRIRERELLongParamValue paramValue = new BRIRERELLongParamValue((long)brightness);
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemCameraLightingBrightness, paramValue);
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemRobotLightingBrightness, paramValue);
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemLeftHeadlightBrightness, paramValue);
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemRightHeadlightBrightness, paramValue);
         }
 
         public override void SendLEDColor(BRIRERELArmorLED deviceID, ushort time, Color color)
@@ -2421,14 +2421,14 @@ namespace Base.CONTROL
             // Device id 255 is used together with a fixed green colour for this reset.
             tParam.deviceID = (int)255;
             tParam.controlMode = DJILEDControlMode.kVisionLed;
-            tParam.flashMode = DJILEDFlashMode.kOn;
+            tParam.flashMode = DJILEDFlashMode.FlashMode_Always;
             tParam.loopCount = (byte)0;
             BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemLEDColor, tParam);
         }
 
         public override void SendGimbalReset()
         {
-            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemGimbalReset);
+            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELGimbalResetPosition);
         }
 
         public override void SendGimbalSpeedPose(int speed, int axis)
@@ -2436,7 +2436,7 @@ namespace Base.CONTROL
             // The gimbal sport status is set to 1 before the speed command, and SendStopGimbal
             // sets it back to 0 after zero speed.
             BRIRERELLongParamValue tcontrolParamValue = new BRIRERELLongParamValue(1);
-            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemChangeGimbalSportStatus, tcontrolParamValue);
+            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELGimbalSpeedRotationEnabled, tcontrolParamValue);
 
             BRIRERELGimbalSpeedRotationParamValue inParamValue = new BRIRERELGimbalSpeedRotationParamValue();
             inParamValue.roll = (short)0;
@@ -2444,7 +2444,7 @@ namespace Base.CONTROL
             // axis sends zero on both.
             inParamValue.pitch = (short)(axis == 0 ? speed * 10 : 0);
             inParamValue.yaw = (short)(axis == 1 ? speed * 10 : 0);
-            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemRotateGimbalSpeed, inParamValue);
+            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELGimbalSpeedRotation, inParamValue);
         }
 
         public override void SendGimbalAnglePose(int angle, int axis, float duration)
@@ -2455,7 +2455,7 @@ namespace Base.CONTROL
             // Duration in seconds becomes milliseconds in a short, which overflows above about
             // 32.7 s.
             inParamValue.time = (short)(duration * 1000);
-            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemRotateGimbalAngle, inParamValue);
+            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELGimbalAngleIncrementRotation, inParamValue);
         }
 
         public override void SendGimbalAbsoluteAnglePose(int angle, int axis, float duration)
@@ -2468,7 +2468,7 @@ namespace Base.CONTROL
                 inParamValue.pitch = (short)(0);
                 inParamValue.yaw = (short)(angle * 10);
                 inParamValue.time = (short)(duration * 1000);
-                BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemGimbalAbsoluteAngle, inParamValue);
+                BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELGimbalAngleFrontYawRotation, inParamValue);
             }
             else
             {
@@ -2476,7 +2476,7 @@ namespace Base.CONTROL
                 inParamValue.pitch = (short)(angle * 10);
                 inParamValue.yaw = (short)(0);
                 inParamValue.time = (short)(duration * 1000);
-                BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemGimbalPitchAngle, inParamValue);
+                BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELGimbalAngleFrontPitchRotation, inParamValue);
             }
         }
 
@@ -2486,15 +2486,15 @@ namespace Base.CONTROL
             inParamValue.roll = (short)0;
             inParamValue.pitch = (short)0;
             inParamValue.yaw = (short)0;
-            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemRotateGimbalSpeed, inParamValue);
+            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELGimbalSpeedRotation, inParamValue);
 
             BRIRERELLongParamValue paramValue = new BRIRERELLongParamValue(0);
-            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemChangeGimbalSportStatus, paramValue);
+            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELGimbalSpeedRotationEnabled, paramValue);
         }
 
         public override void SendUnderpanControlMode(ControlMode mode, System.Action sucessCallBack = null)
         {
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemControlMode, (int)mode, delegate (BRIRERELResult result)
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELMainControllerChassisCarControlMode, (int)mode, delegate (BRIRERELResult result)
             {
                 if (result.Succeeded && sucessCallBack != null)
                 {
@@ -2507,7 +2507,7 @@ namespace Base.CONTROL
         public override void SendUnderpanMode(UnderpanMode mode)
         {
             underpanMode = mode;
-            BRIRERELKeys key = mode == UnderpanMode.UnderpanModeAngularVelocity ? BRIRERELKeys.BRIRERELRobomasterSystemWheelSpeedModeAngularVelocity : BRIRERELKeys.BRIRERELRobomasterSystemWheelSpeedModeVelocity;
+            BRIRERELKeys key = mode == UnderpanMode.UnderpanModeAngularVelocity ? BRIRERELKeys.BRIRERELMainControllerChassisSpeedMode : BRIRERELKeys.BRIRERELMainControllerChassisFollowMode;
             // Bit 0 is the enable flag. Bits 2-8 and 9-15 carry the X and Y speed offset by 35,
             // and bits 16 and up carry the Z speed offset by 3600. The pairs 35/35/3600 here are
             // the zero-speed values.
@@ -2523,7 +2523,7 @@ namespace Base.CONTROL
 
         private void SendStopUnderpanMode()
         {
-            BRIRERELKeys key = underpanMode == UnderpanMode.UnderpanModeAngularVelocity ? BRIRERELKeys.BRIRERELRobomasterSystemWheelSpeedModeAngularVelocity : BRIRERELKeys.BRIRERELRobomasterSystemWheelSpeedModeVelocity;
+            BRIRERELKeys key = underpanMode == UnderpanMode.UnderpanModeAngularVelocity ? BRIRERELKeys.BRIRERELMainControllerChassisSpeedMode : BRIRERELKeys.BRIRERELMainControllerChassisFollowMode;
             uint param = 0x00;
             param |= (35 << 2);
             param |= (35 << 9);
@@ -2533,7 +2533,7 @@ namespace Base.CONTROL
 
         public override void SendUnderpanMove(float speedX, float speedY, float speedZ)
         {
-            BRIRERELKeys key = underpanMode == UnderpanMode.UnderpanModeAngularVelocity ? BRIRERELKeys.BRIRERELRobomasterSystemWheelSpeedModeAngularVelocity : BRIRERELKeys.BRIRERELRobomasterSystemWheelSpeedModeVelocity;
+            BRIRERELKeys key = underpanMode == UnderpanMode.UnderpanModeAngularVelocity ? BRIRERELKeys.BRIRERELMainControllerChassisSpeedMode : BRIRERELKeys.BRIRERELMainControllerChassisFollowMode;
             uint param = 0x01;
             // Speeds are scaled by 10 and offset to fit unsigned fields. For example, speedX 1.2
             // becomes 12+35 = 47. X and Y must stay within -3.5..+9.2 to fit 7 bits, or they spill
@@ -2560,12 +2560,12 @@ namespace Base.CONTROL
             // The flag lets SendUnderpanStop also cancel a position task. It is cleared when a
             // status for that task arrives with a non-zero status.
             isUnderpanPositionMove = true;
-            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemChassisPosition, paramValue);
+            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELMainControllerChassisPosition, paramValue);
         }
 
         public override void SendUnderpanStop()
         {
-            BRIRERELKeys key = underpanMode == UnderpanMode.UnderpanModeAngularVelocity ? BRIRERELKeys.BRIRERELRobomasterSystemWheelSpeedModeAngularVelocity : BRIRERELKeys.BRIRERELRobomasterSystemWheelSpeedModeVelocity;
+            BRIRERELKeys key = underpanMode == UnderpanMode.UnderpanModeAngularVelocity ? BRIRERELKeys.BRIRERELMainControllerChassisSpeedMode : BRIRERELKeys.BRIRERELMainControllerChassisFollowMode;
             uint param = 0x00;
             param |= (35 << 2);
             param |= (35 << 9);
@@ -2580,14 +2580,14 @@ namespace Base.CONTROL
                 BRIRERELChassisPositionParamValue paramValue = new BRIRERELChassisPositionParamValue();
                 paramValue.isCancel = 1;
                 paramValue.controlMode = tempMode;
-                BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemChassisPosition, paramValue);
+                BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELMainControllerChassisPosition, paramValue);
             }
         }
 
         public override void SendWaterGunFire(int times)
         {
             BRIRERELLongParamValue temp = new BRIRERELLongParamValue((long)times);
-            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemWaterGunFire, temp);
+            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterWaterGunWaterGunFireWithTimes, temp);
         }
 
         public override void SendCustomSkill(Action<bool> CallbackAction = null)
@@ -2608,14 +2608,14 @@ namespace Base.CONTROL
             }
             else
             {
-                BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemAbilitiesAttackCancel, skillID);
+                BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemStopSinglePlayerCustomSkill, skillID);
             }
         }
 
         public override void StopCustomSkill(Action<bool> sucessAction = null)
         {
             int skillID = 1200;
-            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemAbilitiesAttackCancel, skillID, delegate(BRIRERELResult result)
+            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemStopSinglePlayerCustomSkill, skillID, delegate(BRIRERELResult result)
             {
                 if (sucessAction != null)
                 {
@@ -2647,12 +2647,12 @@ namespace Base.CONTROL
         {
             BRIRERELLongParamValue temp = new BRIRERELLongParamValue((long)robotState);
             Debug.LogWarning("设置小车状态:" + robotState);
-            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemStageCommand, temp);
+            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemRevive, temp);
         }
 
         public override void SendKill()
         {
-            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemStageKill);
+            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemKill);
         }
 
         public override void SendDetectionEnable(BRIRERELDetectionType type,Action<bool> callback)
@@ -2661,12 +2661,12 @@ namespace Base.CONTROL
             // requested type is retried up to three times in total.
             BRIRERELDetectionEnableParamValue paramValueOff = new BRIRERELDetectionEnableParamValue();
             paramValueOff.type = BRIRERELDetectionType.kAppOff;
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemVisionDetectionEnable, paramValueOff, (result) =>
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELVisionDetectionEnable, paramValueOff, (result) =>
             {
                 Debuger.Log("log_ver1.0", "RealController:-----> SendDetectionEnable：" + paramValueOff.type + ",result:" + result.Succeeded);
                 BRIRERELDetectionEnableParamValue paramValue = new BRIRERELDetectionEnableParamValue();
                 paramValue.type = type;
-                BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemVisionDetectionEnable, paramValue,
+                BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELVisionDetectionEnable, paramValue,
                     delegate(BRIRERELResult res1) 
                     {
                         if (res1.Succeeded)
@@ -2681,7 +2681,7 @@ namespace Base.CONTROL
                         }
                         else
                         {
-                            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemVisionDetectionEnable, paramValue,
+                            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELVisionDetectionEnable, paramValue,
                                 delegate(BRIRERELResult res2) 
                                 {
                                     if (res2.Succeeded)
@@ -2694,7 +2694,7 @@ namespace Base.CONTROL
                                     }
                                     else
                                     {
-                                        BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemVisionDetectionEnable, paramValue,
+                                        BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELVisionDetectionEnable, paramValue,
                                             delegate(BRIRERELResult res3) 
                                             {
                                                 if (res3.Succeeded)
@@ -2722,7 +2722,7 @@ namespace Base.CONTROL
         public override void SendUserConfirmAutoAim(BRIRERELDetectionType type, bool isActive, Action<bool> callback)
         {
             Debuger.Warning("log_ver1.0", "-------------->ConfirmFollow : " + type);
-            BRIRERELServiceManager.Instance.Command.performAction(isActive ? BRIRERELKeys.BRIRERELRobomasterSystemUserConfirm : BRIRERELKeys.BRIRERELRobomasterSystemUserCancel
+            BRIRERELServiceManager.Instance.Command.performAction(isActive ? BRIRERELKeys.BRIRERELVisionUserConfirm : BRIRERELKeys.BRIRERELVisionUserCancel
                 , new BRIRERELLongParamValue((long)type)
                 , delegate (BRIRERELResult result)
                 {
@@ -2749,7 +2749,7 @@ namespace Base.CONTROL
             paramValue.Y = point.y;
             paramValue.Width = 0.0f;
             paramValue.Height = 0.0f;
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemTrackRectangle, paramValue
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELVisionUserTrackingRect, paramValue
                 ,delegate(BRIRERELResult result)
                 {
                     if (result.Succeeded)
@@ -2771,7 +2771,7 @@ namespace Base.CONTROL
         {
             Debuger.Warning("log_ver1.0", "-------------->SendVisionTrackingDistance : " + value);
             // The distance is sent in hundredths: 1.25 becomes 125.
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemVisionTrackingDistance, new BRIRERELLongParamValue((long)(value*100.0f))
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELVisionTrackingDistance, new BRIRERELLongParamValue((long)(value*100.0f))
                 ,delegate(BRIRERELResult result)
                 {
                 });
@@ -2813,14 +2813,14 @@ namespace Base.CONTROL
         {
             // A photo is taken only after the camera is confirmed in kReceiver mode, switching to
             // it first when needed. If the mode read or the mode switch fails, no photo is taken.
-            BRIRERELServiceManager.Instance.Command.GetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemPhotoMode, delegate (BRIRERELResult result)
+            BRIRERELServiceManager.Instance.Command.GetValueForKey(BRIRERELKeys.BRIRERELCameraMode, delegate (BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
-                    if (result.Value.LongValue != (long)BRIRERELCameraMode.kReceiver)
+                    if (result.Value.LongValue != (long)BRIRERELCameraMode.BRIRERELCameraModePhotography)
                     {
-                        BRIRERELLongParamValue instanceCameraMode = new BRIRERELLongParamValue((long)BRIRERELCameraMode.kReceiver);
-                        BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemPhotoMode, instanceCameraMode, delegate (BRIRERELResult result1)
+                        BRIRERELLongParamValue instanceCameraMode = new BRIRERELLongParamValue((long)BRIRERELCameraMode.BRIRERELCameraModePhotography);
+                        BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELCameraMode, instanceCameraMode, delegate (BRIRERELResult result1)
                         {
                             if (result1.Succeeded)
                             {
@@ -2843,26 +2843,26 @@ namespace Base.CONTROL
             // Local recording starts before the camera mode is checked, so it runs even if the
             // robot recording never starts.
             BRIRERELControllerManager.Instance().GetLocalAlbumController().StartRecording();
-            BRIRERELServiceManager.Instance.Command.GetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemPhotoMode, delegate (BRIRERELResult result)
+            BRIRERELServiceManager.Instance.Command.GetValueForKey(BRIRERELKeys.BRIRERELCameraMode, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
-                        if (result.Value.LongValue != (long)BRIRERELCameraMode.kVideo)
+                        if (result.Value.LongValue != (long)BRIRERELCameraMode.BRIRERELCameraModeVideo)
                         {
-                            BRIRERELLongParamValue instanceCameraMode = new BRIRERELLongParamValue((long)BRIRERELCameraMode.kVideo);
-                            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemPhotoMode, instanceCameraMode, delegate (BRIRERELResult result1)
+                            BRIRERELLongParamValue instanceCameraMode = new BRIRERELLongParamValue((long)BRIRERELCameraMode.BRIRERELCameraModeVideo);
+                            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELCameraMode, instanceCameraMode, delegate (BRIRERELResult result1)
                             {
                                 if (result1.Succeeded)
                                 {
                                     Debuger.Log("log_ver1.0", "BRIRERELCameraStartRecordVideo");
-                                    BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemStartRecordVideo);
+                                    BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELCameraStartRecordVideo);
                                 }
                             });
                         }
                         else
                         {
                             Debuger.Log("log_ver1.0", "BRIRERELCameraStartRecordVideo");
-                            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemStartRecordVideo);
+                            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELCameraStartRecordVideo);
                         }
                     }
                 });
@@ -2871,7 +2871,7 @@ namespace Base.CONTROL
         public override void StopRecordVideo()
         {
             Debuger.Log("log_ver1.0", "结束录像");
-            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemStopRecordVideo, delegate (BRIRERELResult result)
+            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELCameraStopRecordVideo, delegate (BRIRERELResult result)
             {
                 Debuger.Log("log_ver1.0", "结束相机录像的回调:" + result);
                 // Local recording stops in the callback whether the robot's stop succeeded or not.
@@ -2886,27 +2886,27 @@ namespace Base.CONTROL
             if (flag == 1)
             {
                 BRIRERELLongParamValue instance = new BRIRERELLongParamValue(2);
-                BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemEnableMainControllerESCEncoding, instance, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterMainControllerEscEncodeFlag, instance, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
                         BRIRERELLongParamValue instance1 = new BRIRERELLongParamValue(1);
-                        BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemEnableMainControllerESCEncoding, instance1);
+                        BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterMainControllerEscEncodeFlag, instance1);
                     }
                 });
             }
             else if (flag == 2)
             {
                 BRIRERELLongParamValue instance = new BRIRERELLongParamValue(2);
-                BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemEnableMainControllerESCEncoding, instance);
+                BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterMainControllerEscEncodeFlag, instance);
             }
         }
 
         public override void SendAddressing(BRIRERELRobotDeviceType deviceType, BRIRERELAddressingParamValue addressingParamValue, Action<bool> callback)
         {
-            if (deviceType == BRIRERELRobotDeviceType.SensorAdapterLed1)
+            if (deviceType == BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_MIXBOARD_SENSOR_HUB)
             {
-                BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemSensorAdapterAddressing, addressingParamValue, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemAddressing, addressingParamValue, delegate (BRIRERELResult result)
                 {
 
                     if (result != null)
@@ -2919,9 +2919,9 @@ namespace Base.CONTROL
                     }
                 });
             }
-            else if (deviceType == BRIRERELRobotDeviceType.ClawLed1)
+            else if (deviceType == BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_SERVO)
             {
-                BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemClawAddressing, addressingParamValue, delegate (BRIRERELResult result)
+                BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELMainControllerServoAddressing, addressingParamValue, delegate (BRIRERELResult result)
                 {
 
                     if (result != null)
@@ -2942,22 +2942,22 @@ namespace Base.CONTROL
 
         public override void SendMainControllerWheelSpeed(BRIRERELChassisWheelSpeedParamValue value)
         {
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemMainControllerWheelSpeed, value);
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELMainControllerWheelSpeed, value);
         }
 
         public override void SendVideoResolution(int type)
         {
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemCameraVideoFormat, new BRIRERELLongParamValue((long)type));
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELCameraVideoFormat, new BRIRERELLongParamValue((long)type));
         }
 
         public override void SendAntiFlicker(int type)
         {
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemCameraAntiFlickeringType, new BRIRERELLongParamValue((long)type));
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELCameraAntiFlicker, new BRIRERELLongParamValue((long)type));
         }
 
         public override void SendAudio(bool value)
         {
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemCameraAudioTimer, new BRIRERELBoolParamValue(value));
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemSoundEnabled, new BRIRERELBoolParamValue(value));
         }
 
         public override void SendFirmwareUpgrade()
@@ -2967,7 +2967,7 @@ namespace Base.CONTROL
         public override void SendSDCardFormat()
         {
             Debuger.Log("log_ver1.0", "Format SD Card!");
-            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemCameraFormatSDCard);
+            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELCameraFormatSDCard);
         }
 
         private BRIRERELAppPage mAppPage = BRIRERELAppPage.kControllingPage;
@@ -2978,7 +2978,7 @@ namespace Base.CONTROL
             BRIRERELAppStatusParamValue paramValue = new BRIRERELAppStatusParamValue(BRIRERELAppSupportedDevice.kRobomaster);
             paramValue.currentPage = state;
             paramValue.currentScene = scene;
-            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemCurrentAppStatusUpdate, paramValue);
+            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemAppStatus, paramValue);
             Debuger.Log("log_ver1.0", "SendCurrState:" + state + " Scene:" + scene);
         }
 
@@ -3002,7 +3002,7 @@ namespace Base.CONTROL
             {
                 BRIRERELAppStatusParamValue paramValue = new BRIRERELAppStatusParamValue(BRIRERELAppSupportedDevice.kCommon);
                 paramValue.currentPage = mAppPage;
-                BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemCurrentAppStatusUpdate, paramValue);
+                BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemAppStatus, paramValue);
                 yield return new WaitForSeconds(1);
             }
         }
@@ -3023,7 +3023,7 @@ namespace Base.CONTROL
             // and wrap when cast to ushort.
             value.OpenAndClose = (ushort)(1024 + claw * 660);
             value.UpAndDown = (ushort)(1024 + height * 660);
-            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemControlClaw, value);
+            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterClawCtrl, value);
         }
 
         private IEnumerator GunLockCountdown()
@@ -3039,17 +3039,17 @@ namespace Base.CONTROL
 
         public override void SendArmorEnterResetID()
         {
-            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemArmorEnterResetID);
+            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELArmorEnterResetID);
         }
 
         public override void SendArmorCancelResetID()
         {
-            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemArmorCancelResetID);
+            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELArmorCancelResetID);
         }
 
         public override void SendArmorResetIDSkip()
         {
-            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemArmorResetIDSkip);
+            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELArmorSkipCurrentID);
         }
 
         public override void SendGamePadParameter(BRIRERELKeys key, BRIRERELParamValue paramValue)
@@ -3070,7 +3070,7 @@ namespace Base.CONTROL
             }
             BRIRERELListParamValue JudgeValue = new BRIRERELListParamValue();
             JudgeValue.list = tempValue;
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemJudgeConfiguration, JudgeValue, delegate (BRIRERELResult result)
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemGameConfigList, JudgeValue, delegate (BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -3092,7 +3092,7 @@ namespace Base.CONTROL
             }
             BRIRERELListParamValue JudgeValue = new BRIRERELListParamValue();
             JudgeValue.list = tempValue;
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemBattleInfo, JudgeValue, delegate (BRIRERELResult result)
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemCarAndSkillID, JudgeValue, delegate (BRIRERELResult result)
             {
                 if (result.Succeeded && callback != null)
                 {
@@ -3124,7 +3124,7 @@ namespace Base.CONTROL
         public override void SendDeviceSpeakerLanguage(COMMON.BRIRERELLanguageType value)
         {
             value = COMMON.Languages.AppLanguageType2RobotLanguageType(value);
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemDeviceLanguage, new BRIRERELLongParamValue((long)value), delegate (BRIRERELResult result)
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemSpeakerLanguage, new BRIRERELLongParamValue((long)value), delegate (BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -3135,7 +3135,7 @@ namespace Base.CONTROL
 
         public override void SendDeviceSpeakerVolumn(long value)
         {
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemDeviceVolume, new BRIRERELLongParamValue(value), delegate (BRIRERELResult result)
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemSpeakerVolumn, new BRIRERELLongParamValue(value), delegate (BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -3187,7 +3187,7 @@ namespace Base.CONTROL
             paramValue.X = x;
             paramValue.Y = y;
             paramValue.Z = z;
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemMobileAcceleratorInfo, paramValue);
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemMobileAccelerInfo, paramValue);
         }
 
         public override void SendGyroRotationRate(float x, float y, float z)
@@ -3196,7 +3196,7 @@ namespace Base.CONTROL
             paramValue.X = x;
             paramValue.Y = y;
             paramValue.Z = z;
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemMobileGyroRotationRate, paramValue);
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemMobileGyroRotationRateInfo, paramValue);
         }
 
         public override void SendGyroAttitudeAngle(float x, float y, float z)
@@ -3205,27 +3205,27 @@ namespace Base.CONTROL
             paramValue.X = x;
             paramValue.Y = y;
             paramValue.Z = z;
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemMobileGyroAttitudeAngle, paramValue);
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemMobileGyroAttitudeAngleInfo, paramValue);
         }
 
         public override void EnableAccelerometerInfoPush(bool enable)
         {
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemMobileAcceleratorInfoPushEnabled, new BRIRERELBoolParamValue(enable));
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemEnableAcceleratorSubscribe, new BRIRERELBoolParamValue(enable));
         }
 
         public override void EnableGyroAttitudeAnglePush(bool enable)
         {
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemMobileGyroAttitudeAnglePushEnabled, new BRIRERELBoolParamValue(enable));
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemEnableGyroAttitudeAngleSubscribe, new BRIRERELBoolParamValue(enable));
         }
 
         public override void EnableGyroRotationRatePush(bool enable)
         {
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemMobileGyroRotationRatePushEnabled, new BRIRERELBoolParamValue(enable));
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemEnableGyroRotationRateSubscribe, new BRIRERELBoolParamValue(enable));
         }
 
         public override void SendRobomasterSystemBarrelCoolDown()
         {
-            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemResetCurrentCoolDownOfBarrel, delegate (BRIRERELResult result)
+            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemBarrelCoolDown, delegate (BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -3248,7 +3248,7 @@ namespace Base.CONTROL
         public override void StartGimbalAutoCalibrate(Action<bool> callback)
         {
             Debuger.Log("log_ver1.0", "开始云台校准");
-            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemGimbalCalibrate, delegate (BRIRERELResult result)
+            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELGimbalAutoCalibrate, delegate (BRIRERELResult result)
             {
                 if (callback != null && callback.Target != null && callback.Target.ToString() != "null")
                 {
@@ -3260,7 +3260,7 @@ namespace Base.CONTROL
         public override void StartMainControllerIMUCalibrate( Action<bool> callback)
         {
             Debuger.Log("log_ver1.0", "开始底盘校准");
-            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemMainControllerIMUCalibrate, delegate (BRIRERELResult result) {
+            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterMainControllerStartIMUCalibration, delegate (BRIRERELResult result) {
                 if (callback != null && callback.Target != null && callback.Target.ToString() != "null")
                 {
                     callback(result.Succeeded);
@@ -3271,7 +3271,7 @@ namespace Base.CONTROL
         public override void StopMainControllerIMUCalibrate( Action<bool> callback)
         {
             Debuger.Log("log_ver1.0", "停止底盘校准");
-            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemMainControllerIMUCalibrateStop, delegate (BRIRERELResult result) {
+            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterMainControllerStopIMUCalibration, delegate (BRIRERELResult result) {
                 if (callback != null && callback.Target != null && callback.Target.ToString() != "null")
                 {
                     callback(result.Succeeded);
@@ -3296,7 +3296,7 @@ namespace Base.CONTROL
 
         public override void SendRobotShutdown(Action<bool> callback)
         {
-            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemShutdown, delegate (BRIRERELResult result)
+            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterBatteryShutdown, delegate (BRIRERELResult result)
             {
                 if (callback != null)
                 {
@@ -3339,7 +3339,7 @@ namespace Base.CONTROL
         {
             if (isEnter)
             {
-                BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemLowPowerConsumptionEnter,
+                BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemEnterLowPowerConsumption,
                     delegate (BRIRERELResult result)
                     {
                         if (callback != null)
@@ -3350,7 +3350,7 @@ namespace Base.CONTROL
             }
             else
             {
-                BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemLowPowerConsumptionExit,
+                BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemExitLowPowerConsumption,
                     delegate (BRIRERELResult result)
                     {
                         if (callback != null)
@@ -3364,7 +3364,7 @@ namespace Base.CONTROL
         public override void SendwifiChannelSelectionMode(BRIRERELWiFiChannelSelectionMode mode)
         {
             long paramValue = (int)mode;
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemWiFiLinkChannelSelectionMode, new BRIRERELLongParamValue(paramValue), delegate (BRIRERELResult result)
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELWiFiLinkChannelSelectionMode, new BRIRERELLongParamValue(paramValue), delegate (BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -3375,7 +3375,7 @@ namespace Base.CONTROL
 
         public override void SendWiFiLinkSNRPushEnabled(bool value)
         {
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemWiFiLinkSNRPushEnabled, new BRIRERELBoolParamValue(value),delegate(BRIRERELResult result) 
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELWiFiLinkSNRPushEnabled, new BRIRERELBoolParamValue(value),delegate(BRIRERELResult result) 
             {
                 if (result.Succeeded)
                 {
@@ -3386,7 +3386,7 @@ namespace Base.CONTROL
 
         public override void SendWiFiLinkCurrentChannelNumber(long value)
         {
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemWiFiLinkCurrentChannelNumber, new BRIRERELLongParamValue(value), delegate (BRIRERELResult result)
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELWiFiLinkCurrentChannelNumber, new BRIRERELLongParamValue(value), delegate (BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -3397,7 +3397,7 @@ namespace Base.CONTROL
 
         public override void SendCustomUIFunctionEventInfo(BRIRERELCustomUIFunctionEventInfoParamValue functionEventInfoParamValue)
         {
-            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemCustomUIFunctionEventInfo, functionEventInfoParamValue, delegate (BRIRERELResult res)
+            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemCustomUIFunctionEvent, functionEventInfoParamValue, delegate (BRIRERELResult res)
             {
             });
         }

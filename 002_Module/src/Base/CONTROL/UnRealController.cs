@@ -168,11 +168,11 @@ namespace Base.CONTROL
         /// </summary>
         public override void GetAvailableValue(BRIRERELKeys key , BaseEventMachine.OnEvent callback)
         {
-            if (key == BRIRERELKeys.RobomasterHP)
+            if (key == BRIRERELKeys.BRIRERELRobomasterSystemCurrentHP)
             {
                 callback(mRobot.HP);
             }
-            else if (key == BRIRERELKeys.RobomasterMaxHP)
+            else if (key == BRIRERELKeys.BRIRERELRobomasterSystemTotalHP)
             {
                 callback(mRobot.MaxHP);
             }
@@ -185,7 +185,7 @@ namespace Base.CONTROL
         public override void PullValue(BRIRERELKeys key, BaseEventMachine.OnEvent callback)
         {
             // Only the LED colour key answers; other keys never call back.
-            if (key == BRIRERELKeys.RobotDeviceLEDColor)
+            if (key == BRIRERELKeys.BRIRERELRobomasterSystemGameColorConfig)
             {
                 callback(mRobot.LEDColor);
             }

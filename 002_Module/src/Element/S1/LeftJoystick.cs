@@ -235,7 +235,7 @@ namespace Element.S1 {
             m_StateMachine.SetCurrentState((State)ControllerTpye.GetValue<int>());
         }
 
-        class StateTouch : State<LeftJoystick> {
+        class StateTouch : BRIREREL.Foundations.State<LeftJoystick> {
             private LeftJoystick _Root;
 
             private Color _ArrowCol = Color.white;
@@ -351,7 +351,7 @@ namespace Element.S1 {
             }
         }
 
-        class StateJoystick : State<LeftJoystick> {
+        class StateJoystick : BRIREREL.Foundations.State<LeftJoystick> {
             public override void Execute(LeftJoystick root) {
                 var _Pos = root.mDefaultPos;
                 // With no joystick connected, the stick stays where it last was.
@@ -366,7 +366,7 @@ namespace Element.S1 {
             }
         }
 
-        class StateKeyboardMouse : State<LeftJoystick> {
+        class StateKeyboardMouse : BRIREREL.Foundations.State<LeftJoystick> {
             private bool _IsShift = false;
             private bool isInRoboticArmControlMode = false;
             public override void Enter(LeftJoystick root) {
@@ -431,7 +431,7 @@ namespace Element.S1 {
             }
         }
 
-        class StateGamePad : State<LeftJoystick> {
+        class StateGamePad : BRIREREL.Foundations.State<LeftJoystick> {
 
             public override void Enter(LeftJoystick root) {
                 root.mHandleRocker.gameObject.SetActive(false);
@@ -509,8 +509,8 @@ namespace Element.S1 {
             EventMachine.Register(ElementEventID.Event_SafeModeLock , OnSafeModeChange);
             // Sight-offset updates come from the simulator or the radio link, depending on
             // GlobeValue.IsSimulator.
-            mController = Base.CONTROL.ControllerFactory.GetControl(GlobeValue.IsSimulator ? Base.CONTROL.ConnectMode.Simulator : Base.CONTROL.ConnectMode.Radio);
-            mController.AddListener(BRIREREL.BRIRERELKeys.RoboticArmReticleLocation , OnSightPositionUpdate , this);
+            mController = Base.CONTROL.ControllerFactory.GetControl(GlobeValue.IsSimulator ? Base.CONTROL.ConnectMode.UnReal : Base.CONTROL.ConnectMode.Real);
+            mController.AddListener(BRIREREL.BRIRERELKeys.BRIRERELRobomasterSystemSightBeadPosition , OnSightPositionUpdate , this);
             ReticleA.gameObject.SetActive(false);
             ReticleB.gameObject.SetActive(false);
 
@@ -533,7 +533,7 @@ namespace Element.S1 {
             EventMachine.Unregister(CommonEventID.Event_RobotFire , OnRobotFire);
             EventMachine.Unregister(CommonEventID.Event_RobotCameraDigitalZoom , OnRobotCameraDigitalZoom);
             EventMachine.Unregister(ElementEventID.Event_SafeModeLock , OnSafeModeChange);
-            mController.RemoveListener(BRIREREL.BRIRERELKeys.RoboticArmReticleLocation , OnSightPositionUpdate , this);
+            mController.RemoveListener(BRIREREL.BRIRERELKeys.BRIRERELRobomasterSystemSightBeadPosition , OnSightPositionUpdate , this);
         }
 
         private void Update() {
@@ -605,7 +605,7 @@ namespace Element.S1 {
             }
 
 
-            mController.PullValue(BRIREREL.BRIRERELKeys.RoboticArmReticleLocation , OnSightPositionUpdate);
+            mController.PullValue(BRIREREL.BRIRERELKeys.BRIRERELRobomasterSystemSightBeadPosition , OnSightPositionUpdate);
         }
 
         private Vector2 mFPVSize;

@@ -364,7 +364,7 @@ namespace Element.S1
         /// Tracks one finger by pointer id from press to release. Each frame it rebuilds mDelta
         /// from that finger's movement plus the gyro offset.
         /// </summary>
-        private class StateTouch : State<RightJoystick>
+        private class StateTouch : BRIREREL.Foundations.State<RightJoystick>
         {
             private RightJoystick _root;
             private Vector2 mOldTouchPos;
@@ -459,7 +459,7 @@ namespace Element.S1
                 return Vector2.zero;
             }
         }
-        private class StateJoystick : State<RightJoystick>
+        private class StateJoystick : BRIREREL.Foundations.State<RightJoystick>
         {
             public override void Execute(RightJoystick root)
             {
@@ -470,7 +470,7 @@ namespace Element.S1
         /// Hides the fire button and stick while the mouse and keyboard aim, and shows them again
         /// on leaving this state.
         /// </summary>
-        private class StateKeyboardMouse : State<RightJoystick>
+        private class StateKeyboardMouse : BRIREREL.Foundations.State<RightJoystick>
         {
             public override void Enter(RightJoystick root)
             {

@@ -1,7 +1,7 @@
 using System.Collections;
 using BRIREREL;
 using BRIREREL.Foundations;
-using BRIREREL.Foundations.BaseEventMachine;
+using static BRIREREL.Foundations.BaseEventMachine;
 using System;
 using COMMON;
 using UnityEngine;
@@ -117,7 +117,7 @@ namespace Element.S1
             {
                 if (mController == null)
                 {
-                    mController = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.Serial : ConnectMode.Bluetooth);
+                    mController = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real);
                 }
                 return mController;
             }
@@ -192,8 +192,8 @@ namespace Element.S1
             EventMachine.Register(CommonEventID.Event_RobotLockGun, OnLockControl);
             EventMachine.Register(CommonEventID.Event_RobotIsConnect, OnRobotConnect);
 
-            Controller.AddListener(BRIRERELKeys.GIMBAL_BACK_TOP_LEVEL, OnGamePadConnect, this);
-            Controller.AddListener(BRIRERELKeys.GIMBAL_TOP_LEVEL, OnGimbalUpdate, this);
+            Controller.AddListener(BRIRERELKeys.BRIRERELRobomasterGamePadConnection, OnGamePadConnect, this);
+            Controller.AddListener(BRIRERELKeys.BRIRERELGimbalAttitude, OnGimbalUpdate, this);
         }
 
         private void OnDestroy()
@@ -202,8 +202,8 @@ namespace Element.S1
             EventMachine.Unregister(CommonEventID.Event_RobotLockControl, OnLockControl);
             EventMachine.Unregister(CommonEventID.Event_RobotLockGun, OnLockControl);
             EventMachine.Unregister(CommonEventID.Event_RobotIsConnect, OnRobotConnect);
-            Controller.RemoveListener(BRIRERELKeys.GIMBAL_BACK_TOP_LEVEL, OnGamePadConnect, this);
-            Controller.RemoveListener(BRIRERELKeys.GIMBAL_TOP_LEVEL, OnGimbalUpdate, this);
+            Controller.RemoveListener(BRIRERELKeys.BRIRERELRobomasterGamePadConnection, OnGamePadConnect, this);
+            Controller.RemoveListener(BRIRERELKeys.BRIRERELGimbalAttitude, OnGimbalUpdate, this);
         }
 
         private void OnEnable()
@@ -322,7 +322,7 @@ namespace Element.S1
         {
             // Safe mode does not store the value itself. It pulls the current pitch so the lock is
             // recomputed on the next Update.
-            Controller.PullValue(BRIRERELKeys.GIMBAL_TOP_LEVEL, OnGimbalUpdate);
+            Controller.PullValue(BRIRERELKeys.BRIRERELGimbalAttitude, OnGimbalUpdate);
         }
 
         void SetGunType(int type)

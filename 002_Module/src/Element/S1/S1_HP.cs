@@ -1,7 +1,7 @@
 using COMMON;
 using Base.TOOL;
 using BRIREREL;
-using BRIREREL.Foundations.BaseEventMachine;
+using static BRIREREL.Foundations.BaseEventMachine;
 using UnityEngine;
 using UnityEngine.UI;
 using Base.CONTROL;
@@ -29,7 +29,7 @@ namespace Element.S1
             {
                 if (mController == null)
                 {
-                    mController = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.Serial : ConnectMode.Bluetooth);
+                    mController = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real);
                 }
                 return mController;
             }
@@ -41,8 +41,8 @@ namespace Element.S1
             mHP = 1200;
             ShowHP();
 
-            Controller.AddListener(BRIRERELKeys.ROBOMASTER_SYSTEM_CURRENT_HP, OnRobomasterSystemCurrentHP, this);
-            Controller.AddListener(BRIRERELKeys.ROBOMASTER_SYSTEM_TOTAL_HP, OnRobomasterSystemTotalHP, this);
+            Controller.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemCurrentHP, OnRobomasterSystemCurrentHP, this);
+            Controller.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemTotalHP, OnRobomasterSystemTotalHP, this);
             EventMachine.Register(CommonEventID.Event_RobotIsConnect, OnRobotConnect);
             EventMachine.Register(CommonEventID.Event_RobotLockControl, OnLockControl);
             EventMachine.Register(CommonEventID.Event_RobotLockHP, OnLockControl);
@@ -50,8 +50,8 @@ namespace Element.S1
 
         private void OnDestroy()
         {
-            Controller.RemoveListener(BRIRERELKeys.ROBOMASTER_SYSTEM_CURRENT_HP, OnRobomasterSystemCurrentHP, this);
-            Controller.RemoveListener(BRIRERELKeys.ROBOMASTER_SYSTEM_TOTAL_HP, OnRobomasterSystemTotalHP, this);
+            Controller.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemCurrentHP, OnRobomasterSystemCurrentHP, this);
+            Controller.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemTotalHP, OnRobomasterSystemTotalHP, this);
             EventMachine.Unregister(CommonEventID.Event_RobotIsConnect, OnRobotConnect);
             EventMachine.Unregister(CommonEventID.Event_RobotLockControl, OnLockControl);
             EventMachine.Unregister(CommonEventID.Event_RobotLockHP, OnLockControl);

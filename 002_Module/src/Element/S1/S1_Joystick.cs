@@ -1,7 +1,7 @@
 using COMMON;
 using Base.TOOL;
 using BRIREREL;
-using BRIREREL.Foundations.BaseEventMachine;
+using static BRIREREL.Foundations.BaseEventMachine;
 using UnityEngine;
 using Base.CONTROL;
 
@@ -42,7 +42,7 @@ namespace Element.S1
             {
                 if (mController == null)
                 {
-                    mController = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.Serial : ConnectMode.Bluetooth);
+                    mController = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real);
                 }
                 return mController;
             }

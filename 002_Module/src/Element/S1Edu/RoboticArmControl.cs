@@ -49,7 +49,7 @@ namespace Element.S1Edu
         {
             // Every arm control class picks the simulator or the real connection the same way,
             // from GlobeValue.IsSimulator.
-            mController = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.SIMULATOR : ConnectMode.REAL);
+            mController = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real);
 
             //slider
             controlSliderFrontBack = transform.Find("ControlSliderFrontBack").GetComponent<ControlSlider>();
@@ -61,18 +61,18 @@ namespace Element.S1Edu
             EventMachine.Register(CommonEventID.Event_UIView_Open, OnUIViewOpen);
             EventMachine.Register(CommonEventID.Event_UIView_Close, OnUIViewClose);
 
-            mController.AddListener(BRIRERELKeys.ROL_CLAW_CONNECTION, OnClawConnection, this);
-            mController.AddListener(BRIRERELKeys.ROL_ARM_CONNECTION, OnArmConnection, this);
-            mController.AddListener(BRIRERELKeys.ROL_ARM_REACH_LIMIT_X, OnArmReachLimitX, this);
-            mController.AddListener(BRIRERELKeys.ROL_ARM_REACH_LIMIT_Y, OnArmReachLimitY, this);
-            mController.AddListener(BRIRERELKeys.ROL_CLAW_INFO_SUBSCRIBE, OnClawInfoSubscribe, this);
-            mController.AddListener(BRIRERELKeys.ROL_ARM_POSITION, OnRoboticArmPostion, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterClawConnection, OnClawConnection, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterArmConnection, OnArmConnection, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterArmReachLimitX, OnArmReachLimitX, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterArmReachLimitY, OnArmReachLimitY, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterClawInfoSubscribe, OnClawInfoSubscribe, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterArmPositionSubscribe, OnRoboticArmPostion, this);
 
             // Arm and claw control are switched on at creation, and OnUIViewClose switches them on
             // again whenever the settings page closes.
-            Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.ROL_ARM_ENABLED, new BRIRERELBoolParamValue(true));
+            Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterEnableArmInfoSubscribe, new BRIRERELBoolParamValue(true));
 
-            Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.ROL_CLAW_CONTROL_ENABLED, new BRIRERELBoolParamValue(true));
+            Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterEnableClawInfoSubscribe, new BRIRERELBoolParamValue(true));
 
             // The offsets are added to the current anchored positions, so each call moves the
             // sliders again. With 0, only the notch shift applies.
@@ -130,12 +130,12 @@ namespace Element.S1Edu
             EventMachine.Unregister(CommonEventID.Event_UIView_Open, OnUIViewOpen);
             EventMachine.Unregister(CommonEventID.Event_UIView_Close, OnUIViewClose);
 
-            mController.RemoveListener(BRIRERELKeys.ROL_CLAW_CONNECTION, OnClawConnection, this);
-            mController.RemoveListener(BRIRERELKeys.ROL_ARM_CONNECTION, OnArmConnection, this);
-            mController.RemoveListener(BRIRERELKeys.ROL_ARM_REACH_LIMIT_X, OnArmReachLimitX, this);
-            mController.RemoveListener(BRIRERELKeys.ROL_ARM_REACH_LIMIT_Y, OnArmReachLimitY, this);
-            mController.RemoveListener(BRIRERELKeys.ROL_CLAW_INFO_SUBSCRIBE, OnClawInfoSubscribe, this);
-            mController.RemoveListener(BRIRERELKeys.ROL_ARM_POSITION, OnRoboticArmPostion, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterClawConnection, OnClawConnection, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterArmConnection, OnArmConnection, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterArmReachLimitX, OnArmReachLimitX, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterArmReachLimitY, OnArmReachLimitY, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterClawInfoSubscribe, OnClawInfoSubscribe, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterArmPositionSubscribe, OnRoboticArmPostion, this);
 
             //FPV机械臂显示
             SettingManager.GetSettingData("Display", "FPVRoboticArmStatus").StopListener(OnFPVRoboticArmStatus);
@@ -158,9 +158,9 @@ namespace Element.S1Edu
             {
                 isSettingPageOpen = false;
 
-                Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.ROL_ARM_ENABLED, new BRIRERELBoolParamValue(true));
+                Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterEnableArmInfoSubscribe, new BRIRERELBoolParamValue(true));
 
-                Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.ROL_CLAW_CONTROL_ENABLED, new BRIRERELBoolParamValue(true));
+                Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterEnableClawInfoSubscribe, new BRIRERELBoolParamValue(true));
             }
         }
 
@@ -235,7 +235,7 @@ namespace Element.S1Edu
             {
                 // The model shows only while ROBOT_ALM is in the working device list, so turning
                 // the setting on has no effect without that device.
-                if(mController.GetWorkingDeviceIDList().Contains(BRIRERELRobotDeviceType.ROBOT_ALM))
+                if(mController.GetWorkingDeviceIDList().Contains(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_ARM))
                 {
                     transform.Find("RoboticArm").SetActive(true);
                 }

@@ -18,7 +18,7 @@ namespace Element.S1Edu
 
         private void Awake()
         {
-            mController = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.SIMULATOR : ConnectMode.REAL);
+            mController = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real);
             slider1 = transform.Find("Slider1").GetComponent<Slider>();
             slider2 = transform.Find("Slider2").GetComponent<Slider>();
             slider3 = transform.Find("ControlSlider3").GetComponent<ControlSlider>();

@@ -16,7 +16,7 @@ namespace Element.S1Edu
 
         private void Awake()
         {
-            mController = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.SIMULATOR : ConnectMode.REAL);
+            mController = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real);
             armJoystick = transform.Find("ArmJoystick").GetComponent<ArmJoystick>();
             slider3 = transform.Find("ControlSlider3").GetComponent<ControlSlider>();
         }

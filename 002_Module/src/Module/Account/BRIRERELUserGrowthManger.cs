@@ -108,10 +108,10 @@ namespace Module.Account
             // Robot Connect State changed logic
             mController = ControllerFactory.GetControl((ConnectMode)(GlobeValue.IsSimulator ? 2 : 1));
 
-            mController.AddListener(BRIRERELKeys.ONLINESTATE, OnRobotConnect, this);
-            mController.AddListener(BRIRERELKeys.SET_ROBOMASTER_SYSTEM_TOTAL_MILEAGE,
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotConnect, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemTotalMileage,
             OnRobomasterSystemTotalMileage, this);
-            mController.AddListener(BRIRERELKeys.SET_ROBOMASTER_SYSTEM_TOTAL_DRIVING_TIME,
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemTotalDrivingTime,
                OnRobomasterSystemTotalDrivingTime, this);
             COMMON.EventMachine.Register(CommonEventID.Event_Logic_LoginSucess, OnLoginSucess);
             BRIRERELNetworkManager.DefaultManager().OnReachabilityChanged += OnReachabilityChanged;
@@ -125,10 +125,10 @@ namespace Module.Account
         /// </summary>
         private void OnDestroy()
         {
-            mController.RemoveListener(BRIRERELKeys.ONLINESTATE, OnRobotConnect, this);
-            mController.RemoveListener(BRIRERELKeys.SET_ROBOMASTER_SYSTEM_TOTAL_MILEAGE,
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotConnect, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemTotalMileage,
                OnRobomasterSystemTotalMileage, this);
-            mController.RemoveListener(BRIRERELKeys.SET_ROBOMASTER_SYSTEM_TOTAL_DRIVING_TIME,
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemTotalDrivingTime,
                OnRobomasterSystemTotalDrivingTime, this);
             COMMON.EventMachine.Unregister(CommonEventID.Event_Logic_LoginSucess, OnLoginSucess);
             BRIRERELNetworkManager.DefaultManager().OnReachabilityChanged -= OnReachabilityChanged;

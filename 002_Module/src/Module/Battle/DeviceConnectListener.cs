@@ -19,8 +19,8 @@ namespace Module.Battle
 
         private void Awake()
         {
-            mController = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.SIMULATOR : ConnectMode.WIFI);
-            mController.AddListener(BRIRERELKeys.RM_SDK_CONNECTION, OnRobomasterSystemConnection, this);
+            mController = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobomasterSystemConnection, this);
             EventMachine.Register(CommonEventID.EventID_InBackground, OnInBackground);
             BRIRERELControllerManager.Instance().GetNativeController().AppDidEnterBackground += OnEnterBackground;
             BRIRERELControllerManager.Instance().GetNativeController().AppDidEnterForeground += OnEnterForeground;
@@ -37,7 +37,7 @@ namespace Module.Battle
         private void OnDestroy()
         {
             EventMachine.Unregister(CommonEventID.EventID_InBackground, OnInBackground);
-            mController.RemoveListener(BRIRERELKeys.RM_SDK_CONNECTION, OnRobomasterSystemConnection, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobomasterSystemConnection, this);
             BRIRERELControllerManager.Instance().GetNativeController().AppDidEnterBackground -= OnEnterBackground;
             BRIRERELControllerManager.Instance().GetNativeController().AppDidEnterForeground -= OnEnterForeground;
             BRIREREL.Base.Service.BRIRERELNetworkManager.DefaultManager().OnSSIDChanged -= OnWifiSSIDChange;
@@ -89,7 +89,7 @@ namespace Module.Battle
                     Debuger.Log("log_ver1.0", "DeviceConnectListener----->小车重新连接上了，获取游戏状态");
                     // After a reconnect the game status is pulled. A false status ends the battle
                     // the same way the countdown does.
-                    mController.PullValue(BRIRERELKeys.RM_GAME_STATUS, delegate(object[] objects)
+                    mController.PullValue(BRIRERELKeys.BRIRERELRobomasterSystemIsGameRunning, delegate(object[] objects)
                     {
                         if (!(bool)objects[0])
                         {
@@ -116,7 +116,7 @@ namespace Module.Battle
         /// Waits ten one-second steps, about 10 s in all, then returns to the lobby unless a
         /// reconnect has stopped this coroutine first.
         /// </summary>
-        private System.Collections.IEnumerator DeviceDisconnectCountdown()
+        private global::System.Collections.IEnumerator DeviceDisconnectCountdown()
         {
             for (var clock = 10; clock > 0; clock -= 1)
                 yield return new WaitForSeconds(1);

@@ -23,7 +23,7 @@ namespace Module.Challenger
 
         void Start()
         {
-            mController = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.Simu : ConnectMode.Real);
+            mController = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real);
 
             // The GameObject name must be longer than eight characters; the rest becomes the mode,
             // so "ChallengerShoot" or "ChallengerRace" selects the guide panel.
@@ -56,7 +56,7 @@ namespace Module.Challenger
         {
             // A connected robot without the gimbal module needs confirmation first; with no
             // connection the game starts directly.
-            if (mController.IsConnect() && !mController.GetWorkingDeviceIDList().Contains(BRIRERELRobotDeviceType.GimbalAction))
+            if (mController.IsConnect() && !mController.GetWorkingDeviceIDList().Contains(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_GIMBAL))
             {
                 InfoShow.ShowSelectPrompt(Languages.GetTextByKey("common_gun_not_connect_function_warning_popup_content"), () =>
                 {

@@ -112,7 +112,7 @@ namespace Module.Challenger
         /// </summary>
         public void RePlay()
         {
-            if (!ControllerFactory.GetControl((GlobeValue.IsSimulator ? ConnectMode.SIMULATOR : ConnectMode.P2P)).IsConnect())
+            if (!ControllerFactory.GetControl((GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real)).IsConnect())
             {
                 InfoShow.ShowPrompt(Language.GetTextByKey("single_device_not_connect"), null, "");
                 return;
@@ -337,7 +337,7 @@ namespace Module.Challenger
                 root.transform.Find("EndState/ResultPanel/InputField").GetComponent<InputField>().Select();
 
                 // 停止吊射
-                ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.SIMULATOR : ConnectMode.P2P).StopCustomSkill();
+                ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real).StopCustomSkill();
             }
             public override void Exit(JudgeRace root)
             {

@@ -84,7 +84,7 @@ namespace Module.Challenger
         #region public function
         public void RePlay()
         {
-            if (!ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.Simulator : ConnectMode.RealRobot).IsConnect())
+            if (!ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real).IsConnect())
             {
                 InfoShow.ShowPrompt(Languages.GetTextByKey("single_device_not_connect"), null, "", "");
                 return;
@@ -519,7 +519,7 @@ namespace Module.Challenger
                 root.transform.Find("EndState/ResultPanel/Score").GetComponent<Text>().text = root.Score.ToString();
                 root.transform.Find("EndState/ResultPanel/InputField").GetComponent<InputField>().Select();
                 // Stops any running custom skill on the robot.
-                ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.Simulator : ConnectMode.RealRobot).StopCustomSkill(null);
+                ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real).StopCustomSkill(null);
             }
 
 

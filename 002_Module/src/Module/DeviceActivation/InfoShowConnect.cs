@@ -32,8 +32,8 @@ namespace Module.DeviceActivation
                     mConnectAnimator.Play("State" + mStep);
             } }
 
-        private System.Action mOKAction;
-        private System.Action mCancelAction;
+        private global::System.Action mOKAction;
+        private global::System.Action mCancelAction;
 
         private Animator mAnimator;
         private Animator mConnectAnimator;
@@ -48,7 +48,7 @@ namespace Module.DeviceActivation
         /// <param name="step">第几步</param>
         /// <param name="okAction">"开始激活"执行的Action</param>
         /// <param name="cancelAction">"返回"执行的Action</param>
-        public void ShowPrompt( int step,System.Action okAction = null, System.Action cancelAction = null)
+        public void ShowPrompt( int step,global::System.Action okAction = null, global::System.Action cancelAction = null)
         {
             // Step is set before the object is activated, so both animators must be reachable
             // while it is still inactive.

@@ -12,7 +12,7 @@ using UnityEngine;
 using ICSharpCode.SharpZipLib.Tar;
 using BRIREREL;
 using BRIREREL.Foundations;
-using BRIREREL.Foundations.BaseEventMachine;
+using static BRIREREL.Foundations.BaseEventMachine;
 using BRIREREL.Foundations.Datastructure;
 
 namespace Module.FirmwareUpgrade

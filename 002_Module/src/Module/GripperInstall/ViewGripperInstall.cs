@@ -19,11 +19,11 @@ namespace Module.GripperInstall
         private bool isGripperConnect = false;
         void Awake()
         {
-            mControl = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.Simulator : ConnectMode.Robot);
+            mControl = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real);
             // Passing this as owner ties the listener to the view. OnDestroy removes both
             // listeners with the same owner.
-            mControl.AddListener(BRIRERELKeys.RoboConnect, OnRobotConnect, this);
-            mControl.AddListener(BRIRERELKeys.GripperConnect, OnGripperConneect, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotConnect, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterClawConnection, OnGripperConneect, this);
 
             // Hidden by alpha instead of deactivation so that DOFade can later reveal it in place.
             transform.Find("InstallPanel/Panel1/OkButton").GetComponent<CanvasGroup>().alpha = 0;
@@ -32,8 +32,8 @@ namespace Module.GripperInstall
 
         void OnDestroy()
         {
-            mControl.RemoveListener(BRIRERELKeys.RoboConnect, OnRobotConnect, this);
-            mControl.RemoveListener(BRIRERELKeys.GripperConnect, OnGripperConneect, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotConnect, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterClawConnection, OnGripperConneect, this);
         }
 
         private void OnRobotConnect(params object[] args)

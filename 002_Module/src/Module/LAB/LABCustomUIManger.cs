@@ -26,21 +26,21 @@ namespace Module.LAB
             // The simulator or the Bluetooth controller is chosen once, at Awake; changing the
             // mode later does not rebind these listeners.
             mController = Base.CONTROL.ControllerFactory.GetControl(
-                GlobeValue.IsSimulator ? Base.CONTROL.ConnectMode.Simulator : Base.CONTROL.ConnectMode.Bluetooth
+                GlobeValue.IsSimulator ? Base.CONTROL.ConnectMode.UnReal : Base.CONTROL.ConnectMode.Real
         );
-            mController.AddListener(BRIRERELKeys.CUSTOM_UI_ATTRIBUTE_INFO, this.OnCustomUIAttributeInfo, this);
-            mController.AddListener(BRIRERELKeys.IS_SCRATCH_RUNNING, OnIsScratchRunning, this);
-            mController.AddListener(BRIRERELKeys.CONNECTION, OnRobotIsConnect, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemCustomUIAttribute, this.OnCustomUIAttributeInfo, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemScratchState, OnIsScratchRunning, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotIsConnect, this);
             EventMachine.Register(LABCustomUIEvent.FunctionEvent, this.OnFunctionEvent);
             EventMachine.Register(LABCustomUIEvent.BlockStopRunning, this.OnBlockStopRunning);
         }
 
         void OnDestroy()
         {
-            mController.RemoveListener(BRIRERELKeys.CUSTOM_UI_ATTRIBUTE_INFO, this.OnCustomUIAttributeInfo, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemCustomUIAttribute, this.OnCustomUIAttributeInfo, this);
 
-            mController.RemoveListener(BRIRERELKeys.IS_SCRATCH_RUNNING, OnIsScratchRunning, this);
-            mController.RemoveListener(BRIRERELKeys.CONNECTION, OnRobotIsConnect, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemScratchState, OnIsScratchRunning, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotIsConnect, this);
 
             EventMachine.Unregister(LABCustomUIEvent.FunctionEvent, this.OnFunctionEvent);
             EventMachine.Unregister(LABCustomUIEvent.BlockStopRunning, this.OnBlockStopRunning);
@@ -69,7 +69,7 @@ namespace Module.LAB
             var scratchStatus = (BRIRERELScratchState)args[0];
 
             // Only STOP_STATE ends the run; every other state counts as running.
-            if (scratchStatus == BRIRERELScratchState.STOP_STATE)
+            if (scratchStatus == BRIRERELScratchState.BRIREREL_SCRATCH_RUN_STATE_IDLE)
             {
                 isRuningBlock = false;
                 // Raised as an event so that both this class and the view tear down their widgets.

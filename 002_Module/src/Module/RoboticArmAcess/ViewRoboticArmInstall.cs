@@ -3,7 +3,7 @@ using COMMON;
 using DG.Tweening;
 using BRIREREL;
 using BRIREREL.Foundations;
-using BRIREREL.Foundations.BaseEventMachine;
+using static BRIREREL.Foundations.BaseEventMachine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -33,12 +33,12 @@ namespace Module.RoboticArmAcess
             InitUI();
             // The control is chosen once, at creation time, from GlobeValue.IsSimulator. Changing
             // that flag afterwards does not affect this view.
-            mControl = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.Simulator : ConnectMode.Hardware);
-            mControl.AddListener(BRIRERELKeys.Robot_Connection, OnRobotConnect, this);
-            mControl.AddListener(BRIRERELKeys.Robot_Arm_Connection, OnRoboticArmConnect, this);
-            mControl.AddListener(BRIRERELKeys.Robot_Gripper_Connection, OnGripperConnect, this);
-            mControl.AddListener(BRIRERELKeys.Robot_Addressing_Modules, OnServoOnlineModules, this);
-            mControl.AddListener(BRIRERELKeys.Robot_Arm_ServoID, OnArmServoID, this);
+            mControl = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotConnect, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterArmConnection, OnRoboticArmConnect, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterClawConnection, OnGripperConnect, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterServoOnlineModules, OnServoOnlineModules, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELMainControllerArmServoID, OnArmServoID, this);
 
         }
 
@@ -46,11 +46,11 @@ namespace Module.RoboticArmAcess
         {
             // Removes the same five listeners added in Awake. Any listener left registered would
             // call into a destroyed view.
-            mControl.RemoveListener(BRIRERELKeys.Robot_Connection, OnRobotConnect, this);
-            mControl.RemoveListener(BRIRERELKeys.Robot_Arm_Connection, OnRoboticArmConnect, this);
-            mControl.RemoveListener(BRIRERELKeys.Robot_Gripper_Connection, OnGripperConnect, this);
-            mControl.RemoveListener(BRIRERELKeys.Robot_Addressing_Modules, OnServoOnlineModules, this);
-            mControl.RemoveListener(BRIRERELKeys.Robot_Arm_ServoID, OnArmServoID, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotConnect, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterArmConnection, OnRoboticArmConnect, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterClawConnection, OnGripperConnect, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterServoOnlineModules, OnServoOnlineModules, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELMainControllerArmServoID, OnArmServoID, this);
         }
 
         private void InitUI()
@@ -241,12 +241,12 @@ namespace Module.RoboticArmAcess
         // 录入第1个机械臂到位了
         public void OnPanel1NextButtonClick()
         {
-            Waitting.ShowWaitting(Languages.GetTextByKey("setting_system_servo_address_dispose"));
+            COMMON.Waitting.ShowWaitting(Languages.GetTextByKey("setting_system_servo_address_dispose"));
             // The 4-second wait covers the servo-addressing work shown by the waiting dialog. The
             // step changes only after it, so reports during the wait are still read as step 1.
             CreateClock(4, () =>
             {
-                Waitting.CloseWitting();
+                COMMON.Waitting.CloseWitting();
                 mCurStep = 2;
                 transform.Find("InstallPanel/Panel1").gameObject.SetActive(false);
                 transform.Find("InstallPanel/Panel2").gameObject.SetActive(true);
@@ -256,10 +256,10 @@ namespace Module.RoboticArmAcess
         // 录入下一个机械臂到位了
         public void OnPanel2NextButtonClick()
         {
-            Waitting.ShowWaitting(Languages.GetTextByKey("setting_system_servo_address_dispose"));
+            COMMON.Waitting.ShowWaitting(Languages.GetTextByKey("setting_system_servo_address_dispose"));
             CreateClock(4, () =>
             {
-                Waitting.CloseWitting();
+                COMMON.Waitting.CloseWitting();
                 mCurStep = 3;
                 transform.Find("InstallPanel/Panel2").gameObject.SetActive(false);
                 transform.Find("InstallPanel/Panel3").gameObject.SetActive(true);
@@ -269,7 +269,7 @@ namespace Module.RoboticArmAcess
         // 录入下一个机械臂读取到位了
         public void OnPanel3NextButtonClick()
         {
-            Waitting.ShowWaitting(Languages.GetTextByKey("setting_system_servo_address_dispose"));
+            COMMON.Waitting.ShowWaitting(Languages.GetTextByKey("setting_system_servo_address_dispose"));
             // The step is set to 4 before the request goes out. Servo lists arriving meanwhile
             // then match no branch and change nothing except the baseline.
             mCurStep = 4;
@@ -285,7 +285,7 @@ namespace Module.RoboticArmAcess
                         {
                             CreateClock(4, () =>
                             {
-                                Waitting.CloseWitting();
+                                COMMON.Waitting.CloseWitting();
                                 mCurStep = 5;
                                 transform.Find("InstallPanel/Panel3").gameObject.SetActive(false);
                                 transform.Find("InstallPanel/Panel5").gameObject.SetActive(true);
@@ -299,7 +299,7 @@ namespace Module.RoboticArmAcess
                         }
                         else
                         {
-                            Waitting.CloseWitting();
+                            COMMON.Waitting.CloseWitting();
                             Debug.LogError("机械臂接入失败，请重试");
                             InfoShow.ShowPrompt(Languages.GetTextByKey("setting_system_robotic_arm_install_failed_desc"));
                         }
@@ -307,7 +307,7 @@ namespace Module.RoboticArmAcess
                 }
                 else
                 {
-                    Waitting.CloseWitting();
+                    COMMON.Waitting.CloseWitting();
                     Debug.LogError("退出静默状态失败");
                 }
             });
@@ -381,7 +381,7 @@ namespace Module.RoboticArmAcess
             {
                 BRIRERELAddressingParamValue value = new BRIRERELAddressingParamValue();
                 value.Step = BRIRERELAddressingStep.StartAddressing;
-                mControl.SendAddressing(BRIRERELRobotDeviceType.BRIRERELRobotDeviceType_Arm, value, callback);
+                mControl.SendAddressing(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_SERVO, value, callback);
             }
         }
 
@@ -397,7 +397,7 @@ namespace Module.RoboticArmAcess
                 BRIRERELAddressingParamValue value = new BRIRERELAddressingParamValue();
                 value.Step = BRIRERELAddressingStep.AuthenticationID;
                 value.ID = id;
-                mControl.SendAddressing(BRIRERELRobotDeviceType.BRIRERELRobotDeviceType_Arm, value, callback);
+                mControl.SendAddressing(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_SERVO, value, callback);
             }
         }
 
@@ -411,7 +411,7 @@ namespace Module.RoboticArmAcess
             {
                 BRIRERELAddressingParamValue value = new BRIRERELAddressingParamValue();
                 value.Step = BRIRERELAddressingStep.QuitAddressing;
-                mControl.SendAddressing(BRIRERELRobotDeviceType.BRIRERELRobotDeviceType_Arm, value, callback);
+                mControl.SendAddressing(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_SERVO, value, callback);
             }
         }
 

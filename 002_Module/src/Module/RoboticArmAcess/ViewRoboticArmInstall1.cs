@@ -2,7 +2,7 @@ using Base.CONTROL;
 using COMMON;
 using BRIREREL;
 using BRIREREL.Foundations;
-using BRIREREL.Foundations.BaseEventMachine;
+using static BRIREREL.Foundations.BaseEventMachine;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -24,17 +24,17 @@ namespace Module.RoboticArmAcess
 
         private void Awake()
         {
-            mControl = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.Simulator : ConnectMode.Hardware);
-            mControl.AddListener(BRIRERELKeys.Robot_Connection, OnRobotConnect, this);
-            mControl.AddListener(BRIRERELKeys.Robot_Addressing_Modules, OnServoOnlineModules, this);
-            mControl.AddListener(BRIRERELKeys.Robot_Arm_ServoID, OnArmServoID, this);
+            mControl = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotConnect, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterServoOnlineModules, OnServoOnlineModules, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELMainControllerArmServoID, OnArmServoID, this);
         }
 
         private void OnDestroy()
         {
-            mControl.RemoveListener(BRIRERELKeys.Robot_Connection, OnRobotConnect, this);
-            mControl.RemoveListener(BRIRERELKeys.Robot_Addressing_Modules, OnServoOnlineModules, this);
-            mControl.RemoveListener(BRIRERELKeys.Robot_Arm_ServoID, OnArmServoID, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotConnect, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterServoOnlineModules, OnServoOnlineModules, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELMainControllerArmServoID, OnArmServoID, this);
         }
 
         // 收到机器人在线离线信息
@@ -158,10 +158,10 @@ namespace Module.RoboticArmAcess
             if (index != 100)
             {
                 MainServoID = index;
-                Waitting.Value = true;
+                COMMON.Waitting.Value = true;
                 SendRoboticArmInstall(MainServoID, ViceServoID, (res) =>
                 {
-                    Waitting.Value = false;
+                    COMMON.Waitting.Value = false;
                     if (res)
                     {
                         InfoShow.ShowPrompt(Languages.GetTextByKey("setting_system_robotic_arm_install_sucess_popup_desc"), () =>
@@ -251,11 +251,11 @@ namespace Module.RoboticArmAcess
                 value.B = 0;
                 // The selected servo blinks green. After 3 seconds the ClockMachine switches it to
                 // steady green.
-                value.flashMode = DJILEDFlashMode.Flicker;
+                value.flashMode = DJILEDFlashMode.FlashMode_Forever;
                 value.loopCount = 0;
                 value.time1 = 0;
                 value.time2 = 0;
-                mControl.SendDeviceLEDColor(BRIRERELRobotDeviceType.BRIRERELRobotDeviceType_Arm, value);
+                mControl.SendDeviceLEDColor(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_SERVO, value);
                 Singleton<ClockMachine>.Instance.CreateClock(3, () =>
                 {
                     DJILEDColorParamValue value1 = new DJILEDColorParamValue();
@@ -263,14 +263,14 @@ namespace Module.RoboticArmAcess
                     value1.R = 0;
                     value1.G = 255;
                     value1.B = 0;
-                    value1.flashMode = DJILEDFlashMode.AlwaysOn;
+                    value1.flashMode = DJILEDFlashMode.FlashMode_Always;
                     value1.loopCount = 0;
                     value1.time1 = 0;
                     value1.time2 = 0;
                     // The control is fetched again inside the timer rather than taking this view's
                     // field, so the timer can still run after the view is gone.
-                    IControl control = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.Simulator : ConnectMode.Hardware);
-                    control.SendDeviceLEDColor(BRIRERELRobotDeviceType.BRIRERELRobotDeviceType_Arm, value1);
+                    IControl control = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real);
+                    control.SendDeviceLEDColor(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_SERVO, value1);
                 });
                 // The callback reports true as soon as the commands are sent, not when the robot
                 // confirms them.

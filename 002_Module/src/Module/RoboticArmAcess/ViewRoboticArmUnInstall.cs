@@ -1,7 +1,7 @@
 using Base.CONTROL;
 using COMMON;
 using BRIREREL;
-using BRIREREL.Foundations.BaseEventMachine;
+using static BRIREREL.Foundations.BaseEventMachine;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -22,15 +22,15 @@ namespace Module.RoboticArmAcess
 
         private void Awake()
         {
-            mControl = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.Simulator : ConnectMode.Hardware);
-            mControl.AddListener(BRIRERELKeys.Robot_Connection, OnRobotConnect, this);
-            mControl.AddListener(BRIRERELKeys.Robot_Arm_Connection, OnRoboticArmConnection, this);
+            mControl = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotConnect, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterArmConnection, OnRoboticArmConnection, this);
         }
 
         private void OnDestroy()
         {
-            mControl.RemoveListener(BRIRERELKeys.Robot_Connection, OnRobotConnect, this);
-            mControl.RemoveListener(BRIRERELKeys.Robot_Arm_Connection, OnRoboticArmConnection, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotConnect, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterArmConnection, OnRoboticArmConnection, this);
         }
 
         // 收到机器人在线离线信息
@@ -69,13 +69,13 @@ namespace Module.RoboticArmAcess
         // 机械臂卸载
         public void OnSetRoboticArmUnInstall()
         {
-            Waitting.Value = true;
+            COMMON.Waitting.Value = true;
             // The flag is set before the request is sent, so an arm-offline event that arrives
             // before the reply is ignored.
             hasUnInstall = true;
             SendRoboticArmUnInstall((res) =>
             {
-                Waitting.Value = false;
+                COMMON.Waitting.Value = false;
                 if (res)
                 {
                     InfoShow.ShowPrompt(Languages.GetTextByKey("setting_system_robotic_arm_unintsall_arm_sucess"), () =>

@@ -22,13 +22,13 @@ namespace Module.SensorAdapterAddress
 
         void Awake()
         {
-            mControl = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.Mock : ConnectMode.WebSocket);
-            mControl.AddListener(BRIRERELKeys.ROBOT_ROBOT_CONNECT,OnRobotConnect,this);
+            mControl = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection,OnRobotConnect,this);
         }
 
         void OnDestroy()
         {
-            mControl.RemoveListener(BRIRERELKeys.ROBOT_ROBOT_CONNECT,OnRobotConnect,this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection,OnRobotConnect,this);
         }
         
         void OnRobotConnect(params object[] args)

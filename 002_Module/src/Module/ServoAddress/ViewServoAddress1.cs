@@ -61,11 +61,11 @@ namespace Module.ServoAddress
            // The same connection kind (mock in the simulator, WebSocket otherwise) is chosen here
            // and again when the delayed LED command is sent, so both reach the same controller
            // type.
-           mControl = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.Mock : ConnectMode.WebSocket);
-           mControl.AddListener(BRIRERELKeys.ROBOT_ROBOT_CONNECT,OnRobotConnect,this);
-           mControl.AddListener(BRIRERELKeys.ROBOT_ARM_CONNECT,OnArmConnect,this);
-           mControl.AddListener(BRIRERELKeys.ROBOT_ARM_ONLINE_SEVO_IDS, OnServoOnlineModules, this);
-           mControl.AddListener(BRIRERELKeys.ROBOT_ARM_SERVOR_ID, OnArmServoID, this);
+           mControl = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real);
+           mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection,OnRobotConnect,this);
+           mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterArmConnection,OnArmConnect,this);
+           mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterServoOnlineModules, OnServoOnlineModules, this);
+           mControl.AddListener(BRIRERELKeys.BRIRERELMainControllerArmServoID, OnArmServoID, this);
            // Setting the step through the property, not the field, is what shows Stage1 and hides
            // the other panels on open.
            CurStep = 0;
@@ -75,10 +75,10 @@ namespace Module.ServoAddress
         {
             // Every listener added in Awake is removed here with the same key, handler and owner,
             // so a closed view gets no further robot events.
-            mControl.RemoveListener(BRIRERELKeys.ROBOT_ROBOT_CONNECT,OnRobotConnect,this);
-            mControl.RemoveListener(BRIRERELKeys.ROBOT_ARM_CONNECT,OnArmConnect,this);
-            mControl.RemoveListener(BRIRERELKeys.ROBOT_ARM_ONLINE_SEVO_IDS, OnServoOnlineModules, this);
-            mControl.RemoveListener(BRIRERELKeys.ROBOT_ARM_SERVOR_ID, OnArmServoID, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection,OnRobotConnect,this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterArmConnection,OnArmConnect,this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterServoOnlineModules, OnServoOnlineModules, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELMainControllerArmServoID, OnArmServoID, this);
         }
 
         void OnRobotConnect(params object[] args)
@@ -278,8 +278,8 @@ namespace Module.ServoAddress
             if (mControl != null)
             {
                 BRIRERELAddressingParamValue value = new BRIRERELAddressingParamValue();
-                value.Step = BRIRERELAddressingStep.START;
-                mControl.SendAddressing(BRIRERELRobotDeviceType.Servo,value,callback);
+                value.Step = BRIRERELAddressingStep.StartAddressing;
+                mControl.SendAddressing(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_SERVO,value,callback);
             }
         }
 
@@ -288,9 +288,9 @@ namespace Module.ServoAddress
             if (mControl != null)
             {
                 BRIRERELAddressingParamValue value = new BRIRERELAddressingParamValue();
-                value.Step = BRIRERELAddressingStep.SET_ID;
+                value.Step = BRIRERELAddressingStep.AuthenticationID;
                 value.ID = id;
-                mControl.SendAddressing(BRIRERELRobotDeviceType.Servo,value,callback);
+                mControl.SendAddressing(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_SERVO,value,callback);
             }
         }
 
@@ -299,8 +299,8 @@ namespace Module.ServoAddress
             if (mControl != null)
             {
                 BRIRERELAddressingParamValue value = new BRIRERELAddressingParamValue();
-                value.Step = BRIRERELAddressingStep.END;
-                mControl.SendAddressing(BRIRERELRobotDeviceType.Servo,value,callback);
+                value.Step = BRIRERELAddressingStep.QuitAddressing;
+                mControl.SendAddressing(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_SERVO,value,callback);
             }
         }
 
@@ -315,11 +315,11 @@ namespace Module.ServoAddress
                 ledColorParam.R = 0;
                 ledColorParam.G = 255;
                 ledColorParam.B = 0;
-                ledColorParam.flashMode = DJILEDFlashMode.ALWAYS_ON;
+                ledColorParam.flashMode = DJILEDFlashMode.FlashMode_Always;
                 ledColorParam.loopCount = 0;
                 ledColorParam.time1 = 0;
                 ledColorParam.time2 = 0;
-                mControl.SendDeviceLEDColor(BRIRERELRobotDeviceType.Servo,
+                mControl.SendDeviceLEDColor(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_SERVO,
                     ledColorParam);
                 Singleton<ClockMachine>.Instance.CreateClock(3F, () =>
                 {
@@ -328,15 +328,15 @@ namespace Module.ServoAddress
                     ledColorParam1.R = 0;
                     ledColorParam1.G = 255;
                     ledColorParam1.B = 0;
-                    ledColorParam1.flashMode = DJILEDFlashMode.SOLID;
+                    ledColorParam1.flashMode = DJILEDFlashMode.FlashMode_Always;
                     ledColorParam1.loopCount = 0;
                     ledColorParam1.time1 = 0;
                     ledColorParam1.time2 = 0;
                     // The controller is fetched again inside the timer instead of using mControl,
                     // so the call works even if this view has been destroyed by then.
                     ControllerFactory
-                        .GetControl(GlobeValue.IsSimulator ? ConnectMode.Mock : ConnectMode.WebSocket)
-                        .SendDeviceLEDColor(BRIRERELRobotDeviceType.Servo,
+                        .GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real)
+                        .SendDeviceLEDColor(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_SERVO,
                             ledColorParam1);
                     
                 });

@@ -59,9 +59,9 @@ namespace Module.TOFAddress
         List<int> startAddressIDs = new List<int>();//寻址开始时的在线设备列表
 
         void Awake(){
-            mControl = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.Simulator : ConnectMode.RoboMaster);
-            mControl.AddListener(BRIREREL.BRIRERELKeys.Control_Connect, OnRobotConnect, this);
-            mControl.AddListener(BRIREREL.BRIRERELKeys.Robot_Online_Devices, OnTOFOnlineModules, this);   
+            mControl = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real);
+            mControl.AddListener(BRIREREL.BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotConnect, this);
+            mControl.AddListener(BRIREREL.BRIRERELKeys.BRIRERELRobomasterTOFOnlineModules, OnTOFOnlineModules, this);   
             CurStep = 0;
             // The start button is hidden at first and fades in over 0.3 s after 3 s.
             transform.Find("Stage1/StartButton").GetComponent<CanvasGroup>().alpha = 0;
@@ -71,8 +71,8 @@ namespace Module.TOFAddress
         }
 
         void OnDestroy(){
-            mControl.RemoveListener(BRIREREL.BRIRERELKeys.Control_Connect, OnRobotConnect, this);
-            mControl.RemoveListener(BRIREREL.BRIRERELKeys.Robot_Online_Devices, OnTOFOnlineModules, this);  
+            mControl.RemoveListener(BRIREREL.BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotConnect, this);
+            mControl.RemoveListener(BRIREREL.BRIRERELKeys.BRIRERELRobomasterTOFOnlineModules, OnTOFOnlineModules, this);  
         }
 
         void OnRobotConnect(params object[] args)
@@ -122,7 +122,7 @@ namespace Module.TOFAddress
         }
 
         public void OnStartAddressButtonClick(){
-            Waitting.ShowWaitting(Languages.GetTextByKey("setting_system_servo_address_dispose"));
+            COMMON.Waitting.ShowWaitting(Languages.GetTextByKey("setting_system_servo_address_dispose"));
             // This keeps the same list object, not a copy; a later OnlineIDs assignment replaces
             // the reference, so removals change only this saved list.
             startAddressIDs = OnlineIDs; // 开始寻址，此时保存在线设备列表
@@ -130,7 +130,7 @@ namespace Module.TOFAddress
             // Silence is sent first; after 3 s the wait prompt closes and the view moves to stage
             // 1 to watch for a new device.
             CreateClock(3,()=>{
-                Waitting.CloseWitting();
+                COMMON.Waitting.CloseWitting();
                 CurStep = 1;
             });
         }
@@ -188,8 +188,8 @@ namespace Module.TOFAddress
             if (mControl != null)
             {
                 BRIREREL.BRIRERELAddressingParamValue value = new BRIREREL.BRIRERELAddressingParamValue();
-                value.Step = BRIREREL.BRIRERELAddressingStep.Silence;
-                mControl.SendAddressing(BRIREREL.BRIRERELRobotDeviceType.ServoCtrl, value, callback);
+                value.Step = BRIREREL.BRIRERELAddressingStep.StartAddressing;
+                mControl.SendAddressing(BRIREREL.BRIRERELRobotDeviceType.ROBOT_DEVICE_TOF, value, callback);
             }
         }
          //寻址
@@ -198,9 +198,9 @@ namespace Module.TOFAddress
             if (mControl != null)
             {
                 BRIREREL.BRIRERELAddressingParamValue value = new BRIREREL.BRIRERELAddressingParamValue();
-                value.Step = BRIREREL.BRIRERELAddressingStep.Startup;
+                value.Step = BRIREREL.BRIRERELAddressingStep.AuthenticationID;
                 value.ID = id;
-                mControl.SendAddressing(BRIREREL.BRIRERELRobotDeviceType.ServoCtrl, value, callback);
+                mControl.SendAddressing(BRIREREL.BRIRERELRobotDeviceType.ROBOT_DEVICE_TOF, value, callback);
             }
         }
         //退出消音
@@ -209,8 +209,8 @@ namespace Module.TOFAddress
             if (mControl != null)
             {
                 BRIREREL.BRIRERELAddressingParamValue value = new BRIREREL.BRIRERELAddressingParamValue();
-                value.Step = BRIREREL.BRIRERELAddressingStep.Exit;
-                mControl.SendAddressing(BRIREREL.BRIRERELRobotDeviceType.ServoCtrl, value, callback);
+                value.Step = BRIREREL.BRIRERELAddressingStep.QuitAddressing;
+                mControl.SendAddressing(BRIREREL.BRIRERELRobotDeviceType.ROBOT_DEVICE_TOF, value, callback);
             }
         }
 
@@ -223,12 +223,12 @@ namespace Module.TOFAddress
                 value.R = 0;
                 value.G = 255;
                 value.B = 0;
-                value.flashMode = BRIREREL.DJILEDFlashMode.SolidOn;
+                value.flashMode = BRIREREL.DJILEDFlashMode.FlashMode_Always;
                 value.loopCount = 0;
                 value.time1 = 0;
                 value.time2 = 0;
                 
-                mControl.SendDeviceLEDColor(BRIREREL.BRIRERELRobotDeviceType.ServoCtrl, value);
+                mControl.SendDeviceLEDColor(BRIREREL.BRIRERELRobotDeviceType.ROBOT_DEVICE_TOF, value);
                 // The same controller is fetched again inside the delayed call; after 3 s it sends
                 // ConstantBreathingOff with the same green colour to the same device.
                 Singleton<ClockMachine>.Instance.CreateClock(3,()=>{
@@ -241,7 +241,7 @@ namespace Module.TOFAddress
                     value1.loopCount = 0;
                     value1.time1 = 0;
                     value1.time2 = 0;
-                    ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.Simulator : ConnectMode.RoboMaster).SendDeviceLEDColor(BRIREREL.BRIRERELRobotDeviceType.ServoCtrl, value1);
+                    ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real).SendDeviceLEDColor(BRIREREL.BRIRERELRobotDeviceType.ROBOT_DEVICE_TOF, value1);
                 });
 
                 // The callback reports true as soon as the commands are queued; it does not wait

@@ -282,7 +282,7 @@ namespace Modules.FPVTool
             mStateMachine.Add(State.wait, new StateWait());
             mStateMachine.SetCurrentState(State.normal);
         }
-        class StateNormal : State<FPVToolScreen>
+        class StateNormal : BRIREREL.Foundations.State<FPVToolScreen>
         {
             public override void Enter(FPVToolScreen root)
             {
@@ -294,7 +294,7 @@ namespace Modules.FPVTool
                 root.mScreenMat.SetVector("_Offset", root.mNoiseOffset);
             }
         }
-        class StateDead : State<FPVToolScreen>
+        class StateDead : BRIREREL.Foundations.State<FPVToolScreen>
         {
             /// <summary>
             /// The black-and-white amount eases from 0 toward 1 at a rate of 5 per second after
@@ -314,7 +314,7 @@ namespace Modules.FPVTool
                 root.mScreenMat.SetFloat("_WBOffset", mCurrBWOffset);
             }
         }
-        class StateWait : State<FPVToolScreen>
+        class StateWait : BRIREREL.Foundations.State<FPVToolScreen>
         {
             /// <summary>
             /// These are targets for the fuzz effect. The event handler toggles them between 0.15/1

@@ -74,7 +74,7 @@ namespace BRIREREL.Robot.Service
                 OnSSIDChanged(mWiFiSSID);
             }
             mBRIRERELNetworkManager.OnSSIDChanged   += OnWiFiSSIDChanged;
-            mUDPServer                          = new DJIUDPServer(mRM_UDP_SERVER_PORT);
+            mUDPServer                          = new ValnoRex.DJIUDPServer(mRM_UDP_SERVER_PORT);
             mUDPServer.OnRecvData              += OnRecvBroadcastMessage;
             mUDPServer.OnError                 += OnRecvUDPServerError;
             mUDPServer.Start();
@@ -161,10 +161,10 @@ namespace BRIREREL.Robot.Service
             return ssid + mac;
         }
 
-        public void OnRecvUDPServerError(DJIUDPServerErrorCode code)
+        public void OnRecvUDPServerError(ValnoRex.DJIUDPServerErrorCode code)
         {
             Debuger.Log(TAG, "Recv UDP Server Error, Code = " + code);
-            bool error = code != DJIUDPServerErrorCode.OK;
+            bool error = code != ValnoRex.DJIUDPServerErrorCode.NoError;
             if (mUDPErrorCount >= DEFAULT_ERROR_COUNT && UDPServerError != error)
             {
                 UDPServerError = error;
@@ -498,7 +498,7 @@ namespace BRIREREL.Robot.Service
         private bool   mDeviceConnected = false;
         
         private int mUDPErrorCount = 0;
-        private DJIUDPServer mUDPServer;
+        private ValnoRex.DJIUDPServer mUDPServer;
         private BRIRERELNetworkInterfaceType mNetworkInterfaceType;
         private INetwork        mBRIRERELNetworkManager;
         private CoroutineTool   mCoroutineTool;

@@ -315,7 +315,7 @@ namespace Module.Battle.System
 		/// <returns></returns>
 		IEnumerator ShutdownNetwork()
 		{
-			Waitting.ShowWaitting(Languages.GetTextByKey("battle_close_net"));
+			COMMON.Waitting.ShowWaitting(Languages.GetTextByKey("battle_close_net"));
 			NatDiscovery.Instance.CloseDiscovery();
 			NetworkManager.Shutdown();
 			// wait for shutdown sevice
@@ -325,7 +325,7 @@ namespace Module.Battle.System
 				// after Shutdown.
 				yield return new WaitForSeconds(1);
 			}
-			Waitting.CloseWitting();
+			COMMON.Waitting.CloseWitting();
 			// The discovery object is destroyed only after the waiting overlay closes.
 			GameObject.Destroy(NatDiscovery.Instance.gameObject);
 		}

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.Networking;
-using BRIREREL.Foundations.BaseEventMachine;
+using static BRIREREL.Foundations.BaseEventMachine;
 using COMMON;
 using Base.CONTROL;
 using System.Collections.Generic;
@@ -206,7 +206,7 @@ namespace Module.Battle.System
                 data.FindChild(new string[] { "AvatarID" }).Value = mAvatarID;
                 data.FindChild(new string[] { "TeamNum" }).Value = mTeamNum;
                 data.FindChild(new string[] { "ColorID" }).Value = GetColorID;
-                ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.Simulator : ConnectMode.Ble).SendRobotColor(GlobeValue.CommonRobotColors[GetColorID]);
+                ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real).SendRobotColor(GlobeValue.CommonRobotColors[GetColorID]);
 
             }            
             COMMON.EventMachine.SendEvent(BattleEventID.EventID_UpdateLobbyPlayer, netId.Value, mName, mIsHost, mIsReady, mTeamID, mAvatarID, isLocalPlayer, GetColorID);

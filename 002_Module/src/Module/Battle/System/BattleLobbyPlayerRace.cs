@@ -189,7 +189,7 @@ namespace Module.Battle.System
 
 				//let robot chang color
 				Base.CONTROL.ControllerFactory.GetControl(
-						COMMON.GlobeValue.IsSimulator ? Base.CONTROL.ConnectMode.SIMULATOR : Base.CONTROL.ConnectMode.LAN)
+						COMMON.GlobeValue.IsSimulator ? Base.CONTROL.ConnectMode.UnReal : Base.CONTROL.ConnectMode.Real)
 				.SendRobotColor(COMMON.GlobeValue.CommonRobotColors[ColorID]);
 			}
 				COMMON.EventMachine.SendEvent(BattleEventID.EventID_UpdateLobbyPlayer,

@@ -30,7 +30,7 @@ namespace Module.Battle.System
         protected bool mIsLocal = false;
         protected bool isBlind = false;
 
-        private Base.CONTROL.ConnectMode mConnectMode = (GlobeValue.IsSimulator ? Base.CONTROL.ConnectMode.UnReal : Base.CONTROL.ConnectMode.Supper);
+        private Base.CONTROL.ConnectMode mConnectMode = (GlobeValue.IsSimulator ? Base.CONTROL.ConnectMode.UnReal : Base.CONTROL.ConnectMode.Real);
 
         List<BattlePlayer> players;
 
@@ -151,25 +151,25 @@ namespace Module.Battle.System
             mController.ControlLock = true;                           // 2.移动控制
             mController.SendSystemSafeMode(BRIRERELSystemSafeMode.Normal);//移动为Normal
 
-            mController.GetAvailableValue(BRIRERELKeys.RobomasterHP, OnRobomasterSystemCurrentHP);
-            mController.GetAvailableValue(BRIRERELKeys.RobomasterTotalHP, OnRobomasterSystemTotalHP);
+            mController.GetAvailableValue(BRIRERELKeys.BRIRERELRobomasterSystemCurrentHP, OnRobomasterSystemCurrentHP);
+            mController.GetAvailableValue(BRIRERELKeys.BRIRERELRobomasterSystemTotalHP, OnRobomasterSystemTotalHP);
 
             /**********以下是监听部分，仅限使用AddListener监听 */
-            mController.AddListener(BRIRERELKeys.WifiRssi, OnRobomasterSystemConnection, this);
-            mController.AddListener(BRIRERELKeys.RobomasterHP, OnRobomasterSystemCurrentHP, this);
-            mController.AddListener(BRIRERELKeys.RobomasterTotalHP, OnRobomasterSystemTotalHP, this);
-            mController.AddListener(BRIRERELKeys.ArmorUnderAttack, OnSendArmorUnderAttack, this);
-            mController.AddListener(BRIRERELKeys.InfraredRayHited, OnRobotInfraredRayHited, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobomasterSystemConnection, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemCurrentHP, OnRobomasterSystemCurrentHP, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemTotalHP, OnRobomasterSystemTotalHP, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELArmorUnderAttack, OnSendArmorUnderAttack, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemUnderAbilitiesAttack, OnRobotInfraredRayHited, this);
 
-            mController.AddListener(BRIRERELKeys.DigitalZoomChange, OnRobotCameraDigitalZoomChange, this);
-            mController.AddListener(BRIRERELKeys.RobotBuffActive, OnRobotBuffActive, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELCameraDigitalZoomFactor, OnRobotCameraDigitalZoomChange, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemBuffs, OnRobotBuffActive, this);
 
-            mController.AddListener(BRIRERELKeys.GunFire, OnGunFire, this);
-            mController.AddListener(BRIRERELKeys.VisionAimbotRunningStatus, OnVisionAimbotRunningStatus, this);
-            mController.AddListener(BRIRERELKeys.VisionMarkerRunningStatus, OnVisionMarkerRunningStatus, this);
-            mController.AddListener(BRIRERELKeys.GuardReachedAllMarkerPosStatus, OnCustomSkillStateUpdate, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterWaterGunWaterGunFire, OnGunFire, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELVisionAimbotRunningStatus, OnVisionAimbotRunningStatus, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELVisionMarkerRunningStatus, OnVisionMarkerRunningStatus, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemScratchState, OnCustomSkillStateUpdate, this);
 
-            mController.AddListener(BRIRERELKeys.SkillStatus, OnSkillStatus, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemSkillStatus, OnSkillStatus, this);
 
             EventMachine.Register(BattleEventID.EventID_UI2Control, OnRobotControl);
             EventMachine.Register(BattleEventID.EventID_UI2RobotCustomSkill, OnRobotCustomSkill);
@@ -208,8 +208,8 @@ namespace Module.Battle.System
 
             mController.ControlLock = true;
             mController.GunLock = true;
-            mController.SendSystemSafeMode(BRIRERELSystemSafeMode.Disable);//移动为disable
-            mController.SendDetectionEnable(BRIRERELDetectionType.None, null);
+            mController.SendSystemSafeMode(BRIRERELSystemSafeMode.DISABLE);//移动为disable
+            mController.SendDetectionEnable(BRIRERELDetectionType.BRIRERELDetectionTypeNone, null);
             mController.SendCameraDigitalZoom(100, false);  // 1.射击过程默认使用x1
 
             mController.SendBattleEnd(0);
@@ -240,20 +240,20 @@ namespace Module.Battle.System
             EventMachine.Unregister(BattleEventID.EventID_UI2PublicScreenInfo, OnUI2PublicScreenInfo);
 
             //Robomaster相关事件
-            mController.RemoveListener(BRIRERELKeys.WifiRssi, OnRobomasterSystemConnection, this);
-            mController.RemoveListener(BRIRERELKeys.RobomasterHP, OnRobomasterSystemCurrentHP, this);
-            mController.RemoveListener(BRIRERELKeys.RobomasterTotalHP, OnRobomasterSystemTotalHP, this);
-            mController.RemoveListener(BRIRERELKeys.ArmorUnderAttack, OnSendArmorUnderAttack, this);
-            mController.RemoveListener(BRIRERELKeys.InfraredRayHited, OnRobotInfraredRayHited, this);
-            mController.RemoveListener(BRIRERELKeys.DigitalZoomChange, OnRobotCameraDigitalZoomChange, this);
-            mController.RemoveListener(BRIRERELKeys.RobotBuffActive, OnRobotBuffActive, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobomasterSystemConnection, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemCurrentHP, OnRobomasterSystemCurrentHP, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemTotalHP, OnRobomasterSystemTotalHP, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELArmorUnderAttack, OnSendArmorUnderAttack, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemUnderAbilitiesAttack, OnRobotInfraredRayHited, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELCameraDigitalZoomFactor, OnRobotCameraDigitalZoomChange, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemBuffs, OnRobotBuffActive, this);
 
-            mController.RemoveListener(BRIRERELKeys.GunFire, OnGunFire, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterWaterGunWaterGunFire, OnGunFire, this);
 
-            mController.RemoveListener(BRIRERELKeys.VisionAimbotRunningStatus, OnVisionAimbotRunningStatus, this);
-            mController.RemoveListener(BRIRERELKeys.VisionMarkerRunningStatus, OnVisionMarkerRunningStatus, this);
-            mController.RemoveListener(BRIRERELKeys.GuardReachedAllMarkerPosStatus, OnCustomSkillStateUpdate, this);
-            mController.RemoveListener(BRIRERELKeys.SkillStatus, OnSkillStatus, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELVisionAimbotRunningStatus, OnVisionAimbotRunningStatus, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELVisionMarkerRunningStatus, OnVisionMarkerRunningStatus, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemScratchState, OnCustomSkillStateUpdate, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemSkillStatus, OnSkillStatus, this);
         }
 
         IEnumerator CreateVirtualScene(string robotName)
@@ -718,7 +718,7 @@ namespace Module.Battle.System
             mIsAutoAimed = true;
             if ((bool)args[0])
             {
-                mController.SendDetectionEnable(BRIRERELDetectionType.Aimbot);
+                mController.SendDetectionEnable(BRIRERELDetectionType.BRIRERELDetectionTypeAim);
             }
             else
             {
@@ -751,7 +751,7 @@ namespace Module.Battle.System
             }
             else
             {
-                mController.SendDetectionEnable(BRIRERELDetectionType.None, callback);
+                mController.SendDetectionEnable(BRIRERELDetectionType.BRIRERELDetectionTypeNone, callback);
             }
         }
 

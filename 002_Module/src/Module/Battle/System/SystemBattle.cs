@@ -164,7 +164,7 @@ namespace Module.Battle.System
 
         #region class StateLobby
 
-        private class StateLobby : State<SystemBattle>
+        private class StateLobby : BRIREREL.Foundations.State<SystemBattle>
         {
             private SystemBattle mRoot;
 
@@ -174,7 +174,7 @@ namespace Module.Battle.System
             {
                 mRoot = root;
                 mRoot.mCoroutineTool.StartCoroutine(InitNat());
-                ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.SIM : ConnectMode.WIFI)
+                ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real)
                     .SendCurrState(BRIRERELAppPage.MainMenu, BRIRERELAppScene.NotShow);
                 EventMachine.Register(BattleEventID.EventID_UI2CreateRoom, OnCreateRoom);
                 EventMachine.Register(BattleEventID.EventID_UI2EnterRoom, OnEnterRoom);
@@ -289,7 +289,7 @@ namespace Module.Battle.System
                 }
 
                 mIsNatReStartLock = true;
-                Waitting.ShowWaitting(Languages.GetTextByKey("battle_init_net"));
+                COMMON.Waitting.ShowWaitting(Languages.GetTextByKey("battle_init_net"));
                 // Gives the previous scene's network objects half a second to settle before
                 // teardown.
                 yield return new WaitForSeconds(0.5f);
@@ -352,7 +352,7 @@ namespace Module.Battle.System
                 }
 
                 EventMachine.SendEvent(BattleEventID.EventID_EnterLobby);
-                Waitting.CloseWitting();
+                COMMON.Waitting.CloseWitting();
                 // The lock is released only at the end of the coroutine; if the coroutine is
                 // stopped early, later lobby entries skip the network rebuild.
                 mIsNatReStartLock = false;
@@ -365,7 +365,7 @@ namespace Module.Battle.System
             /// </summary>
             private IEnumerator ShutdownNetwork()
             {
-                Waitting.ShowWaitting(Languages.GetTextByKey("battle_close_net"));
+                COMMON.Waitting.ShowWaitting(Languages.GetTextByKey("battle_close_net"));
                 NatDiscovery.Instance.CloseDiscovery();
                 NetworkManager.Shutdown();
                 if (NetworkManager.singleton != null)
@@ -375,13 +375,13 @@ namespace Module.Battle.System
 
                 UnityEngine.Object.Destroy(NatDiscovery.Instance.gameObject);
                 EventMachine.SendEvent(CommonEventID.Event_Logic_EnterMenu);
-                Waitting.CloseWitting();
+                COMMON.Waitting.CloseWitting();
             }
         }
         #endregion
 
         #region class StateRoom
-        private class StateRoom : State<SystemBattle>
+        private class StateRoom : BRIREREL.Foundations.State<SystemBattle>
         {
             private SystemBattle mRoot;
             private bool _isEnterRoom;
@@ -409,17 +409,17 @@ namespace Module.Battle.System
                 var mode = DataPool.FindChild("BattleData", "HostInfo", "Mode").GetValue<string>();
                 if (mode.Equals("Race"))
                 {
-                    ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.SIM : ConnectMode.WIFI)
+                    ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real)
                         .SendCurrState(BRIRERELAppPage.RaceOfRoom, BRIRERELAppScene.ShowScene);
                 }
                 else if (mode.Equals("Arena"))
                 {
-                    ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.SIM : ConnectMode.WIFI)
+                    ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real)
                         .SendCurrState(BRIRERELAppPage.ArenaOfRoom, BRIRERELAppScene.ShowScene);
                 }
                 else if (mode.Equals("Team"))
                 {
-                    ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.SIM : ConnectMode.WIFI)
+                    ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real)
                         .SendCurrState(BRIRERELAppPage.TeamOfRoom, BRIRERELAppScene.ShowScene);
                 }
                 else
@@ -470,7 +470,7 @@ namespace Module.Battle.System
             /// </summary>
             private IEnumerator StartHost()
             {
-                Waitting.ShowWaitting(Languages.GetTextByKey("battle_creating_room"));
+                COMMON.Waitting.ShowWaitting(Languages.GetTextByKey("battle_creating_room"));
                 var asyn = SceneManager.LoadSceneAsync("RoomScene");
 
                 //等待资源加载完毕
@@ -485,7 +485,7 @@ namespace Module.Battle.System
                 {
                     yield return null;
                 }
-                Waitting.CloseWitting();
+                COMMON.Waitting.CloseWitting();
             }
 
             /// <summary>
@@ -496,7 +496,7 @@ namespace Module.Battle.System
             /// </summary>
             private IEnumerator StartClient()
             {
-                Waitting.ShowWaitting(Languages.GetTextByKey("battle_joining_room"));
+                COMMON.Waitting.ShowWaitting(Languages.GetTextByKey("battle_joining_room"));
                 var ipdata = DataPool.FindChild("BattleData", "HostInfo", "IPAddress");
                 if (ipdata == null)
                 {
@@ -534,14 +534,14 @@ namespace Module.Battle.System
                     if (NetworkManager.singleton == null)
                     {
                         yield return new WaitForSeconds(1.5f);
-                        Waitting.CloseWitting();
+                        COMMON.Waitting.CloseWitting();
                         yield break;
                     }
 
                     if (NetworkManager.singleton.client == null)
                     {
                         yield return new WaitForSeconds(1.5f);
-                        Waitting.CloseWitting();
+                        COMMON.Waitting.CloseWitting();
                         yield break;
                     }
 
@@ -576,13 +576,13 @@ namespace Module.Battle.System
                 }
 
                 yield return new WaitForSeconds(0.25f);
-                Waitting.CloseWitting();
+                COMMON.Waitting.CloseWitting();
             }
         }
         #endregion
 
         #region class StateBattle
-        private class StateBattle : State<SystemBattle>
+        private class StateBattle : BRIREREL.Foundations.State<SystemBattle>
         {
             private SystemBattle mRoot;
 
@@ -599,7 +599,7 @@ namespace Module.Battle.System
                 var mode = DataPool.FindChild("BattleData", "HostInfo", "Mode").GetValue<string>();
                 if (mode.Equals("Race"))
                 {
-                    ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.SIM : ConnectMode.WIFI)
+                    ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real)
                         .SendCurrState(BRIRERELAppPage.RaceOfGaming, BRIRERELAppScene.ShowScene);
                     // This start event pairs with the matching stop event in Exit, which measures
                     // how long each mode is played.
@@ -607,13 +607,13 @@ namespace Module.Battle.System
                 }
                 else if (mode.Equals("Arena"))
                 {
-                    ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.SIM : ConnectMode.WIFI)
+                    ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real)
                         .SendCurrState(BRIRERELAppPage.ArenaOfGaming, BRIRERELAppScene.ShowScene);
                     EventMachine.SendEvent(CommonEventID.Event_Analytic, new object[] { "rm_app_function_stay_duration", "battle_arena", true });
                 }
                 else if (mode.Equals("Team"))
                 {
-                    ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.SIM : ConnectMode.WIFI)
+                    ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real)
                         .SendCurrState(BRIRERELAppPage.TeamOfGaming, BRIRERELAppScene.ShowScene);
                     EventMachine.SendEvent(CommonEventID.Event_Analytic, new object[] { "rm_app_function_stay_duration", "battle_team", true });
                 }
@@ -627,7 +627,7 @@ namespace Module.Battle.System
                 ConfigurationManager.SetValue(0, "MultiPlayerConfigurationData", "JudgeConfiguration", "BloodCalcEnable", "value");
                 ConfigurationManager.SetValue(0, "MultiPlayerConfigurationData", "JudgeConfiguration", "StickEnable", "value");
 
-                ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.SIM : ConnectMode.WIFI)
+                ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real)
                     .SendJudgeConfiguration(ConfigurationManager.GetConfigurationTable(ConfigurationType.MultiPlayer), (value) => { });
 
                 EventMachine.Register(BattleEventID.EventID_UI2EnterLobby, OnBackToLobby);
@@ -688,7 +688,7 @@ namespace Module.Battle.System
         #endregion
 
         #region class StateExit
-        private class StateExit : State<SystemBattle>
+        private class StateExit : BRIREREL.Foundations.State<SystemBattle>
         {
         }
         #endregion

@@ -24,13 +24,13 @@ namespace Module.Battle.View
                 // seconds.
                 if (wiat)
                 {
-                    Waitting.ShowWaitting("");
+                    COMMON.Waitting.ShowWaitting("");
                 }
                 Singleton<ClockMachine>.Instance.CreateClock(clock, () => {
                     mIsEventBlock = false;
                     if (wiat)
                     {
-                        Waitting.CloseWitting();
+                        COMMON.Waitting.CloseWitting();
                     }
                 });
             }

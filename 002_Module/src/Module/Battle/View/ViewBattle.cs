@@ -76,7 +76,7 @@ namespace  Module.Battle.View{
         /// Each state creates its panels on Enter and destroys them by name on Exit, so the names
         /// set here must match the names looked up there.
         /// </summary>
-        private class StateLobby : State<ViewBattle>
+        private class StateLobby : BRIREREL.Foundations.State<ViewBattle>
         {
             public override void Enter(ViewBattle root)
             {
@@ -88,7 +88,7 @@ namespace  Module.Battle.View{
                 if (U3DSingleton<UIViewRoot>.Instance.ViewIsExist(ModuleType.MT_Loading))
                 {
                     Debuger.Log("log_ver1.0", "StateLobby----->loading quit");
-                    Loading.SetValue(1);
+                    COMMON.Loading.SetValue(1);
                 }
             }
 
@@ -100,7 +100,7 @@ namespace  Module.Battle.View{
             }
         }
 
-        private class StateRoom : State<ViewBattle>
+        private class StateRoom : BRIREREL.Foundations.State<ViewBattle>
         {
             public override void Enter(ViewBattle root)
             {
@@ -127,7 +127,7 @@ namespace  Module.Battle.View{
             }
         }
 
-        private class StateBattle : State<ViewBattle>
+        private class StateBattle : BRIREREL.Foundations.State<ViewBattle>
         {
             public override void Enter(ViewBattle root)
             {

@@ -13,7 +13,7 @@ namespace Module.Battle.View
     {
         public override void ShowAccounts()
         {
-            var playerChild = new System.Collections.Generic.List<GameObject>();
+            var playerChild = new global::System.Collections.Generic.List<GameObject>();
             var playerTransform = transform.Find("PlayersInfo/Players/Viewport/Content");
             // If there is no local player data, localID stays 0, so a judge entry whose ID is 0
             // would be highlighted as the local player.

@@ -6,11 +6,11 @@
   using BRIREREL;
   using BRIREREL.Base.Service;
   using BRIREREL.Foundations;
-  using BRIREREL.Foundations.BaseEventMachine;
+  using static BRIREREL.Foundations.BaseEventMachine;
   using BRIREREL.Foundations.BaseUI;
   using Base.TOOL;
   using UI;
-  using Foundations;
+  using BRIREREL.Foundations;
   using System.Timers;
   using DG.Tweening;
   using Module.Battle.System;

@@ -132,7 +132,7 @@ namespace Module.Battle.View
             transform.Find("TimePanel/Image/TimeText").GetComponent<RectTransform>().localScale = Vector3.one;
             //------------------------>
             Debuger.Log("log_ver1.0", "ViewBattlePlayRace----->:0.开始等待同步");
-            Loading.SetValue(0.5f);
+            COMMON.Loading.SetValue(0.5f);
             // Each loading step waits for mJudgeState, which only OnJudgeStateChange sets. State 2
             // moves the bar to 0.75, state 3 to 1, and state 4 starts the "Start" animation. If
             // the state never reaches a step, the coroutine waits there for as long as the object
@@ -143,14 +143,14 @@ namespace Module.Battle.View
             }
             //------------------------>
             Debuger.Log("log_ver1.0", "ViewBattlePlayRace----->:1.配置表同步");
-            Loading.SetValue(0.75f);
+            COMMON.Loading.SetValue(0.75f);
             while (mJudgeState < 3)
             {
                 yield return new WaitForSeconds(1);
             }
             //------------------------>
             Debuger.Log("log_ver1.0", "ViewBattlePlayRace----->:2.技能表同步");
-            Loading.SetValue(1f);
+            COMMON.Loading.SetValue(1f);
             // This step polls every frame rather than every second, so the Start animation plays
             // as soon as state 4 arrives.
             while (mJudgeState < 4)
@@ -220,7 +220,7 @@ namespace Module.Battle.View
             //如果还没切换进游戏，隐藏Mask
             if (mJudgeState < 3)
             {
-                Loading.SetValue(1f);
+                COMMON.Loading.SetValue(1f);
             }
 
         }

@@ -124,9 +124,9 @@ namespace Module.Battle.View
         private IEnumerator BattleReady()
         {
             Debuger.Log("log_ver1.0", "--------------> 竞速模式 UI 进度显示！");
-            Loading.SetTipInfo(ModuleType.MT_Battle);
+            COMMON.Loading.SetTipInfo(ModuleType.MT_Battle);
             Debuger.Log("log_ver1.0", "ViewBattlePlayRace----->:0.开始等待同步");
-            Loading.SetValue(0.5f);
+            COMMON.Loading.SetValue(0.5f);
             // Polling once a second is enough for progress steps. Each loop only leaves once the
             // state has reached at least the given value, so skipped states pass straight through.
             while (mJudgeState < (int)JudgeState.ReceiveRoomData)
@@ -134,14 +134,14 @@ namespace Module.Battle.View
                 yield return new WaitForSeconds(1f);
             }
             Debuger.Log("log_ver1.0", "ViewBattlePlayRace----->:1.配置表同步");
-            Loading.SetValue(0.75f);
+            COMMON.Loading.SetValue(0.75f);
             while (mJudgeState < (int)JudgeState.LoadedLuaFile)
             {
                 yield return new WaitForSeconds(1f);
             }
 
             Debuger.Log("log_ver1.0", "ViewBattlePlayRace----->:2.技能表同步");
-            Loading.SetValue(1f);
+            COMMON.Loading.SetValue(1f);
             // Checked every frame rather than every second so the start animation begins as soon
             // as RandomSkill is reached.
             while (mJudgeState < (int)JudgeState.RandomSkill)
@@ -191,7 +191,7 @@ namespace Module.Battle.View
             fpvbattlePanel.Find("MediaPanel").GetComponent<CanvasGroup>().alpha = 1;
             fpvbattlePanel.Find("RecordAudioPanel").gameObject.SetActive(true);
             // The robotic arm panel is shown only on the S1EDU product type.
-            if (ProductIdentifyManager.defaultManager().ProductType == BRIRERELProductType.S1EDU)
+            if (ProductIdentifyManager.defaultManager().ProductType == BRIRERELProductType.RoboMaster_EDU)
             {
                 fpvbattlePanel.Find("RoboticArmControlPanelRoot/RoboticArmControlPanel").gameObject.SetActive(true);
             }
@@ -219,7 +219,7 @@ namespace Module.Battle.View
             // have already set it to 1.
             if (mJudgeState < (int)JudgeState.LoadedLuaFile)
             {
-                Loading.SetValue(1.0f);
+                COMMON.Loading.SetValue(1.0f);
             }
         }
 

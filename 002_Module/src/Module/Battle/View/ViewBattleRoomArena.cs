@@ -203,9 +203,9 @@ namespace Module.Battle.View
                 yield return null;
             }
 
-            Loading.Enable = true;
-            Loading.SetValue(0);
-            Loading.SetTipInfo(ModuleType.MT_Battle);
+            COMMON.Loading.Enable = true;
+            COMMON.Loading.SetValue(0);
+            COMMON.Loading.SetTipInfo(ModuleType.MT_Battle);
         }
 
         private void OnRoomReadySuccess(params object[] args)
@@ -382,7 +382,7 @@ namespace Module.Battle.View
                 // Type 1 needs device type 5888 in the working device list on the active
                 // connection: UsbMux in the simulator, Vision otherwise. With it the user is asked
                 // to confirm; without it a prompt is shown.
-                if (ControllerFactory.GetControl(GlobeValue.IsSimulator ?  ConnectMode.UsbMux : ConnectMode.Vision).GetWorkingDeviceIDList()
+                if (ControllerFactory.GetControl(GlobeValue.IsSimulator ?  ConnectMode.UnReal : ConnectMode.Real).GetWorkingDeviceIDList()
                     .Contains((BRIRERELRobotDeviceType)5888))
                 {
                     InfoShow.ShowSelectPrompt(Languages.GetTextByKey("popup_guntype_watergun_warring_desc"), () =>
@@ -453,26 +453,26 @@ namespace Module.Battle.View
                 // The expand event is sent before the tweens start, so listeners react while the
                 // panels are still moving.
                 EventMachine.SendEvent(BattleEventID.EventID_FPVPanelExpand, true);
-                Waitting.ShowWaitting();
+                COMMON.Waitting.ShowWaitting();
                 transform.Find("TopBar").GetComponent<RectTransform>().DOAnchorPosY(280, AnimTime);
                 transform.Find("PlayersInfo").GetComponent<RectTransform>().DOAnchorPosX(-3080, AnimTime);
 
                 transform.Find("ReadyButton").GetComponent<RectTransform>().DOAnchorPosX(3050.6f, AnimTime);
                 transform.Find("FPVButton").GetComponent<RectTransform>().DOAnchorPosX(2346.4f, AnimTime);
                 transform.Find("RoomSettingPanel").GetComponent<RectTransform>().DOAnchorPosX(3080.0f, AnimTime)
-                    .OnComplete(() => { Waitting.CloseWitting(); });
+                    .OnComplete(() => { COMMON.Waitting.CloseWitting(); });
             }
             else
             {
                 EventMachine.SendEvent(BattleEventID.EventID_FPVPanelExpand,false);
-                Waitting.ShowWaitting();
+                COMMON.Waitting.ShowWaitting();
                 transform.Find("TopBar").GetComponent<RectTransform>().DOAnchorPosY(0, AnimTime);
                 transform.Find("PlayersInfo").GetComponent<RectTransform>().DOAnchorPosX(-936, AnimTime);
 
                 transform.Find("ReadyButton").GetComponent<RectTransform>().DOAnchorPosX(912f, AnimTime);
                 transform.Find("FPVButton").GetComponent<RectTransform>().DOAnchorPosX(412f, AnimTime);
                 transform.Find("RoomSettingPanel").GetComponent<RectTransform>().DOAnchorPosX(936.0f, AnimTime)
-                    .OnComplete(() => { Waitting.CloseWitting(); });
+                    .OnComplete(() => { COMMON.Waitting.CloseWitting(); });
             }
         }
 
@@ -488,7 +488,7 @@ namespace Module.Battle.View
             mStateMachine.SetCurrentState(State.Init);
         }
 
-        private class StateInit : State<ViewBattleRoomArena>
+        private class StateInit : BRIREREL.Foundations.State<ViewBattleRoomArena>
         {
             /// <summary>
             /// Init moves straight to UnReady, so the ready button and controls are set up as soon
@@ -500,7 +500,7 @@ namespace Module.Battle.View
             }
         }
 
-        private class StateUnReady : State<ViewBattleRoomArena>
+        private class StateUnReady : BRIREREL.Foundations.State<ViewBattleRoomArena>
         {
             public override void Enter(ViewBattleRoomArena root)
             {
@@ -543,7 +543,7 @@ namespace Module.Battle.View
             }
         }
 
-        private class StateReady : State<ViewBattleRoomArena>
+        private class StateReady : BRIREREL.Foundations.State<ViewBattleRoomArena>
         {
             /// <summary>
             /// Ready locks every setting control, the FPV button and the robot info buttons so
@@ -589,7 +589,7 @@ namespace Module.Battle.View
             }
         }
 
-        private class StateExit : State<ViewBattleRoomArena>
+        private class StateExit : BRIREREL.Foundations.State<ViewBattleRoomArena>
         {
         }
 

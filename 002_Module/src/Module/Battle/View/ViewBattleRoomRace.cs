@@ -203,8 +203,8 @@ namespace Module.Battle.View
             }
 
             // 倒计时结束，进入准备，进入加载界面
-            Loading.Enable = true;
-            Loading.SetValue(0);
+            COMMON.Loading.Enable = true;
+            COMMON.Loading.SetValue(0);
             COMMON.Loading.SetTipInfo(COMMON.ModuleType.MT_Battle);
         }
 
@@ -366,7 +366,7 @@ namespace Module.Battle.View
             if (isExpand)
             {
                 EventMachine.SendEvent(BattleEventID.EventID_FPVPanelExpand, true);
-                Waitting.ShowWaitting();
+                COMMON.Waitting.ShowWaitting();
                 // 比赛选手UI
                 this.transform.Find("TopBar").GetComponent<RectTransform>().DOAnchorPosY(280f, AnimTime);
                 this.transform.Find("PlayersInfo").GetComponent<RectTransform>().DOAnchorPosX(- 3080f, AnimTime);
@@ -376,14 +376,14 @@ namespace Module.Battle.View
                 // 比赛设置UI
                 this.transform.Find("RoomSettingPanel").GetComponent<RectTransform>().DOAnchorPosX(3080f, AnimTime).OnComplete(() =>
                 {
-                    Waitting.CloseWitting();
+                    COMMON.Waitting.CloseWitting();
                     
                 });
             }
             else
             {
                 EventMachine.SendEvent(BattleEventID.EventID_FPVPanelExpand, false);
-                Waitting.ShowWaitting();
+                COMMON.Waitting.ShowWaitting();
                 // 比赛选手UI
                 this.transform.Find("TopBar").GetComponent<RectTransform>().DOAnchorPosY(0f, AnimTime);
                 this.transform.Find("PlayersInfo").GetComponent<RectTransform>().DOAnchorPosX(-936f, AnimTime);
@@ -393,7 +393,7 @@ namespace Module.Battle.View
                 // 比赛设置UI
                 this.transform.Find("RoomSettingPanel").GetComponent<RectTransform>().DOAnchorPosX(936f, AnimTime).OnComplete(() =>
                 {
-                    Waitting.CloseWitting();
+                    COMMON.Waitting.CloseWitting();
                 });
 
             }

@@ -433,9 +433,9 @@ namespace Module.Battle.View
 
             // When the countdown ends, the loading screen is shown at zero progress with the
             // battle tips.
-            Loading.Enable = true;
-            Loading.SetValue(0);
-            Loading.SetTipInfo(ModuleType.MT_Battle);
+            COMMON.Loading.Enable = true;
+            COMMON.Loading.SetValue(0);
+            COMMON.Loading.SetTipInfo(ModuleType.MT_Battle);
         }
 
         private void OnRoomReadySuccess(params object[] args)
@@ -528,7 +528,7 @@ namespace Module.Battle.View
                 // Gun value 0 is only allowed after the warning prompt, and only when a water
                 // blaster device is connected or no team has been picked; otherwise a notice is
                 // shown and the toggle is set back to 0.
-                if (Base.CONTROL.ControllerFactory.GetControl(GlobeValue.IsSimulator ? Base.CONTROL.ConnectMode.SIMULATION : Base.CONTROL.ConnectMode.BLUETOOTH).GetWorkingDeviceIDList().Contains(BRIRERELRobotDeviceType.EWaterBlasterTank)
+                if (Base.CONTROL.ControllerFactory.GetControl(GlobeValue.IsSimulator ? Base.CONTROL.ConnectMode.UnReal : Base.CONTROL.ConnectMode.Real).GetWorkingDeviceIDList().Contains(BRIRERELRobotDeviceType.WATER_GUN)
                 || _CurrTeamID == -1)
                 {
                     InfoShow.ShowSelectPrompt(Languages.GetTextByKey("popup_guntype_watergun_warring_desc"), () =>
@@ -677,27 +677,27 @@ namespace Module.Battle.View
             if (isExpand)
             {
                 EventMachine.SendEvent(BattleEventID.EventID_FPVPanelExpand, true);
-                Waitting.ShowWaitting();
+                COMMON.Waitting.ShowWaitting();
                 transform.Find("TopBar").GetComponent<RectTransform>().DOAnchorPosY(280, AnimTime);
                 transform.Find("PlayersInfo").GetComponent<RectTransform>().DOAnchorPosX(-3080, AnimTime);
                 transform.Find("ReadyButton").GetComponent<RectTransform>().DOAnchorPosX(3050.6f, AnimTime);
                 transform.Find("FPVButton").GetComponent<RectTransform>().DOAnchorPosX(2346.4f, AnimTime);
                 transform.Find("RoomSettingPanel").GetComponent<RectTransform>().DOAnchorPosX(3080, AnimTime).OnComplete(() =>
                 {
-                    Waitting.CloseWitting();
+                    COMMON.Waitting.CloseWitting();
                 });
             }
             else
             {
                 EventMachine.SendEvent(BattleEventID.EventID_FPVPanelExpand, false);
-                Waitting.ShowWaitting();
+                COMMON.Waitting.ShowWaitting();
                 transform.Find("TopBar").GetComponent<RectTransform>().DOAnchorPosY(0, AnimTime);
                 transform.Find("PlayersInfo").GetComponent<RectTransform>().DOAnchorPosX(-936, AnimTime);
                 transform.Find("ReadyButton").GetComponent<RectTransform>().DOAnchorPosX(912, AnimTime);
                 transform.Find("FPVButton").GetComponent<RectTransform>().DOAnchorPosX(412, AnimTime);
                 transform.Find("RoomSettingPanel").GetComponent<RectTransform>().DOAnchorPosX(936, AnimTime).OnComplete(() =>
                 {
-                    Waitting.CloseWitting();
+                    COMMON.Waitting.CloseWitting();
                 });
             }
 
@@ -718,7 +718,7 @@ namespace Module.Battle.View
         /// <summary>
         /// Init only moves straight to UnReady so that entering that state sets up the controls.
         /// </summary>
-        private class StateInit : State<ViewBattleRoomTeam>
+        private class StateInit : BRIREREL.Foundations.State<ViewBattleRoomTeam>
         {
             public override void Enter(ViewBattleRoomTeam root)
             {
@@ -726,7 +726,7 @@ namespace Module.Battle.View
             }
         }
 
-        private class StateUnReady : State<ViewBattleRoomTeam>
+        private class StateUnReady : BRIREREL.Foundations.State<ViewBattleRoomTeam>
         {
             public override void Enter(ViewBattleRoomTeam root)
             {
@@ -768,7 +768,7 @@ namespace Module.Battle.View
             }
         }
 
-        private class StateReady : State<ViewBattleRoomTeam>
+        private class StateReady : BRIREREL.Foundations.State<ViewBattleRoomTeam>
         {
             public override void Enter(ViewBattleRoomTeam root)
             {
@@ -809,7 +809,7 @@ namespace Module.Battle.View
             }
         }
 
-        private class StateExit : State<ViewBattleRoomTeam>
+        private class StateExit : BRIREREL.Foundations.State<ViewBattleRoomTeam>
         {
         }
 

@@ -8,6 +8,7 @@ using UnityEngine;
 using Base.CONTROL;
 using Base.TOOL;
 using BRIREREL.Foundations;
+using BRIREREL.Base.Service;
 using Base.AppService;
 using UnityEngine.Networking;
 namespace Module.DeviceActivation.System
@@ -141,7 +142,7 @@ namespace Module.DeviceActivation.System
         /// </summary>
         IEnumerator CreateDeviceActivationView()
         {
-            Waitting.ShowWaitting(Languages.GetTextByKey("deviceActivation_waiting_info1"));
+            COMMON.Waitting.ShowWaitting(Languages.GetTextByKey("deviceActivation_waiting_info1"));
             int clock = 10;
             // Polls once per second, so the wait ends at most about one second after the request
             // arrives, and after ten seconds at the latest.
@@ -150,7 +151,7 @@ namespace Module.DeviceActivation.System
                 yield return new WaitForSeconds(1f);
                 clock--;
             }
-            Waitting.CloseWitting();
+            COMMON.Waitting.CloseWitting();
             if (mIsRecVRobotActivate)
             {
                 EventMachine.SendEvent(CommonEventID.Event_UIView_Open, ModuleType.MT_DeviceActivation);

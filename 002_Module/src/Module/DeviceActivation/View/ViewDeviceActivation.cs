@@ -1,6 +1,6 @@
 using COMMON;
 using BRIREREL.Foundations;
-using BRIREREL.Foundations.BaseEventMachine;
+using static BRIREREL.Foundations.BaseEventMachine;
 using System;
 using UI;
 using UnityEngine;
@@ -154,7 +154,7 @@ namespace Module.DeviceActivation.View
 
 
         #region 状态机
-        private class StateInitialize : State<ViewDeviceActivation>
+        private class StateInitialize : BRIREREL.Foundations.State<ViewDeviceActivation>
         {
             public override void Enter(ViewDeviceActivation root)
             {
@@ -166,7 +166,7 @@ namespace Module.DeviceActivation.View
             }
         }
 
-        private class StateStart : State<ViewDeviceActivation>
+        private class StateStart : BRIREREL.Foundations.State<ViewDeviceActivation>
         {
             public override void Enter(ViewDeviceActivation root)
             {
@@ -179,7 +179,7 @@ namespace Module.DeviceActivation.View
             }
         }
 
-        private class StateDisclaimer : State<ViewDeviceActivation>
+        private class StateDisclaimer : BRIREREL.Foundations.State<ViewDeviceActivation>
         {
             public override void Enter(ViewDeviceActivation root)
             {
@@ -192,7 +192,7 @@ namespace Module.DeviceActivation.View
             }
         }
 
-        private class StateActivation : State<ViewDeviceActivation>
+        private class StateActivation : BRIREREL.Foundations.State<ViewDeviceActivation>
         {
             public override void Enter(ViewDeviceActivation root)
             {

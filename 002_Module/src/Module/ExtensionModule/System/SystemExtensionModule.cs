@@ -27,15 +27,15 @@ namespace Module.ExtensionModule.System
         {
             // The simulator uses the TCP client mode and a real device uses UDP broadcast. stop()
             // must get the same controller so the listeners come off again.
-            mController = Base.CONTROL.ControllerFactory.GetControl(GlobeValue.IsSimulator ? Base.CONTROL.ConnectMode.TCP_Client : Base.CONTROL.ConnectMode.UDP_Broadcast);
+            mController = Base.CONTROL.ControllerFactory.GetControl(GlobeValue.IsSimulator ? Base.CONTROL.ConnectMode.UnReal : Base.CONTROL.ConnectMode.Real);
 
-            mController.AddListener(BRIRERELKeys.BRIREREL_R_CAMERA_KEY_ROBOT_CONNECT, OnRobotConnect, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotConnect, this);
 
-            mController.AddListener(BRIRERELKeys.BRIREREL_R_ROBOMASTER_C_KEY_SERVO_ONLINE_MODULES, OnBRIRERELRobomasterServoOnlineModules, this);
-            mController.AddListener(BRIRERELKeys.BRIREREL_R_ROBOMASTER_C_KEY_TOF_ONLINE_MODULES, OnBRIRERELRobomasterTOFOnlineModules, this);
-            mController.AddListener(BRIRERELKeys.BRIREREL_R_ROBOMASTER_C_KEY_SENSOR_ADAPTER_ONLINE_MODULES, OnBRIRERELRobomasterSensorAdapterOnlineModules, this);
-            mController.AddListener(BRIRERELKeys.BRIREREL_R_ROBOMASTER_KEY_ARM_CONNECTION, OnBRIRERELRobomasterArmConnection, this);
-            mController.AddListener(BRIRERELKeys.BRIREREL_R_ROBOMASTER_KEY_CLAW_CONNECTION, OnBRIRERELRobomasterClawConnection, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterServoOnlineModules, OnBRIRERELRobomasterServoOnlineModules, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterTOFOnlineModules, OnBRIRERELRobomasterTOFOnlineModules, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSensorAdapterOnlineModules, OnBRIRERELRobomasterSensorAdapterOnlineModules, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterArmConnection, OnBRIRERELRobomasterArmConnection, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterClawConnection, OnBRIRERELRobomasterClawConnection, this);
         }
         /// <summary>
         /// Must mirror start() exactly; a listener left registered would keep calling into this
@@ -43,13 +43,13 @@ namespace Module.ExtensionModule.System
         /// </summary>
         public void stop()
         {
-            mController.RemoveListener(BRIRERELKeys.BRIREREL_R_CAMERA_KEY_ROBOT_CONNECT, OnRobotConnect, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotConnect, this);
 
-            mController.RemoveListener(BRIRERELKeys.BRIREREL_R_ROBOMASTER_C_KEY_SERVO_ONLINE_MODULES, OnBRIRERELRobomasterServoOnlineModules, this);
-            mController.RemoveListener(BRIRERELKeys.BRIREREL_R_ROBOMASTER_C_KEY_TOF_ONLINE_MODULES, OnBRIRERELRobomasterTOFOnlineModules, this);
-            mController.RemoveListener(BRIRERELKeys.BRIREREL_R_ROBOMASTER_C_KEY_SENSOR_ADAPTER_ONLINE_MODULES, OnBRIRERELRobomasterSensorAdapterOnlineModules, this);
-            mController.RemoveListener(BRIRERELKeys.BRIREREL_R_ROBOMASTER_KEY_ARM_CONNECTION, OnBRIRERELRobomasterArmConnection, this);
-            mController.RemoveListener(BRIRERELKeys.BRIREREL_R_ROBOMASTER_KEY_CLAW_CONNECTION, OnBRIRERELRobomasterClawConnection, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterServoOnlineModules, OnBRIRERELRobomasterServoOnlineModules, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterTOFOnlineModules, OnBRIRERELRobomasterTOFOnlineModules, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSensorAdapterOnlineModules, OnBRIRERELRobomasterSensorAdapterOnlineModules, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterArmConnection, OnBRIRERELRobomasterArmConnection, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterClawConnection, OnBRIRERELRobomasterClawConnection, this);
         }
         public void update()
         {
@@ -65,7 +65,7 @@ namespace Module.ExtensionModule.System
                 // The same param object is sent for both device types.
                 BRIRERELAddressingParamValue param = new BRIRERELAddressingParamValue();
                 param.Step = BRIRERELAddressingStep.BRIREREL_ADDRESSING_STEP_TELL_MODULES_ASSIGN;
-                mController.SendAddressing(BRIRERELRobotDeviceType.ROBOT_DEVICE_SERVO, param, null);
+                mController.SendAddressing(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_SERVO, param, null);
                 mController.SendAddressing(BRIRERELRobotDeviceType.ROBOT_DEVICE_TOF, param, null);
 
                 Debuger.Log("log_ver1.0", "SystemExtensionModule:模块退出静默状态");

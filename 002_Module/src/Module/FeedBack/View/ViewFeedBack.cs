@@ -5,7 +5,7 @@ using COMMON;
 using COMMON.Network;
 using DG.Tweening;
 using BRIREREL.Foundations;
-using BRIREREL.Foundations.BaseEventMachine;
+using static BRIREREL.Foundations.BaseEventMachine;
 using Module.FeedBack.Controller;
 using Module.FeedBack.Model;
 using Module.LAB.Virtual;

@@ -1691,7 +1691,7 @@ namespace Module.FirmwareUpgrade.System {
         }
 
         private bool IsBatteryOnline() {
-            return mController.GetWorkingDeviceIDList().Contains(BRIRERELRobotDeviceType.BATTERY);
+            return mController.GetWorkingDeviceIDList().Contains(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_BATTERY);
         }
 
         private string mGamePadVersion = "00.00.00.00";
@@ -1710,7 +1710,7 @@ namespace Module.FirmwareUpgrade.System {
                         ToastSheme.Sucess);
                 }
 
-                mController.PullValue(BRIRERELKeys.CONTROL_MC_VERSION_FIRMWARE, GamePadVersion);
+                mController.PullValue(BRIRERELKeys.BRIRERELRobomasterGamePadFirmwareVersion, GamePadVersion);
             } else {
                 UpdateGamePadVersionInfo();
             }
@@ -1796,9 +1796,9 @@ namespace Module.FirmwareUpgrade.System {
 
             // CONTROL_MC_CONNECTION has two listeners: one forwards connection changes to the
             // states, the other pulls the encryption flag. stop() removes both.
-            mController.AddListener(BRIRERELKeys.CONTROL_MC_CONNECTION, OnDeviceConnectChange, this);
-            mController.AddListener(BRIRERELKeys.CONTROL_REMAIN_BATTERY_PERCENT, OnRobomasterBatteryPowerPercent, this);
-            mController.AddListener(BRIRERELKeys.CONTROL_MC_CONNECTION, OnRobomasterConnection, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnDeviceConnectChange, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterBatteryPowerPercent, OnRobomasterBatteryPowerPercent, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobomasterConnection, this);
 
 
             mFirmwareUpgradeController.AddFirmwareUpgradeCfgCallback(OnReceiveDeviceCfg);
@@ -1838,9 +1838,9 @@ namespace Module.FirmwareUpgrade.System {
             EventMachine.Unregister(CommonEventID.Event_UIView_DeviceRequestUpgrade, OnDeviceRequestUpgrade);
 
 
-            mController.RemoveListener(BRIRERELKeys.CONTROL_MC_CONNECTION, OnDeviceConnectChange, this);
-            mController.RemoveListener(BRIRERELKeys.CONTROL_REMAIN_BATTERY_PERCENT, OnRobomasterBatteryPowerPercent, this);
-            mController.RemoveListener(BRIRERELKeys.CONTROL_MC_CONNECTION, OnRobomasterConnection, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnDeviceConnectChange, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterBatteryPowerPercent, OnRobomasterBatteryPowerPercent, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobomasterConnection, this);
 
             mFirmwareUpgradeController.RemoveFirmwareUpgradeCfgCallback();
             mFirmwareUpgradeController.RemoveFirmwareUpgradeCfgStatusCallback();
@@ -1903,7 +1903,7 @@ namespace Module.FirmwareUpgrade.System {
             // separate folders. These are static fields, so every instance sees the change.
             // Product types not listed here keep the previous settings.
             switch (productType) {
-                case BRIRERELProductType.RoboMasterS1:
+                case BRIRERELProductType.RoboMaster_S1:
                     sProductid = "xw607";
                     mServerFirmwareRelease.Reset();
                     mAppFirmwareRelease.Reset();
@@ -1913,7 +1913,7 @@ namespace Module.FirmwareUpgrade.System {
                     sEncryptedFirmwareUpgradeDirectory = Common.DataPath + "FirmwareUpgradeEncrypted/";
                     sEncryptedAppLocalCfgPath = Common.DataPath + "FirmwareUpgradeEncrypted/applocalcfg.cfg";
                     break;
-                case BRIRERELProductType.RoboMasterEP:
+                case BRIRERELProductType.RoboMaster_EP:
                     sProductid = "xw607";
                     mServerFirmwareRelease.Reset();
                     mAppFirmwareRelease.Reset();
@@ -1923,7 +1923,7 @@ namespace Module.FirmwareUpgrade.System {
                     sEncryptedFirmwareUpgradeDirectory = Common.DataPath + "FirmwareUpgradeEncrypted/";
                     sEncryptedAppLocalCfgPath = Common.DataPath + "FirmwareUpgradeEncrypted/applocalcfg.cfg";
                     break;
-                case BRIRERELProductType.RoboMasterEDU:
+                case BRIRERELProductType.RoboMaster_EDU:
                     sProductid = "xw607edu";
                     mServerFirmwareRelease.Reset();
                     mAppFirmwareRelease.Reset();
@@ -2026,7 +2026,7 @@ namespace Module.FirmwareUpgrade.System {
 
         private void OnRobomasterConnection(params object[] args) {
             if (mController.IsConnect()) {
-                mController.PullValue(BRIRERELKeys.OFDM_BRIREREL_PRODUCT_ENCRYPTED, OnCallbackDeviceEncryted);
+                mController.PullValue(BRIRERELKeys.BRIRERELRobomasterSystemIsEncryptedFirmware, OnCallbackDeviceEncryted);
             } else {
                 mFirmwareUpgradeController.ResetReceiveUpgradeResult();
             }

@@ -1,6 +1,6 @@
 using System;
 using COMMON;
-using BRIREREL.Foundations.BaseEventMachine;
+using static BRIREREL.Foundations.BaseEventMachine;
 using UI;
 using UnityEngine;
 using UnityEngine.UI;

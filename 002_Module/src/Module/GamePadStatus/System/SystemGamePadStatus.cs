@@ -7,7 +7,7 @@ using LOGIC;
 using Newtonsoft.Json;
 using BRIREREL.Foundations.Datastructure;
 using UnityEngine;
-using BRIREREL.Foundations.BaseEventMachine;
+using static BRIREREL.Foundations.BaseEventMachine;
 using System.Collections.Generic;
 
 namespace Module.GamePadStatus.System
@@ -35,24 +35,24 @@ namespace Module.GamePadStatus.System
         
         public void start()
         {
-            ConnectMode connectMode = GlobeValue.IsSimulator ? ConnectMode.SIMULATOR : ConnectMode.ROBOT;
+            ConnectMode connectMode = GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real;
             mController = ControllerFactory.GetControl(connectMode);
-            mController.AddListener(BRIRERELKeys.GAMEPAD_CONNECT, OnGamePadConnect, this);
-            mController.AddListener(BRIRERELKeys.GAMEPAD_MOUSE_CONNECT, OnGamePadMouseConnect, this);
-            mController.AddListener(BRIRERELKeys.GAMEPAD_KEYBORD_CONNECT, OnGamePadKeyboardConnect, this);
-            mController.AddListener(BRIRERELKeys.GAMEPAD_LOW_BATTERY_WARNL, OnGamePadBatteryWarning, this);
-            mController.AddListener(BRIRERELKeys.GAMEPAD_NO_CALIBRATE, OnGamePadNoCalibrate, this);
-            mController.AddListener(BRIRERELKeys.GAMEPAD_NOT_AT_MIDDLE, OnGamePadNotAtMiddle, this);
-            mController.AddListener(BRIRERELKeys.GAMEPAD_BATTERY_PERCENT, OnGamePadBatteryPercent, this);
-            mController.AddListener(BRIRERELKeys.ROBOT_BATTERY_LOW, OnDeviceLowBatteryWarning, this);
-            mController.AddListener(BRIRERELKeys.CONNECT_ROBOT_CHANGE, OnDeviceConnection, this);
-            mController.AddListener(BRIRERELKeys.ROBOMASTER_SYSTEM_EXCEPTIONS, OnRobomasterSystemExceptions, this);
-            mController.AddListener(BRIRERELKeys.GAMEPAD_MOUSE_RIGHT_BUTTON, OnGamePadMouseRightButton, this);
-            mController.AddListener(BRIRERELKeys.GAMEPAD_MOUSE_LEFT_BUTTON, OnGamePadMouseLeftButton, this);
-            mController.AddListener(BRIRERELKeys.GAMEPAD_C1, OnGamePadC1, this);
-            mController.AddListener(BRIRERELKeys.GAMEPAD_C2, OnGamePadC2, this);
-            mController.AddListener(BRIRERELKeys.GAMEPAD_FIRE, OnGamePadFire, this);
-            mController.AddListener(BRIRERELKeys.GAMEPAD_FN, OnGamePadFn, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterGamePadConnection, OnGamePadConnect, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterGamePadHasMouse, OnGamePadMouseConnect, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterGamePadHasKeyboard, OnGamePadKeyboardConnect, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterGamePadBatteryWarning, OnGamePadBatteryWarning, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterGamePadNoCalibrate, OnGamePadNoCalibrate, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterGamePadNotAtMiddle, OnGamePadNotAtMiddle, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterGamePadBatteryPercent, OnGamePadBatteryPercent, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterBatteryPowerPercent, OnDeviceLowBatteryWarning, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnDeviceConnection, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemExceptions, OnRobomasterSystemExceptions, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterGamePadMouseRightButton, OnGamePadMouseRightButton, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterGamePadMouseLeftButton, OnGamePadMouseLeftButton, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterGamePadC1, OnGamePadC1, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterGamePadC2, OnGamePadC2, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterGamePadFire, OnGamePadFire, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterGamePadFn, OnGamePadFn, this);
             EventMachine.Register(CommonEventID.Event_UIView_Open, OnOpenGamePadStatusView);
             EventMachine.Register(GamePadEventID.Event_CloseAnimFinish,OnGamePadStatusViewFinish);
             // For the first 4 seconds no pop-up is shown and only the last status is kept; after
@@ -74,22 +74,22 @@ namespace Module.GamePadStatus.System
         public void stop()
         {
             mLowBatteryStatusList.Clear();
-            mController.RemoveListener(BRIRERELKeys.GAMEPAD_CONNECT,OnGamePadConnect,this);
-            mController.RemoveListener(BRIRERELKeys.GAMEPAD_MOUSE_CONNECT,OnGamePadMouseConnect,this);
-            mController.RemoveListener(BRIRERELKeys.GAMEPAD_KEYBORD_CONNECT,OnGamePadKeyboardConnect,this);
-            mController.RemoveListener(BRIRERELKeys.GAMEPAD_LOW_BATTERY_WARNL,OnGamePadBatteryWarning,this);
-            mController.RemoveListener(BRIRERELKeys.GAMEPAD_NO_CALIBRATE,OnGamePadNoCalibrate,this);
-            mController.RemoveListener(BRIRERELKeys.GAMEPAD_NOT_AT_MIDDLE,OnGamePadNotAtMiddle,this);
-            mController.RemoveListener(BRIRERELKeys.GAMEPAD_BATTERY_PERCENT,OnGamePadBatteryPercent,this);
-            mController.RemoveListener(BRIRERELKeys.ROBOT_BATTERY_LOW,OnDeviceLowBatteryWarning,this);
-            mController.RemoveListener(BRIRERELKeys.CONNECT_ROBOT_CHANGE,OnDeviceConnection,this);
-            mController.RemoveListener(BRIRERELKeys.ROBOMASTER_SYSTEM_EXCEPTIONS,OnRobomasterSystemExceptions,this);
-            mController.RemoveListener(BRIRERELKeys.GAMEPAD_MOUSE_RIGHT_BUTTON,OnGamePadMouseRightButton,this);
-            mController.RemoveListener(BRIRERELKeys.GAMEPAD_MOUSE_LEFT_BUTTON,OnGamePadMouseLeftButton,this);
-            mController.RemoveListener(BRIRERELKeys.GAMEPAD_C1,OnGamePadC1,this);
-            mController.RemoveListener(BRIRERELKeys.GAMEPAD_C2,OnGamePadC2,this);
-            mController.RemoveListener(BRIRERELKeys.GAMEPAD_FIRE,OnGamePadFire,this);
-            mController.RemoveListener(BRIRERELKeys.GAMEPAD_FN,OnGamePadFn,this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterGamePadConnection,OnGamePadConnect,this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterGamePadHasMouse,OnGamePadMouseConnect,this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterGamePadHasKeyboard,OnGamePadKeyboardConnect,this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterGamePadBatteryWarning,OnGamePadBatteryWarning,this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterGamePadNoCalibrate,OnGamePadNoCalibrate,this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterGamePadNotAtMiddle,OnGamePadNotAtMiddle,this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterGamePadBatteryPercent,OnGamePadBatteryPercent,this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterBatteryPowerPercent,OnDeviceLowBatteryWarning,this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection,OnDeviceConnection,this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemExceptions,OnRobomasterSystemExceptions,this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterGamePadMouseRightButton,OnGamePadMouseRightButton,this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterGamePadMouseLeftButton,OnGamePadMouseLeftButton,this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterGamePadC1,OnGamePadC1,this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterGamePadC2,OnGamePadC2,this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterGamePadFire,OnGamePadFire,this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterGamePadFn,OnGamePadFn,this);
             EventMachine.Unregister(CommonEventID.Event_UIView_Open, OnOpenGamePadStatusView);
             EventMachine.Unregister(GamePadEventID.Event_CloseAnimFinish,OnGamePadStatusViewFinish);
         }

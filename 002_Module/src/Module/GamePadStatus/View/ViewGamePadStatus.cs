@@ -1,7 +1,7 @@
 using System.Collections;
 using COMMON;
 using BRIREREL.Foundations;
-using BRIREREL.Foundations.BaseEventMachine;
+using static BRIREREL.Foundations.BaseEventMachine;
 using UI;
 using UnityEngine;
 using Newtonsoft.Json.Serialization;

@@ -24,15 +24,15 @@ namespace Module.GimbalAndChassisCalibrate.System
         public void start() {
             // The controller is picked by GlobeValue.IsSimulator, so the same listener works
             // against the simulator or a real robot.
-            mControl = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.SIMULATOR :
-                ConnectMode.ROBOT);
-            mControl.AddListener(BRIRERELKeys.CONNECT_ROBOT_CHANGE, OnRobotIsConnect, this);
+            mControl = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal :
+                ConnectMode.Real);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotIsConnect, this);
 
         }
 
 
         public void stop() {
-            mControl.RemoveListener(BRIRERELKeys.CONNECT_ROBOT_CHANGE, OnRobotIsConnect, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotIsConnect, this);
         }
 
         public void update() {

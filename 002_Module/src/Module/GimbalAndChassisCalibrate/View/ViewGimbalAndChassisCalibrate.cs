@@ -97,7 +97,7 @@ namespace Module.GimbalAndChassisCalibrate.View
             for (int i = 50364673; i <= 50364772; i++) { blackListMessageIDs.Add(i); }
             for (int i = 50364773; i <= 50364822; i++) { blackListMessageIDs.Add(i); }
             // Every step, mount included, starts as not calibrated.
-            foreach (ECalibrateStepType enums in System.Enum.GetValues(typeof(ECalibrateStepType)))
+            foreach (ECalibrateStepType enums in global::System.Enum.GetValues(typeof(ECalibrateStepType)))
             {
                 mCalibrateStateDic[enums] = false;
             }
@@ -106,11 +106,11 @@ namespace Module.GimbalAndChassisCalibrate.View
             #region 注册事件
             COMMON.EventMachine.Register(COMMON.CommonEventID.Event_RobotIsConnect, OnRobotIsConnect);
             #endregion 注册事件
-            mControl = ControllerFactory.GetControl(COMMON.GlobeValue.IsSimulator ? ConnectMode.Emulator : ConnectMode.Bluetooth);
+            mControl = ControllerFactory.GetControl(COMMON.GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real);
             // The side listener is registered here, ahead of the others. The remaining listeners
             // are added only after the initial status pull succeeds in
             // OnGetBRIRERELCalibrateStatus.
-            mControl.AddListener(BRIRERELKeys.IMUCALIBRATIONCURRSIDE, OnChassisCalibrateCurrSideCallBack, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterMainControllerIMUCalibrationCurrSide, OnChassisCalibrateCurrSideCallBack, this);
             //停止底盘校准，防止再进入模块时校准中
             mControl.StopMainControllerIMUCalibrate((b) => { });
         }
@@ -126,13 +126,13 @@ namespace Module.GimbalAndChassisCalibrate.View
             COMMON.EventMachine.SendEvent(COMMON.CommonEventID.Event_MessageCenterBlackList, null);
             // Listeners are removed even if they were never added, for example when the start
             // failed or status 255 ended the run early.
-            mControl.RemoveListener(BRIRERELKeys.IMUCALIBRATIONSTATUS, OnChassisCalibrateStatusCallback, this);
-            mControl.RemoveListener(BRIRERELKeys.IMUCALIBRATIONCURRSIDE, OnChassisCalibrateCurrSideCallBack, this);
-            mControl.RemoveListener(BRIRERELKeys.IMUCALIBRATIONPROGRESS, OnChassisCalibrateProgressCallBack, this);
-            mControl.RemoveListener(BRIRERELKeys.IMUCALIBRATIONFAILDCODE, OnChassisCalibrateFaidCodeCallBack, this);
-            mControl.RemoveListener(BRIRERELKeys.IMUCALIBRATIONFINISHFLAG, OnChassisCalibrateFinishFlagCallBack, this);
-            mControl.RemoveListener(BRIRERELKeys.GimbalAutoCalibrationStatus, OnGimbalCalibrateStatusCallBack, this);
-            mControl.RemoveListener(BRIRERELKeys.GimbalAutoCalibrationProgress, OnGimbalCalibrateProgressCallBack, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterMainControllerIMUCalibrationState, OnChassisCalibrateStatusCallback, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterMainControllerIMUCalibrationCurrSide, OnChassisCalibrateCurrSideCallBack, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterMainControllerIMUCalibrationProgress, OnChassisCalibrateProgressCallBack, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterMainControllerIMUCalibrationFailCode, OnChassisCalibrateFaidCodeCallBack, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterMainControllerIMUCalibrationFinishFlag, OnChassisCalibrateFinishFlagCallBack, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELGimbalCalibrationStatus, OnGimbalCalibrateStatusCallBack, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELGimbalCalibrationProgress, OnGimbalCalibrateProgressCallBack, this);
         }
 
         public void OnCloseButtonClick()
@@ -185,7 +185,7 @@ namespace Module.GimbalAndChassisCalibrate.View
                 return;
             }
             //清离当前校准状态
-            mControl.PullValue(BRIRERELKeys.IMUCALIBRATIONSTATUS, OnGetBRIRERELCalibrateStatus);
+            mControl.PullValue(BRIRERELKeys.BRIRERELRobomasterMainControllerIMUCalibrationState, OnGetBRIRERELCalibrateStatus);
             //校准等待界面
             CalibrateStepNum = 1;;
             transform.Find("Start/StartButton").SetActive(false);
@@ -216,12 +216,12 @@ namespace Module.GimbalAndChassisCalibrate.View
                 CalibrateEndStatus(ECalibrateEndStatus.eFaild);
                 return;
             }
-            mControl.AddListener(BRIRERELKeys.IMUCALIBRATIONSTATUS, OnChassisCalibrateStatusCallback, this);
-            mControl.AddListener(BRIRERELKeys.IMUCALIBRATIONPROGRESS, OnChassisCalibrateProgressCallBack, this);
-            mControl.AddListener(BRIRERELKeys.IMUCALIBRATIONFAILDCODE, OnChassisCalibrateFaidCodeCallBack, this);
-            mControl.AddListener(BRIRERELKeys.IMUCALIBRATIONFINISHFLAG, OnChassisCalibrateFinishFlagCallBack, this);
-            mControl.AddListener(BRIRERELKeys.GimbalAutoCalibrationStatus, OnGimbalCalibrateStatusCallBack, this);
-            mControl.AddListener(BRIRERELKeys.GimbalAutoCalibrationProgress, OnGimbalCalibrateProgressCallBack, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterMainControllerIMUCalibrationState, OnChassisCalibrateStatusCallback, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterMainControllerIMUCalibrationProgress, OnChassisCalibrateProgressCallBack, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterMainControllerIMUCalibrationFailCode, OnChassisCalibrateFaidCodeCallBack, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterMainControllerIMUCalibrationFinishFlag, OnChassisCalibrateFinishFlagCallBack, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELGimbalCalibrationStatus, OnGimbalCalibrateStatusCallBack, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELGimbalCalibrationProgress, OnGimbalCalibrateProgressCallBack, this);
         }
 
         //底盘校准状态回调
@@ -241,7 +241,7 @@ namespace Module.GimbalAndChassisCalibrate.View
                 //底盘校准成功，等待云台校准
                 mChassisCalibrateStatus = ECalibrateStatus.EFinish;
                 // Without a mount device the whole run succeeds at this point.
-                if (!mControl.GetWorkingDeviceIDList().Contains(BRIRERELRobotDeviceType.GIMBAL))
+                if (!mControl.GetWorkingDeviceIDList().Contains(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_GIMBAL))
                 {
                     mGimbalCalibrateStatus = ECalibrateStatus.EFinish;
                     CalibrateEndStatus(ECalibrateEndStatus.eSuccess);
@@ -290,7 +290,7 @@ namespace Module.GimbalAndChassisCalibrate.View
 
         private IEnumerator startCalibrateGimbal()
         {
-            if (mControl.GetWorkingDeviceIDList().Contains(BRIRERELRobotDeviceType.GIMBAL))
+            if (mControl.GetWorkingDeviceIDList().Contains(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_GIMBAL))
             {
                 // Waits two seconds after the side change before asking the robot to start the
                 // mount calibration.
@@ -639,7 +639,7 @@ namespace Module.GimbalAndChassisCalibrate.View
         private void CaculateCalibrateSideStatus(int finishFlag)
         {
             int hadCalibrateSideNum = 0;
-            foreach (ECalibrateStepType stepstyle in System.Enum.GetValues(typeof(ECalibrateStepType)))
+            foreach (ECalibrateStepType stepstyle in global::System.Enum.GetValues(typeof(ECalibrateStepType)))
             {
                 // A step counts as done when its enum value shares any bit with the mask. The step
                 // number becomes the count of done steps plus one, for example 3 done steps gives
@@ -692,7 +692,7 @@ namespace Module.GimbalAndChassisCalibrate.View
             else
             {
                 this.transform.Find("CarSideStatus").SetActive(true);
-                foreach (ECalibrateStepType stepstyle in System.Enum.GetValues(typeof(ECalibrateStepType)))
+                foreach (ECalibrateStepType stepstyle in global::System.Enum.GetValues(typeof(ECalibrateStepType)))
                 {
                     // Horizontal and mount have no icon, so they are skipped.
                     if (stepstyle == ECalibrateStepType.EStepChassisFront)

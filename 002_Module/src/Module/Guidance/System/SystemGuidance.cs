@@ -274,7 +274,7 @@ namespace Module.Guidance.System
                 // AI functions are disabled for the whole walkthrough and re-enabled in
                 // StateEnd.Exit.
                 ee.SetFunctionEnable(BRIRERELRmEnableFunctionType.AI, false);
-                mController = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.Simulator : ConnectMode.Robot);
+                mController = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real);
                 mController.SendRobomasterSystemFunctionEnable(ee);
                 EventMachine.SendEvent(CommonEventID.Event_TryShowQuestionnairePanel);
             }
@@ -288,7 +288,7 @@ namespace Module.Guidance.System
                     // deltaTime is subtracted, so the waiting notice opens once per connection.
                     if(mClock == 5.0f)
                     {
-                        Waitting.ShowWaitting(Languages.GetTextByKey("guidance_waiting_info1"));
+                        COMMON.Waitting.ShowWaitting(Languages.GetTextByKey("guidance_waiting_info1"));
                     }
 
                     //需要激活，则执行激活流程
@@ -297,13 +297,13 @@ namespace Module.Guidance.System
                         // The state change does not return, so the timeout check below can still
                         // run in the same frame.
                         root.mStateMachine.ChangeState(state.DeviceActivation);
-                        Waitting.CloseWitting();
+                        COMMON.Waitting.CloseWitting();
                     }
 
                     if (mClock <= 0.0f) 
                     {
                         root.mStateMachine.ChangeState(state.end);
-                        Waitting.CloseWitting();
+                        COMMON.Waitting.CloseWitting();
                     }
 
                     mClock -= Time.deltaTime;
@@ -411,7 +411,7 @@ namespace Module.Guidance.System
                 EventMachine.SendEvent(CommonEventID.Event_UIView_Close,ModuleType.MT_Guidance);
                 BRIRERELFunctionEnableParamValue ee = new BRIRERELFunctionEnableParamValue();
                 ee.SetFunctionEnable(BRIRERELRmEnableFunctionType.AI, true);
-                ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.Simulator : ConnectMode.Robot)
+                ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real)
                     .SendRobomasterSystemFunctionEnable(ee);
             }
         }

@@ -3,6 +3,7 @@ using Base.CONTROL;
 using Base.TOOL.MiniJSON;
 using COMMON;
 using BRIREREL.Foundations;
+using BRIREREL.Base.Service;
 using BRIREREL.Robot.Advance;
 using BRIREREL.Robot.Service.Internal;
 using ICSharpCode.SharpZipLib.Tar;
@@ -16,7 +17,7 @@ using System.Xml;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
-using BRIREREL.Foundations.BaseEventMachine;
+using static BRIREREL.Foundations.BaseEventMachine;
 using Module.RMConnection;
 
 namespace Module.InnerTools.View
@@ -872,7 +873,7 @@ namespace Module.InnerTools.View
         public void OnDownDeviceLog()
         {
             string mFilePath = Application.persistentDataPath + string.Format("/UpgradeTest/DeviceLog{0}-{1}-{2}-{3}_{4}_{5}_{6}.tar", DateTime.UtcNow.Year, DateTime.UtcNow.Month, DateTime.UtcNow.Day, DateTime.UtcNow.Hour + 8, DateTime.UtcNow.Minute, DateTime.UtcNow.Second, DateTime.UtcNow.Millisecond);
-            BRIRERELUnityEvent e = new BRIRERELUnityEvent(BRIRERELUnityEventType.LOG, 12u);
+            BRIRERELUnityEvent e = new BRIRERELUnityEvent(BRIRERELUnityEventType.PrintLog, 12u);
             BRIRERELUnityBridge.Instance().SendEvent(e, mFilePath, 0ul);
         }
 

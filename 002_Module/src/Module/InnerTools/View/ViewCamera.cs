@@ -109,7 +109,7 @@ namespace Module.InnerTools.View
             // notification. If no value is available yet, UpdateUI changes nothing.
             UpdateUI();
 
-            Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELCameraRecordingTime, this, result =>
+            Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELCameraCurrentRecordingTimeInSeconds, this, result =>
             {
                 if (result.Succeeded)
                 {
@@ -187,7 +187,7 @@ namespace Module.InnerTools.View
                 }
             }, true);
 
-            Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELCameraVideoSize, this, result =>
+            Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELCameraVideoFormat, this, result =>
             {
                 if(result.Succeeded)
                 {
@@ -215,7 +215,7 @@ namespace Module.InnerTools.View
                 }
             }, true);
 
-            Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELDevicePlayRecordSoundState, this, result =>
+            Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemSoundEnabled, this, result =>
             {
                 if (result.Succeeded)
                 {
@@ -226,7 +226,7 @@ namespace Module.InnerTools.View
                 }
             }, true);
 
-			Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.DJISDKFileSystemCurrentIndex, this, result =>
+			Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELCameraCurrentCameraIndex, this, result =>
 			{
 				if (result.Succeeded)
 				{
@@ -247,7 +247,7 @@ namespace Module.InnerTools.View
 
         public void On720P30FpsVideoSizeButtonClicked()
         {
-            Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELCameraVideoSize, (long)BRIRERELCameraVideoFormat.BRIRERELCameraVideo_720x302397);
+            Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELCameraVideoFormat, (long)BRIRERELCameraVideoFormat.BRIRERELCameraVideo_720x302397);
         }
 
         public void On720P60FpsVideoSizeButtonClicked()
@@ -256,7 +256,7 @@ namespace Module.InnerTools.View
 
         public void On1080P30FpsVideoSizeButtonClicked()
         {
-            Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELCameraVideoSize, (long)BRIRERELCameraVideoFormat.BRIRERELCameraVideo_1080x302397);
+            Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELCameraVideoFormat, (long)BRIRERELCameraVideoFormat.BRIRERELCameraVideo_1080x302397);
         }
 
         public void On1080P60FpsVideoSizeButtonClicked()
@@ -283,7 +283,7 @@ namespace Module.InnerTools.View
         {
             // 0 selects the main camera feed and 1 the secondary one, matching the two buttons.
             BRIRERELLongParamValue param = new BRIRERELLongParamValue(0);
-            Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.BRIRERELRcSwitchCameraAction, param, (result) => 
+            Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.BRIRERELCameraSwitch, param, (result) => 
             {
                 if(result.Succeeded)
                 {
@@ -299,7 +299,7 @@ namespace Module.InnerTools.View
         public void OnSecondaryCameraButtonClicked()
         {
             BRIRERELLongParamValue param = new BRIRERELLongParamValue(1);
-            Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.BRIRERELRcSwitchCameraAction, param, (result) =>
+            Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.BRIRERELCameraSwitch, param, (result) =>
             {
                 if (result.Succeeded)
                 {
@@ -354,19 +354,19 @@ namespace Module.InnerTools.View
 		{
 			// The two reads are issued back to back and answer through separate callbacks. Each
 			// callback writes to its own slider and pending flag.
-			Singleton<BRIRERELServiceManager>.Instance.Command.GetValueForKey(BRIRERELKeys.BRIRERELDeviceSetSoundRecordOrPlayAttribute, (result)=>
+			Singleton<BRIRERELServiceManager>.Instance.Command.GetValueForKey(BRIRERELKeys.BRIRERELMainControllerGetRecordSetting, (result)=>
 			{
 				if (result.Succeeded)
 				{
-					onUpdateRecordVoice (BRIRERELKeys.BRIRERELDeviceSetSoundRecordOrPlayAttribute, result.Value.IntValue);
+					onUpdateRecordVoice (BRIRERELKeys.BRIRERELMainControllerGetRecordSetting, result.Value.IntValue);
 				}
 
 			});
-			Singleton<BRIRERELServiceManager>.Instance.Command.GetValueForKey(BRIRERELKeys.BRIRERELDeviceRecordOrPlaySoundVolume, (result)=>
+			Singleton<BRIRERELServiceManager>.Instance.Command.GetValueForKey(BRIRERELKeys.BRIRERELMainControllerGetPlayRecordSetting, (result)=>
 			{
 				if (result.Succeeded)
 				{
-					onUpdatePlayVoice (BRIRERELKeys.BRIRERELDeviceRecordOrPlaySoundVolume, result.Value.IntValue);
+					onUpdatePlayVoice (BRIRERELKeys.BRIRERELMainControllerGetPlayRecordSetting, result.Value.IntValue);
 				}
 
 			});
@@ -374,7 +374,7 @@ namespace Module.InnerTools.View
 
 		//设置录音(播放)的状态
 		public void setRecordState(int state){
-			Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey (BRIRERELKeys.BRIRERELDeviceSetSoundRecordOrPlayState, (long)state);
+			Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey (BRIRERELKeys.BRIRERELMainControllerRecordState, (long)state);
 		}
 
 		//设置录音(播放) 的属性
@@ -396,7 +396,7 @@ namespace Module.InnerTools.View
 				return;
 			}
 
-			Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey (BRIRERELKeys.BRIRERELDeviceSetSoundPlayAttribute, (long)dataInt);
+			Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey (BRIRERELKeys.BRIRERELMainControllerPlayRecordAttr, (long)dataInt);
 		}
 		//设置播放时音量大小
 		public void setPlayVoice()
@@ -410,7 +410,7 @@ namespace Module.InnerTools.View
 			{
 				// The double cast drops the fraction of the slider value before it is widened to
 				// long. For example, 42.7 is sent as 42.
-				Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey (BRIRERELKeys.BRIRERELDeviceSetSoundOutVolumn, (long)(int)slider.value);
+				Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey (BRIRERELKeys.BRIRERELMainControllerSetPlayRecordSetting, (long)(int)slider.value);
 			}
 			playVoiceValue = -1;
 		}
@@ -424,7 +424,7 @@ namespace Module.InnerTools.View
 			// flag.
 			if (recordVoiceValue == -1)
 			{
-				Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey (BRIRERELKeys.BRIRERELDeviceSetSoundRecordOrPlayVolumn, (long)(int)slider.value);
+				Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey (BRIRERELKeys.BRIRERELMainControllerSetRecordSetting, (long)(int)slider.value);
 			}
 			recordVoiceValue = -1;
 		}
@@ -446,7 +446,7 @@ namespace Module.InnerTools.View
 
             // The state flag is sent first and the test command second. Both are issued without
             // waiting on each other's result.
-            Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELDevicePlayRecordSoundState, new BRIRERELBoolParamValue(state == 1 ? true : false), (result) =>
+            Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemSoundEnabled, new BRIRERELBoolParamValue(state == 1 ? true : false), (result) =>
             {
                 if (result.Succeeded)
                 {
@@ -455,27 +455,27 @@ namespace Module.InnerTools.View
             });
 
             // The test id decides whether the device starts or stops the sound recording test.
-            Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELDeviceTest, test_id);
+            Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELProductTest, test_id);
         }
 
         public void OnPlayCacheSoundButtonClicked()
         {
-			Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey (BRIRERELKeys.BRIRERELDeviceTest, BRIRERELCommonTestID.PlayRecordSound);
+			Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey (BRIRERELKeys.BRIRERELProductTest, BRIRERELCommonTestID.PlayRecordSound);
         }
 
         public void OnStartVideoCacheButtonClicked()
         {
-            Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELDeviceTest, BRIRERELCommonTestID.StartRecordVideo);
+            Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELProductTest, BRIRERELCommonTestID.StartRecordVideo);
         }
 
         public void OnStopVideoCacheButtonClicked()
         {
-            Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELDeviceTest, BRIRERELCommonTestID.StopRecordVideo);
+            Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELProductTest, BRIRERELCommonTestID.StopRecordVideo);
         }
 
         public void OnPlayVideoCacheButtonClicked()
         {
-            Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELDeviceTest, BRIRERELCommonTestID.PlayRecordVideo);
+            Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELProductTest, BRIRERELCommonTestID.PlayRecordVideo);
         }
 
         /// <summary>

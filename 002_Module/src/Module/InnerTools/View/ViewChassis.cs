@@ -121,7 +121,7 @@ namespace Module.InnerTools.View{
         private void ListeningEscInfo()
         {
             //ESC 1
-            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.Chassis_EscParam_Motor1, this, result => {
+            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.DJIESCMotorInfomation1, this, result => {
                 if (result.Succeeded)
                 {
                     BRIRERELChassisEscParamValue value = result.Value as BRIRERELChassisEscParamValue;
@@ -132,7 +132,7 @@ namespace Module.InnerTools.View{
             },true);
 
             //ESC 2
-            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.Chassis_EscParam_Motor2, this, result => {
+            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.DJIESCMotorInfomation2, this, result => {
                 if (result.Succeeded)
                 {
                     BRIRERELChassisEscParamValue value = result.Value as BRIRERELChassisEscParamValue;
@@ -143,7 +143,7 @@ namespace Module.InnerTools.View{
             }, true);
 
             //ESC 3
-            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.Chassis_EscParam_Motor3, this, result => {
+            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.DJIESCMotorInfomation3, this, result => {
                 if (result.Succeeded)
                 {
                     BRIRERELChassisEscParamValue value = result.Value as BRIRERELChassisEscParamValue;
@@ -154,7 +154,7 @@ namespace Module.InnerTools.View{
             }, true);
 
             //ESC 4
-            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.Chassis_EscParam_Motor4, this, result => {
+            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.DJIESCMotorInfomation4, this, result => {
                 if (result.Succeeded)
                 {
                     BRIRERELChassisEscParamValue value = result.Value as BRIRERELChassisEscParamValue;
@@ -178,7 +178,7 @@ namespace Module.InnerTools.View{
 			// The dropdown's option index is sent as the mode value, so option order must match
 			// the values the key expects.
 			BRIRERELLongParamValue paramValue = new BRIRERELLongParamValue (controlMode.value);
-			BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.Gimbal_ControlMode, paramValue);
+			BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELMainControllerChassisCarControlMode, paramValue);
 		}
 
 		/// <summary>
@@ -254,7 +254,7 @@ namespace Module.InnerTools.View{
 				// whole value.
 				flag |= ((uint)((int)(speedZSlider.value * 10) + 3600) << 16);
 
-				BRIRERELServiceManager.Instance.Command.directSendValue(BRIRERELKeys.Chassis_Speed_Mode_Set_Remote,flag);
+				BRIRERELServiceManager.Instance.Command.directSendValue(BRIRERELKeys.BRIRERELMainControllerChassisSpeedMode,flag);
 			}else{
 				uint flag = (uint)(isFollowRunning == true ? 1 : (uint)0);
 
@@ -262,7 +262,7 @@ namespace Module.InnerTools.View{
 				flag |= ((uint)((int)(followSpeedYSlider.value * 10) + 35) << 9);
 				flag |= ((uint)((int)(followSpeedZSlider.value * 10) + 3600) << 16);
 
-				BRIRERELServiceManager.Instance.Command.directSendValue(BRIRERELKeys.Chassis_Follow_Mode_Set_Remote,flag);
+				BRIRERELServiceManager.Instance.Command.directSendValue(BRIRERELKeys.BRIRERELMainControllerChassisFollowMode,flag);
 			}
 		}
 

@@ -64,7 +64,7 @@ namespace Module.InnerTools.View
             {
                 if (testing1860)
                 {
-                    BRIRERELServiceManager.Instance.Command.GetValueForKey(BRIRERELKeys.FlightController_Version, result => {
+                    BRIRERELServiceManager.Instance.Command.GetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemGet1860LinkAck, result => {
                         if (result.Succeeded)
                         {
                             onUpdate1860Rece(result.Value.StringValue);
@@ -73,7 +73,7 @@ namespace Module.InnerTools.View
                 }
                 if (testingGimbal)
                 {
-                    BRIRERELServiceManager.Instance.Command.GetValueForKey(BRIRERELKeys.Gimbal_Version, result => {
+                    BRIRERELServiceManager.Instance.Command.GetValueForKey(BRIRERELKeys.BRIRERELGimbalGetLinkAck, result => {
                         if (result.Succeeded)
                         {
                             onUpdateGimbalRece(result.Value.StringValue);
@@ -82,7 +82,7 @@ namespace Module.InnerTools.View
                 }
                 if (testingMC)
                 {
-                    BRIRERELServiceManager.Instance.Command.GetValueForKey(BRIRERELKeys.MCVersion, result => {
+                    BRIRERELServiceManager.Instance.Command.GetValueForKey(BRIRERELKeys.BRIRERELMainControllerGetLinkAck, result => {
                         if (result.Succeeded)
                         {
                             onUpdateMCRece(result.Value.StringValue);
@@ -137,12 +137,12 @@ namespace Module.InnerTools.View
         private void StartListen()
         {
             BRIRERELServiceManager.Instance.Video.mVideoTransferSpeed += onUpdateBitRate;
-            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.TransmissionQualityInfo_TransmissionQuality_INFO, this, result=> {
+            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELWiFiLinkDebugInfo, this, result=> {
                 if(result.Succeeded && wifiRateTeture != null)
                     wifiRateTeture.text = result.Value.StringValue;
             }, true);
 
-            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.FlightController_Log, this, result => {
+            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemDebugLog, this, result => {
 
                 if (result.Succeeded) {
 
@@ -157,7 +157,7 @@ namespace Module.InnerTools.View
 
             }, true);
 
-            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.AuthorityInfo,this, result=> {
+            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemReturnEnabled,this, result=> {
                 if (result.Succeeded)
                 {
                     // Writing isOn only when it differs keeps the device value from bouncing back
@@ -226,7 +226,7 @@ namespace Module.InnerTools.View
         public void OnReturnEnableValueChanged(bool enable)
         {
             BRIRERELBoolParamValue value = new BRIRERELBoolParamValue(enable);
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.AuthorityInfo, value, result=> {
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemReturnEnabled, value, result=> {
 
                 if (result.Succeeded)
                 {
@@ -242,7 +242,7 @@ namespace Module.InnerTools.View
 
         public void OnStartResetArmorButtonClicked()
         {
-            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.Device_StartResetID, (result) => {
+            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELArmorEnterResetID, (result) => {
                 if (result.Succeeded)
                 {
                     Debuger.Log("log_ver1.0", "Start Reset Armor ID Succeeded!");
@@ -258,7 +258,7 @@ namespace Module.InnerTools.View
 
         public void OnCancelResetArmorButtonClicked()
         {
-            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.Device_CancelResetID, (result) => {
+            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELArmorCancelResetID, (result) => {
                 if (result.Succeeded)
                 {
                     Debuger.Log("log_ver1.0", "Cancel Reset Armor ID Succeeded!");
@@ -278,8 +278,8 @@ namespace Module.InnerTools.View
         public void OnAddressingDropDownValueChanged(int value)
         {
             Debuger.Log("log_ver1.0", "Addressing Value Changed: " + value);
-            BRIRERELAddressingParamValue paramValue = new BRIRERELAddressingParamValue(BRIRERELExternalAccessoryType.ExternalAccessoryGimbal, BRIRERELAddressingStep.StepSetId, (byte)value);
-            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.FlyingChassis_Accessory_Addressing, paramValue, result => {
+            BRIRERELAddressingParamValue paramValue = new BRIRERELAddressingParamValue(BRIRERELExternalAccessoryType.ExternalAccessoryGimbal, BRIRERELAddressingStep.AuthenticationID, (byte)value);
+            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemAddressing, paramValue, result => {
                 if (result.Succeeded)
                 {
                     Debuger.Log("log_ver1.0", "Addressing Addressing ID = " + value + " Succeeded!");
@@ -304,8 +304,8 @@ namespace Module.InnerTools.View
         public void OnAddressingBeginBttuonClicked()
         {
             Debuger.Log("log_ver1.0", "Addressing OnAddressingBeginBttuonClicked");
-            BRIRERELAddressingParamValue paramValue = new BRIRERELAddressingParamValue(BRIRERELExternalAccessoryType.ExternalAccessoryGimbal, BRIRERELAddressingStep.StepBegin, (byte)0);
-            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.FlyingChassis_Accessory_Addressing, paramValue, result => {
+            BRIRERELAddressingParamValue paramValue = new BRIRERELAddressingParamValue(BRIRERELExternalAccessoryType.ExternalAccessoryGimbal, BRIRERELAddressingStep.StartAddressing, (byte)0);
+            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemAddressing, paramValue, result => {
                 if (result.Succeeded)
                 {
                      InfoShow.ShowPrompt("", null, "开始编址成功", "OK");
@@ -320,8 +320,8 @@ namespace Module.InnerTools.View
         public void OnAddressingEndButtonClicked()
         {
             Debuger.Log("log_ver1.0", "Addressing OnAddressingEndButtonClicked");
-            BRIRERELAddressingParamValue paramValue = new BRIRERELAddressingParamValue(BRIRERELExternalAccessoryType.ExternalAccessoryGimbal, BRIRERELAddressingStep.StepEnd, (byte)0);
-            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.FlyingChassis_Accessory_Addressing, paramValue, result => {
+            BRIRERELAddressingParamValue paramValue = new BRIRERELAddressingParamValue(BRIRERELExternalAccessoryType.ExternalAccessoryGimbal, BRIRERELAddressingStep.QuitAddressing, (byte)0);
+            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemAddressing, paramValue, result => {
                 if (result.Succeeded)
                 {
                      InfoShow.ShowPrompt("", null, "完成编址成功", "OK");

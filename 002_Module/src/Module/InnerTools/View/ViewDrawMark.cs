@@ -26,7 +26,7 @@ namespace Module.InnerTools.View{
                 points.Add(Vector2.zero);
 			}
 
-			BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.PerceptionVersion, this, result => {
+			BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELPerceptionMarkerResult, this, result => {
 
 				if (result.Succeeded)
 				{

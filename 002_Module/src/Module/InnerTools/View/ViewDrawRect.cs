@@ -34,7 +34,7 @@ namespace Module.InnerTools.View
         {
             // Only copies values into fields; Update applies them every frame, so the latest push
             // wins.
-            Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELKeyViewDebugRectParam, this, (result) => 
+            Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELVisionDebugRect, this, (result) => 
             {
                 if (result.Succeeded)
                 {

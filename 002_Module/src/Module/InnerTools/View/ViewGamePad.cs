@@ -31,7 +31,7 @@ namespace Module.InnerTools.View
             mText2.text = "";
 
             BRIRERELServiceManager service = Singleton<BRIRERELServiceManager>.Instance;
-            service.Command.StartListeningOnKey(BRIRERELKeys.GamePadActivationSettings, this, (result) =>
+            service.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterGamePadActivationSettings, this, (result) =>
                 {
                     if (result.Succeeded)
                     {
@@ -65,7 +65,7 @@ namespace Module.InnerTools.View
                     }
                 }, true);
 
-            service.Command.StartListeningOnKey(BRIRERELKeys.GamePadBatteryPercent, this, obj =>
+            service.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterGamePadBatteryPercent, this, obj =>
             {
                 if (obj.Succeeded)
                 {
@@ -99,7 +99,7 @@ namespace Module.InnerTools.View
             value.ActivateTime = 0;
             value.IsActivated = false;
             value.SerialNumber = mSN;
-            service.Command.SetValueForKey(BRIRERELKeys.GamePadActivationSettings, value, obj =>
+            service.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterGamePadActivationSettings, value, obj =>
             {
                 if (obj.Succeeded)
                 {

@@ -31,7 +31,7 @@ namespace Module.InnerTools.View
 
         private void Start()
         {
-            Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.GimbalWorkMode, this, result =>
+            Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELGimbalWorkMode, this, result =>
             {
                 if (result.Succeeded)
                 {
@@ -40,7 +40,7 @@ namespace Module.InnerTools.View
                     // so the toggle reflects only the initial mode.
                     transform.Find("Viewport/Content/GimbalModeNode/Text" + (result.Value.IntValue + 1))
                         .GetComponent<Toggle>().isOn = true;
-                    Singleton<BRIRERELServiceManager>.Instance.Command.StopListening(BRIRERELKeys.GimbalWorkMode, this);
+                    Singleton<BRIRERELServiceManager>.Instance.Command.StopListening(BRIRERELKeys.BRIRERELGimbalWorkMode, this);
                 }
             }, true);
             // Draws both curves once at start, before any slider has changed.
@@ -55,24 +55,24 @@ namespace Module.InnerTools.View
         public void OnGimbalMode(int id)
         {
             Debuger.Log("log_ver1.0", "GimbalMode\t:" + id);
-            Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.GimbalWorkMode, id, null);
+            Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELGimbalWorkMode, id, null);
         }
 
         public void OnGimbalControlMode(int id)
         {
             Debuger.Log("log_ver1.0", "GimbalControlMode\t:" + id);
-            Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.GimbalControlMode, id, null);
+            Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELGimbalControlMode, id, null);
         }
 
         public void OnResetGimbal()
         {
             Debuger.Log("log_ver1.0", "ResetGimbal");
-            Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.GimbalReset, null);
+            Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.BRIRERELGimbalResetPosition, null);
         }
         public void OnGimbalCalibrationButtonClicked()
         {
             Debuger.Log("log_ver1.0", "RM: OnGimbalCalibrationButtonClicked");
-            Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.GimbalStartCalibration, null);
+            Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.BRIRERELGimbalCalibration, null);
         }
 
         /// <summary>
@@ -170,7 +170,7 @@ namespace Module.InnerTools.View
         /// </summary>
         public void OnAutoCalibrate()
         {
-            Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.GimbalCalibrationProgress, this, result =>
+            Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELGimbalCalibrationProgress, this, result =>
             {
                 if (result.Succeeded)
                 {
@@ -178,7 +178,7 @@ namespace Module.InnerTools.View
                     transform.Find("Viewport/Content/GimbalAutoCalibration/progress").GetComponent<Text>().text = string.Format("{0}%", result.Value.LongValue);
                 }
             }, true);
-            Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.GimbalStartAutoCalibration, null);
+            Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.BRIRERELGimbalAutoCalibrate, null);
         }
     }
 }

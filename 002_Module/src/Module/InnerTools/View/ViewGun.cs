@@ -46,7 +46,7 @@ namespace Module.InnerTools.View
         {
             GetCurrentFireMode();
 
-            Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELKeyWaterGunFire, this, result =>
+            Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterWaterGunWaterGunFire, this, result =>
             {
                 if (result.Succeeded)
                 {
@@ -236,9 +236,9 @@ namespace Module.InnerTools.View
             while (true)
             {
                 if (type == 0)
-                    Singleton<BRIRERELServiceManager>.Instance.Command.directSendValue(BRIRERELKeys.BRIRERELKeyWaterGunFire, (ulong)fire);
+                    Singleton<BRIRERELServiceManager>.Instance.Command.directSendValue(BRIRERELKeys.BRIRERELRobomasterWaterGunWaterGunFire, (ulong)fire);
                 else
-                    Singleton<BRIRERELServiceManager>.Instance.Command.directSendValue(BRIRERELKeys.BRIRERELKeyInfraredGunFire, (ulong)fire);
+                    Singleton<BRIRERELServiceManager>.Instance.Command.directSendValue(BRIRERELKeys.BRIRERELRobomasterInfraredGunInfraredGunFire, (ulong)fire);
 
                 yield return null;
             }

@@ -35,7 +35,7 @@ namespace Module.InnerTools.View
             OnGetArmorAttackedNum();
 
             //监听当前血量更改情况
-            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.VALUE_CURRENT_HP, this, (result) =>
+            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemCurrentHP, this, (result) =>
             {
                 if (result.Succeeded)
                 {
@@ -44,7 +44,7 @@ namespace Module.InnerTools.View
             });
 
             //监听总血量更改情况
-            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.VALUE_TOTAL_HP, this, (result) =>
+            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemTotalHP, this, (result) =>
             {
                 if (result.Succeeded)
                 {
@@ -53,7 +53,7 @@ namespace Module.InnerTools.View
             });
 
             //监听装甲被打事件
-            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.EVENT_ARMOR_UNDER_ATTACK, this, (result) =>
+            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELArmorUnderAttack, this, (result) =>
             {
                 if (result.Succeeded)
                 {
@@ -93,7 +93,7 @@ namespace Module.InnerTools.View
             });
 
             // 监听技能攻击事件
-            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.EVENT_ABILITIES_ATTACKED, this, (result) =>
+            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemUnderAbilitiesAttack, this, (result) =>
              {
                  if (result.Succeeded)
                  {
@@ -105,7 +105,7 @@ namespace Module.InnerTools.View
              });
 
             //监听当前射速
-            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.VALUE_SHOOT_SPEED, this, (result) =>
+            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterWaterGunShootSpeed, this, (result) =>
              {
                  if (result.Succeeded)
                  {
@@ -113,7 +113,7 @@ namespace Module.InnerTools.View
                  }
              });
             //监听当前射频
-            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.VALUE_SHOOT_FREQUENCY, this, (result) =>
+            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterWaterGunShootFrequency, this, (result) =>
             {
                 if (result.Succeeded)
                 {
@@ -122,7 +122,7 @@ namespace Module.InnerTools.View
             });
 
             //获取当前队伍和ID设置
-            BRIRERELServiceManager.Instance.Command.GetValueForKey(BRIRERELKeys.VALUE_GAMEROLE_CONFIGS, (result) =>
+            BRIRERELServiceManager.Instance.Command.GetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemGameRoleConfig, (result) =>
             {
                 if (result.Succeeded)
                 {
@@ -135,7 +135,7 @@ namespace Module.InnerTools.View
             });
 
             //获取当前颜色层设置
-            BRIRERELServiceManager.Instance.Command.GetValueForKey(BRIRERELKeys.VALUE_GAMECOLOR_CONFIGS, (result) =>
+            BRIRERELServiceManager.Instance.Command.GetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemGameColorConfig, (result) =>
             {
                 if (result.Succeeded)
                 {
@@ -166,7 +166,7 @@ namespace Module.InnerTools.View
                 // Constructor order is device ID, skill ID, player ID, which differs from the
                 // order the sliders are read.
                 BRIRERELAbilitiesAttackParamValue parm = new BRIRERELAbilitiesAttackParamValue((int)deviceIDSlider.value, skillId, playId);
-                BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.EVENT_ABILITIES_ATTACK, parm, (result) =>
+                BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemAbilitiesAttack, parm, (result) =>
                 {
                     if (result.Succeeded)
                     {
@@ -188,12 +188,12 @@ namespace Module.InnerTools.View
         public void OnHPResetButtonClicked()
         {
             // Null parameter: the reset action carries no data.
-            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.ACTION_HP_RESET, null);
+            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemRevive, null);
         }
 
         public void OnKillButtonClicked()
         {
-            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.EVENT_ROLE_KILL, null);
+            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemKill, null);
         }
 
         public void OnSyncHPValueChanged(float value)
@@ -232,7 +232,7 @@ namespace Module.InnerTools.View
             BRIRERELGameRoleConfigParamValue value = new BRIRERELGameRoleConfigParamValue();
             value.numberOfTeams = (int)transform.Find("Viewport/Content/SendTeamIDNode/slider").GetComponent<Slider>().value;
             value.playerID = (int)transform.Find("Viewport/Content/SendRoleIDNode/slider").GetComponent<Slider>().value;
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.VALUE_GAMEROLE_CONFIGS, value, null);
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemGameRoleConfig, value, null);
 
         }
 
@@ -244,7 +244,7 @@ namespace Module.InnerTools.View
             value.R = (int)transform.Find("Viewport/Content/SendColorRNode/slider").GetComponent<Slider>().value;
             value.G = (int)transform.Find("Viewport/Content/SendColorGNode/slider").GetComponent<Slider>().value;
             value.B = (int)transform.Find("Viewport/Content/SendColorBNode/slider").GetComponent<Slider>().value;
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.VALUE_GAMECOLOR_CONFIGS, value, null);
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemGameColorConfig, value, null);
         }
     }
 }

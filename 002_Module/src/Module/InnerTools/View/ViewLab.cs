@@ -128,9 +128,9 @@ namespace Module.InnerTools.View
                 var proj = BRIRERELLabManager.Instance.ScratchProjects[i];
                 // Only non-Python projects are converted; a new GUID is given to each converted
                 // project before it is saved.
-                if (proj.CodeType != DspCodeType.PYTHON)
+                if (proj.CodeType != DspCodeType.PYTHON_CODE)
                 {
-                    proj.CodeType = DspCodeType.PYTHON;
+                    proj.CodeType = DspCodeType.PYTHON_CODE;
                     proj.GuidNum = Guid.NewGuid().ToString("N");
 
                     // Removes whole lines whose first non-space character is #, together with the
@@ -153,12 +153,12 @@ namespace Module.InnerTools.View
         /// <returns></returns>
         public static string GetDspEncryptKey()
         {
-            return BRIRERELRoboSecurity.GetSecurityKeyByKeyChainIndex(BRIRERELKeyChainIndex.DsEncryptKey);
+            return BRIRERELRoboSecurity.GetSecurityKeyByKeyChainIndex(BRIRERELKeyChainIndex.BRIREREL_KEY_CHAIN_DSP);
         }
 
         public static string GetDspEncryptVector()
         {
-            return BRIRERELRoboSecurity.GetSecurityKeyByKeyChainIndex(BRIRERELKeyChainIndex.DsEncryptVector);
+            return BRIRERELRoboSecurity.GetSecurityKeyByKeyChainIndex(BRIRERELKeyChainIndex.BRIREREL_KEY_CHAIN_DSP_VECTOR);
         }
     }
 }

@@ -1,4 +1,5 @@
 using BRIREREL;
+using BRIREREL.Foundations;
 using BRIREREL.Robot.Service;
 using UnityEngine;
 using UnityEngine.UI;
@@ -27,7 +28,7 @@ namespace Module.InnerTools.View
 
             // The trailing true is passed on every subscription here; failed results leave the
             // previous text on screen rather than blanking it.
-            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.FlightControllerFirmware, this, delegate(BRIREREL.BRIRERELResult result)
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELMainControllerFirmwareVersion, this, delegate(BRIREREL.BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -35,7 +36,7 @@ namespace Module.InnerTools.View
                 }
             }, true);
 
-            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.CameraFirmware, this, delegate(BRIREREL.BRIRERELResult result)
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELCameraFirmwareVersion, this, delegate(BRIREREL.BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -43,7 +44,7 @@ namespace Module.InnerTools.View
                 }
             }, true);
 
-            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.GimbalFirmware, this, delegate(BRIREREL.BRIRERELResult result)
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELGimbalFirmwareVersion, this, delegate(BRIREREL.BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -51,7 +52,7 @@ namespace Module.InnerTools.View
                 }
             }, true);
 
-            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.WaterGunFirmware, this, delegate(BRIREREL.BRIRERELResult result)
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterWaterGunFirmwareVersion, this, delegate(BRIREREL.BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -61,7 +62,7 @@ namespace Module.InnerTools.View
             
             // The six armor entries share one node, with Text1 to Text6 each prefixed by its
             // index, so a reading for the third armor key shows as "3 - " followed by the version.
-            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.ArmorDetectLowFrom, this, delegate(BRIREREL.BRIRERELResult result)
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELArmorFirmwareVersion1, this, delegate(BRIREREL.BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -69,7 +70,7 @@ namespace Module.InnerTools.View
                 }
             }, true);
             
-            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.ArmorDetectLowRight, this, delegate(BRIREREL.BRIRERELResult result)
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELArmorFirmwareVersion2, this, delegate(BRIREREL.BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -77,7 +78,7 @@ namespace Module.InnerTools.View
                 }
             }, true);
             
-            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.ArmorDetectLowBack, this, delegate(BRIREREL.BRIRERELResult result)
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELArmorFirmwareVersion3, this, delegate(BRIREREL.BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -85,7 +86,7 @@ namespace Module.InnerTools.View
                 }
             }, true);
 
-            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.ArmorDetectLowLeft, this, delegate(BRIREREL.BRIRERELResult result)
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELArmorFirmwareVersion4, this, delegate(BRIREREL.BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -94,7 +95,7 @@ namespace Module.InnerTools.View
             }, true);
 
             // Only two high armor keys are read, filling slots 5 and 6.
-            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.ArmorDetectHighFrom, this, delegate(BRIREREL.BRIRERELResult result)
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELArmorFirmwareVersion5, this, delegate(BRIREREL.BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -102,7 +103,7 @@ namespace Module.InnerTools.View
                 }
             }, true);
 
-            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.ArmorDetectHighBack, this, delegate(BRIREREL.BRIRERELResult result)
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELArmorFirmwareVersion6, this, delegate(BRIREREL.BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -110,7 +111,7 @@ namespace Module.InnerTools.View
                 }
             }, true);
 
-            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.MainVisionBoard, this, delegate(BRIREREL.BRIRERELResult result)
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELVisionFirmwareVersion, this, delegate(BRIREREL.BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -118,7 +119,7 @@ namespace Module.InnerTools.View
                 }
             }, true);
 
-            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.PerceptionBoard, this, delegate(BRIREREL.BRIRERELResult result)
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELPerceptionFirmwareVersion, this, delegate(BRIREREL.BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -128,7 +129,7 @@ namespace Module.InnerTools.View
 
             // The four ElectronicTurn keys fill Text1 to Text4 of one node with the same index
             // prefix as the armor entries.
-            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.ElectronicTurn1Number, this, delegate(BRIREREL.BRIRERELResult result)
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.DJIESCFirmwareVersion1, this, delegate(BRIREREL.BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -136,7 +137,7 @@ namespace Module.InnerTools.View
                  }
             }, true);
 
-            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.ElectronicTurn2Number, this, delegate(BRIREREL.BRIRERELResult result)
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.DJIESCFirmwareVersion2, this, delegate(BRIREREL.BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -144,7 +145,7 @@ namespace Module.InnerTools.View
                  }
             }, true);
 
-            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.ElectronicTurn3Number, this, delegate(BRIREREL.BRIRERELResult result)
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.DJIESCFirmwareVersion3, this, delegate(BRIREREL.BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -152,7 +153,7 @@ namespace Module.InnerTools.View
                  }
             }, true);
 
-            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.ElectronicTurn4Number, this, delegate(BRIREREL.BRIRERELResult result)
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.DJIESCFirmwareVersion4, this, delegate(BRIREREL.BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -160,7 +161,7 @@ namespace Module.InnerTools.View
                  }
             }, true);
 
-            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.Robomaster1860, this, delegate (BRIREREL.BRIRERELResult result)
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemFirmwareVersion, this, delegate (BRIREREL.BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -168,7 +169,7 @@ namespace Module.InnerTools.View
                 }
             }, true);
 
-            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.Robomaster1860CAN, this, delegate (BRIREREL.BRIRERELResult result)
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemCANFirmwareVersion, this, delegate (BRIREREL.BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -176,7 +177,7 @@ namespace Module.InnerTools.View
                 }
             }, true);
 
-            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.Robomaster1860Scratch, this, delegate (BRIREREL.BRIRERELResult result)
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemScratchFirmwareVersion, this, delegate (BRIREREL.BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -184,7 +185,7 @@ namespace Module.InnerTools.View
                 }
             }, true);
 
-            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.ElectronicGimbal, this, delegate (BRIREREL.BRIRERELResult result)
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELGimbalESCFirmwareVersion, this, delegate (BRIREREL.BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -192,7 +193,7 @@ namespace Module.InnerTools.View
                 }
             }, true);
 
-            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.ChassisBattery, this, delegate (BRIREREL.BRIRERELResult result)
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterBatteryFirmwareVersion, this, delegate (BRIREREL.BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -202,7 +203,7 @@ namespace Module.InnerTools.View
 
             // The claw version is subscribed only after the connection key reports true, so the
             // claw row stays unchanged while that value is false or unread.
-            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.IsRobomasterS1Connected, this, delegate (BRIREREL.BRIRERELResult result)
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterClawConnection, this, delegate (BRIREREL.BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -214,7 +215,7 @@ namespace Module.InnerTools.View
                         // This subscription is also owned by this, so the single StopListening in
                         // OnDestroy removes it too. It is made again each time a true value
                         // arrives.
-                        BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.ClawFirmware, this, delegate (BRIREREL.BRIRERELResult clawResult)
+                        BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterClawFirmwareVersion, this, delegate (BRIREREL.BRIRERELResult clawResult)
                         {
                             if (clawResult.Succeeded)
                             {

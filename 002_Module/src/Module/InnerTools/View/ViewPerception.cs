@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Base.TOOL;
-using Base.UI;
+using UI;
 using BRIREREL;
 using BRIREREL.Foundations;
 using UI;
@@ -37,7 +37,7 @@ namespace Module.InnerTools.View
         /// </summary>
         void GetCurrentMarkState()
         {
-            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.GetValueForKey(BRIREREL.BRIRERELKeys.MarkerEstimationIsOn, delegate (BRIREREL.BRIRERELResult result)
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.GetValueForKey(BRIREREL.BRIRERELKeys.BRIRERELPerceptionMarkerEnable, delegate (BRIREREL.BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -103,7 +103,7 @@ namespace Module.InnerTools.View
             
             // The robot is told the new state before the overlay changes, and the result of this
             // call is not checked.
-            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIREREL.BRIRERELKeys.MarkerEstimationIsOn, (long)isOn, null);
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIREREL.BRIRERELKeys.BRIRERELPerceptionMarkerEnable, (long)isOn, null);
 
             OnSwitchMark(isOn);
         }

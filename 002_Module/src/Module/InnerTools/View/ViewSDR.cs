@@ -23,7 +23,7 @@ namespace Module.InnerTools.View
             /// </summary>
             public void OnEndDrag(PointerEventData eventData)
             {
-                Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.SDR_FREQ_CHANNEL, (long)FreqChannel, (BRIRERELResult result) => { });
+                Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.DJISDRLinkCurrentFreqPoint, (long)FreqChannel, (BRIRERELResult result) => { });
             }
         }
 
@@ -82,7 +82,7 @@ namespace Module.InnerTools.View
             this.mBandwidth10M = transform.Find("Viewport/Content/Bandwidth/Toggle2").GetComponent<Toggle>();
 
             //ui update  listen
-            Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.SDR_BANDWIDTH, this, delegate (BRIRERELResult result)
+            Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.DJISDRLinkBandwidth, this, delegate (BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -107,21 +107,21 @@ namespace Module.InnerTools.View
                 }
             }, true);
 
-            Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.SDR_SUPPORT_2G4_5G8_DUAL, this, delegate (BRIRERELResult result)
+            Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.DJISDRLinkIsDualFreqSupported, this, delegate (BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
                     this.UpdateUI();
                 }
             }, true);
-            Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.SDR_CHANNEL_SELECTION_MODE, this, delegate (BRIRERELResult result)
+            Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.DJISDRLinkChannelSelectionMode, this, delegate (BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
                     this.UpdateUI();
                 }
             }, true);
-            Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.SDR_FREQ_CHANNEL, this, delegate (BRIRERELResult result)
+            Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.DJISDRLinkCurrentFreqPoint, this, delegate (BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -129,7 +129,7 @@ namespace Module.InnerTools.View
                 }
             }, true);
 
-            Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.SDR_SNR, this, delegate (BRIRERELResult result)
+            Singleton<BRIRERELServiceManager>.Instance.Command.StartListeningOnKey(BRIRERELKeys.DJISDRLinkSNR, this, delegate (BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -148,7 +148,7 @@ namespace Module.InnerTools.View
             // exists. The results arrive through the key listeners set up in Awake.
             while (true)
             {
-                Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.SDR_UPDATE_CONFIGS, null);
+                Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.DJISDRLinkUpdateConfigs, null);
 
                 Debug.Log("SDR: UpdateConfigs");
 
@@ -160,13 +160,13 @@ namespace Module.InnerTools.View
         {
             // Both values must be available. If either is missing, the UI is left unchanged until
             // the next update from the listeners.
-            BRIRERELResult selModeResult = Singleton<BRIRERELServiceManager>.Instance.Command.GetAvailableValueForKey(BRIRERELKeys.SDR_CHANNEL_SELECTION_MODE);
+            BRIRERELResult selModeResult = Singleton<BRIRERELServiceManager>.Instance.Command.GetAvailableValueForKey(BRIRERELKeys.DJISDRLinkChannelSelectionMode);
             if (!selModeResult.Succeeded)
             {
                 return;
             }
 
-            BRIRERELResult avgResult = Singleton<BRIRERELServiceManager>.Instance.Command.GetAvailableValueForKey(BRIRERELKeys.SDR_SUPPORT_2G4_5G8_DUAL);
+            BRIRERELResult avgResult = Singleton<BRIRERELServiceManager>.Instance.Command.GetAvailableValueForKey(BRIRERELKeys.DJISDRLinkIsDualFreqSupported);
             if (!avgResult.Succeeded)
             {
                 return;
@@ -243,7 +243,7 @@ namespace Module.InnerTools.View
 
                 // When switching to manual, the slider and band toggles are reloaded from the
                 // current cached channel.
-                BRIRERELResult freqChannelResult = Singleton<BRIRERELServiceManager>.Instance.Command.GetAvailableValueForKey(BRIRERELKeys.SDR_FREQ_CHANNEL);
+                BRIRERELResult freqChannelResult = Singleton<BRIRERELServiceManager>.Instance.Command.GetAvailableValueForKey(BRIRERELKeys.DJISDRLinkCurrentFreqPoint);
                 if (freqChannelResult.Succeeded)
                 {
                     UpdateSlider(freqChannelResult, true);
@@ -312,7 +312,7 @@ namespace Module.InnerTools.View
             {
                 mode = DJISDRChannelSelectionMode.AUTO;
             }
-            Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.SDR_CHANNEL_SELECTION_MODE, (int)mode, delegate (BRIRERELResult obj)
+            Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.DJISDRLinkChannelSelectionMode, (int)mode, delegate (BRIRERELResult obj)
             {
             });
         }
@@ -323,7 +323,7 @@ namespace Module.InnerTools.View
             // another band, the slider resets to the start of this band.
             mIsFreq2_4G = true;
 
-            BRIRERELResult freqChannelResult = Singleton<BRIRERELServiceManager>.Instance.Command.GetAvailableValueForKey(BRIRERELKeys.SDR_FREQ_CHANNEL);
+            BRIRERELResult freqChannelResult = Singleton<BRIRERELServiceManager>.Instance.Command.GetAvailableValueForKey(BRIRERELKeys.DJISDRLinkCurrentFreqPoint);
             if (freqChannelResult.Succeeded)
             {
                 if (GetFreqBandFromFreqChannel(freqChannelResult.Value.IntValue) == DJISDRFreqBand.FB_2_4G)
@@ -345,7 +345,7 @@ namespace Module.InnerTools.View
         {
             mIsFreq2_4G = false;
 
-            BRIRERELResult freqChannelResult = Singleton<BRIRERELServiceManager>.Instance.Command.GetAvailableValueForKey(BRIRERELKeys.SDR_FREQ_CHANNEL);
+            BRIRERELResult freqChannelResult = Singleton<BRIRERELServiceManager>.Instance.Command.GetAvailableValueForKey(BRIRERELKeys.DJISDRLinkCurrentFreqPoint);
             if (freqChannelResult.Succeeded)
             {
                 if (GetFreqBandFromFreqChannel(freqChannelResult.Value.IntValue) == DJISDRFreqBand.FB_5_8G)
@@ -367,7 +367,7 @@ namespace Module.InnerTools.View
         {
             mIsFreq2_4G = false;
 
-            BRIRERELResult freqChannelResult = Singleton<BRIRERELServiceManager>.Instance.Command.GetAvailableValueForKey(BRIRERELKeys.SDR_FREQ_CHANNEL);
+            BRIRERELResult freqChannelResult = Singleton<BRIRERELServiceManager>.Instance.Command.GetAvailableValueForKey(BRIRERELKeys.DJISDRLinkCurrentFreqPoint);
             if (freqChannelResult.Succeeded)
             {
                 if (GetFreqBandFromFreqChannel(freqChannelResult.Value.IntValue) == DJISDRFreqBand.FB_5_8G)
@@ -560,7 +560,7 @@ namespace Module.InnerTools.View
             {
                 bandwidth = DJISDRBandwidth._10M;
             }
-            Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.SDR_BANDWIDTH, (int)bandwidth, delegate (BRIRERELResult obj)
+            Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.DJISDRLinkBandwidth, (int)bandwidth, delegate (BRIRERELResult obj)
             {
             });
         }
@@ -579,7 +579,7 @@ namespace Module.InnerTools.View
             // Always sent as true, whatever the code entered.
             value.isSupport5G = true;
 
-            Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.SDR_COUNTRY_CODE, value, delegate (BRIRERELResult obj)
+            Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELAirLinkCountryCode, value, delegate (BRIRERELResult obj)
             {
             });
         }

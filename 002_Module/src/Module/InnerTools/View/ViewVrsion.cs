@@ -44,7 +44,7 @@ namespace Module.InnerTools.View
 
             // The same local variable is reused for each key this panel listens on, and it is
             // reassigned before each StartListeningOnKey call.
-            BRIRERELKeys iOAVCameraRecordStatus = BRIRERELKeys.BRIRERELKeyVisionRunningStatus;
+            BRIRERELKeys iOAVCameraRecordStatus = BRIRERELKeys.BRIRERELVisionHumanDetectionRunningStatus;
             System.Action<BRIRERELResult> listeningBlock = (BRIRERELResult result) =>
             {
                 if (result.Succeeded)
@@ -59,7 +59,7 @@ namespace Module.InnerTools.View
             };
             BRIRERELServiceManager.Instance.Command.StartListeningOnKey(iOAVCameraRecordStatus, this, listeningBlock, true);
 
-            iOAVCameraRecordStatus = BRIRERELKeys.BRIRERELKeyVisionFrameDetectEnable;
+            iOAVCameraRecordStatus = BRIRERELKeys.BRIRERELVisionDetectionEnable;
             listeningBlock = (BRIRERELResult result) =>
             {
                 if (result.Succeeded)
@@ -178,7 +178,7 @@ namespace Module.InnerTools.View
                 param.type = BRIRERELDetectionType.BRIRERELDetectionTypeNone;
             }
 
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELKeyVisionFrameDetectEnable, param, delegate (BRIRERELResult result)
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELVisionDetectionEnable, param, delegate (BRIRERELResult result)
             {
                 if(result.Succeeded)
                 {
@@ -203,7 +203,7 @@ namespace Module.InnerTools.View
                 param.type = BRIRERELDetectionType.BRIRERELDetectionTypeNone;
             }
 
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELKeyVisionFrameDetectEnable, param, delegate (BRIRERELResult result)
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELVisionDetectionEnable, param, delegate (BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -229,7 +229,7 @@ namespace Module.InnerTools.View
                 param.type = BRIRERELDetectionType.BRIRERELDetectionTypeNone;
             }
 
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELKeyVisionFrameDetectEnable, param, delegate (BRIRERELResult result)
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELVisionDetectionEnable, param, delegate (BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -248,7 +248,7 @@ namespace Module.InnerTools.View
         /// </summary>
         public void OnAimConfirmButtonClicked()
         {
-            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELKeyVisionFrameConfirm, (long)BRIRERELDetectionType.BRIRERELDetectionTypeAim, delegate (BRIRERELResult result)
+            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELVisionUserConfirm, (long)BRIRERELDetectionType.BRIRERELDetectionTypeAim, delegate (BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -263,7 +263,7 @@ namespace Module.InnerTools.View
 
         public void OnTrackingConfirmButtonClicked()
         {
-            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELKeyVisionFrameConfirm, (long)BRIRERELDetectionType.BRIRERELDetectionTypeTracking, delegate (BRIRERELResult result)
+            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELVisionUserConfirm, (long)BRIRERELDetectionType.BRIRERELDetectionTypeTracking, delegate (BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -287,7 +287,7 @@ namespace Module.InnerTools.View
             param.Y = 0.4f;
             param.Width = 0.4f;
             param.Height = 0.4f;
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELKeyVisionFrameRect, param, delegate (BRIRERELResult result)
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELVisionUserTrackingRect, param, delegate (BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -312,7 +312,7 @@ namespace Module.InnerTools.View
                 param.type = BRIRERELDetectionType.BRIRERELDetectionTypeNone;
             }
 
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELKeyVisionFrameDetectEnable, param, delegate (BRIRERELResult result)
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELVisionDetectionEnable, param, delegate (BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {

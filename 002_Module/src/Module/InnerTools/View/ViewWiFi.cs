@@ -33,7 +33,7 @@ namespace Module.InnerTools.View
 
             InitWiFiLinkChannelSelectionMode();
 
-            BRIRERELKeys iOAVCameraRecordStatus = BRIRERELKeys.BRIRERELKeyWifiSignalInfo;
+            BRIRERELKeys iOAVCameraRecordStatus = BRIRERELKeys.BRIRERELAirLinkSignalQuality;
             System.Action<BRIRERELResult> listeningBlock = (BRIRERELResult result) =>
             {
                 if (result.Succeeded)
@@ -47,7 +47,7 @@ namespace Module.InnerTools.View
             BRIRERELServiceManager.Instance.Command.StartListeningOnKey(iOAVCameraRecordStatus, this, listeningBlock, true);
 
 
-            iOAVCameraRecordStatus = BRIRERELKeys.BRIRERELKeyWiFiLinkConnectedToChannel;
+            iOAVCameraRecordStatus = BRIRERELKeys.BRIRERELWiFiLinkCurrentChannelNumber;
             listeningBlock = (BRIRERELResult result) =>
             {
                 if (result.Succeeded)
@@ -61,10 +61,10 @@ namespace Module.InnerTools.View
 
             // Turns on signal quality reporting while this panel is alive. OnDestroy sets it back
             // to false.
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELKeyWifiSignalQualityInfoSupported, new BRIRERELBoolParamValue(true));
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELWiFiLinkSNRPushEnabled, new BRIRERELBoolParamValue(true));
 
             // SNR 打开
-            iOAVCameraRecordStatus = BRIRERELKeys.BRIRERELKeyWiFiLinkGetSNRForAllChannels;
+            iOAVCameraRecordStatus = BRIRERELKeys.BRIRERELWiFiLinkSNR;
             listeningBlock = (BRIRERELResult result) =>
             {
                 Debug.LogWarning( "WIFILinkSNR Change!");
@@ -103,7 +103,7 @@ namespace Module.InnerTools.View
                             // button.
                             snrChannel.Find("Button").GetComponent<Button>().onClick.AddListener(() =>
                             {
-                                BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELKeyWiFiLinkConnectedToChannel, new BRIRERELLongParamValue(currchannel));
+                                BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELWiFiLinkCurrentChannelNumber, new BRIRERELLongParamValue(currchannel));
                             });
                         }
 
@@ -136,7 +136,7 @@ namespace Module.InnerTools.View
             BRIRERELServiceManager.Instance.Command.StartListeningOnKey(iOAVCameraRecordStatus, this, listeningBlock, true);
 
             // SSID 返回
-            iOAVCameraRecordStatus = BRIRERELKeys.BRIRERELKeyWiFiLinkSSID;
+            iOAVCameraRecordStatus = BRIRERELKeys.BRIRERELWiFiLinkSSID;
             listeningBlock = (BRIRERELResult result) =>
             {
                 if (result.Succeeded)
@@ -148,7 +148,7 @@ namespace Module.InnerTools.View
             BRIRERELServiceManager.Instance.Command.StartListeningOnKey(iOAVCameraRecordStatus, this, listeningBlock, true);
 
             // PASSWORD 返回
-            iOAVCameraRecordStatus = BRIRERELKeys.BRIRERELKeyWiFiLinkPassword;
+            iOAVCameraRecordStatus = BRIRERELKeys.BRIRERELWiFiLinkPassword;
             listeningBlock = (BRIRERELResult result) =>
             {
                 if (result.Succeeded)
@@ -176,7 +176,7 @@ namespace Module.InnerTools.View
         void OnDestroy()
         {
             BRIRERELServiceManager.Instance.Command.StopListening(this);
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELKeyWifiSignalQualityInfoSupported, new BRIRERELBoolParamValue(false));
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELWiFiLinkSNRPushEnabled, new BRIRERELBoolParamValue(false));
 
             BRIRERELCountryCodeManager.defaultManager().OnCountryCodeChanged -= OnCountryCodeChanged;
         }
@@ -214,8 +214,8 @@ namespace Module.InnerTools.View
         public void OnSetWIFISSID()
         {
             var ssid = transform.Find("Viewport/Content/WiFiSSIDNode/InputField").GetComponent<InputField>().text;
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELKeyWiFiLinkSSID, new BRIRERELStringParamValue(ssid));
-            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELKeyWiFiLinkServiceUpdate);
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELWiFiLinkSSID, new BRIRERELStringParamValue(ssid));
+            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELWiFiLinkReboot);
         }
 
         /// <summary>
@@ -224,8 +224,8 @@ namespace Module.InnerTools.View
         public void OnSetWIFIPassword()
         {
             var password = transform.Find("Viewport/Content/WiFiPasswordNode/InputField").GetComponent<InputField>().text;
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELKeyWiFiLinkPassword, new BRIRERELStringParamValue(password));
-            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELKeyWiFiLinkServiceUpdate);
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELWiFiLinkPassword, new BRIRERELStringParamValue(password));
+            BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELWiFiLinkReboot);
 
         }
 
@@ -254,7 +254,7 @@ namespace Module.InnerTools.View
         /// </summary>
         public void OnWiFiLinkChannelSelectionMode(bool value)
         {
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELKeyWiFiLinkChannelSelectionMode, new BRIRERELLongParamValue(value ? 0 : 1));
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELWiFiLinkChannelSelectionMode, new BRIRERELLongParamValue(value ? 0 : 1));
             transform.Find("Viewport/Content/WiFiChannelModeNode/Mode").GetComponent<Text>().text = value ? "Auto" : "Manual";
         }
 
@@ -264,7 +264,7 @@ namespace Module.InnerTools.View
         /// </summary>
         private void InitWiFiLinkChannelSelectionMode()
         {
-            var result = BRIRERELServiceManager.Instance.Command.GetAvailableValueForKey(BRIRERELKeys.BRIRERELKeyWiFiLinkChannelSelectionMode);
+            var result = BRIRERELServiceManager.Instance.Command.GetAvailableValueForKey(BRIRERELKeys.BRIRERELWiFiLinkChannelSelectionMode);
 
             if(result.Value != null)
             {

@@ -12,7 +12,7 @@ namespace Module.LAB.System {
         {
             COMMON.Loading.SetTipInfo(COMMON.ModuleType.MT_LAB);
             COMMON.EventMachine.SendEvent(COMMON.CommonEventID.Event_UIView_Open, COMMON.ModuleType.MT_LAB);
-            mController = Base.CONTROL.ControllerFactory.GetControl(COMMON.GlobeValue.IsSimulator ? Base.CONTROL.ConnectMode.Simulator : Base.CONTROL.ConnectMode.Wifi);
+            mController = Base.CONTROL.ControllerFactory.GetControl(COMMON.GlobeValue.IsSimulator ? Base.CONTROL.ConnectMode.UnReal : Base.CONTROL.ConnectMode.Real);
             mController.SendCurrState(BRIREREL.BRIRERELAppPage.Course_page, BRIREREL.BRIRERELAppScene.Course_code);
             U3DSingleton<Module.LAB.Virtual.VirtualControlManager>.Instance.Init();
             mStateMachine = new StateMachine<SystemLAB>(this);
@@ -55,7 +55,7 @@ namespace Module.LAB.System {
             Initialize,
             End
         }
-        class StateInitialize : State<SystemLAB>
+        class StateInitialize : BRIREREL.Foundations.State<SystemLAB>
         {
             private SystemLAB mRoot;
             public override void Enter(SystemLAB root)
@@ -87,10 +87,10 @@ namespace Module.LAB.System {
                 value.type = BRIREREL.BRIRERELControlScratchType.DeleteFile;
                 value.guid = (string)args[0];
                 value.sign = (string)args[1];
-                BRIRERELServiceManager.Instance.Command.performAction(BRIREREL.BRIRERELKeys.Phone_Control_Scratch, value);
+                BRIRERELServiceManager.Instance.Command.performAction(BRIREREL.BRIRERELKeys.BRIRERELRobomasterSystemControlScratch, value);
             }
         }
-        class StateEnd : State<SystemLAB>
+        class StateEnd : BRIREREL.Foundations.State<SystemLAB>
         {
             public override void Enter(SystemLAB root)
             {

@@ -26,7 +26,7 @@ namespace Module.LAB.System
         public void start()
         {
             BRIRERELServiceManager.Instance.Command.StartListeningOnKey(
-                BRIREREL.BRIRERELKeys.Connected,
+                BRIREREL.BRIRERELKeys.BRIRERELRobomasterSystemConnection,
                 this,
                 (result) =>
                 {
@@ -43,7 +43,7 @@ namespace Module.LAB.System
                 true);
 
             BRIRERELServiceManager.Instance.Command.StartListeningOnKey(
-                BRIRERELKeys.Phone_Upload_Scratch_Status,
+                BRIRERELKeys.BRIRERELRobomasterSystemScratchCallback,
                 this,
                 (result) =>
                 {
@@ -302,7 +302,7 @@ namespace Module.LAB.System
 
 
                 BRIRERELServiceManager.Instance.Command.SetValueForKey(
-                    BRIRERELKeys.Phone_Upload_Scratch_By_FTP,
+                    BRIRERELKeys.BRIRERELRobomasterSystemUploadScratchByFTP,
                     value,
                     null);
             };
@@ -325,7 +325,7 @@ namespace Module.LAB.System
                     BRIRERELInquiryDspResourceMd5ParamValue customAudio = new BRIRERELInquiryDspResourceMd5ParamValue(project.GuidNum, BRIRERELInquiryDspResourceMd5ParamValue.EResourceType.customAudio, list);
 
                     BRIRERELServiceManager.Instance.Command.SetValueForKey(//先检查本地是否有工程
-                        BRIRERELKeys.Phone_Inquiry_Dsp_Resource_Md5,
+                        BRIRERELKeys.BRIRERELRobomasterSystemInquiryDspResourceMd5,
                         customAudio,
                         (result) =>
                         {
@@ -362,7 +362,7 @@ namespace Module.LAB.System
                         value.sign = project.Sign;
                         value.SkillIndex = skillIndex;
                         BRIRERELServiceManager.Instance.Command.performAction(
-                          BRIRERELKeys.Phone_Install_Scratch_Skill,
+                          BRIRERELKeys.BRIRERELRobomasterSystemInstallScratchSkill,
                           value);
                     }
                 }
@@ -371,7 +371,7 @@ namespace Module.LAB.System
             //查询缓存的apm工程是否完整
             var inquiryMd5Value = new BRIRERELInquiryDspMd5ParamValue(project.GuidNum, project.Sign);
             BRIRERELServiceManager.Instance.Command.SetValueForKey(
-                BRIRERELKeys.Phone_Inquiry_Dsp_Md5,
+                BRIRERELKeys.BRIRERELRobomasterSystemInquiryDspMd5,
                 inquiryMd5Value,
                 (result) =>
                 {
@@ -435,7 +435,7 @@ namespace Module.LAB.System
             Action<bool> callback = args.Length > 1 ? (Action<bool>)args[1] : null;
             BRIRERELLongParamValue paramValue = new BRIRERELLongParamValue(skillIndex);
             BRIRERELServiceManager.Instance.Command.performAction(
-                BRIRERELKeys.Phone_Uninstall_Scratch_Skill, paramValue,
+                BRIRERELKeys.BRIRERELRobomasterSystemUninstallScratchSkill, paramValue,
                 (result) =>
                 {
                     if (callback != null)

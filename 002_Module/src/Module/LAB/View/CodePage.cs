@@ -2,7 +2,7 @@ using Base.TOOL;
 using COMMON;
 using Module.LAB.Virtual;
 using System;
-using Tools;
+using Base.TOOL;
 using UnityEngine;
 using UnityEngine.UI;
 

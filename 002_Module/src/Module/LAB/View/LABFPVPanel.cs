@@ -34,7 +34,7 @@ namespace Module.LAB.View
         /// </summary>
         private void Awake()
         {
-            mController = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.SIMULATOR : ConnectMode.REALITY);
+            mController = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real);
             _JoystickPanel = transform.Find("JoystickPanel");
             _firePanel = transform.Find("FirePanel");
             _JoystickPanel.gameObject.SetActive(false);
@@ -44,7 +44,7 @@ namespace Module.LAB.View
             _roboticArmControlPanel.gameObject.SetActive(false);
             // The CONNECT listener is added here and removed only in OnDestroy, so lab settings
             // are still pushed on reconnect while the panel is disabled.
-            mController.AddListener(BRIRERELKeys.CONNECT, OnRobotIsConnect, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotIsConnect, this);
             // Replays the current connection state so a robot that was already connected before
             // this panel woke up still receives the lab configuration.
             OnRobotIsConnect(mController.IsConnect());
@@ -77,8 +77,8 @@ namespace Module.LAB.View
             EventMachine.Register(CommonEventID.Event_RoboticArmControlPanel, OnOpenRoboticArmControlPanel);
             // These listeners are paired one to one with the RemoveListener calls in OnDisable;
             // add or remove them in both places together.
-            mController.AddListener(BRIRERELKeys.IS_SCRATCH_RUNNING, OnIsScratchRunning, this);
-            mController.AddListener(BRIRERELKeys.GUNFIRE, OnGunFire, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemScratchState, OnIsScratchRunning, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterWaterGunWaterGunFire, OnGunFire, this);
             // Captures the controller's gun lock on enable so that OnDisable can put back the
             // value this panel found, undoing the unlock done on expand.
             gunLock = mController.GunLock;
@@ -92,8 +92,8 @@ namespace Module.LAB.View
             EventMachine.Unregister(CommonEventID.Event_GamePadC2, OnGamePadC2);
             EventMachine.Unregister(CommonEventID.Event_GamePadFn, OnGamePadFn);
             EventMachine.Unregister(CommonEventID.Event_RoboticArmControlPanel, OnOpenRoboticArmControlPanel);
-            mController.RemoveListener(BRIRERELKeys.IS_SCRATCH_RUNNING, OnIsScratchRunning, this);
-            mController.RemoveListener(BRIRERELKeys.GUNFIRE, OnGunFire, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemScratchState, OnIsScratchRunning, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterWaterGunWaterGunFire, OnGunFire, this);
             // Restores the gun lock captured in OnEnable, even if the view was still expanded when
             // the panel was disabled.
             mController.GunLock = gunLock;
@@ -101,7 +101,7 @@ namespace Module.LAB.View
 
         private void OnDestroy()
         {
-            mController.RemoveListener(BRIRERELKeys.CONNECT, OnRobotIsConnect, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotIsConnect, this);
         }
 
         private void OnRobotControl(params object[] args)
@@ -114,7 +114,7 @@ namespace Module.LAB.View
             mController.SendFire(fire ? 1 : 0, 0);
         }
 
-        private void OnRobotIsConnect(params System.Object[] args)
+        private void OnRobotIsConnect(params global::System.Object[] args)
         {
             // args[0] must be a bool connection flag. The configuration is sent only on a true
             // flag; a disconnect only updates the stored state.
@@ -139,7 +139,7 @@ namespace Module.LAB.View
             IsConnect = isConnect;
         }
 
-        private void OnGunFire(params System.Object[] args)
+        private void OnGunFire(params global::System.Object[] args)
         {
             // args[0] must be a boxed int; it is forwarded unchanged as the fire event payload.
             int v = (int)args[0];
@@ -219,7 +219,7 @@ namespace Module.LAB.View
         {
             BRIRERELScratchState state = (BRIRERELScratchState)args[0];
             // Any state other than NOT_RUNNING counts as a running block program.
-            if (state == BRIRERELScratchState.NOT_RUNNING)
+            if (state == BRIRERELScratchState.BRIREREL_SCRATCH_RUN_STATE_IDLE)
             {
                 isRuningBlock = false;
             }

@@ -165,7 +165,7 @@ namespace Module.LAB.View
             // three-byte char, 5-3 = 2 others, weight 2*1+2 = 4. Two-byte characters break this
             // split.
             string str = text + addedChar;
-            int allBTypes = System.Text.Encoding.UTF8.GetBytes(str).Length;
+            int allBTypes = global::System.Text.Encoding.UTF8.GetBytes(str).Length;
             int tThreeOrSixBTypes = (allBTypes - str.Length) / 2; //计算三字节及六字节分别有多少个
             int fThreeBTypes = allBTypes - tThreeOrSixBTypes * 3;  //计算四字节及一字节有多少个
             if ((2 * tThreeOrSixBTypes + fThreeBTypes) > 20)
@@ -217,7 +217,7 @@ namespace Module.LAB.View
             EventMachine.SendEvent(LABEventID.Event_OpenBlock);
         }
 
-        private void OnUpdateSkillUI(params System.Object[] args)
+        private void OnUpdateSkillUI(params global::System.Object[] args)
         {
             // args[0] is the index to refresh, and -1 refreshes everything. An optional args[1]
             // set to true refreshes both lists whatever page is shown.
@@ -423,7 +423,7 @@ namespace Module.LAB.View
             });
         }
 
-        private void OnGetDSPPath(params System.Object[] args)
+        private void OnGetDSPPath(params global::System.Object[] args)
         {
             // The new project is expected at index 0 after the refresh, which is why button 0 gets
             // the highlight. A null or non-project argument throws on the CodeType access.

@@ -6,7 +6,7 @@ using Base.TOOL;
 using COMMON;
 using DG.Tweening;
 using BRIREREL.Foundations;
-using BRIREREL.Foundations.BaseEventMachine;
+using static BRIREREL.Foundations.BaseEventMachine;
 using Module.LAB.Virtual;
 using UnityEngine;
 using UnityEngine.UI;
@@ -332,7 +332,7 @@ namespace Module.LAB.View
                 // The web view is marked as animating while the panels move; the OnComplete
                 // callback clears it and only then applies the final margins.
                 Base.TOOL.U3DSingleton<VirtualControlManager>.Instance.SetWebviewAnimating(true, 3);
-                Waitting.ShowWaitting();
+                COMMON.Waitting.ShowWaitting();
                 
                 //其他的两个view淡出
                 statusPanel.GetComponent<CanvasGroup>().DOFade(0, AnimTime);
@@ -366,7 +366,7 @@ namespace Module.LAB.View
                      Base.TOOL.U3DSingleton<VirtualControlManager>.Instance.SetWebviewAnimating(false,0);
                      Base.TOOL.U3DSingleton<VirtualControlManager>.Instance.SetMargins(defaultWebPageRightMargin - (int)ScreenSizeDelta.x - moveDelta, 0, (int)ScreenSizeDelta.x + moveDelta, 0);
                      EventMachine.SendEvent(LABEventID.ModuleFPVExpand, true);
-                     Waitting.CloseWitting();
+                     COMMON.Waitting.CloseWitting();
                  });
                 this.SetPCButtonActive(true);
             }
@@ -379,7 +379,7 @@ namespace Module.LAB.View
                 // Listeners hear about the collapse at the start, before the animation, whereas
                 // the expand event is only sent once the animation finishes.
                 EventMachine.SendEvent(LABEventID.ModuleFPVExpand, false);
-                Waitting.ShowWaitting();
+                COMMON.Waitting.ShowWaitting();
                 //网页回到正常的位置 ，然后让着三个小的view
                 statusPanel.GetComponent<CanvasGroup>().DOFade(1, AnimTime);
 
@@ -409,7 +409,7 @@ namespace Module.LAB.View
                     // The right margin reserves the side column plus the notch height for the
                     // status and camera panels.
                     Base.TOOL.U3DSingleton<VirtualControlManager>.Instance.SetMargins(0, 0, defaultWebPageRightMargin + GlobeValue.NotchHeight, 0);
-                    Waitting.CloseWitting();
+                    COMMON.Waitting.CloseWitting();
                 });
                 this.SetPCButtonActive(false);
             }
@@ -430,7 +430,7 @@ namespace Module.LAB.View
             if (isWebPageFullScreen)
             {
                 Base.TOOL.U3DSingleton<VirtualControlManager>.Instance.SetWebviewAnimating(true, 1);
-                Waitting.ShowWaitting();
+                COMMON.Waitting.ShowWaitting();
                 //网页回到正常的位置 ，然后让着三个小的view
                 ((RectTransform)statusPanel.transform.parent).DOAnchorPosX(1024 - 298, AnimTime);
                 ((RectTransform)labFPVPanel.transform.parent).DOAnchorPosX(1024 - 298, AnimTime);
@@ -442,7 +442,7 @@ namespace Module.LAB.View
                     Base.TOOL.U3DSingleton<VirtualControlManager>.Instance.SetWebviewAnimating(false,0);
                     Base.TOOL.U3DSingleton<VirtualControlManager>.Instance.SetMargins(0, 0, 0, 0);
                     EventMachine.SendEvent(LABEventID.ModuleWebPageExpand, true);
-                    Waitting.CloseWitting();
+                    COMMON.Waitting.CloseWitting();
 
                 });
             }
@@ -452,7 +452,7 @@ namespace Module.LAB.View
                  Base.TOOL.U3DSingleton<VirtualControlManager>.Instance.SetWebviewAnimating(true, 2);
                 EventMachine.SendEvent(LABEventID.ModuleWebPageExpand, false);
 
-                Waitting.ShowWaitting();
+                COMMON.Waitting.ShowWaitting();
                 //网页回到正常的位置 ，然后让着三个小的view
                 ((RectTransform)statusPanel.transform.parent).DOAnchorPosX(-26 - GlobeValue.NotchHeight, AnimTime);
                 ((RectTransform)labFPVPanel.transform.parent).DOAnchorPosX(-26 - GlobeValue.NotchHeight, AnimTime);
@@ -463,7 +463,7 @@ namespace Module.LAB.View
 
                     Base.TOOL.U3DSingleton<VirtualControlManager>.Instance.SetWebviewAnimating(false,0);
                     Base.TOOL.U3DSingleton<VirtualControlManager>.Instance.SetMargins(0, 0, defaultWebPageRightMargin + GlobeValue.NotchHeight, 0);
-                    Waitting.CloseWitting();
+                    COMMON.Waitting.CloseWitting();
                 });
             }
         }

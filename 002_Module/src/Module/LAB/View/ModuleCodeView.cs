@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using BRIREREL.Foundations;
 using COMMON;
 using Virtual;
-using BRIREREL.Foundations.BaseEventMachine;
+using static BRIREREL.Foundations.BaseEventMachine;
 using UnityEngineEx;
 
 namespace Module.LAB.View

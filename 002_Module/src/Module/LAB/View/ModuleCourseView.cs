@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using BRIREREL.Foundations;
 using Module.LAB.Virtual;
 using Base.TOOL;
-using BRIREREL.Foundations.BaseEventMachine;
+using static BRIREREL.Foundations.BaseEventMachine;
 using Virtual;
 
 namespace Module.LAB.View

@@ -1,6 +1,6 @@
 using UnityEngine;
 using COMMON;
-using BRIREREL.Foundations.BaseEventMachine;
+using static BRIREREL.Foundations.BaseEventMachine;
 using Virtual;
 
 namespace Module.LAB.View

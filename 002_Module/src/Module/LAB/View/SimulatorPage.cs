@@ -199,7 +199,7 @@ public class SimulatorPage : MonoBehaviour
         // Parent is set after the world pose, so the robot keeps its start pose in world space.
         mSimuCar.transform.parent = prt;
 
-        U3DSingleton<VirtualControlManager>.Instance.Connect(VisualControlType.UnReal, "none");
+        U3DSingleton<VirtualControlManager>.Instance.Connect(Base.CONTROL.ConnectMode.UnReal, "none");
         yield return true;
     }
     private void ResetCameraView()

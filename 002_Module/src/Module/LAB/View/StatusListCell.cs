@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
-using Base.UI.VirtualJoystick;
+using UI;
 using COMMON;
 namespace Module.LAB.View
 {

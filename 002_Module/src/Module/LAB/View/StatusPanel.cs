@@ -36,7 +36,7 @@ namespace Module.LAB.View
         {
             // The controller source is picked once, when the panel wakes. Switching between
             // simulator and robot after that needs a new panel instance.
-            mController = ControllerFactory.GetControl(GlobeValue.IsSimulator?ConnectMode.Simulator:ConnectMode.Robot);
+            mController = ControllerFactory.GetControl(GlobeValue.IsSimulator?ConnectMode.UnReal:ConnectMode.Real);
 
             ModeText = transform.Find("Scroll View/Viewport/Content/ModeCell/ValueText").GetComponent<Text>();//模式信息
             SpeedValueText = transform.Find("Scroll View/Viewport/Content/SpeedCell/ValueText").GetComponent<Text>();//速度信息
@@ -66,11 +66,11 @@ namespace Module.LAB.View
             EventMachine.Register(VirtualControlEvent.GoGuideMenu, OnBackToListPanel);
             EventMachine.Register(VirtualControlEvent.RunBlock, OnRunBlock);
 
-            mController.AddListener(BRIRERELKeys.ROBOT_CONN, OnRobotIsConnect, this);
-            mController.AddListener(BRIRERELKeys.CHASSIS_MODE, OnRobomasterChassisMode, this);
-            mController.AddListener(BRIRERELKeys.CHASSIS_SPEED, OnRobomasterChassisSpeed, this);
-            mController.AddListener(BRIRERELKeys.GIMBAL_ATTITUDE, OnGimbalAttitude, this);
-            mController.AddListener(BRIRERELKeys.SCRATCH_RUNNING, OnIsScratchRunning, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotIsConnect, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterChassisMode, OnRobomasterChassisMode, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterChassisSpeed, OnRobomasterChassisSpeed, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELGimbalAttitude, OnGimbalAttitude, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemScratchState, OnIsScratchRunning, this);
 
             // The current connection state is applied on every enable, so a panel reopened while
             // disconnected resets its fields straight away without waiting for an event.
@@ -81,11 +81,11 @@ namespace Module.LAB.View
         {
             // Listeners are removed with the same owner they were added with, so a disabled panel
             // does not keep receiving robot updates.
-            mController.RemoveListener(BRIRERELKeys.ROBOT_CONN, OnRobotIsConnect, this);
-            mController.RemoveListener(BRIRERELKeys.CHASSIS_MODE, OnRobomasterChassisMode, this);
-            mController.RemoveListener(BRIRERELKeys.CHASSIS_SPEED, OnRobomasterChassisSpeed, this);
-            mController.RemoveListener(BRIRERELKeys.GIMBAL_ATTITUDE, OnGimbalAttitude, this);
-            mController.RemoveListener(BRIRERELKeys.SCRATCH_RUNNING, OnIsScratchRunning, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotIsConnect, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterChassisMode, OnRobomasterChassisMode, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterChassisSpeed, OnRobomasterChassisSpeed, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELGimbalAttitude, OnGimbalAttitude, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemScratchState, OnIsScratchRunning, this);
 
             EventMachine.Unregister(VirtualControlEvent.GoProgramListMenu, OnBackToListPanel);
             EventMachine.Unregister(VirtualControlEvent.GoGuideMenu, OnBackToListPanel);

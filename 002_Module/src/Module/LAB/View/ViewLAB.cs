@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using COMMON;
 using BRIREREL.Foundations;
+using BRIREREL.Base.Service;
 using Module.Account;
 using Vision;
 using Virtual;

@@ -101,7 +101,7 @@ namespace Module.LAB.Virtual
 
             m_virtualAbstraction = new VisualControlAbstraction();
 
-            mController = Base.CONTROL.ControllerFactory.GetControl(COMMON.GlobeValue.IsSimulator ? Base.CONTROL.ConnectMode.SIMULATOR : Base.CONTROL.ConnectMode.NORMAL);
+            mController = Base.CONTROL.ControllerFactory.GetControl(COMMON.GlobeValue.IsSimulator ? Base.CONTROL.ConnectMode.UnReal : Base.CONTROL.ConnectMode.Real);
         }
 
         public virtual void Initialize(RectTransform pParent)
@@ -688,7 +688,7 @@ namespace Module.LAB.Virtual
             var callback = message.Args["evt"];
             SubscribeEvent(WebViewSubscribeEventType.RobotBatteryPercent, callback);
 
-            Singleton<BRIRERELServiceManager>.Instance.Command.GetValueForKey(BRIRERELKeys.ROBOT_SOC_BATTERY_PERCENT, delegate (BRIRERELResult result)
+            Singleton<BRIRERELServiceManager>.Instance.Command.GetValueForKey(BRIRERELKeys.BRIRERELRobomasterBatteryPowerPercent, delegate (BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -732,7 +732,7 @@ namespace Module.LAB.Virtual
             var callback = message.Args["evt"];
             SubscribeEvent(WebViewSubscribeEventType.GamePadBatteryPercent, callback);
 
-            Singleton<BRIRERELServiceManager>.Instance.Command.GetValueForKey(BRIRERELKeys.JOYSTICK_BATTERY_VALUE, delegate (BRIRERELResult result)
+            Singleton<BRIRERELServiceManager>.Instance.Command.GetValueForKey(BRIRERELKeys.BRIRERELRobomasterGamePadBatteryPercent, delegate (BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -757,7 +757,7 @@ namespace Module.LAB.Virtual
             var callback = message.Args["evt"];
             SubscribeEvent(WebViewSubscribeEventType.RobotSignalQuality, callback);
 
-            Singleton<BRIRERELServiceManager>.Instance.Command.GetValueForKey(BRIRERELKeys.ROBOT_SIGNAL_QUALITY, delegate (BRIRERELResult result)
+            Singleton<BRIRERELServiceManager>.Instance.Command.GetValueForKey(BRIRERELKeys.BRIRERELAirLinkSignalQuality, delegate (BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -803,7 +803,7 @@ namespace Module.LAB.Virtual
 
             EventMachine.SendEvent(CommonEventID.Event_GetRobotIsConnect);
 
-            Singleton<BRIRERELServiceManager>.Instance.Command.GetValueForKey(BRIRERELKeys.CONNECT_METHOD, delegate (BRIRERELResult result)
+            Singleton<BRIRERELServiceManager>.Instance.Command.GetValueForKey(BRIRERELKeys.BRIRERELWiFiLinkMode, delegate (BRIRERELResult result)
             {
                 if (result.Succeeded)
                 {
@@ -1196,7 +1196,7 @@ namespace Module.LAB.Virtual
             string evt = message.Args["cb_percent"];
             var message2 = new VirtualWebAckMessage();
 
-            Singleton<BRIRERELServiceManager>.Instance.Command.GetValueForKey(BRIRERELKeys.SCRATCH_CHASSIS_IS_KEEP_CONNECT, delegate (BRIRERELResult result)
+            Singleton<BRIRERELServiceManager>.Instance.Command.GetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemConnection, delegate (BRIRERELResult result)
             {
                 if (result.Succeeded && result.Value.BoolValue)
                 {
@@ -1215,7 +1215,7 @@ namespace Module.LAB.Virtual
 
         virtual protected void GetRoboMasterLogWithType(string logType, string evt)
         {
-            System.Action<int> progressCallback = delegate (int progress)
+            global::System.Action<int> progressCallback = delegate (int progress)
             {
                 string script = "jsbridge." + evt + "(JSON.parse('" + progress.ToString() + "'));";
 
@@ -1285,7 +1285,7 @@ namespace Module.LAB.Virtual
                 paramValue.filePath = filePath + "/" + componetName + "/latest";
                 paramValue.savePath = savePath + "/" + componetName + "/latest";
                 paramValue.isDecrypt = true;
-                Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.ROBOMASTER_LOG_FILES, paramValue,
+                Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemPullLogFiles, paramValue,
                     delegate (BRIRERELResult result)
                     {
                         if (result != null)
@@ -1349,7 +1349,7 @@ namespace Module.LAB.Virtual
                                     paramValue1.filePath = filePath + "/" + componetName + "/" + "SYSTEM" + latestNumberStr;
                                 }
 
-                                Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.ROBOMASTER_LOG_FILES, paramValue1,
+                                Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemPullLogFiles, paramValue1,
                                     delegate (BRIRERELResult result1)
                                     {
                                         // 当SH返回文件获取结果时，决定是否要进行回调。
@@ -1427,7 +1427,7 @@ namespace Module.LAB.Virtual
             var orderToken = Singleton<Base.AppService.AccountManager>.Instance.GetCurrentToken();
             form.AddField("paramsData", "{\"token\":\""+ orderToken + "\",\"orderId\":\""+ orderId + "\"}");
 
-            byte[] bytes = System.Text.Encoding.ASCII.GetBytes("Cannot find a log file.");
+            byte[] bytes = global::System.Text.Encoding.ASCII.GetBytes("Cannot find a log file.");
             if (File.Exists(U3DSingleton<Base.TOOL.UnityOutLog>.Instance.getOutPath()))
             {
                 U3DSingleton<Base.TOOL.UnityOutLog>.Instance.PauseLog();
@@ -1558,7 +1558,7 @@ namespace Module.LAB.Virtual
             CreateTarGZ(targzfilePath, log_path_new);
 
             int retCode = 0;
-            byte[] bytes = System.Text.Encoding.ASCII.GetBytes("Cannot find a log file.");
+            byte[] bytes = global::System.Text.Encoding.ASCII.GetBytes("Cannot find a log file.");
             if (File.Exists(targzfilePath))
             {
                 bytes = File.ReadAllBytes(targzfilePath);
@@ -1829,7 +1829,7 @@ namespace Module.LAB.Virtual
             if (!string.IsNullOrEmpty(audioData))
             {
                 var scratchAudio = Convert.FromBase64String(audioData);
-                System.Action<int> progressCallback = delegate (int progress)
+                global::System.Action<int> progressCallback = delegate (int progress)
                 {
                     string script = "jsbridge." + evt + "(JSON.parse('" + progress.ToString() + "'));";
 
@@ -1867,7 +1867,7 @@ namespace Module.LAB.Virtual
                     fs.Read(bytes, 0, (int)fs.Length);
                     fs.Close();
                     
-                    System.Action<int> progressCallback = delegate (int progress)
+                    global::System.Action<int> progressCallback = delegate (int progress)
                     {
                         string script = "jsbridge." + evt + "(JSON.parse('" + progress.ToString() + "'));";
     
@@ -2080,7 +2080,7 @@ namespace Module.LAB.Virtual
 
             if (CONNECTED)
             {
-                Singleton<BRIRERELServiceManager>.Instance.Command.GetValueForKey(BRIRERELKeys.CONNECT_METHOD, delegate (BRIRERELResult result)
+                Singleton<BRIRERELServiceManager>.Instance.Command.GetValueForKey(BRIRERELKeys.BRIRERELWiFiLinkMode, delegate (BRIRERELResult result)
                 {
                     if (result.Succeeded)
                     {
@@ -2202,7 +2202,7 @@ namespace Module.LAB.Virtual
             }
             var project = (BRIRERELScratchProject)args[0];
             string dspType;
-            if (project.CodeType == DspCodeType.Scratch)
+            if (project.CodeType == DspCodeType.BLOCK_SCRATCH)
             {
                 dspType = "Scratch";
             }

@@ -4,7 +4,7 @@ using System.IO;
 using BRIREREL;
 using BRIREREL.Foundations;
 using COMMON;
-using LAB;
+using Module.LAB;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.Events;
@@ -342,7 +342,7 @@ namespace Module.LAB.Virtual
             project.ScratchDescription = message.Args["scratchDescription"];
             project.AppMinVersion = message.Args["appMinVersion"];
             project.PythonCode = message.Args["pythonCode"];
-            project.CodeType = DspCodeType.Pythoncode;
+            project.CodeType = DspCodeType.PYTHON_CODE;
 
             Singleton<BRIRERELLabManager>.Instance.SaveProject(project);
         }
@@ -477,7 +477,7 @@ namespace Module.LAB.Virtual
             bool isConnect = (bool)args[0];
             if (!isConnect)
             {
-                OnUpdateScratchBlockState(BRIRERELScratchState.Unknown, null, null);
+                OnUpdateScratchBlockState(BRIRERELScratchState.BRIREREL_SCRATCH_RUN_STATE_IDLE, null, null);
             }
         }
         
@@ -493,7 +493,7 @@ namespace Module.LAB.Virtual
                 LABScriptState scriptState = LABScriptState.None;
                 switch (state)
                 {
-                    case BRIRERELScratchState.Unknown:
+                    case BRIRERELScratchState.BRIREREL_SCRATCH_RUN_STATE_IDLE:
                         scriptState = LABScriptState.Complete;
                         // Acknowledges the run only if it really started, was not stopped by hand
                         // and the connection is still up; the message is then cleared so it is
@@ -539,7 +539,7 @@ namespace Module.LAB.Virtual
                     
                     EventMachine.SendEvent(VirtualRealControlEvent.Start);
                 }
-                else if (state == BRIRERELScratchState.Unknown)
+                else if (state == BRIRERELScratchState.BRIREREL_SCRATCH_RUN_STATE_IDLE)
                 {
                     m_runningScriptGuid = null;
                     EventMachine.SendEvent(VirtualRealControlEvent.Complete);

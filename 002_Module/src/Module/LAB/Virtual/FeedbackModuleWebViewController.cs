@@ -74,7 +74,7 @@ namespace Module.LAB.Virtual
 
         private void LoadUrl()
         {
-            string courseLocalPath = System.IO.Path.Combine(Application.streamingAssetsPath, "visual_programming/lead.html#/Feedback");
+            string courseLocalPath = global::System.IO.Path.Combine(Application.streamingAssetsPath, "visual_programming/lead.html#/Feedback");
             m_webView.LoadURL("file://" + courseLocalPath);
         }
 

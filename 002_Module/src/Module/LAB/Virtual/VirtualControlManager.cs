@@ -51,7 +51,7 @@ namespace Module.LAB.Virtual
         /// </summary>
         private void Awake()
         {
-            Connect(VisualControlType.Real, "LAB Unreal");
+            Connect(ConnectMode.Real, "LAB Unreal");
             StartListener();
         }
 
@@ -82,7 +82,7 @@ namespace Module.LAB.Virtual
         /// Connect机器人
         /// </summary>
         /// <param name="type"></param>
-        public void Connect(VisualControlType type, string scene = "LAB Unreal")
+        public void Connect(ConnectMode type, string scene = "LAB Unreal")
         {
             this.realControl = ControllerFactory.GetControl(Base.CONTROL.ConnectMode.Real);
             this.realControl.CreateConnect("VirtualRobot", "Unreal Tournament");
@@ -130,58 +130,58 @@ namespace Module.LAB.Virtual
         private void StartListener()
         {
             //监听gimbal状态
-            realControl.AddListener(BRIRERELKeys.GetGimbalAttitude, OnUpdateGimbalAttitude, this);
-            realControl.AddListener(BRIRERELKeys.RobotState, OnUpdateScratchState, this);
-            realControl.AddListener(BRIRERELKeys.RobotExecuteLog, onGetScratchExecuteLog, this);
-            realControl.AddListener(BRIRERELKeys.BatteryState, onGetBatteryPercent, this);
-            realControl.AddListener(BRIRERELKeys.SystemConnection, onGetSignalQuality, this);
+            realControl.AddListener(BRIRERELKeys.BRIRERELGimbalAttitude, OnUpdateGimbalAttitude, this);
+            realControl.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemScratchState, OnUpdateScratchState, this);
+            realControl.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemScratchExecuteState, onGetScratchExecuteLog, this);
+            realControl.AddListener(BRIRERELKeys.BRIRERELRobomasterBatteryPowerPercent, onGetBatteryPercent, this);
+            realControl.AddListener(BRIRERELKeys.BRIRERELAirLinkSignalQuality, onGetSignalQuality, this);
 
 
             EventMachine.Register(CommonEventID.Event_RobotIsConnect, onGetSystemConnection);
 
             EventMachine.Register(LABEventID.Event_DidUploadedScratch, OnDidUploadedScratch);
-            realControl.AddListener(BRIRERELKeys.Event_DidUpdateWifiMode, OnDidUploadWifiMode, this);
+            realControl.AddListener(BRIRERELKeys.BRIRERELWiFiLinkMode, OnDidUploadWifiMode, this);
 
-            realControl.AddListener(BRIRERELKeys.ScratchError, OnUpdateScratchErrorInfo, this);
-            realControl.AddListener(BRIRERELKeys.ScratchOutputInfo, OnUpdateScratchOutputInfo, this);
+            realControl.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemScratchErrorInfo, OnUpdateScratchErrorInfo, this);
+            realControl.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemScratchOutputInfo, OnUpdateScratchOutputInfo, this);
             EventMachine.Register(DspReceiverEvent.GetDspPath, OnReceiveDsp);
 
             EventMachine.Register(LABEventID.EnterProgramList, OnEnterProgramList);
 
 
-            realControl.AddListener(BRIRERELKeys.GamepadBatteryState, onGetGamepadBatteryPercent, this);
-            realControl.AddListener(BRIRERELKeys.GamepadSystemConnection, onGetGamepadConnection, this);
+            realControl.AddListener(BRIRERELKeys.BRIRERELRobomasterGamePadBatteryPercent, onGetGamepadBatteryPercent, this);
+            realControl.AddListener(BRIRERELKeys.BRIRERELRobomasterGamePadConnection, onGetGamepadConnection, this);
 
             BRIRERELControllerManager.Instance().GetNativeController().OnOpenFiles += OnOpenFiles;
 
-            realControl.AddListener(BRIRERELKeys.CommonPushInfo, this.onGetOnlineModules, this);
+            realControl.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemWorkingDevices, this.onGetOnlineModules, this);
 
         }
 
     private void StopListener(){
-            realControl.RemoveListener(BRIRERELKeys.GetGimbalAttitude, OnUpdateGimbalAttitude, this);
-            realControl.RemoveListener(BRIRERELKeys.RobotState, OnUpdateScratchState, this);
-            realControl.RemoveListener(BRIRERELKeys.RobotExecuteLog, onGetScratchExecuteLog, this);
-            realControl.RemoveListener(BRIRERELKeys.BatteryState, onGetBatteryPercent, this);
-            realControl.RemoveListener(BRIRERELKeys.SystemConnection, onGetSignalQuality, this);
+            realControl.RemoveListener(BRIRERELKeys.BRIRERELGimbalAttitude, OnUpdateGimbalAttitude, this);
+            realControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemScratchState, OnUpdateScratchState, this);
+            realControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemScratchExecuteState, onGetScratchExecuteLog, this);
+            realControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterBatteryPowerPercent, onGetBatteryPercent, this);
+            realControl.RemoveListener(BRIRERELKeys.BRIRERELAirLinkSignalQuality, onGetSignalQuality, this);
 
 
             EventMachine.Unregister(CommonEventID.Event_RobotIsConnect, onGetSystemConnection);
 
             EventMachine.Unregister(LABEventID.Event_DidUploadedScratch, OnDidUploadedScratch);
-            realControl.RemoveListener(BRIRERELKeys.Event_DidUpdateWifiMode, OnDidUploadWifiMode, this);
+            realControl.RemoveListener(BRIRERELKeys.BRIRERELWiFiLinkMode, OnDidUploadWifiMode, this);
 
-            realControl.RemoveListener(BRIRERELKeys.ScratchError, OnUpdateScratchErrorInfo, this);
-            realControl.RemoveListener(BRIRERELKeys.ScratchOutputInfo, OnUpdateScratchOutputInfo, this);
+            realControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemScratchErrorInfo, OnUpdateScratchErrorInfo, this);
+            realControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemScratchOutputInfo, OnUpdateScratchOutputInfo, this);
             EventMachine.Unregister(DspReceiverEvent.GetDspPath, OnReceiveDsp);
             EventMachine.Unregister(LABEventID.EnterProgramList, OnEnterProgramList);
 
-            realControl.RemoveListener(BRIRERELKeys.GamepadBatteryState, onGetGamepadBatteryPercent, this);
-            realControl.RemoveListener(BRIRERELKeys.GamepadSystemConnection, onGetGamepadConnection, this);
+            realControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterGamePadBatteryPercent, onGetGamepadBatteryPercent, this);
+            realControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterGamePadConnection, onGetGamepadConnection, this);
 
             BRIRERELControllerManager.Instance().GetNativeController().OnOpenFiles -= OnOpenFiles;
 
-            realControl.RemoveListener(BRIRERELKeys.CommonPushInfo, this.onGetOnlineModules, this);
+            realControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemWorkingDevices, this.onGetOnlineModules, this);
 
 
         }

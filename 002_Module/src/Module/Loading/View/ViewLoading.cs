@@ -147,7 +147,7 @@ namespace Module.Loading.View
         /// <summary>
         /// 初始化状态
         /// </summary>
-        class StateInit : State<ViewLoading>
+        class StateInit : BRIREREL.Foundations.State<ViewLoading>
         {
             public override void Enter(ViewLoading root)
             {
@@ -177,7 +177,7 @@ namespace Module.Loading.View
         /// <summary>
         /// 等待状态
         /// </summary>
-        class StateWait : State<ViewLoading>
+        class StateWait : BRIREREL.Foundations.State<ViewLoading>
         {
             public override void Execute(ViewLoading root)
             {
@@ -191,7 +191,7 @@ namespace Module.Loading.View
         /// <summary>
         /// 结束状态
         /// </summary>
-        class StateEnd : State<ViewLoading>
+        class StateEnd : BRIREREL.Foundations.State<ViewLoading>
         {
             public override void Enter(ViewLoading root)
             {

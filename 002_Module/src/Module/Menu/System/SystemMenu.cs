@@ -19,12 +19,12 @@ namespace Module.Menu.System
 
         public void start()
         {
-            Loading.SetTipInfo(ModuleType.MT_Menu);//加载tip
+            COMMON.Loading.SetTipInfo(ModuleType.MT_Menu);//加载tip
             EventMachine.SendEvent(CommonEventID.Event_UIView_Open, ModuleType.MT_Menu);
             UnityEngine.Application.targetFrameRate = 30;
             string versionText = UnityEngine.Application.version;
             EventMachine.SendEvent(MenuEventID.Event_UpdateVersion, versionText);//更新app版本在界面文本上
-            ConnectMode mode = GlobeValue.IsSimulator ? ConnectMode.MODE_SIMIULATOR : ConnectMode.MODE_NORMAL;
+            ConnectMode mode = GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real;
             mController = ControllerFactory.GetControl(mode);
             mController.SendCurrState(BRIRERELAppPage.APP_PAGE_HOME, default(BRIRERELAppScene));//发送当前状态到底层
             BRIRERELFunctionEnableParamValue value = new BRIRERELFunctionEnableParamValue();
@@ -59,7 +59,7 @@ namespace Module.Menu.System
             // ViewMenu hides the upgrade notice only for "00.00.00".
             if (hasFile != CheckingState.CheckSuccece)
             {
-                if (ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.MODE_SIMIULATOR : ConnectMode.MODE_NORMAL).IsConnect())
+                if (ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real).IsConnect())
                 {
                     firmVerName = "00.00.00";
                 }

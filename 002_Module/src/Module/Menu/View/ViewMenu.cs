@@ -127,11 +127,11 @@ namespace Module.Menu.View
                     return;
                 }
                 enterButton.GetComponent<Animator>().Play("Selected");
-                Waitting.ShowWaitting();
+                COMMON.Waitting.ShowWaitting();
                 // The 0.5 s delay lets the selection animation play before the module opens.
                 BRIREREL.Foundations.Singleton<ClockMachine>.Instance.CreateClock(0.5f, () =>
                 {
-                    Waitting.CloseWitting();
+                    COMMON.Waitting.CloseWitting();
                     EventMachine.SendEvent(CommonEventID.Event_Logic_EnterModule, type);
                 });
             });

@@ -52,10 +52,10 @@ namespace Module.MessageCenter.System
             // The range table must be loaded before listeners are added, because message entities
             // built in the handlers read MessageEntity.scopeValues.
             LoadMessageTable();
-            mController = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.MODE_SIMIULATOR : ConnectMode.MODE_NORMAL);
-            mController.AddListener(BRIRERELKeys.MODULE_ROBOMASTER_SYSTEM_MESSAGE_TYPE, OnRobotIsConnect, this);
-            mController.AddListener(BRIRERELKeys.MODULE_ROBOMASTER_SYSTEM_MESSAGE, OnRobomasterSystemExceptions, this);
-            mController.AddListener(BRIRERELKeys.MODULE_ROBOMASTER_SYSTEM_WORKING_DEVICES, OnRobomasterSystemWorkingDevices, this);
+            mController = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotIsConnect, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemExceptions, OnRobomasterSystemExceptions, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemWorkingDevices, OnRobomasterSystemWorkingDevices, this);
             EventMachine.Register(CommonEventID.Event_MessageCenterBlackList, OnMessageCenterBlackList);
 
             if (ProductIdentifyManager.defaultManager().ProductType == BRIRERELProductType.RoboMaster_EPLite)
@@ -71,9 +71,9 @@ namespace Module.MessageCenter.System
         public void stop()
         {
             EventMachine.Unregister(CommonEventID.Event_MessageCenterBlackList, OnMessageCenterBlackList);
-            mController.RemoveListener(BRIRERELKeys.MODULE_ROBOMASTER_SYSTEM_MESSAGE, OnRobomasterSystemExceptions, this);
-            mController.RemoveListener(BRIRERELKeys.MODULE_ROBOMASTER_SYSTEM_MESSAGE_TYPE, OnRobotIsConnect, this);
-            mController.RemoveListener(BRIRERELKeys.MODULE_ROBOMASTER_SYSTEM_WORKING_DEVICES, OnRobomasterSystemWorkingDevices, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemExceptions, OnRobomasterSystemExceptions, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotIsConnect, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemWorkingDevices, OnRobomasterSystemWorkingDevices, this);
         }
 
         public void update()

@@ -33,13 +33,13 @@ namespace Module.MotorAddress.System
             // Picks the simulator connection when running in the simulator, otherwise the module
             // connection.
             mControl = ControllerFactory.GetControl(COMMON.GlobeValue.IsSimulator ?
-            Base.CONTROL.ConnectMode.SIMULATOR : Base.CONTROL.ConnectMode.MODULE);
+            Base.CONTROL.ConnectMode.UnReal : Base.CONTROL.ConnectMode.Real);
             // 获取机器人是否与app成功连接
-            mControl.AddListener(BRIRERELKeys.AppIsConnectToDrone, OnRobotIsConnect, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotIsConnect, this);
             // 监听当前系统工作设置
-            mControl.AddListener(BRIRERELKeys.SystemWorkingDevices, OnRobomasterSystemWorkingDevices, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemWorkingDevices, OnRobomasterSystemWorkingDevices, this);
             // 监听当前电机编址进度
-            mControl.AddListener(BRIRERELKeys.EscEncodingStatus, OnRobomasterEscEncodingStatus, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterMainControllerEscEncodingStatus, OnRobomasterEscEncodingStatus, this);
             // 监听开始停止编址
             EventMachine.Register(MotorAddressEventID.SendAddressFlag, OnSendAddressFlag);
             // 监听轮子测试
@@ -54,9 +54,9 @@ namespace Module.MotorAddress.System
 
         public void stop()
         {
-            mControl.RemoveListener(BRIRERELKeys.AppIsConnectToDrone, OnRobotIsConnect, this);
-            mControl.RemoveListener(BRIRERELKeys.EscEncodingStatus, OnRobomasterEscEncodingStatus, this);
-            mControl.RemoveListener(BRIRERELKeys.SystemWorkingDevices, OnRobomasterSystemWorkingDevices, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotIsConnect, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterMainControllerEscEncodingStatus, OnRobomasterEscEncodingStatus, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemWorkingDevices, OnRobomasterSystemWorkingDevices, this);
 
             EventMachine.Unregister(MotorAddressEventID.SendAddressFlag, OnSendAddressFlag);
             EventMachine.Unregister(MotorAddressEventID.SendMotorTest, OnSendMotorTest);
@@ -119,8 +119,8 @@ namespace Module.MotorAddress.System
 
             List<BRIRERELRobotDeviceType> datas = (List<BRIRERELRobotDeviceType>)args[0];
             // 非编址状态进行判断
-            if (!datas.Contains(BRIRERELRobotDeviceType.R_0x314) || !datas.Contains(BRIRERELRobotDeviceType.R_0x315)
-                || !datas.Contains(BRIRERELRobotDeviceType.R_0x316) || !datas.Contains(BRIRERELRobotDeviceType.R_0x317))
+            if (!datas.Contains(BRIRERELRobotDeviceType.ESC_WHEEL0) || !datas.Contains(BRIRERELRobotDeviceType.ESC_WHEEL1)
+                || !datas.Contains(BRIRERELRobotDeviceType.ESC_WHEEL2) || !datas.Contains(BRIRERELRobotDeviceType.ESC_WHEEL3))
             {
                 EventMachine.SendEvent(CommonEventID.Event_GuidanceStep, nameof(MotorAddress), (int)GuidanceStep.ERROR);
                 if (!IsFirstReceiveWorkingDevices && !HasShowToast)
@@ -140,8 +140,8 @@ namespace Module.MotorAddress.System
                 IsMotorAddresing = true;
                 // Removing before adding keeps a second open from registering the progress
                 // listener twice.
-                mControl.RemoveListener(BRIRERELKeys.EscEncodingStatus, OnRobomasterEscEncodingStatus, this);
-                mControl.AddListener(BRIRERELKeys.EscEncodingStatus, OnRobomasterEscEncodingStatus, this);
+                mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterMainControllerEscEncodingStatus, OnRobomasterEscEncodingStatus, this);
+                mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterMainControllerEscEncodingStatus, OnRobomasterEscEncodingStatus, this);
                 GlobeValue.IsMotorAddressing = true;
             }
         }

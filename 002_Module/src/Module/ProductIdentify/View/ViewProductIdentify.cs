@@ -18,12 +18,12 @@ namespace Module.ProductIdentify.View
 
         private void Awake()
         {
-            mController = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.Serial : ConnectMode.Bluetooth);
+            mController = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real);
             ProductIdentifyManager.defaultManager().OnProductChangedAction += OnProductChanged;
             // Applied once at startup because the event only reports later changes.
             OnProductChanged(ProductIdentifyManager.defaultManager().Category, ProductIdentifyManager.defaultManager().ProductType);
 
-            mController.AddListener(BRIRERELKeys.Connected, OnRobotConnect, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotConnect, this);
             // The current connection state is read directly so the selector starts in the right
             // enabled state before any Connected event arrives.
             OnRobotConnect(mController.IsConnect());
@@ -32,7 +32,7 @@ namespace Module.ProductIdentify.View
         private void OnDestroy()
         {
             ProductIdentifyManager.defaultManager().OnProductChangedAction -= OnProductChanged;
-            mController.RemoveListener(BRIRERELKeys.Connected, OnRobotConnect, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotConnect, this);
         }
 
         private void OnProductChanged(BRIRERELProductCategory category, BRIRERELProductType productType)
@@ -64,11 +64,11 @@ namespace Module.ProductIdentify.View
             // For Unknown or any other type, the toggles keep whatever state they had before.
             switch (ProductIdentifyManager.defaultManager().ProductType)
             {
-                case BRIRERELProductType.S1:
+                case BRIRERELProductType.RoboMaster_S1:
                     transform.Find("SelectPanel/Scroll View/Viewport/Content/TypeImage1").GetComponent<Toggle>().isOn = true;
                     transform.Find("SelectPanel/Scroll View/Viewport/Content/TypeImage2").GetComponent<Toggle>().isOn = false;
                     break;
-                case BRIRERELProductType.EP:
+                case BRIRERELProductType.RoboMaster_EP:
                     transform.Find("SelectPanel/Scroll View/Viewport/Content/TypeImage1").GetComponent<Toggle>().isOn = false;
                     transform.Find("SelectPanel/Scroll View/Viewport/Content/TypeImage2").GetComponent<Toggle>().isOn = true;
                     break;
@@ -93,7 +93,7 @@ namespace Module.ProductIdentify.View
 
         public void OnOkButtonClick()
         {
-            BRIRERELProductType selectProductType = BRIRERELProductType.Unknown;
+            BRIRERELProductType selectProductType = BRIRERELProductType.BRIREREL_Unknown;
             Transform contentTransform = transform.Find("SelectPanel/Scroll View/Viewport/Content");
             // Child order sets the mapping: index 0 is S1 and index 1 is EP. If several toggles
             // are on, the last one wins. If none is on, the result is Unknown.
@@ -102,9 +102,9 @@ namespace Module.ProductIdentify.View
                 if (contentTransform.GetChild(i).GetComponent<Toggle>().isOn)
                 {
                     if (i == 0)
-                        selectProductType = BRIRERELProductType.S1;
+                        selectProductType = BRIRERELProductType.RoboMaster_S1;
                     else if (i == 1)
-                        selectProductType = BRIRERELProductType.EP;
+                        selectProductType = BRIRERELProductType.RoboMaster_EP;
                 }
             }
 
@@ -139,18 +139,18 @@ namespace Module.ProductIdentify.View
             string productName = "";
             switch (productType)
             {
-                case BRIRERELProductType.Unknown:
+                case BRIRERELProductType.BRIREREL_Unknown:
                     productName = "Unknown";
                     // Unknown falls back to the S1 image.
                     transform.Find("BgImage/S1Image").gameObject.SetActive(true);
                     transform.Find("BgImage/EPImage").gameObject.SetActive(false);
                     break;
-                case BRIRERELProductType.S1:
+                case BRIRERELProductType.RoboMaster_S1:
                     productName = "ROBOMASTER S1";
                     transform.Find("BgImage/S1Image").gameObject.SetActive(true);
                     transform.Find("BgImage/EPImage").gameObject.SetActive(false);
                     break;
-                case BRIRERELProductType.EP:
+                case BRIRERELProductType.RoboMaster_EP:
                     productName = "ROBOMASTER EP";
                     transform.Find("BgImage/S1Image").gameObject.SetActive(false);
                     transform.Find("BgImage/EPImage").gameObject.SetActive(true);

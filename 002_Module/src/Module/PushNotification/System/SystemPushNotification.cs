@@ -24,7 +24,7 @@ namespace Module.PushNotification.System
         private bool isWaitingMenuLoadingEnd;
         public void start()
         {
-            mController = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.Serial : ConnectMode.Bluetooth);
+            mController = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real);
 
             EventMachine.Register(CommonEventID.Event_UIView_Open, OnUIViewOpen);
             EventMachine.Register(CommonEventID.Event_UIView_Close, OnUIViewClose);

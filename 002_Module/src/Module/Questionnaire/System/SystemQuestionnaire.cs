@@ -1,7 +1,6 @@
 using BRIREREL;
 using BRIREREL.Base.Service;
 using BRIREREL.Foundations;
-using BRIRERELServerURL = BRIREREL.Foundations.BRIRERELServerURLManager.BRIRERELServerURL;
 using Module.Questionnaire;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

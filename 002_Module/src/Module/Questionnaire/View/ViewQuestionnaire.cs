@@ -5,7 +5,8 @@ using Base.AppService;
 using Base.TOOL;
 using COMMON;
 using BRIREREL.Foundations;
-using BRIREREL.Foundations.BaseEventMachine;
+using BRIREREL.Base.Service;
+using static BRIREREL.Foundations.BaseEventMachine;
 using Module.Questionnaire.System;
 using Newtonsoft.Json;
 using UI;
@@ -101,7 +102,7 @@ namespace Module.Questionnaire.View
             rm_Questionnaire.answer_equal_user_age = "0";
             rm_Questionnaire.answer_not_equal_user_age = "0";
             postQuestionnaireModel.rm_questionnaire = rm_Questionnaire;
-            System.Action<RM_Response> action = delegate (RM_Response response)
+            global::System.Action<RM_Response> action = delegate (RM_Response response)
             {
                 if (response != null)
                 {
@@ -158,7 +159,7 @@ namespace Module.Questionnaire.View
             postQuestionnaireModel.rm_questionnaire = rm_Questionnaire;
             // The view closes only after a non-null response. On failure it stays open so the user
             // can resubmit, and the waiting flag is cleared in both cases.
-            System.Action<RM_Response> action = delegate (RM_Response response)
+            global::System.Action<RM_Response> action = delegate (RM_Response response)
             {
                 if (response != null)
                 {
@@ -173,7 +174,7 @@ namespace Module.Questionnaire.View
                 }
                 COMMON.Waitting.Value = false;
             };
-            Waitting.Value = true;
+            COMMON.Waitting.Value = true;
             U3DSingleton<UIViewRoot>.Instance.StartCoroutine(DoQuestionnairePost(postQuestionnaireModel, action));
         }
 
@@ -193,7 +194,7 @@ namespace Module.Questionnaire.View
         }
 
         //发送答题数据
-        private IEnumerator DoQuestionnairePost(PostQuestionnaireModel model, System.Action<RM_Response> resCallBack)
+        private IEnumerator DoQuestionnairePost(PostQuestionnaireModel model, global::System.Action<RM_Response> resCallBack)
         {
             //问卷调查服务器地址管理服务器
             string url = BRIRERELServerURLManager.defaultManager().GetURLString(BRIRERELServerURL.Questionnaire, NetworkConst.isQuestionnaireDebug) + "/research";

@@ -41,7 +41,7 @@ namespace Module.RMConnection.View
         {
             // Picks the simulator or socket controller so the widget reads the same source as the
             // rest of the app.
-            mControl = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.Simulator : ConnectMode.Socket);
+            mControl = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real);
 
             mRMConnected = transform.Find("Connecting").gameObject;
             mRMDisconnected = transform.Find("Disconnected").gameObject;
@@ -59,17 +59,17 @@ namespace Module.RMConnection.View
             // low-battery animator is on.
             OnBatteryPowerPercentChange(0);
 
-            mControl.AddListener(BRIRERELKeys.RM_IS_CONNECT, OnIsConnectChange, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnIsConnectChange, this);
             // Listener is registered before the first read, so a change arriving between the two
             // is not lost; the read then paints the current state.
             OnIsConnectChange(mControl.IsConnect());
             
-            mControl.AddListener(BRIRERELKeys.RM_WIFI_SIGNAL_QUALITY, OnSignalQualityChange, this);
-            mControl.AddListener(BRIRERELKeys.RM_WIFI_LINK_MODE, OnWiFiModeChange, this);
-            mControl.AddListener(BRIRERELKeys.RM_BATTERY_POWERPERCENT, OnBatteryPowerPercentChange, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELAirLinkSignalQuality, OnSignalQualityChange, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELWiFiLinkMode, OnWiFiModeChange, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterBatteryPowerPercent, OnBatteryPowerPercentChange, this);
             
-            mControl.AddListener(BRIRERELKeys.RM_GAMEPAD_CONNECTSTATE, OnGamePadConnect, this);
-            mControl.AddListener(BRIRERELKeys.RM_GAMEPAD_BATTERPERCENT, OnGamePadBattery, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterGamePadConnection, OnGamePadConnect, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterGamePadBatteryPercent, OnGamePadBattery, this);
 
             GetComponent<Button>().onClick.AddListener(OnConnectionInfoButtonClick);
             Languages.mListener += UpdateLayout;
@@ -81,14 +81,14 @@ namespace Module.RMConnection.View
         /// </summary>
         void OnDestroy()
         {
-            mControl.RemoveListener(BRIRERELKeys.RM_IS_CONNECT, OnIsConnectChange, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnIsConnectChange, this);
 
-            mControl.RemoveListener(BRIRERELKeys.RM_WIFI_SIGNAL_QUALITY, OnSignalQualityChange, this);
-            mControl.RemoveListener(BRIRERELKeys.RM_WIFI_LINK_MODE, OnWiFiModeChange, this);
-            mControl.RemoveListener(BRIRERELKeys.RM_BATTERY_POWERPERCENT, OnBatteryPowerPercentChange, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELAirLinkSignalQuality, OnSignalQualityChange, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELWiFiLinkMode, OnWiFiModeChange, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterBatteryPowerPercent, OnBatteryPowerPercentChange, this);
 
-            mControl.RemoveListener(BRIRERELKeys.RM_GAMEPAD_CONNECTSTATE, OnGamePadConnect, this);
-            mControl.RemoveListener(BRIRERELKeys.RM_GAMEPAD_BATTERPERCENT, OnGamePadBattery, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterGamePadConnection, OnGamePadConnect, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterGamePadBatteryPercent, OnGamePadBattery, this);
 
             Languages.mListener -= UpdateLayout;
         }

@@ -23,7 +23,7 @@ namespace Module.RMConnection.View
             var obj = GameObject.Instantiate(Resources.Load<GameObject>(name), transform);
             obj.transform.localScale = Vector3.one;
             obj.name = name;
-            mController = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.Simulator : ConnectMode.Socket);
+            mController = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real);
 
             // Saves the previous lock states so that destroying this screen brings them back
             // instead of forcing them open.

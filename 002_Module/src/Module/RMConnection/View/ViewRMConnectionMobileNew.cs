@@ -52,9 +52,9 @@ namespace Module.RMConnection.View
             PasswordInputField = transform.Find("ModePage/StationPanel/Step1/IntroText/WifiInfoText/PasswordInputField").GetComponent<InputField>();
             QRCodeImage = transform.Find("ModePage/StationPanel/Step1/IntroText/WifiInfoText/QRCodeImage").GetComponent<Image>();
 
-            mControl = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.Simulator : ConnectMode.Socket);
+            mControl = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real);
 
-            mControl.AddListener(BRIRERELKeys.RM_IS_CONNECT, OnRobotConnect, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotConnect, this);
             // Connection state is read once here and kept current by OnRobotConnect.
             IsConnect = mControl.IsConnect();
 
@@ -62,7 +62,7 @@ namespace Module.RMConnection.View
             // Called once with the current SSID, so WiFiName is set before the Station panel
             // opens.
             OnWiffSSIDChange(BRIRERELNetworkManager.DefaultManager().SSID);
-            mControl.AddListener(BRIRERELKeys.RM_WIFI_LINK_MODE, OnWiFiLinkMode, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELWiFiLinkMode, OnWiFiLinkMode, this);
 
             // 密码输入框监听
             PasswordInputField.onEndEdit.AddListener(OnPasswordInputFieldEndEdit);
@@ -70,8 +70,8 @@ namespace Module.RMConnection.View
 
         void OnDestroy()
         {
-            mControl.RemoveListener(BRIRERELKeys.RM_IS_CONNECT, OnRobotConnect, this);
-            mControl.RemoveListener(BRIRERELKeys.RM_WIFI_LINK_MODE, OnWiFiLinkMode, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotConnect, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELWiFiLinkMode, OnWiFiLinkMode, this);
             BRIRERELNetworkManager.DefaultManager().OnSSIDChanged -= OnWiffSSIDChange;
             BRIRERELControllerManager.Instance().GetNativeController().OnRequestLocationPermissionCallback -= OnRequestLocationPermissionCallback;
         }

@@ -50,13 +50,13 @@ namespace Module.RMConnection.View
             PasswordInputField = transform.Find("ModePage/StationPanel/Step1/IntroText/WirelessWifiInfoText/PasswordInputField").GetComponent<InputField>();
             QRCodeImage = transform.Find("ModePage/StationPanel/Step1/IntroText/QRCodeImage").GetComponent<Image>();
             // The simulator flag picks which controller backs the connection listeners.
-            mControl = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.Simulator : ConnectMode.Robot);
-            mControl.AddListener(BRIRERELKeys.RobotConnection, OnRobotConnect, this);
+            mControl = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotConnect, this);
             IsConnect = mControl.IsConnect();
             BRIRERELNetworkManager.DefaultManager().OnSSIDChanged += OnWiffSSIDChange;
             // Applies the current SSID once so WiFiName is set before any change event arrives.
             OnWiffSSIDChange(BRIRERELNetworkManager.DefaultManager().SSID);
-            mControl.AddListener(BRIRERELKeys.WiFiLinkMode, OnWiFiLinkMode, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELWiFiLinkMode, OnWiFiLinkMode, this);
             // Runs for the life of the view. It stops when the GameObject is disabled or
             // destroyed.
             StartCoroutine(IUpdateEthernetConnectivityStatus());
@@ -64,8 +64,8 @@ namespace Module.RMConnection.View
 
         void OnDestroy()
         {
-            mControl.RemoveListener(BRIRERELKeys.RobotConnection, OnRobotConnect, this);
-            mControl.RemoveListener(BRIRERELKeys.WiFiLinkMode, OnWiFiLinkMode, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotConnect, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELWiFiLinkMode, OnWiFiLinkMode, this);
             BRIRERELNetworkManager.DefaultManager().OnSSIDChanged -= OnWiffSSIDChange;
         }
 
@@ -106,7 +106,7 @@ namespace Module.RMConnection.View
             switch (BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Connection.NetworkInterfaceType)
             {
                 case BRIRERELNetworkInterfaceType.Unknown:
-                case BRIRERELNetworkInterfaceType.WiFi:
+                case BRIRERELNetworkInterfaceType.Wireless:
                     transform.Find("ModePage/StationPanel/Step1/IntroText/TapToggle").GetComponent<TapToggle>().SetType(0);
                     OnWireLessOrWireTapTpggle1(true);
                     break;
@@ -163,7 +163,7 @@ namespace Module.RMConnection.View
             transform.Find("ModePage/StationPanel/Step1/IntroText/WirePanel").gameObject.SetActive(false);
             QRCodeImage.gameObject.SetActive(false);
             WifiInfoText.gameObject.SetActive(true);
-            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Connection.NetworkInterfaceType = BRIRERELNetworkInterfaceType.WiFi;
+            BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Connection.NetworkInterfaceType = BRIRERELNetworkInterfaceType.Wireless;
         }
 
         public void OnWireLessOrWireTapTpggle2(bool value)

@@ -2,7 +2,7 @@ using System;
 using COMMON;
 using BRIREREL;
 using BRIREREL.Foundations;
-using Logic;
+using LOGIC;
 using LOGIC;
 using Base.Analytic;
 using Base.CONTROL;
@@ -51,7 +51,7 @@ namespace Module.Setting.System
             // Must run after the language type is set so the matching file is loaded.
             Languages.LoadLanguageFile();
 
-            mControl = Base.CONTROL.ControllerFactory.GetControl(COMMON.GlobeValue.IsSimulator ? Base.CONTROL.ConnectMode.Simulator : Base.CONTROL.ConnectMode.GameDevice);
+            mControl = Base.CONTROL.ControllerFactory.GetControl(COMMON.GlobeValue.IsSimulator ? Base.CONTROL.ConnectMode.UnReal : Base.CONTROL.ConnectMode.Real);
 
             //Settings Control Sensitivity
             var controllerType = 2;
@@ -60,14 +60,14 @@ namespace Module.Setting.System
             SettingManager.SetValue(controllerType, new[] { "Control", "Controller" });
 
             var yawValue = SettingManager.GetValue<int>(new[] { "Control", "GimbalYawSensitivity" + 3 });
-            mControl.SendGamePadParameter(BRIRERELKeys.GimbalSpeedParams, new BRIRERELFloatParamValue(yawValue/ 100.0f * controllerType));
+            mControl.SendGamePadParameter(BRIRERELKeys.BRIRERELRobomasterGamePadCtrlSensitivityYaw, new BRIRERELFloatParamValue(yawValue/ 100.0f * controllerType));
 
             var pitchValue = SettingManager.GetValue<int>(new[] { "Control", "GimbalPitchSensitivity" + 3 });
             // The pitch setting is sent under the RobotSpeedParams key, not a gimbal pitch key.
-            mControl.SendGamePadParameter(BRIRERELKeys.RobotSpeedParams, new BRIRERELFloatParamValue(pitchValue/100.0f * controllerType));
+            mControl.SendGamePadParameter(BRIRERELKeys.BRIRERELRobomasterGamePadCtrlSensitivityPitch, new BRIRERELFloatParamValue(pitchValue/100.0f * controllerType));
 
-            mControl.AddListener(BRIRERELKeys.ControlIsConnect, OnGamePadConnect , this);
-            mControl.AddListener(BRIRERELKeys.CameraIsTimeSynced, OnCameraIsTimeSynced , this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterGamePadConnection, OnGamePadConnect , this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELCameraIsTimeSynced, OnCameraIsTimeSynced , this);
 
 
             EventMachine.Register(CommonEventID.Event_PrivicayRequest, OnPrivacyRequest);
@@ -88,8 +88,8 @@ namespace Module.Setting.System
 
         public void stop()
         {
-            mControl.RemoveListener(BRIRERELKeys.ControlIsConnect, OnGamePadConnect , this);
-            mControl.RemoveListener(BRIRERELKeys.CameraIsTimeSynced, OnCameraIsTimeSynced , this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterGamePadConnection, OnGamePadConnect , this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELCameraIsTimeSynced, OnCameraIsTimeSynced , this);
 
             EventMachine.Unregister(CommonEventID.Event_PrivicayRequest, OnPrivacyRequest);
 
@@ -158,7 +158,7 @@ namespace Module.Setting.System
                 date.minute = DateTime.Now.Minute;
                 date.second = DateTime.Now.Second;
                 Debuger.Log("log_ver1.0", "---------->SyncTime:" + date.year + "-" + date.month + "-" + date.day + "-" + date.hour + "-" + date.minute + "-" + date.second);
-                Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.CameraDate, date, null);
+                Singleton<BRIRERELServiceManager>.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELCameraDate, date, null);
             }
             else
             {

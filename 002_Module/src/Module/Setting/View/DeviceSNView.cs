@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Logic;
+using LOGIC;
 using BRIREREL;
 using COMMON;
 using Base.CONTROL;
@@ -16,7 +16,7 @@ namespace Module.Setting.View
 
         void Awake()
         {
-            mControl = Base.CONTROL.ControllerFactory.GetControl(COMMON.GlobeValue.IsSimulator ? Base.CONTROL.ConnectMode.Simulator : Base.CONTROL.ConnectMode.GameDevice);
+            mControl = Base.CONTROL.ControllerFactory.GetControl(COMMON.GlobeValue.IsSimulator ? Base.CONTROL.ConnectMode.UnReal : Base.CONTROL.ConnectMode.Real);
         }
 
         void OnDestroy()

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Logic;
+using LOGIC;
 using BRIREREL;
 using COMMON;
 

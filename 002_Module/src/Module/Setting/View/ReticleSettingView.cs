@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using COMMON;
 using BRIREREL;
 using BRIREREL.Foundations;
-using Logic;
-using Logic.CONST;
+using LOGIC;
+using LOGIC;
 using LOGIC;
 using UnityEngine;
 using UnityEngine.UI;
@@ -33,7 +33,7 @@ namespace Module.Setting.View
             mImage = transform.Find("Image").GetComponent<RectTransform>();
             mReticle = transform.Find("Image/Reticle").GetComponent<RectTransform>();
             mReticleImage = transform.Find("Image/Reticle").GetComponent<Image>();
-            mControl = Base.CONTROL.ControllerFactory.GetControl(COMMON.GlobeValue.IsSimulator ? Base.CONTROL.ConnectMode.Simulator : Base.CONTROL.ConnectMode.GameDevice);
+            mControl = Base.CONTROL.ControllerFactory.GetControl(COMMON.GlobeValue.IsSimulator ? Base.CONTROL.ConnectMode.UnReal : Base.CONTROL.ConnectMode.Real);
         }
 
         void OnEnable()
@@ -45,8 +45,8 @@ namespace Module.Setting.View
             EventMachine.SendEvent(CommonEventID.Event_UIFPVTools_Type, OpenFPVToolType.EReticleSettingView);
             Debuger.Log("log_ver1.0", "OnEnable UpdateRobotSightBeadPosition");
         
-            mControl.AddListener(BRIRERELKeys.RobotCameraDigitalZoom, OnRobotCameraDigitalZoomChange, this);
-            mControl.PullValue(BRIRERELKeys.RobotSightBeadPosition, UpdateRobotSightBeadPosition);
+            mControl.AddListener(BRIRERELKeys.BRIRERELCameraDigitalZoomFactor, OnRobotCameraDigitalZoomChange, this);
+            mControl.PullValue(BRIRERELKeys.BRIRERELRobomasterSystemSightBeadPosition, UpdateRobotSightBeadPosition);
             var t = SettingManager.GetSettingData(new[] { "Display", "ReticleType" });
             SetReticleType(t.GetValue<int>());
             // Keeps the reticle sprite in sync when the setting changes while the view is open.
@@ -58,7 +58,7 @@ namespace Module.Setting.View
             // Sets the robot to a no-move safe mode while the reticle is being adjusted.
             mControl.SendSystemSafeMode(BRIRERELSystemSafeMode.CannotMove);
             
-            mControl.AddListener(BRIRERELKeys.RobotConnection, OnRobomasterConnection, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobomasterConnection, this);
             
             mControl.SendJudgeConfiguration(ConfigurationManager.GetConfigurationTable(ConfigurationType.SinglePlayer),
             (value =>
@@ -69,10 +69,10 @@ namespace Module.Setting.View
 
         void OnDisable()
         {
-            mControl.RemoveListener(BRIRERELKeys.RobotCameraDigitalZoom, OnRobotCameraDigitalZoomChange, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELCameraDigitalZoomFactor, OnRobotCameraDigitalZoomChange, this);
             EventMachine.SendEvent(CommonEventID.Event_UIView_Close, ModuleType.MT_FPVTool, transform.Find("FPVNode").gameObject);
 
-            mControl.RemoveListener(BRIRERELKeys.RobotConnection, OnRobomasterConnection, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobomasterConnection, this);
         }
 
         public void SetFPVSize(bool value)

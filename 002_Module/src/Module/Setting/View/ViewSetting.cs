@@ -36,7 +36,7 @@ namespace Module.Setting.View
             // The device page is loaded before any toggle is used, so the view never opens empty.
             LoadView(ESettingViewType.SettingView_Device);
 
-            mControl = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.Simulator : ConnectMode.Robot);
+            mControl = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real);
             BRIRERELFunctionEnableParamValue functionEnable = new BRIRERELFunctionEnableParamValue();
             // CatchInConnecting is disabled while settings are open and re-enabled in OnDestroy;
             // the two calls must stay paired.
@@ -101,7 +101,7 @@ namespace Module.Setting.View
         {
             switch (productType)
             {
-                case BRIRERELProductType.UNKNOWN:
+                case BRIRERELProductType.BRIREREL_Unknown:
                 case BRIRERELProductType.COMPANION_COMPUTER:
                     transform.Find("LeftBar/Viewport/Content/ModulesToggle").gameObject.SetActive(false);
                     // ModulesScrollView exists only after the Modules page has been loaded, hence
@@ -111,7 +111,7 @@ namespace Module.Setting.View
                         transform.Find("RightBar/ModulesScrollView").gameObject.SetActive(false);
                     }
                     break;
-                case BRIRERELProductType.ROBOMASTER:
+                case BRIRERELProductType.RoboMaster:
                     transform.Find("LeftBar/Viewport/Content/ModulesToggle").gameObject.SetActive(true);
                     break;
             }

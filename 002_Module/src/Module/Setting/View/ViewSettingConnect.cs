@@ -29,22 +29,22 @@ namespace Module.Setting.View
 
         private void Awake()
         {
-            mControl = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.Simulator : ConnectMode.Robot);
+            mControl = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real);
             // Two handlers listen to the same Connection key: one refreshes the panels, the other
             // clears the channel chart on disconnect.
-            mControl.AddListener(BRIRERELKeys.DroneParams_Connection, OnRobomasterConnection, this);
-            mControl.AddListener(BRIRERELKeys.DroneParams_Connection, OnRobomasterSystemConnection, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobomasterConnection, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobomasterSystemConnection, this);
 
-            mControl.AddListener(BRIRERELKeys.DroneParams_WiFiLinkMode, OnRobomasterWiFiLinkMode, this);
-            mControl.AddListener(BRIRERELKeys.DroneParams_AirLinkSignalQuality, OnAirLinkSignalQuality, this);
-            mControl.AddListener(BRIRERELKeys.DroneParams_AirLinkFrequencyBand, OnLinkCurrentChannelChange, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELWiFiLinkMode, OnRobomasterWiFiLinkMode, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELAirLinkSignalQuality, OnAirLinkSignalQuality, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELWiFiLinkCurrentChannelNumber, OnLinkCurrentChannelChange, this);
 
-            mControl.AddListener(BRIRERELKeys.DroneParams_WiFiLinkSSID, OnWiFiLinkSSIDChange, this);
-            mControl.AddListener(BRIRERELKeys.DroneParams_WiFiLinkPassword, OnWiFiLinkPasswordChange, this);
-            mControl.AddListener(BRIRERELKeys.DroneParams_ReturnHomeEnabled, OnRobomasterSystemReturnEnabled, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELWiFiLinkSSID, OnWiFiLinkSSIDChange, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELWiFiLinkPassword, OnWiFiLinkPasswordChange, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemReturnEnabled, OnRobomasterSystemReturnEnabled, this);
 
-            mControl.AddListener(BRIRERELKeys.DroneParams_WiFiLinkChannelSelectionMode, OnWiFiLinkChannelSelectionMode, this);
-            mControl.AddListener(BRIRERELKeys.DroneParams_WiFiLinkSNRPush, OnBRIRERELWiFiLinkSNR, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELWiFiLinkChannelSelectionMode, OnWiFiLinkChannelSelectionMode, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELWiFiLinkSNR, OnBRIRERELWiFiLinkSNR, this);
 
             BRIRERELServiceManager.Instance.Connection.OnConnectIPChanged += OnShowConnectRobotIp;
             // The current IP is applied once because the event only reports later changes.
@@ -65,17 +65,17 @@ namespace Module.Setting.View
 
         void OnDestroy()
         {
-            mControl.RemoveListener(BRIRERELKeys.DroneParams_Connection, OnRobomasterConnection, this);
-            mControl.RemoveListener(BRIRERELKeys.DroneParams_Connection, OnRobomasterSystemConnection, this);
-            mControl.RemoveListener(BRIRERELKeys.DroneParams_WiFiLinkMode, OnRobomasterWiFiLinkMode, this);
-            mControl.RemoveListener(BRIRERELKeys.DroneParams_AirLinkSignalQuality, OnAirLinkSignalQuality, this);
-            mControl.RemoveListener(BRIRERELKeys.DroneParams_AirLinkFrequencyBand, OnLinkCurrentChannelChange, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobomasterConnection, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobomasterSystemConnection, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELWiFiLinkMode, OnRobomasterWiFiLinkMode, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELAirLinkSignalQuality, OnAirLinkSignalQuality, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELWiFiLinkCurrentChannelNumber, OnLinkCurrentChannelChange, this);
 
-            mControl.RemoveListener(BRIRERELKeys.DroneParams_WiFiLinkSSID, OnWiFiLinkSSIDChange, this);
-            mControl.RemoveListener(BRIRERELKeys.DroneParams_WiFiLinkPassword, OnWiFiLinkPasswordChange, this);
-            mControl.RemoveListener(BRIRERELKeys.DroneParams_ReturnHomeEnabled, OnRobomasterSystemReturnEnabled, this);
-            mControl.RemoveListener(BRIRERELKeys.DroneParams_WiFiLinkChannelSelectionMode, OnWiFiLinkChannelSelectionMode, this);
-            mControl.RemoveListener(BRIRERELKeys.DroneParams_WiFiLinkSNRPush, OnBRIRERELWiFiLinkSNR, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELWiFiLinkSSID, OnWiFiLinkSSIDChange, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELWiFiLinkPassword, OnWiFiLinkPasswordChange, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemReturnEnabled, OnRobomasterSystemReturnEnabled, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELWiFiLinkChannelSelectionMode, OnWiFiLinkChannelSelectionMode, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELWiFiLinkSNR, OnBRIRERELWiFiLinkSNR, this);
 
             BRIRERELServiceManager.Instance.Connection.OnConnectIPChanged -= OnShowConnectRobotIp;
 

@@ -7,7 +7,7 @@ using BRIREREL;
 using System.Collections.Generic;
 using BRIREREL.Foundations;
 using DG.Tweening;
-using BRIREREL.Foundations.BaseEventMachine;
+using static BRIREREL.Foundations.BaseEventMachine;
 using System;
 using BRIREREL.BRIRERELRobotService;
 using UnityEngine.UI;
@@ -146,7 +146,7 @@ namespace Module.Setting.View
 
             // The simulator flag picks the connection mode; every later send and pull goes through
             // this control.
-            mControl = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.SimulatorMaster : ConnectMode.Master);
+            mControl = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real);
 
             EventMachine.Register(CommonEventID.Event_RobotIsConnect, OnRobomasterConnection);
             EventMachine.Register(CommonEventID.Event_GamePadIsConnect, OnGamePadConnect);
@@ -370,7 +370,7 @@ namespace Module.Setting.View
             }
 
             //判断是否存在水弹枪
-            if (mControl.IsConnect() && !deviceIDList.Contains(BRIRERELRobotDeviceType.SCHUTZ))
+            if (mControl.IsConnect() && !deviceIDList.Contains(BRIRERELRobotDeviceType.WATER_GUN))
             {
                 transform.Find("Viewport/Content/WaterGunModeNode").gameObject.SetActive(false);
                 transform.Find("Viewport/Content/ReticleTypeNode").gameObject.SetActive(false);
@@ -386,7 +386,7 @@ namespace Module.Setting.View
             }
 
             //判断是否存在机甲云台
-            if (mControl.IsConnect() && !deviceIDList.Contains(BRIRERELRobotDeviceType.GIMBAL_3))
+            if (mControl.IsConnect() && !deviceIDList.Contains(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_GIMBAL))
             {
                 transform.Find("Viewport/Content/SensitivityNode/MoveNode/GimbalPitchNode").gameObject.SetActive(false);
             }
@@ -403,14 +403,14 @@ namespace Module.Setting.View
         /// </summary>
         private void GetChassisParam()
         {
-            mControl.PullValue(BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_MOVE_SPEED_LEVEL, SystemChassisSpeedLevel);                       //底盘速度等级
-            mControl.PullValue(BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_SPD_F_2_CONFIG, OnGetDJIMCConfigParamValue);                      //底盘最大前进速度
-            mControl.PullValue(BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_SPD_B_2_CONFIG, OnGetDJIMCConfigParamValue);                      //底盘最大后退速度
-            mControl.PullValue(BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_SPD_TRANS_2_CONFIG, OnGetDJIMCConfigParamValue);                  //底盘平移最大速度
-            mControl.PullValue(BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_ACC_UP_2_CONFIG, OnGetDJIMCConfigParamValue);                     //底盘永许最大速度
-            mControl.PullValue(BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_ACC_UP_EX_2_CONFIG, OnGetDJIMCConfigParamValue);                  //底盘横向位置控制最大加速度
-            mControl.PullValue(BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_ACC_DOWN_2_CONFIG, OnGetDJIMCConfigParamValue);                   //底盘永许最大刹车减速度
-            mControl.PullValue(BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_ACC_DOWN_EX_2_CONFIG, OnGetDJIMCConfigParamValue);                //底盘横向位置控制最大刹车减速度
+            mControl.PullValue(BRIRERELKeys.BRIRERELRobomasterSystemChassisSpeedLevel, SystemChassisSpeedLevel);                       //底盘速度等级
+            mControl.PullValue(BRIRERELKeys.BRIRERELMainControllerMaxSpeedForwardConfig, OnGetDJIMCConfigParamValue);                      //底盘最大前进速度
+            mControl.PullValue(BRIRERELKeys.BRIRERELMainControllerMaxSpeedBackwardConfig, OnGetDJIMCConfigParamValue);                      //底盘最大后退速度
+            mControl.PullValue(BRIRERELKeys.BRIRERELMainControllerMaxSpeedLateralConfig, OnGetDJIMCConfigParamValue);                  //底盘平移最大速度
+            mControl.PullValue(BRIRERELKeys.BRIRERELMainControllerSlopSpeedYConfig, OnGetDJIMCConfigParamValue);                     //底盘永许最大速度
+            mControl.PullValue(BRIRERELKeys.BRIRERELMainControllerSlopSpeedXConfig, OnGetDJIMCConfigParamValue);                  //底盘横向位置控制最大加速度
+            mControl.PullValue(BRIRERELKeys.BRIRERELMainControllerSlopBreakYConfig, OnGetDJIMCConfigParamValue);                   //底盘永许最大刹车减速度
+            mControl.PullValue(BRIRERELKeys.BRIRERELMainControllerSlopBreakXConfig, OnGetDJIMCConfigParamValue);                //底盘横向位置控制最大刹车减速度
         }
 
         /// <summary>
@@ -430,7 +430,7 @@ namespace Module.Setting.View
             }
             else if (type == 1)
             {
-                if (mControl.GetWorkingDeviceIDList().Contains(BRIRERELRobotDeviceType.SCHUTZ))
+                if (mControl.GetWorkingDeviceIDList().Contains(BRIRERELRobotDeviceType.WATER_GUN))
                 {
                     // The config is changed only when the user confirms. Cancel puts the toggle
                     // back to index 0 and refreshes, so the stored mode stays unchanged.
@@ -595,19 +595,19 @@ namespace Module.Setting.View
         private void SetChassisParae(float[] pParams)
         {
             //底盘最大前进速度
-            mControl.SendSystemChassisParam(BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_SPD_F_2, pParams[0]);
+            mControl.SendSystemChassisParam(BRIRERELKeys.BRIRERELMainControllerMaxSpeedForward, pParams[0]);
             //底盘最大后退速度
-            mControl.SendSystemChassisParam(BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_SPD_B_2, pParams[1]);
+            mControl.SendSystemChassisParam(BRIRERELKeys.BRIRERELMainControllerMaxSpeedBackward, pParams[1]);
             //底盘永许最大前进加速度
-            mControl.SendSystemChassisParam(BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_ACC_UP_2, pParams[2]);
+            mControl.SendSystemChassisParam(BRIRERELKeys.BRIRERELMainControllerSlopeY, pParams[2]);
             //底盘永许最大刹车减速度
-            mControl.SendSystemChassisParam(BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_ACC_DOWN_2, pParams[3]);
+            mControl.SendSystemChassisParam(BRIRERELKeys.BRIRERELMainControllerSlopeBreakY, pParams[3]);
             //底盘横向位置控制最大速度
-            mControl.SendSystemChassisParam(BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_SPD_TRANS_2, pParams[4]);
+            mControl.SendSystemChassisParam(BRIRERELKeys.BRIRERELMainControllerMaxSpeedLateral, pParams[4]);
             //底盘横向位置控制最大加速度
-            mControl.SendSystemChassisParam(BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_ACC_UP_EX_2, pParams[5]);
+            mControl.SendSystemChassisParam(BRIRERELKeys.BRIRERELMainControllerSlopeX, pParams[5]);
             //底盘横向位置控制最大刹车减速度
-            mControl.SendSystemChassisParam(BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_ACC_DOWN_EX_2, pParams[6]);
+            mControl.SendSystemChassisParam(BRIRERELKeys.BRIRERELMainControllerSlopeBreakX, pParams[6]);
 
             Transform content = transform.Find("Viewport/Content");
 
@@ -633,7 +633,7 @@ namespace Module.Setting.View
         /// </summary>
         public void OnChassisMoveFrontSpeed(float value)
         {
-            mControl.SendSystemChassisParam(BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_SPD_F_2, value);
+            mControl.SendSystemChassisParam(BRIRERELKeys.BRIRERELMainControllerMaxSpeedForward, value);
             SettingManager.SetValue(value, "Control", "ChassisMoveFSpeed");
         }
 
@@ -642,7 +642,7 @@ namespace Module.Setting.View
         /// </summary>
         public void OnChassisMoveBackSpeed(float value)
         {
-            mControl.SendSystemChassisParam(BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_SPD_B_2, value);
+            mControl.SendSystemChassisParam(BRIRERELKeys.BRIRERELMainControllerMaxSpeedBackward, value);
             SettingManager.SetValue(value, "Control", "ChassisMoveBSpeed");
         }
 
@@ -651,7 +651,7 @@ namespace Module.Setting.View
         /// </summary>
         public void OnChassisMoveACCSpeed(float value)
         {
-            mControl.SendSystemChassisParam(BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_ACC_UP_2, value);
+            mControl.SendSystemChassisParam(BRIRERELKeys.BRIRERELMainControllerSlopeY, value);
             SettingManager.SetValue(value, "Control", "ChassisMoveACCSpeed");
         }
 
@@ -660,7 +660,7 @@ namespace Module.Setting.View
         /// </summary>
         public void OnChassisMoveBrakeACCSpeed(float value)
         {
-            mControl.SendSystemChassisParam(BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_ACC_DOWN_2, value);
+            mControl.SendSystemChassisParam(BRIRERELKeys.BRIRERELMainControllerSlopeBreakY, value);
             SettingManager.SetValue(value, "Control", "ChassisMoveBrakeACCSpeed");
         }
 
@@ -669,7 +669,7 @@ namespace Module.Setting.View
         /// </summary>
         public void OnChassisLandSpaceSpeed(float value)
         {
-            mControl.SendSystemChassisParam(BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_SPD_TRANS_2, value);
+            mControl.SendSystemChassisParam(BRIRERELKeys.BRIRERELMainControllerMaxSpeedLateral, value);
             SettingManager.SetValue(value, "Control", "ChassisLandMoveSpeed");
         }
 
@@ -678,7 +678,7 @@ namespace Module.Setting.View
         /// </summary>
         public void OnChassisLandSpaceACCSpeed(float value)
         {
-            mControl.SendSystemChassisParam(BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_ACC_UP_EX_2, value);
+            mControl.SendSystemChassisParam(BRIRERELKeys.BRIRERELMainControllerSlopeX, value);
             SettingManager.SetValue(value, "Control", "ChassisLandMoveACCSpeed");
         }
 
@@ -687,7 +687,7 @@ namespace Module.Setting.View
         /// </summary>
         public void OnChassisLandSpaceBrakeACCSpeed(float value)
         {
-            mControl.SendSystemChassisParam(BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_ACC_DOWN_EX_2, value);
+            mControl.SendSystemChassisParam(BRIRERELKeys.BRIRERELMainControllerSlopeBreakX, value);
             SettingManager.SetValue(value, "Control", "ChassisLandMoveBrakeACCSpeed");
         }
 
@@ -741,8 +741,8 @@ namespace Module.Setting.View
 
                 // Mode 0 stores 50 for every axis and sends 1.0, which is 50/100 × 2, so the
                 // stored values and the gamepad factor agree.
-                UpdateGamePadParme(BRIRERELKeys.BRIREREL_SYSTEM_GIMBAL_YAW_JOY_FACTOR, new BRIRERELFloatParamValue(1.0f));
-                UpdateGamePadParme(BRIRERELKeys.BRIREREL_SYSTEM_GIMBAL_PITCH_JOY_FACTOR, new BRIRERELFloatParamValue(1.0f));
+                UpdateGamePadParme(BRIRERELKeys.BRIRERELRobomasterGamePadCtrlSensitivityYaw, new BRIRERELFloatParamValue(1.0f));
+                UpdateGamePadParme(BRIRERELKeys.BRIRERELRobomasterGamePadCtrlSensitivityPitch, new BRIRERELFloatParamValue(1.0f));
 
                 sensitivityNode.DOSizeDelta(new Vector2(1400, 138), 0.2f).SetEase(Ease.InOutSine);
                 sensitivityTable.DOFade(0, 0.2f).SetEase(Ease.InOutSine);
@@ -771,8 +771,8 @@ namespace Module.Setting.View
 
                 // Slider range is 0-100 on screen; the gamepad gets value/100 × 2, so 50 sends 1.0
                 // and 100 sends 2.0.
-                UpdateGamePadParme(BRIRERELKeys.BRIREREL_SYSTEM_GIMBAL_YAW_JOY_FACTOR, new BRIRERELFloatParamValue(GimbalYawSensitivityCustom / 100.0f * mGimbalSensitivityFactor));
-                UpdateGamePadParme(BRIRERELKeys.BRIREREL_SYSTEM_GIMBAL_PITCH_JOY_FACTOR, new BRIRERELFloatParamValue(GimbalPitchSensitivityCustom / 100.0f * mGimbalSensitivityFactor));
+                UpdateGamePadParme(BRIRERELKeys.BRIRERELRobomasterGamePadCtrlSensitivityYaw, new BRIRERELFloatParamValue(GimbalYawSensitivityCustom / 100.0f * mGimbalSensitivityFactor));
+                UpdateGamePadParme(BRIRERELKeys.BRIRERELRobomasterGamePadCtrlSensitivityPitch, new BRIRERELFloatParamValue(GimbalPitchSensitivityCustom / 100.0f * mGimbalSensitivityFactor));
 
                 sensitivityNode.DOSizeDelta(new Vector2(1400, 688), 0.2f).SetEase(Ease.InOutSine);
                 sensitivityTable.DOFade(1, 0.2f).SetEase(Ease.InOutSine);
@@ -796,8 +796,8 @@ namespace Module.Setting.View
 
             // Sends 1.0 even though the defaults just stored are 50 and 40; pitch at 40 would give
             // 0.8 through the slider formula.
-            UpdateGamePadParme(BRIRERELKeys.BRIREREL_SYSTEM_GIMBAL_YAW_JOY_FACTOR, new BRIRERELFloatParamValue(1.0f));
-            UpdateGamePadParme(BRIRERELKeys.BRIREREL_SYSTEM_GIMBAL_PITCH_JOY_FACTOR, new BRIRERELFloatParamValue(1.0f));
+            UpdateGamePadParme(BRIRERELKeys.BRIRERELRobomasterGamePadCtrlSensitivityYaw, new BRIRERELFloatParamValue(1.0f));
+            UpdateGamePadParme(BRIRERELKeys.BRIRERELRobomasterGamePadCtrlSensitivityPitch, new BRIRERELFloatParamValue(1.0f));
         }
 
         /// <summary>
@@ -821,7 +821,7 @@ namespace Module.Setting.View
             SettingManager.SetValue((int)value, "Control", "GimbalYawSensitivity" + mControltype);
             SettingManager.SetValue((int)value, "Control", "GimbalYawSensitivityCustom" + mControltype);
 
-            UpdateGamePadParme(BRIRERELKeys.BRIREREL_SYSTEM_GIMBAL_YAW_JOY_FACTOR, new BRIRERELFloatParamValue(value / 100.0f * mGimbalSensitivityFactor));
+            UpdateGamePadParme(BRIRERELKeys.BRIRERELRobomasterGamePadCtrlSensitivityYaw, new BRIRERELFloatParamValue(value / 100.0f * mGimbalSensitivityFactor));
         }
 
         public void OnGimbalPitchSensitivity(float value)
@@ -829,7 +829,7 @@ namespace Module.Setting.View
             SettingManager.SetValue((int)value, "Control", "GimbalPitchSensitivity" + mControltype);
             SettingManager.SetValue((int)value, "Control", "GimbalPitchSensitivityCustom" + mControltype);
 
-            UpdateGamePadParme(BRIRERELKeys.BRIREREL_SYSTEM_GIMBAL_PITCH_JOY_FACTOR, new BRIRERELFloatParamValue(value / 100.0f * mGimbalSensitivityFactor));
+            UpdateGamePadParme(BRIRERELKeys.BRIRERELRobomasterGamePadCtrlSensitivityPitch, new BRIRERELFloatParamValue(value / 100.0f * mGimbalSensitivityFactor));
         }
 
         public void OnGimbalReverseDefault()
@@ -943,13 +943,13 @@ namespace Module.Setting.View
             {
                 moveSpeedNode.sizeDelta = new Vector2(1400, 976);
                 canvasGroup1.alpha = 1;
-                mControl.PullValue(BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_SPD_F_2, OnGetDJIMCParamValue);                            //底盘最大前进速度
-                mControl.PullValue(BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_SPD_B_2, OnGetDJIMCParamValue);                            //底盘最大后退速度
-                mControl.PullValue(BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_SPD_TRANS_2, OnGetDJIMCParamValue);                        //底盘平移最大速度
-                mControl.PullValue(BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_ACC_UP_2, OnGetDJIMCParamValue);                           //底盘永许最大速度
-                mControl.PullValue(BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_ACC_UP_EX_2, OnGetDJIMCParamValue);                        //底盘横向位置控制最大加速度
-                mControl.PullValue(BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_ACC_DOWN_2, OnGetDJIMCParamValue);                         //底盘永许最大刹车减速度
-                mControl.PullValue(BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_ACC_DOWN_EX_2, OnGetDJIMCParamValue);                      //底盘横向位置控制最大刹车减速度
+                mControl.PullValue(BRIRERELKeys.BRIRERELMainControllerMaxSpeedForward, OnGetDJIMCParamValue);                            //底盘最大前进速度
+                mControl.PullValue(BRIRERELKeys.BRIRERELMainControllerMaxSpeedBackward, OnGetDJIMCParamValue);                            //底盘最大后退速度
+                mControl.PullValue(BRIRERELKeys.BRIRERELMainControllerMaxSpeedLateral, OnGetDJIMCParamValue);                        //底盘平移最大速度
+                mControl.PullValue(BRIRERELKeys.BRIRERELMainControllerSlopeY, OnGetDJIMCParamValue);                           //底盘永许最大速度
+                mControl.PullValue(BRIRERELKeys.BRIRERELMainControllerSlopeX, OnGetDJIMCParamValue);                        //底盘横向位置控制最大加速度
+                mControl.PullValue(BRIRERELKeys.BRIRERELMainControllerSlopeBreakY, OnGetDJIMCParamValue);                         //底盘永许最大刹车减速度
+                mControl.PullValue(BRIRERELKeys.BRIRERELMainControllerSlopeBreakX, OnGetDJIMCParamValue);                      //底盘横向位置控制最大刹车减速度
             }
 
             Dictionary<string, string> analyticsParams = new Dictionary<string, string>();
@@ -977,44 +977,44 @@ namespace Module.Setting.View
             BRIRERELResult results = (BRIRERELResult)args[0];
             Debuger.Log("log_ver1.0", "OnGetDJIMCParamValue:" + results.Key + " V:" + results.Value.FloatValue);
 
-            if (results.Key == BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_SPD_F_2)
+            if (results.Key == BRIRERELKeys.BRIRERELMainControllerMaxSpeedForward)
             {
                 //底盘最大前进速度
                 float value = results.Value.FloatValue;
                 SettingManager.SetValue(value, "Control", "ChassisMoveFSpeed");
                 content.Find("MoveSpeedNode/MoveNode/MoveFNode/Slider").GetComponent<UICustomSlider>().SetValue(value);
             }
-            else if (results.Key == BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_SPD_B_2)
+            else if (results.Key == BRIRERELKeys.BRIRERELMainControllerMaxSpeedBackward)
             {
                 float value = results.Value.FloatValue;
                 SettingManager.SetValue(value, "Control", "ChassisMoveBSpeed");
                 content.Find("MoveSpeedNode/MoveNode/MoveBNode/Slider").GetComponent<UICustomSlider>().SetValue(value);
             }
-            else if (results.Key == BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_SPD_TRANS_2)
+            else if (results.Key == BRIRERELKeys.BRIRERELMainControllerMaxSpeedLateral)
             {
                 float value = results.Value.FloatValue;
                 SettingManager.SetValue(value, "Control", "ChassisLandMoveSpeed");
                 content.Find("MoveSpeedNode/MoveNode/MoveLandspaceNode/Slider").GetComponent<UICustomSlider>().SetValue(value);
             }
-            else if (results.Key == BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_ACC_UP_2)
+            else if (results.Key == BRIRERELKeys.BRIRERELMainControllerSlopeY)
             {
                 float value = results.Value.FloatValue;
                 SettingManager.SetValue(value, "Control", "ChassisMoveACCSpeed");
                 content.Find("MoveSpeedNode/MoveNode/AccNode/Slider").GetComponent<UICustomSlider>().SetValue(value);
             }
-            else if (results.Key == BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_ACC_UP_EX_2)
+            else if (results.Key == BRIRERELKeys.BRIRERELMainControllerSlopeX)
             {
                 float value = results.Value.FloatValue;
                 SettingManager.SetValue(value, "Control", "ChassisLandMoveACCSpeed");
                 content.Find("MoveSpeedNode/MoveNode/LandAccNode/Slider").GetComponent<UICustomSlider>().SetValue(value);
             }
-            else if (results.Key == BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_ACC_DOWN_2)
+            else if (results.Key == BRIRERELKeys.BRIRERELMainControllerSlopeBreakY)
             {
                 float value = results.Value.FloatValue;
                 SettingManager.SetValue(value, "Control", "ChassisMoveBrakeACCSpeed");
                 content.Find("MoveSpeedNode/MoveNode/BrakeAccNode/Slider").GetComponent<UICustomSlider>().SetValue(value);
             }
-            else if (results.Key == BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_ACC_DOWN_EX_2)
+            else if (results.Key == BRIRERELKeys.BRIRERELMainControllerSlopeBreakX)
             {
                 float value = results.Value.FloatValue;
                 SettingManager.SetValue(value, "Control", "ChassisLandMoveBrakeACCSpeed");
@@ -1039,7 +1039,7 @@ namespace Module.Setting.View
             BRIRERELResult results = (BRIRERELResult)args[0];
             Debuger.Log("log_ver1.0", "OnGetDJIMCConfigParamValue:" + results.Key + " V:" + results.Value);
 
-            if (results.Key == BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_SPD_F_2_CONFIG)
+            if (results.Key == BRIRERELKeys.BRIRERELMainControllerMaxSpeedForwardConfig)
             {
                 DJIMCConfigParamValue value = (DJIMCConfigParamValue)results.Value;
                 //底盘最大前进速度范围限制
@@ -1061,7 +1061,7 @@ namespace Module.Setting.View
                     slider.wholeNumbers = false;
                 }
             }
-            else if (results.Key == BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_SPD_B_2_CONFIG)
+            else if (results.Key == BRIRERELKeys.BRIRERELMainControllerMaxSpeedBackwardConfig)
             {
                 DJIMCConfigParamValue value = (DJIMCConfigParamValue)results.Value;
                 //底盘最大后退速度范围限制
@@ -1079,7 +1079,7 @@ namespace Module.Setting.View
                     slider.wholeNumbers = false;
                 }
             }
-            else if (results.Key == BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_SPD_TRANS_2_CONFIG)
+            else if (results.Key == BRIRERELKeys.BRIRERELMainControllerMaxSpeedLateralConfig)
             {
                 DJIMCConfigParamValue value = (DJIMCConfigParamValue)results.Value;
                 //底盘平移最大速度范围限制
@@ -1097,7 +1097,7 @@ namespace Module.Setting.View
                     slider.wholeNumbers = false;
                 }
             }
-            else if (results.Key == BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_ACC_UP_2_CONFIG)
+            else if (results.Key == BRIRERELKeys.BRIRERELMainControllerSlopSpeedYConfig)
             {
                 DJIMCConfigParamValue value = (DJIMCConfigParamValue)results.Value;
                 //底盘最大前进加速度范围限制
@@ -1115,7 +1115,7 @@ namespace Module.Setting.View
                     slider.wholeNumbers = false;
                 }
             }
-            else if (results.Key == BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_ACC_UP_EX_2_CONFIG)
+            else if (results.Key == BRIRERELKeys.BRIRERELMainControllerSlopSpeedXConfig)
             {
                 DJIMCConfigParamValue value = (DJIMCConfigParamValue)results.Value;
                 //底盘横向位置控制最大加速度范围限制
@@ -1133,7 +1133,7 @@ namespace Module.Setting.View
                     slider.wholeNumbers = false;
                 }
             }
-            else if (results.Key == BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_ACC_DOWN_2_CONFIG)
+            else if (results.Key == BRIRERELKeys.BRIRERELMainControllerSlopBreakYConfig)
             {
                 DJIMCConfigParamValue value = (DJIMCConfigParamValue)results.Value;
                 //底盘永许最大刹车减速度范围限制
@@ -1151,7 +1151,7 @@ namespace Module.Setting.View
                     slider.wholeNumbers = false;
                 }
             }
-            else if (results.Key == BRIRERELKeys.BRIREREL_SYSTEM_CHASSIS_ACC_DOWN_EX_2_CONFIG)
+            else if (results.Key == BRIRERELKeys.BRIRERELMainControllerSlopBreakXConfig)
             {
                 DJIMCConfigParamValue value = (DJIMCConfigParamValue)results.Value;
                 //底盘横向位置控制最大刹车减速度范围限制

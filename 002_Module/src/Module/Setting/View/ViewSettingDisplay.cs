@@ -49,13 +49,13 @@ namespace Module.Setting.View
 
             // Simulator mode and a line connection use different controls, chosen by the global
             // simulator flag.
-            mControl = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.Simulator : ConnectMode.Line); 
+            mControl = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real); 
             // This is the only subscription. OnDestroy removes it, and both must pass the same
             // key, handler and owner.
-            mControl.AddListener(BRIRERELKeys.BRIRERELKey_VideoResolution, OnVideoResolutionCallback, this);
-            mControl.PullValue(BRIRERELKeys.BRIRERELKey_AntiFlicker, OnAntiFlickerCallback);
-            mControl.PullValue(BRIRERELKeys.BRIRERELKey_RobotColor, UpdateRobotColor);
-            mControl.PullValue(BRIRERELKeys.BRIRERELKey_RobotHeadLightBrightness, UpdateRobotHeadLightBrightness);
+            mControl.AddListener(BRIRERELKeys.BRIRERELCameraVideoFormat, OnVideoResolutionCallback, this);
+            mControl.PullValue(BRIRERELKeys.BRIRERELCameraAntiFlicker, OnAntiFlickerCallback);
+            mControl.PullValue(BRIRERELKeys.BRIRERELRobomasterSystemGameColorConfig, UpdateRobotColor);
+            mControl.PullValue(BRIRERELKeys.BRIRERELRobomasterSystemLeftHeadlightBrightness, UpdateRobotHeadLightBrightness);
 
             if (BRIRERELPlatform.Windows || BRIRERELPlatform.MacOS)
             {
@@ -140,7 +140,7 @@ namespace Module.Setting.View
             var workindList = mControl.GetWorkingDeviceIDList();
             // The robotic-arm status switch is shown only while connected with a robotic arm in
             // the working device list.
-            if (mControl.IsConnect() && workindList.Contains(BRIRERELRobotDeviceType.RM_ROBOTIC_ARM))
+            if (mControl.IsConnect() && workindList.Contains(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_ARM))
             {
                 transform.Find("Viewport/Content/FPVRoboticArmStatusNode").gameObject.SetActive(true);
             }
@@ -150,7 +150,7 @@ namespace Module.Setting.View
             }
             // The gimbal-scale switch is hidden only when connected without that gimbal core.
             // While disconnected, it stays visible.
-            if (mControl.IsConnect() && !workindList.Contains(BRIRERELRobotDeviceType.RM_TYPE_ZGIMBALCORE))
+            if (mControl.IsConnect() && !workindList.Contains(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_GIMBAL))
             {
                 transform.Find("Viewport/Content/FPVGimbalScaleNode").gameObject.SetActive(false);
             }
@@ -173,7 +173,7 @@ namespace Module.Setting.View
 
         private void OnDestroy()
         {
-            mControl.RemoveListener(BRIRERELKeys.BRIRERELKey_VideoResolution, OnVideoResolutionCallback, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELCameraVideoFormat, OnVideoResolutionCallback, this);
         }
 
         void OnVideoResolutionCallback(params object[] args)
@@ -489,7 +489,7 @@ namespace Module.Setting.View
         {
             var resolutions = WindowModeSetting.GetAvailableWindowSize();
 
-            System.Action<int> callback = (type) => {
+            global::System.Action<int> callback = (type) => {
 
                 // The picked index refers to the list captured when the picker opened.
                 var itemValue = resolutions[type];

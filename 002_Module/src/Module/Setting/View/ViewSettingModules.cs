@@ -73,20 +73,20 @@ namespace Module.Setting.View
         {
             // The same connect-mode choice is repeated wherever the control is fetched again, such
             // as inside the LED helpers and their delayed callbacks.
-            mControl = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.Simulator : ConnectMode.Bluetooth);
-            mControl.AddListener(BRIRERELKeys.RoboticArm_ServoID,OnArmServoID,this);
-            mControl.AddListener(BRIRERELKeys.RoboticArm_ConnectionChanged, OnRobomasterArmConnection, this);
-            mControl.AddListener(BRIRERELKeys.Gripper_IsConnected, OnRobomasterClawConnection, this);
-            mControl.AddListener(BRIRERELKeys.PeripheralServoOnlineModules, OnRobomasterServoOnlineModules, this);
-            mControl.AddListener(BRIRERELKeys.PeripheralTOFOnlineModules, OnRobomasterTOFOnlineModules, this);
-            mControl.AddListener(BRIRERELKeys.PeripheralSensorAdapterOnlineModules, OnRobomasterSensorAdapterOnlineModules, this);
-            mControl.AddListener(BRIRERELKeys.ArmControlMode, OnArmMode, this);
+            mControl = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real);
+            mControl.AddListener(BRIRERELKeys.BRIRERELMainControllerArmServoID,OnArmServoID,this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterArmConnection, OnRobomasterArmConnection, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterClawConnection, OnRobomasterClawConnection, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterServoOnlineModules, OnRobomasterServoOnlineModules, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterTOFOnlineModules, OnRobomasterTOFOnlineModules, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterSensorAdapterOnlineModules, OnRobomasterSensorAdapterOnlineModules, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterArmControlMode, OnArmMode, this);
 
-            mControl.AddListener(BRIRERELKeys.RobomasterArmPosition_Subscribe, OnRobomasterArmPositionSubscribe, this);
-            mControl.AddListener(BRIRERELKeys.RobomasterClaw_Info_Subscribe, OnRobomasterClawInfoSubscribe, this);
-            mControl.AddListener(BRIRERELKeys.RobomasterServo_Info_Subscribe, OnRobomasterServoInfoSubscribe, this);
-            mControl.AddListener(BRIRERELKeys.RobomasterTOF_Info_Subscribe, OnRobomasterTOFInfoSubscribe, this);
-            mControl.AddListener(BRIRERELKeys.RobomasterSensorAdapter_Info_Subscribe, OnRobomasterSensorAdapterInfoSubscribe, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterArmPositionSubscribe, OnRobomasterArmPositionSubscribe, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterClawInfoSubscribe, OnRobomasterClawInfoSubscribe, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterServoInfoSubscribe, OnRobomasterServoInfoSubscribe, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterTOFInfoSubscribe, OnRobomasterTOFInfoSubscribe, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterSensorAdapterInfoSubscribe, OnRobomasterSensorAdapterInfoSubscribe, this);
         }
 
         /// <summary>
@@ -99,20 +99,20 @@ namespace Module.Setting.View
             // because its 3-second clock may still be pending.
             StopAllLightOn();
 
-            mControl.RemoveListener(BRIRERELKeys.RobomasterSensorAdapter_Info_Subscribe, OnRobomasterSensorAdapterInfoSubscribe, this);
-            mControl.RemoveListener(BRIRERELKeys.RobomasterServo_Info_Subscribe, OnRobomasterServoInfoSubscribe, this);
-            mControl.RemoveListener(BRIRERELKeys.RobomasterTOF_Info_Subscribe, OnRobomasterTOFInfoSubscribe, this);
-            mControl.RemoveListener(BRIRERELKeys.RobomasterClaw_Info_Subscribe, OnRobomasterClawInfoSubscribe, this);
-            mControl.RemoveListener(BRIRERELKeys.RobomasterArmPosition_Subscribe, OnRobomasterArmPositionSubscribe, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSensorAdapterInfoSubscribe, OnRobomasterSensorAdapterInfoSubscribe, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterServoInfoSubscribe, OnRobomasterServoInfoSubscribe, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterTOFInfoSubscribe, OnRobomasterTOFInfoSubscribe, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterClawInfoSubscribe, OnRobomasterClawInfoSubscribe, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterArmPositionSubscribe, OnRobomasterArmPositionSubscribe, this);
 
 
-            mControl.RemoveListener(BRIRERELKeys.PeripheralSensorAdapterOnlineModules, OnRobomasterSensorAdapterOnlineModules, this);
-            mControl.RemoveListener(BRIRERELKeys.PeripheralServoOnlineModules, OnRobomasterServoOnlineModules, this);
-            mControl.RemoveListener(BRIRERELKeys.PeripheralTOFOnlineModules, OnRobomasterTOFOnlineModules, this);
-            mControl.RemoveListener(BRIRERELKeys.Gripper_IsConnected, OnRobomasterClawConnection, this);
-            mControl.RemoveListener(BRIRERELKeys.RoboticArm_ConnectionChanged, OnRobomasterArmConnection, this);
-            mControl.RemoveListener(BRIRERELKeys.RoboticArm_ServoID, OnArmServoID, this);
-            mControl.RemoveListener(BRIRERELKeys.ArmControlMode, OnArmMode, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSensorAdapterOnlineModules, OnRobomasterSensorAdapterOnlineModules, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterServoOnlineModules, OnRobomasterServoOnlineModules, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterTOFOnlineModules, OnRobomasterTOFOnlineModules, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterClawConnection, OnRobomasterClawConnection, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterArmConnection, OnRobomasterArmConnection, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELMainControllerArmServoID, OnArmServoID, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterArmControlMode, OnArmMode, this);
         }
 
         /// <summary>
@@ -485,7 +485,7 @@ namespace Module.Setting.View
         public void OnSensorShow(int num)
         {
             bool isOn = transform.Find("Viewport/Content/SensorNode/Content/Node" + num).GetComponent<Toggle>().isOn;
-            Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.RobomasterSensorAdapter_LightChanged, new BRIRERELBoolParamValue(isOn));
+            Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterEnableSensorAdapterInfoSubscribe, new BRIRERELBoolParamValue(isOn));
             if (isOn)
             {
                 CurrentActiveSensorAdapter = num;
@@ -506,23 +506,23 @@ namespace Module.Setting.View
             switch (num)
             {
                 case 1:
-                    version = BRIRERELKeys.RobomasterSensorAdapter_Version_Port1;
+                    version = BRIRERELKeys.BRIRERELRobomasterSensorAdapterFirmwareVersion1;
                     break;
                 case 2:
-                    version = BRIRERELKeys.RobomasterSensorAdapter_Version_Port2;
+                    version = BRIRERELKeys.BRIRERELRobomasterSensorAdapterFirmwareVersion2;
                     break;
                 case 3:
-                    version = BRIRERELKeys.RobomasterSensorAdapter_Version_Port3;
+                    version = BRIRERELKeys.BRIRERELRobomasterSensorAdapterFirmwareVersion3;
                     break;
                 case 4:
-                    version = BRIRERELKeys.RobomasterSensorAdapter_Version_Port4;
+                    version = BRIRERELKeys.BRIRERELRobomasterSensorAdapterFirmwareVersion4;
                     break;
                 case 5:
-                    version = BRIRERELKeys.RobomasterSensorAdapter_Version_Port5;
+                    version = BRIRERELKeys.BRIRERELRobomasterSensorAdapterFirmwareVersion5;
                     break;
                 default:
                 case 6:
-                    version = BRIRERELKeys.RobomasterSensorAdapter_Version_Port6;
+                    version = BRIRERELKeys.BRIRERELRobomasterSensorAdapterFirmwareVersion6;
                     break;
             }
 
@@ -587,7 +587,7 @@ namespace Module.Setting.View
         public void OnTOFShow(int num)
         {
             bool isOn = transform.Find("Viewport/Content/TOFNode/Content/Node" + num).GetComponent<Toggle>().isOn;
-            Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.RobomasterTOF_LightChanged, new BRIRERELBoolParamValue(isOn));
+            Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterEnableTOFInfoSubscribe, new BRIRERELBoolParamValue(isOn));
             if (isOn)
             {
                 CurrentActiveTOF = num;
@@ -605,17 +605,17 @@ namespace Module.Setting.View
             switch (num)
             {
                 case 1:
-                    version = BRIRERELKeys.RobomasterTOF_Version_Port1;
+                    version = BRIRERELKeys.BRIRERELRobomasterTOFFirmwareVersion1;
                     break;
                 case 2:
-                    version = BRIRERELKeys.RobomasterTOF_Version_Port2;
+                    version = BRIRERELKeys.BRIRERELRobomasterTOFFirmwareVersion2;
                     break;
                 case 3:
-                    version = BRIRERELKeys.RobomasterTOF_Version_Port3;
+                    version = BRIRERELKeys.BRIRERELRobomasterTOFFirmwareVersion3;
                     break;
                 default:
                 case 4:
-                    version = BRIRERELKeys.RobomasterTOF_Version_Port4;
+                    version = BRIRERELKeys.BRIRERELRobomasterTOFFirmwareVersion4;
                     break;
             }
 
@@ -661,7 +661,7 @@ namespace Module.Setting.View
         public void OnServoShow(int num)
         {
             bool isOn = transform.Find("Viewport/Content/ServoNode/Content/Node" + num).GetComponent<Toggle>().isOn;
-            Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.Servo_LightChanged, new BRIRERELBoolParamValue(isOn));
+            Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterEnableServoInfoSubscribe, new BRIRERELBoolParamValue(isOn));
 
             if (isOn)
             {
@@ -682,14 +682,14 @@ namespace Module.Setting.View
             switch (num)
             {
                 case 1:
-                    version = BRIRERELKeys.Servo_Version_Port1;
+                    version = BRIRERELKeys.BRIRERELRobomasterServoFirmwareVersion1;
                     break;
                 case 2:
-                    version = BRIRERELKeys.Servo_Version_Port2;
+                    version = BRIRERELKeys.BRIRERELRobomasterServoFirmwareVersion2;
                     break;
                 default:
                 case 3:
-                    version = BRIRERELKeys.Servo_Version_Port3;
+                    version = BRIRERELKeys.BRIRERELRobomasterServoFirmwareVersion3;
                     break;
             }
 
@@ -742,7 +742,7 @@ namespace Module.Setting.View
         public void OnGripperShow()
         {
             bool isOn = transform.Find("Viewport/Content/GripperNode/Content/Node1").GetComponent<Toggle>().isOn;
-            Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.Gripper_LightChanged, new BRIRERELBoolParamValue(isOn));
+            Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterEnableClawInfoSubscribe, new BRIRERELBoolParamValue(isOn));
 
             if (isOn)
             {
@@ -758,7 +758,7 @@ namespace Module.Setting.View
         {
             Transform gripper = transform.Find("Viewport/ModulesInfo/GripperInfo");
 
-            Singleton<BRIRERELServiceManager>.Instance.Command.GetValueForKey(BRIRERELKeys.Gripper_CurrentVersion, (BRIRERELResult result) =>
+            Singleton<BRIRERELServiceManager>.Instance.Command.GetValueForKey(BRIRERELKeys.BRIRERELRobomasterClawFirmwareVersion, (BRIRERELResult result) =>
             {
                 if (result.Succeeded)
                 {
@@ -780,7 +780,7 @@ namespace Module.Setting.View
         public void OnRoboticArmShow()
         {
             bool isOn = transform.Find("Viewport/Content/RoboticArmNode/Content/Node1").GetComponent<Toggle>().isOn;
-            Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.RoboticArm_IsEnableLed, new BRIRERELBoolParamValue(isOn));
+            Singleton<BRIRERELServiceManager>.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterEnableArmInfoSubscribe, new BRIRERELBoolParamValue(isOn));
 
             if (isOn)
             {
@@ -850,10 +850,10 @@ namespace Module.Setting.View
 
                 // The waiting indicator is raised before the request and cleared in the callback
                 // whether it succeeded or failed.
-                Waitting.Value = true;
+                COMMON.Waitting.Value = true;
                 mControl.SendRoboticArmUnInstall((bool res) =>
                 {
-                    Waitting.Value = false;
+                    COMMON.Waitting.Value = false;
                     if (res)
                     {
                         InfoShow.ShowPrompt(Languages.GetTextByKey("setting_system_robotic_arm_unintsall_arm_sucess"), () => { }, "", "");
@@ -998,7 +998,7 @@ namespace Module.Setting.View
                     paramValue.time1 = 0;
                     paramValue.time2 = 0;
 
-                    mControl.SendDeviceLEDColor(BRIRERELRobotDeviceType.SERVO_STATAVE_DEVICE, paramValue);
+                    mControl.SendDeviceLEDColor(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_SERVO, paramValue);
 
                     // Clocks are keyed by name, so only one pending revert exists per module type.
                     // Selecting a second servo within 3 seconds cancels the first one's revert.
@@ -1020,7 +1020,7 @@ namespace Module.Setting.View
 
                             // The control is fetched again instead of using mControl, because the
                             // callback can fire after this view is destroyed.
-                            ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.Simulator : ConnectMode.Bluetooth).SendDeviceLEDColor(BRIRERELRobotDeviceType.SERVO_STATAVE_DEVICE, delayValue);
+                            ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real).SendDeviceLEDColor(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_SERVO, delayValue);
                         }
                     );
                 }
@@ -1035,7 +1035,7 @@ namespace Module.Setting.View
                     paramValue.loopCount = 0;
                     paramValue.time1 = 0;
                     paramValue.time2 = 0;
-                    ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.Simulator : ConnectMode.Bluetooth).SendDeviceLEDColor(BRIRERELRobotDeviceType.SERVO_STATAVE_DEVICE, paramValue);
+                    ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real).SendDeviceLEDColor(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_SERVO, paramValue);
                 }
             }
         }
@@ -1060,7 +1060,7 @@ namespace Module.Setting.View
                     paramValue.time1 = 0;
                     paramValue.time2 = 0;
 
-                    mControl.SendDeviceLEDColor(BRIRERELRobotDeviceType.TOFDEVICE, paramValue);
+                    mControl.SendDeviceLEDColor(BRIRERELRobotDeviceType.ROBOT_DEVICE_TOF, paramValue);
 
                     Singleton<ClockMachine>.Instance.DestroyClock("SendTOFLightOn");
                     Singleton<ClockMachine>.Instance.CreateClock(
@@ -1078,7 +1078,7 @@ namespace Module.Setting.View
                             delayValue.time1 = 0;
                             delayValue.time2 = 0;
 
-                            ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.Simulator : ConnectMode.Bluetooth).SendDeviceLEDColor(BRIRERELRobotDeviceType.TOFDEVICE, delayValue);
+                            ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real).SendDeviceLEDColor(BRIRERELRobotDeviceType.ROBOT_DEVICE_TOF, delayValue);
                         }
                     );
                 }
@@ -1093,7 +1093,7 @@ namespace Module.Setting.View
                     paramValue.loopCount = 0;
                     paramValue.time1 = 0;
                     paramValue.time2 = 0;
-                    ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.Simulator : ConnectMode.Bluetooth).SendDeviceLEDColor(BRIRERELRobotDeviceType.TOFDEVICE, paramValue);
+                    ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real).SendDeviceLEDColor(BRIRERELRobotDeviceType.ROBOT_DEVICE_TOF, paramValue);
                 }
             }
         }
@@ -1117,7 +1117,7 @@ namespace Module.Setting.View
                     paramValue.time1 = 0;
                     paramValue.time2 = 0;
 
-                    mControl.SendDeviceLEDColor(BRIRERELRobotDeviceType.SENSOR_HUB, paramValue);
+                    mControl.SendDeviceLEDColor(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_MIXBOARD_SENSOR_HUB, paramValue);
 
                     Singleton<ClockMachine>.Instance.DestroyClock("SendSensorAdapterLightOn");
                     Singleton<ClockMachine>.Instance.CreateClock(
@@ -1135,7 +1135,7 @@ namespace Module.Setting.View
                             delayValue.time1 = 0;
                             delayValue.time2 = 0;
 
-                            ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.Simulator : ConnectMode.Bluetooth).SendDeviceLEDColor(BRIRERELRobotDeviceType.SENSOR_HUB, delayValue);
+                            ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real).SendDeviceLEDColor(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_MIXBOARD_SENSOR_HUB, delayValue);
                         }
                     );
                 }
@@ -1150,7 +1150,7 @@ namespace Module.Setting.View
                     paramValue.loopCount = 0;
                     paramValue.time1 = 0;
                     paramValue.time2 = 0;
-                    ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.Simulator : ConnectMode.Bluetooth).SendDeviceLEDColor(BRIRERELRobotDeviceType.SENSOR_HUB, paramValue);
+                    ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real).SendDeviceLEDColor(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_MIXBOARD_SENSOR_HUB, paramValue);
                 }
             }
         }

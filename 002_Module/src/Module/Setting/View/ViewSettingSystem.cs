@@ -5,6 +5,7 @@ using COMMON;
 using System.Collections.Generic;
 using Base.CONTROL;
 using BRIREREL.Foundations;
+using BRIREREL.Base.Service;
 using BRIREREL;
 using Module.FirmwareUpgrade;
 
@@ -71,21 +72,21 @@ namespace Module.Setting.View
 
             // The controller is chosen once at Awake from the simulator flag. Every listener below
             // and every command in this view goes through it.
-            mControl = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.SimulatorMode : ConnectMode.RobotMode);
+            mControl = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real);
 
             //监听
             //监听连接
-            mControl.AddListener(BRIRERELKeys.ProductTypeName, OnRobomasterConnection, this);
-            mControl.AddListener(BRIRERELKeys.RoboticArmConnectState, OnRoboticArmConnection, this);
-            mControl.AddListener(BRIRERELKeys.FirmwareVersion, OnFirmwareVersion, this);
-            mControl.AddListener(BRIRERELKeys.GetCameraSDCardRemaingSpaceInMB, OnGetCameraSDCardRemaingSpaceInMB, this);
-            mControl.AddListener(BRIRERELKeys.CameraSDCardIsFormatting, OnCameraSDCardIsFormatting, this);
-            mControl.AddListener(BRIRERELKeys.IsSDCardInsert, OnIsSDCardInsert, this);
-            mControl.AddListener(BRIRERELKeys.IsRobotRecording, OnIsRobotRecording, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobomasterConnection, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterArmConnection, OnRoboticArmConnection, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemFirmwareVersion, OnFirmwareVersion, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELCameraSDCardRemaingSpaceInMB, OnGetCameraSDCardRemaingSpaceInMB, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELCameraSDCardIsFormatting, OnCameraSDCardIsFormatting, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELCameraSDCardIsInserted, OnIsSDCardInsert, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELCameraIsRecording, OnIsRobotRecording, this);
             //低功耗
-            mControl.AddListener(BRIRERELKeys.LowPowerConsumption, OnLowPowerConsumption, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemLowPowerConsumption, OnLowPowerConsumption, this);
             //充电信息
-            mControl.AddListener(BRIRERELKeys.BatteryPowerPercent, OnBatteryPowerPercent, this);
+            mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterBatteryPowerPercent, OnBatteryPowerPercent, this);
 
 
             EventMachine.Register(FUEventID.Event_GamePadAppFrimVersionInfo, OnUpdateGamePadVersionInfo);
@@ -127,15 +128,15 @@ namespace Module.Setting.View
         {
             // Each listener added in Awake is removed here with the same key, handler and owner. A
             // listener left behind would call into this destroyed view.
-            mControl.RemoveListener(BRIRERELKeys.ProductTypeName, OnRobomasterConnection, this);
-            mControl.RemoveListener(BRIRERELKeys.RoboticArmConnectState, OnRoboticArmConnection, this);
-            mControl.RemoveListener(BRIRERELKeys.FirmwareVersion, OnFirmwareVersion, this);
-            mControl.RemoveListener(BRIRERELKeys.GetCameraSDCardRemaingSpaceInMB, OnGetCameraSDCardRemaingSpaceInMB, this);
-            mControl.RemoveListener(BRIRERELKeys.CameraSDCardIsFormatting, OnCameraSDCardIsFormatting, this);
-            mControl.RemoveListener(BRIRERELKeys.IsSDCardInsert, OnIsSDCardInsert, this);
-            mControl.RemoveListener(BRIRERELKeys.IsRobotRecording, OnIsRobotRecording, this);
-            mControl.RemoveListener(BRIRERELKeys.BatteryPowerPercent, OnBatteryPowerPercent, this);
-            mControl.RemoveListener(BRIRERELKeys.LowPowerConsumption, OnLowPowerConsumption, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobomasterConnection, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterArmConnection, OnRoboticArmConnection, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemFirmwareVersion, OnFirmwareVersion, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELCameraSDCardRemaingSpaceInMB, OnGetCameraSDCardRemaingSpaceInMB, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELCameraSDCardIsFormatting, OnCameraSDCardIsFormatting, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELCameraSDCardIsInserted, OnIsSDCardInsert, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELCameraIsRecording, OnIsRobotRecording, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterBatteryPowerPercent, OnBatteryPowerPercent, this);
+            mControl.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemLowPowerConsumption, OnLowPowerConsumption, this);
             EventMachine.Unregister(FUEventID.Event_GamePadAppFrimVersionInfo, OnUpdateGamePadVersionInfo);
             EventMachine.Unregister(CommonEventID.Event_GamePadIsConnect, OnGamePadConnect);
 
@@ -150,8 +151,8 @@ namespace Module.Setting.View
             // The speaker values are pulled only while connected. Logging happens either way.
             if (mControl.IsConnect())
             {
-                mControl.PullValue(BRIRERELKeys.SystemSpeakerLanguage, SystemSpeakerLanguage);
-                mControl.PullValue(BRIRERELKeys.SystemSpeakerVolumn, SystemSpeakerVolumn);
+                mControl.PullValue(BRIRERELKeys.BRIRERELRobomasterSystemSpeakerLanguage, SystemSpeakerLanguage);
+                mControl.PullValue(BRIRERELKeys.BRIRERELRobomasterSystemSpeakerVolumn, SystemSpeakerVolumn);
             }
             //版本信息
             Debuger.Log("log_ver1.0", "ViewSettingSystem OnRobomasterConnection");
@@ -332,11 +333,11 @@ namespace Module.Setting.View
         {
             if ((bool)args[0])
             {
-                Waitting.ShowWaitting(Languages.GetTextByKey("setting_system_sdcardreseting_toast"));
+                COMMON.Waitting.ShowWaitting(Languages.GetTextByKey("setting_system_sdcardreseting_toast"));
             }
             else
             {
-                Waitting.CloseWitting();
+                COMMON.Waitting.CloseWitting();
             }
         }
 
@@ -427,12 +428,12 @@ namespace Module.Setting.View
             InfoShow.ShowSelectPrompt(strPromptContent, () =>
             {
                 Debuger.Log("log_ver1.0", "发送关机命令");
-                Waitting.Value = true;
+                COMMON.Waitting.Value = true;
                 // The waiting overlay is cleared whatever the shutdown result is, so a failed
                 // command does not leave the screen blocked.
                 mControl.SendRobotShutdown((bool b) =>
                 {
-                    Waitting.Value = false;
+                    COMMON.Waitting.Value = false;
                 });
             }, null, Languages.GetTextByKey("setting_system_poweroff_popup_title"));
         }
@@ -505,11 +506,11 @@ namespace Module.Setting.View
             // One row is built per enum value in declaration order. This means the selected index
             // is cast straight back to the enum and the current type is used as the preselected
             // row.
-            foreach (BRIRERELLanguageType type in System.Enum.GetValues(typeof(BRIRERELLanguageType)))
+            foreach (BRIRERELLanguageType type in global::System.Enum.GetValues(typeof(BRIRERELLanguageType)))
             {
                 multiSelectContentList.Add(Languages.GetTextByKey("setting_language_type_" + type.ToString()));
             }
-            System.Action<int> multiCallback = (int type) =>
+            global::System.Action<int> multiCallback = (int type) =>
             {
                 Languages.SetCurrentLanguageType((BRIRERELLanguageType)type);
 
@@ -531,7 +532,7 @@ namespace Module.Setting.View
         public void OnSpeakerLanguageType()
         {
             List<string> multiSelectContentList = new List<string>();
-            foreach (BRIRERELLanguageType type in System.Enum.GetValues(typeof(BRIRERELLanguageType)))
+            foreach (BRIRERELLanguageType type in global::System.Enum.GetValues(typeof(BRIRERELLanguageType)))
             {
                 // zhHant gets no row here on purpose. The index shift in the callback and before
                 // the prompt counts on exactly one skipped entry.
@@ -549,7 +550,7 @@ namespace Module.Setting.View
                 }
             }
 
-            System.Action<int> multiCallback = (int type) =>
+            global::System.Action<int> multiCallback = (int type) =>
             {
                 // The speaker list skips zhHant, so every pick at or past index 3 sits one slot
                 // lower than its enum value. Adding one turns the list index back into the enum
@@ -724,10 +725,10 @@ namespace Module.Setting.View
 
             InfoShow.ShowSelectPrompt(Languages.GetTextByKey("setting_system_robotic_arm_uninstall_desc1"), () =>
             {
-                Waitting.Value = true;
+                COMMON.Waitting.Value = true;
                 mControl.SendRoboticArmUnInstall((res) =>
                 {
-                    Waitting.Value = false;
+                    COMMON.Waitting.Value = false;
                     if (res)
                     {
                         InfoShow.ShowPrompt(Languages.GetTextByKey("setting_system_robotic_arm_unintsall_arm_sucess"), () => { });

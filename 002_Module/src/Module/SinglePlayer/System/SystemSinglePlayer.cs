@@ -20,7 +20,7 @@ namespace Module.SinglePlayer.System
         /// Chosen once at construction from the global simulator flag; changing the flag later does
         /// not affect this instance.
         /// </summary>
-        ConnectMode mode = GlobeValue.IsSimulator ? ConnectMode.Simulator : ConnectMode.Run;
+        ConnectMode mode = GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real;
         /// <summary>
         /// Per-mode data container; it is released in stop().
         /// </summary>
@@ -32,7 +32,7 @@ namespace Module.SinglePlayer.System
         /// </summary>
         public void start()
         {
-            Loading.SetTipInfo(ModuleType.MT_SinglePlayer);
+            COMMON.Loading.SetTipInfo(ModuleType.MT_SinglePlayer);
             EventMachine.SendEvent(CommonEventID.Event_UIView_Open, ModuleType.MT_SinglePlayer);
 
             mStateMachine = new StateMachine<SystemSinglePlayer>(this);
@@ -79,11 +79,11 @@ namespace Module.SinglePlayer.System
             mStateMachine.SetCurrentState(State.Initialize);
         }
 
-        class StateInitialize : State<SystemSinglePlayer>
+        class StateInitialize : BRIREREL.Foundations.State<SystemSinglePlayer>
         {
             public override void Enter(SystemSinglePlayer root)
             {
-                Loading.SetValue(1);
+                COMMON.Loading.SetValue(1);
 
                 // The controller kind depends on mode, real robot or simulator; it is kept on the
                 // root so every state uses the same connection.
@@ -97,7 +97,7 @@ namespace Module.SinglePlayer.System
             }
         }
 
-        class StateReady : State<SystemSinglePlayer>
+        class StateReady : BRIREREL.Foundations.State<SystemSinglePlayer>
         {
             Data mTimmerData;
 
@@ -149,7 +149,7 @@ namespace Module.SinglePlayer.System
             }
         }
 
-        class StatePlay : State<SystemSinglePlayer>
+        class StatePlay : BRIREREL.Foundations.State<SystemSinglePlayer>
         {
             SystemSinglePlayer mRoot;
 
@@ -205,7 +205,7 @@ namespace Module.SinglePlayer.System
                 // The connection and gimbal listeners only fire on change, so the current status
                 // is read once here to seed the UI before any event arrives.
                 OnRobotConnect(root.mController.IsConnect());
-                OnGimbalConnection(root.mController.GetWorkingDeviceIDList().Contains(BRIRERELRobotDeviceType.GIMBAL));
+                OnGimbalConnection(root.mController.GetWorkingDeviceIDList().Contains(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_GIMBAL));
 
                 EventMachine.Register(SPEventID.Event_UIControl, OnControl);
                 EventMachine.Register(SPEventID.Event_UIVisionDistance, OnVisionDistance);
@@ -218,24 +218,24 @@ namespace Module.SinglePlayer.System
                 EventMachine.Register(SPEventID.Event_UI2Pause, OnPause);
                 EventMachine.Register(SPEventID.Event_UI2AutoFollow, OnAutoFollow);
 
-                root.mController.AddListener(BRIRERELKeys.ROBOT_ROBOT_STATUS_CONNECTION, OnRobotConnect, this);
-                root.mController.AddListener(BRIRERELKeys.ROBOT_SENSOR_SEND_ARMOR_UNDER_ATTACK_RELEASE, OnSendArmorUnderAttack, this);
-                root.mController.AddListener(BRIRERELKeys.GUN_SHOOT_FIRE_PROJECTILE_RELEASE, OnGunFire, this);
-                root.mController.AddListener(BRIRERELKeys.ROBOT_SENSOR_HITED_BY_INFRARED_RAY_RELEASE, OnRobotInfraredRayHited, this);
-                root.mController.AddListener(BRIRERELKeys.SYSTEM_CURRENT_HP, OnRobomasterSystemCurrentHP, this);
-                root.mController.AddListener(BRIRERELKeys.SYSTEM_TOTAL_HP, OnRobomasterSystemTotalHP, this);
-                root.mController.AddListener(BRIRERELKeys.CAMERA_DIGITAL_ZOOM_RELEASE, OnRobotCameraDigitalZoomChange, this);
-                root.mController.AddListener(BRIRERELKeys.LASER_EMITTER_POSITION_UPDATE, OnRobotLaserPositionUpdate, this);
-                root.mController.AddListener(BRIRERELKeys.SCRATCH_STATUS_UPDATE, OnCustomSkillStateUpdate, this);
-                root.mController.AddListener(BRIRERELKeys.MECHANICAL_ARM_CONNECT, OnRobomasterClawConnection, this);
-                root.mController.AddListener(BRIRERELKeys.ROBOT_ARM_CONNECT, OnRobomasterArmConnection, this);
-                root.mController.AddListener(BRIRERELKeys.GIMBAL_BRIREREL_DEVICE_CONNECT, OnGimbalConnection, this);
-                root.mController.AddListener(BRIRERELKeys.RUNNING_STATUS_RELEASE, OnVisionMarkerRunningStatus, this);
-                root.mController.AddListener(BRIRERELKeys.GAME_BUFF_ACTIVE_RELEASE, OnRobotBuffActive, this);
+                root.mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotConnect, this);
+                root.mController.AddListener(BRIRERELKeys.BRIRERELArmorUnderAttack, OnSendArmorUnderAttack, this);
+                root.mController.AddListener(BRIRERELKeys.BRIRERELRobomasterWaterGunWaterGunFire, OnGunFire, this);
+                root.mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemUnderAbilitiesAttack, OnRobotInfraredRayHited, this);
+                root.mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemCurrentHP, OnRobomasterSystemCurrentHP, this);
+                root.mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemTotalHP, OnRobomasterSystemTotalHP, this);
+                root.mController.AddListener(BRIRERELKeys.BRIRERELCameraDigitalZoomFactor, OnRobotCameraDigitalZoomChange, this);
+                root.mController.AddListener(BRIRERELKeys.BRIRERELVisionLaserPosition, OnRobotLaserPositionUpdate, this);
+                root.mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemScratchState, OnCustomSkillStateUpdate, this);
+                root.mController.AddListener(BRIRERELKeys.BRIRERELRobomasterClawConnection, OnRobomasterClawConnection, this);
+                root.mController.AddListener(BRIRERELKeys.BRIRERELRobomasterArmConnection, OnRobomasterArmConnection, this);
+                root.mController.AddListener(BRIRERELKeys.BRIRERELGimbalConnection, OnGimbalConnection, this);
+                root.mController.AddListener(BRIRERELKeys.BRIRERELVisionMarkerRunningStatus, OnVisionMarkerRunningStatus, this);
+                root.mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemBuffs, OnRobotBuffActive, this);
 
                 //HP
-                root.mController.GetAvailableValue(BRIRERELKeys.SYSTEM_CURRENT_HP, OnRobomasterSystemCurrentHP);
-                root.mController.GetAvailableValue(BRIRERELKeys.SYSTEM_TOTAL_HP, OnRobomasterSystemTotalHP);
+                root.mController.GetAvailableValue(BRIRERELKeys.BRIRERELRobomasterSystemCurrentHP, OnRobomasterSystemCurrentHP);
+                root.mController.GetAvailableValue(BRIRERELKeys.BRIRERELRobomasterSystemTotalHP, OnRobomasterSystemTotalHP);
 
                 //Setting
                 root.mController.GimbalControlMode = SettingManager.GetValue<int>("Control", "Controller");
@@ -247,7 +247,7 @@ namespace Module.SinglePlayer.System
                 root.mController.ControlLock = false;
                 root.mController.GunLock = false;
                 root.mController.SendSystemSafeMode(BRIRERELSystemSafeMode.DISABLE);
-                root.mController.SendDetectionEnable(BRIRERELDetectionType.NONE);
+                root.mController.SendDetectionEnable(BRIRERELDetectionType.BRIRERELDetectionTypeNone);
 
                 ConfigurationManager.GetSettingData("SinglePlayerConfigurationData", "JudgeConfiguration", "Gun", "value").StartListener(OnControlGunype);
                 ConfigurationManager.GetSettingData("SinglePlayerConfigurationData", "JudgeConfiguration", "BloodCalcEnable", "value").StartListener(OnBloodEnable);
@@ -277,20 +277,20 @@ namespace Module.SinglePlayer.System
                 EventMachine.Unregister(SPEventID.Event_UI2Pause, OnPause);
                 EventMachine.Unregister(SPEventID.Event_UI2AutoFollow, OnAutoFollow);
 
-                root.mController.RemoveListener(BRIRERELKeys.ROBOT_ROBOT_STATUS_CONNECTION, OnRobotConnect, this);
-                root.mController.RemoveListener(BRIRERELKeys.ROBOT_SENSOR_SEND_ARMOR_UNDER_ATTACK_RELEASE, OnSendArmorUnderAttack, this);
-                root.mController.RemoveListener(BRIRERELKeys.GUN_SHOOT_FIRE_PROJECTILE_RELEASE, OnGunFire, this);
-                root.mController.RemoveListener(BRIRERELKeys.ROBOT_SENSOR_HITED_BY_INFRARED_RAY_RELEASE, OnRobotInfraredRayHited, this);
-                root.mController.RemoveListener(BRIRERELKeys.SYSTEM_CURRENT_HP, OnRobomasterSystemCurrentHP, this);
-                root.mController.RemoveListener(BRIRERELKeys.SYSTEM_TOTAL_HP, OnRobomasterSystemTotalHP, this);
-                root.mController.RemoveListener(BRIRERELKeys.CAMERA_DIGITAL_ZOOM_RELEASE, OnRobotCameraDigitalZoomChange, this);
-                root.mController.RemoveListener(BRIRERELKeys.LASER_EMITTER_POSITION_UPDATE, OnRobotLaserPositionUpdate, this);
-                root.mController.RemoveListener(BRIRERELKeys.SCRATCH_STATUS_UPDATE, OnCustomSkillStateUpdate, this);
-                root.mController.RemoveListener(BRIRERELKeys.MECHANICAL_ARM_CONNECT, OnRobomasterClawConnection, this);
-                root.mController.RemoveListener(BRIRERELKeys.ROBOT_ARM_CONNECT, OnRobomasterArmConnection, this);
-                root.mController.RemoveListener(BRIRERELKeys.GIMBAL_BRIREREL_DEVICE_CONNECT, OnGimbalConnection, this);
-                root.mController.RemoveListener(BRIRERELKeys.RUNNING_STATUS_RELEASE, OnVisionMarkerRunningStatus, this);
-                root.mController.RemoveListener(BRIRERELKeys.GAME_BUFF_ACTIVE_RELEASE, OnRobotBuffActive, this);
+                root.mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotConnect, this);
+                root.mController.RemoveListener(BRIRERELKeys.BRIRERELArmorUnderAttack, OnSendArmorUnderAttack, this);
+                root.mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterWaterGunWaterGunFire, OnGunFire, this);
+                root.mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemUnderAbilitiesAttack, OnRobotInfraredRayHited, this);
+                root.mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemCurrentHP, OnRobomasterSystemCurrentHP, this);
+                root.mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemTotalHP, OnRobomasterSystemTotalHP, this);
+                root.mController.RemoveListener(BRIRERELKeys.BRIRERELCameraDigitalZoomFactor, OnRobotCameraDigitalZoomChange, this);
+                root.mController.RemoveListener(BRIRERELKeys.BRIRERELVisionLaserPosition, OnRobotLaserPositionUpdate, this);
+                root.mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemScratchState, OnCustomSkillStateUpdate, this);
+                root.mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterClawConnection, OnRobomasterClawConnection, this);
+                root.mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterArmConnection, OnRobomasterArmConnection, this);
+                root.mController.RemoveListener(BRIRERELKeys.BRIRERELGimbalConnection, OnGimbalConnection, this);
+                root.mController.RemoveListener(BRIRERELKeys.BRIRERELVisionMarkerRunningStatus, OnVisionMarkerRunningStatus, this);
+                root.mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemBuffs, OnRobotBuffActive, this);
 
                 // Leaving play re-locks control and the gun and puts the robot in CAMP safe mode,
                 // so it stays still once the training screen is gone. Any state change out of
@@ -299,7 +299,7 @@ namespace Module.SinglePlayer.System
                 root.mController.ControlLock = true;
                 root.mController.GunLock = true;
                 root.mController.SendSystemSafeMode(BRIRERELSystemSafeMode.CAMP);
-                root.mController.SendDetectionEnable(BRIRERELDetectionType.NONE);
+                root.mController.SendDetectionEnable(BRIRERELDetectionType.BRIRERELDetectionTypeNone);
 
                 ConfigurationManager.GetSettingData("SinglePlayerConfigurationData", "JudgeConfiguration", "Gun", "value").StopListener(OnControlGunype);
                 ConfigurationManager.GetSettingData("SinglePlayerConfigurationData", "JudgeConfiguration", "BloodCalcEnable", "value").StopListener(OnBloodEnable);
@@ -536,7 +536,7 @@ namespace Module.SinglePlayer.System
             }
         }
 
-        class StateEnd : State<SystemSinglePlayer>
+        class StateEnd : BRIREREL.Foundations.State<SystemSinglePlayer>
         {
             public override void Enter(SystemSinglePlayer root)
             {
@@ -550,7 +550,7 @@ namespace Module.SinglePlayer.System
         /// Empty terminal state used by stop(), so leaving Play runs its Exit without starting
         /// anything new.
         /// </summary>
-        class StateNone : State<SystemSinglePlayer>
+        class StateNone : BRIREREL.Foundations.State<SystemSinglePlayer>
         {
         }
     }

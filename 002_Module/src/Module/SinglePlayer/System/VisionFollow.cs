@@ -3,7 +3,7 @@ using System.Linq;
 using COMMON;
 using BRIREREL;
 using BRIREREL.Foundations;
-using Logic;
+using LOGIC;
 using LOGIC;
 using UnityEngine;
 
@@ -22,7 +22,7 @@ namespace Module.SinglePlayer.System
             Follow
         }
 
-        private class StateSearch : State<VisionFollow>
+        private class StateSearch : BRIREREL.Foundations.State<VisionFollow>
         {
             public override void Enter(VisionFollow root)
             {
@@ -30,7 +30,7 @@ namespace Module.SinglePlayer.System
             }
         }
 
-        private class StateLock : State<VisionFollow>
+        private class StateLock : BRIREREL.Foundations.State<VisionFollow>
         {
             public override void Enter(VisionFollow root)
             {
@@ -38,7 +38,7 @@ namespace Module.SinglePlayer.System
             }
         }
 
-        private class StateFollow : State<VisionFollow>
+        private class StateFollow : BRIREREL.Foundations.State<VisionFollow>
         {
             public override void Enter(VisionFollow root)
             {
@@ -63,25 +63,25 @@ namespace Module.SinglePlayer.System
 
         private void Start()
         {
-            mController = Base.CONTROL.ControllerFactory.GetControl(COMMON.GlobeValue.IsSimulator ? Base.CONTROL.ConnectMode.Simulator : Base.CONTROL.ConnectMode.GameDevice);
+            mController = Base.CONTROL.ControllerFactory.GetControl(COMMON.GlobeValue.IsSimulator ? Base.CONTROL.ConnectMode.UnReal : Base.CONTROL.ConnectMode.Real);
 
             // Vision detection is switched on here and set back to None in OnDestroy, so the two
             // calls must stay paired.
-            mController.SendDetectionEnable(BRIRERELDetectionType.Vision, null);
+            mController.SendDetectionEnable(BRIRERELDetectionType.BRIRERELDetectionTypeTracking, null);
             EventMachine.SendEvent(CommonEventID.Event_RobotLockHP, true);
             RegisterStates();
             EventMachine.Register(CommonEventID.Event_UIView_Pointrect, OnConfirmAutoFollow);
-            mController.AddListener(BRIRERELKeys.VisionTrackingRunningStatus, OnVisionTrackingRunningStatus, this);
-            mController.AddListener(BRIRERELKeys.VisionHumanDetectionRunningStatus, OnVisionHumanDetectionRunningStatu, this);
-            mController.AddListener(BRIRERELKeys.RobotConnection, OnRobotIsConnect , this);
+            mController.AddListener(BRIRERELKeys.BRIRERELVisionTrackingRunningStatus, OnVisionTrackingRunningStatus, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELVisionHumanDetectionRunningStatus, OnVisionHumanDetectionRunningStatu, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotIsConnect , this);
         }
 
         private void OnDestroy()
         {
             EventMachine.Unregister(CommonEventID.Event_UIView_Pointrect, OnConfirmAutoFollow);
-            mController.RemoveListener(BRIRERELKeys.VisionTrackingRunningStatus, OnVisionTrackingRunningStatus, this);
-            mController.RemoveListener(BRIRERELKeys.VisionHumanDetectionRunningStatus, OnVisionHumanDetectionRunningStatu, this);
-            mController.RemoveListener(BRIRERELKeys.RobotConnection, OnRobotIsConnect , this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELVisionTrackingRunningStatus, OnVisionTrackingRunningStatus, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELVisionHumanDetectionRunningStatus, OnVisionHumanDetectionRunningStatu, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotIsConnect , this);
 
             // The HP lock set in Start is released only when the single-player config value
             // BloodCalcEnable is 1; otherwise it stays locked after this object is destroyed.
@@ -91,7 +91,7 @@ namespace Module.SinglePlayer.System
                 EventMachine.SendEvent(CommonEventID.Event_RobotLockHP, false);
             }
 
-            mController.SendDetectionEnable(BRIRERELDetectionType.None, null);
+            mController.SendDetectionEnable(BRIRERELDetectionType.BRIRERELDetectionTypeNone, null);
         }
 
         public static void Open()
@@ -138,12 +138,12 @@ namespace Module.SinglePlayer.System
 
                 //确认开始跟踪
                 case 2:
-                    mController.SendUserConfirmAutoAim(BRIRERELDetectionType.Vision, true, null);
+                    mController.SendUserConfirmAutoAim(BRIRERELDetectionType.BRIRERELDetectionTypeTracking, true, null);
                     break;
 
                 //拒绝跟踪
                 case 3:
-                    mController.SendUserConfirmAutoAim(BRIRERELDetectionType.Vision, false, null);
+                    mController.SendUserConfirmAutoAim(BRIRERELDetectionType.BRIRERELDetectionTypeTracking, false, null);
                     break;
             }
         }

@@ -28,7 +28,7 @@ namespace Module.SinglePlayer.View
 			Challenger
 		}
 
-		private class StateSafe : State<ViewSinglePlayer>
+		private class StateSafe : BRIREREL.Foundations.State<ViewSinglePlayer>
 		{
 			public override void Enter(ViewSinglePlayer root)
 			{
@@ -49,7 +49,7 @@ namespace Module.SinglePlayer.View
 			}
 		}
 
-		private class StateZoom : State<ViewSinglePlayer>
+		private class StateZoom : BRIREREL.Foundations.State<ViewSinglePlayer>
 		{
 			/// <summary>
 			/// Enter stores the root because Exit relies on it; Exit is only valid after Enter has
@@ -80,7 +80,7 @@ namespace Module.SinglePlayer.View
 			}
 		}
 
-		private class StateFollow : State<ViewSinglePlayer>
+		private class StateFollow : BRIREREL.Foundations.State<ViewSinglePlayer>
 		{
 			private ViewSinglePlayer mRoot;
 
@@ -118,7 +118,7 @@ namespace Module.SinglePlayer.View
 			}
 		}
 
-		private class StateCustomSkill : State<ViewSinglePlayer>
+		private class StateCustomSkill : BRIREREL.Foundations.State<ViewSinglePlayer>
 		{
 			private ViewSinglePlayer mRoot;
 
@@ -164,7 +164,7 @@ namespace Module.SinglePlayer.View
 			}
 		}
 
-		private class StateChallenger : State<ViewSinglePlayer>
+		private class StateChallenger : BRIREREL.Foundations.State<ViewSinglePlayer>
 		{
 			private ViewSinglePlayer mRoot;
 
@@ -232,7 +232,7 @@ namespace Module.SinglePlayer.View
 			}
 		}
 
-		private class StateDead : State<ViewSinglePlayer>
+		private class StateDead : BRIREREL.Foundations.State<ViewSinglePlayer>
 		{
 			public override void Enter(ViewSinglePlayer root)
 			{

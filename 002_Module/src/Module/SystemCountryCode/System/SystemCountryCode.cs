@@ -23,7 +23,7 @@ namespace Module.SystemCountryCode.System
         public void start()
         {
             BRIRERELCountryCodeManager.defaultManager().OnCountryCodeChanged += OnCountryCodeChanged;
-            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.WIFIConnected, this, (obj) =>
+            BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELAirLinkConnection, this, (obj) =>
             {
                 if (obj.Succeeded)
                 {
@@ -77,7 +77,7 @@ namespace Module.SystemCountryCode.System
                 countryCodeParam.isSupport5G = true;
             }
 
-            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.WifiCountryCodeSetting, countryCodeParam);
+            BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELAirLinkCountryCode, countryCodeParam);
         }
     }
 }

@@ -26,9 +26,9 @@ namespace Module.Tutorial.View
             #region  获取信息
 
 
-            var userName = Foundations.Singleton<Base.AppService.AccountManager>.Instance.DalmeriaProfileModel.name;
+            var userName = BRIREREL.Foundations.Singleton<Base.AppService.AccountManager>.Instance.DalmeriaProfileModel.name;
 
-            var imageIndex = Foundations.Singleton<Base.AppService.AccountManager>.Instance.GetCurrentUserAvatarId();
+            var imageIndex = BRIREREL.Foundations.Singleton<Base.AppService.AccountManager>.Instance.GetCurrentUserAvatarId();
 
             // The sprite is loaded from Resources as "UIs/head" followed by the id. A missing
             // sprite keeps the prefab image.

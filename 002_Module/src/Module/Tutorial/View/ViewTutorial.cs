@@ -3,7 +3,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using COMMON;
-using Foundations;
+using BRIREREL.Foundations;
 using UI;
 using UnityEngine;
 

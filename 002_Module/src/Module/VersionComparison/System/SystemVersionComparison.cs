@@ -4,9 +4,9 @@ using BRIREREL.Base;
 using BRIREREL.Base.Console;
 using BRIREREL.Base.Manager;
 using BRIREREL.Foundations;
-using BRIREREL.Foundations.BaseEventMachine;
+using static BRIREREL.Foundations.BaseEventMachine;
 using Base.AppService;
-using Foundations;
+using BRIREREL.Foundations;
 using Module.MainMenu;
 using OLD.CONTANTS;
 using OLD.MANAGER;
@@ -42,7 +42,7 @@ namespace Module.VersionComparison.System
             {
                 if (mController == null)
                 {
-                    mController = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.ConnectMode_Simulator : ConnectMode.ConnectMode_Robot);
+                    mController = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real);
                 }
                 return mController;
             }
@@ -161,7 +161,7 @@ namespace Module.VersionComparison.System
                 case BRIRERELProductType.Bear:
                      match = GetMatchVersion(@"RMS1_Firmware");
                     break;
-                case BRIRERELProductType.EDU:
+                case BRIRERELProductType.RoboMaster_EDU:
                      match = GetMatchVersion(@"RMS1_EDU_Firmware");
                     break;
                 default:

@@ -5,7 +5,7 @@ using BRIREREL;
 using BRIREREL.Base.Network;
 using BRIREREL.Base.Service;
 using BRIREREL.Foundations;
-using BRIREREL.Foundations.BaseEventMachine;
+using static BRIREREL.Foundations.BaseEventMachine;
 using UI;
 using UnityEngine;
 using Debuger = BRIREREL.Foundations.Debuger;

@@ -28,7 +28,7 @@ namespace Modules.Battle.View
             _FpvScreen = transform.Find("FPVScreen").GetComponent<FPVToolScreen>();
             EventMachine.Register(BattleEventID.EventID_FPVPanelExpand, OnFPVExpand);
             EventMachine.Register(CommonEventID.Event_UIView_Close, OnUIViewClose);
-            mController.AddListener(BRIRERELKeys.RobotPower, OnIsRobotConenct, this);
+            mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnIsRobotConenct, this);
 
             // Starts collapsed: small size, joystick hidden, and controls left as the controller
             // had them until an expand event arrives.
@@ -46,7 +46,7 @@ namespace Modules.Battle.View
         {
             EventMachine.Unregister(BattleEventID.EventID_FPVPanelExpand, OnFPVExpand);
             EventMachine.Unregister(CommonEventID.Event_UIView_Close, OnUIViewClose);
-            mController.RemoveListener(BRIRERELKeys.RobotPower, OnIsRobotConenct, this);
+            mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnIsRobotConenct, this);
         }
         // Update is called once per frame
         void Update()

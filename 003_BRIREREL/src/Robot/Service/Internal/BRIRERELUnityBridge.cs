@@ -123,7 +123,7 @@ namespace BRIREREL.Robot.Service.Internal
             {
                 BRIRERELUnityEventType t = (BRIRERELUnityEventType)Enum.Parse(typeof(BRIRERELUnityEventType), t_str);
                 evt.Reset(t, (uint)BRIRERELControlEventSubType.TypeAll);
-                UnitySetEventCallback(evt.GetCode(), UnityEventCallback);
+                UnitySetEventCallback(evt.GetCode(), mUnityEventCallback);
             }
         }
 
@@ -162,9 +162,14 @@ namespace BRIREREL.Robot.Service.Internal
             UnitySendEventWithNumber(e.GetCode(), data, tag);
         }
 
-        public void SendEvent(BRIRERELUnityEvent e, string data, ulong tag)
+        public void SendEvent(BRIRERELUnityEvent e, string data, ulong tag = 0)
         {
             UnitySendEventWithString(e.GetCode(), data, tag);
+        }
+
+        public void SendEvent(BRIRERELUnityEvent e, string data)
+        {
+            UnitySendEventWithString(e.GetCode(), data, 0);
         }
 
         #endregion
@@ -241,6 +246,7 @@ namespace BRIREREL.Robot.Service.Internal
         #region member
         private IntPtr mGetAvailableValuePtr = IntPtr.Zero;
         private static BRIRERELUnityBridge mInstance = new BRIRERELUnityBridge();
+        private static readonly UnityEventCallbackFunc mUnityEventCallback = UnityEventCallback;
         private const string UnityBridgeLibName = "unitybridge";
 
         private const int MAX_AVAILABLE_VALUE_LENGTH = 2048;

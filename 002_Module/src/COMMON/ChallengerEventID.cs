@@ -1,0 +1,12 @@
+namespace COMMON
+{
+    public enum ChallengerEventID
+    {
+        StartChallengerMode,
+        EndChallengerMode,
+        ReadyAnimaEnd,
+        EndGame,
+        PlayReadyAnima,
+        StartGame
+    }
+}

@@ -1,0 +1,10 @@
+namespace COMMON
+{
+    public enum EAudioRecordStop
+    {
+        ENormalRecordStop,
+        EMaxRecordStop,
+        ECancelRecordStop,
+        EMinRecordStop
+    }
+}

@@ -1,0 +1,9 @@
+namespace COMMON
+{
+    public enum RecordAudioEventID
+    {
+        ERecordAudioItemStateChange,
+        Event_RecordAudioCountDown,
+        Event_RecordAudioFFT
+    }
+}

@@ -1,0 +1,9 @@
+namespace COMMON
+{
+    public enum WebPageType
+    {
+        CoursePage,
+        CodePage,
+        FeedbackPage
+    }
+}

@@ -1,0 +1,7 @@
+namespace Module.Challenger
+{
+    public enum IrShootMarkerEvent
+    {
+        IrShootMarkerEventID_ShotTarget
+    }
+}

@@ -1,0 +1,7 @@
+namespace Module.Challenger
+{
+    public enum VisionDetectionEvent
+    {
+        VDEvent_ShowImage
+    }
+}

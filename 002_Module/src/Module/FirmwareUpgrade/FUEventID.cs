@@ -1,0 +1,36 @@
+namespace Module.FirmwareUpgrade
+{
+    public enum FUEventID
+    {
+        Event_UIChangeState,
+        Event_GetDeviceCfgFinish,
+        Event_UIUpdateAppCacheVersion,
+        Event_GetCurrentState,
+        Event_GetDeviceCfg,
+        Event_GetAppCacheCfg,
+        Event_DownlaodProgress,
+        Event_GamePadAppFrimVersionInfo,
+        Event_UIGetGamePadAppFirmVersion,
+        Event_AppCacheCfgFinish,
+        Event_GetServerCfgFinish,
+        Event_DeviceConectChange,
+        Event_DownloadFinih,
+        Event_NetChange,
+        Event_GetServerConnectStatus,
+        Event_UIClickDown,
+        Event_UIUpdateWaitDownTips,
+        Event_UILastVersionInfo,
+        Event_UIClickUpdate,
+        Event_DeviceBatteryChange,
+        Event_TarFinish,
+        Event_UploadStatus,
+        Event_UploadProgress,
+        Event_UpgradeStatus,
+        Event_UpgradeProgress,
+        Event_UI2Exit,
+        Event_DeviceReBootProgress,
+        Event_UIUpdateWaitDownInfo,
+        Event_UIUpdateWaitInstallInfo,
+        Event_DeviceReboot
+    }
+}

@@ -1,0 +1,8 @@
+namespace Module.GamePadStatus
+{
+    public enum GamePadEventID
+    {
+        Event_UIOpenStatusType,
+        Event_CloseAnimFinish
+    }
+}

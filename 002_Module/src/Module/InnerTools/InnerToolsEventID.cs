@@ -1,0 +1,7 @@
+namespace Module.InnerTools
+{
+    public enum InnerToolsEventID
+    {
+        ITEventID_Oscillosco
+    }
+}

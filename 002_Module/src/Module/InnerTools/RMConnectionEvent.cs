@@ -1,0 +1,7 @@
+namespace Module.InnerTools
+{
+    public enum RMConnectionEvent
+    {
+        WiFiSSIDChange
+    }
+}

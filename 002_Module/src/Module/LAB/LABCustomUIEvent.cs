@@ -1,0 +1,11 @@
+namespace Module.LAB
+{
+    public enum LABCustomUIEvent
+    {
+        CreateWidgetUI,
+        AddWidgetToStage,
+        BlockStopRunning,
+        RobotIsConnect,
+        FunctionEvent
+    }
+}

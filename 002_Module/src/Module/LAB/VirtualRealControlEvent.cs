@@ -1,0 +1,8 @@
+namespace Module.LAB
+{
+    public enum VirtualRealControlEvent
+    {
+        Start,
+        Complete
+    }
+}

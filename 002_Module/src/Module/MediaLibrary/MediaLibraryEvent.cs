@@ -1,0 +1,9 @@
+namespace Module.MediaLibrary
+{
+    public enum MediaLibraryEvent
+    {
+        Event_DeleteMediaUI,
+        Event_DetailFullScreen,
+        Event_LoadMedia
+    }
+}

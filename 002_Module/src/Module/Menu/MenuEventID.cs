@@ -1,0 +1,8 @@
+namespace Module.Menu
+{
+    public enum MenuEventID
+    {
+        Event_UpdateVersion,
+        Event_UpdateFirmVersion
+    }
+}

@@ -1,0 +1,10 @@
+namespace Module.MotorAddress
+{
+    public enum MotorAddressEventID
+    {
+        SendAddressFlag,
+        SendMotorTest,
+        SendUnderpanControlMode,
+        AddressProgress
+    }
+}

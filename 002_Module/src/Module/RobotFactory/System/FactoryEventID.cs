@@ -1,0 +1,7 @@
+namespace Module.RobotFactory.System
+{
+    public enum FactoryEventID
+    {
+        Event_CrossActivateResult
+    }
+}

@@ -1,0 +1,7 @@
+namespace Module.Setting
+{
+    public enum SettingEventID
+    {
+        ShowTutorialPanel
+    }
+}

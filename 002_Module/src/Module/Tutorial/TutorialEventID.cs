@@ -1,0 +1,8 @@
+namespace Module.Tutorial
+{
+    public enum TutorialEventID
+    {
+        CloseButtonClick,
+        TutorialViewOpen
+    }
+}

@@ -1,0 +1,8 @@
+namespace BRIREREL
+{
+    public enum BRIRERELAppSupportedDevice
+    {
+        kCommon = 0,
+        kRobomaster = 1,
+    }
+}

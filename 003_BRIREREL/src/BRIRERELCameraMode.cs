@@ -1,0 +1,8 @@
+namespace BRIREREL
+{
+    public enum BRIRERELCameraMode
+    {
+        BRIRERELCameraModePhotography = 0,
+        BRIRERELCameraModeVideo = 1,
+    }
+}

@@ -1,0 +1,9 @@
+namespace BRIREREL
+{
+    public enum BRIRERELControlScratchType
+    {
+        kStart = 0,
+        kCancel = 1,
+        DeleteFile = 2,
+    }
+}

@@ -1,0 +1,21 @@
+using Newtonsoft.Json;
+
+namespace BRIREREL
+{
+    public class BRIRERELCountryCodeParamValue : BRIRERELParamValue
+    {
+        [JsonProperty]
+        public string countryCode
+        {
+            get;
+            set;
+        }
+
+        [JsonProperty]
+        public bool isSupport5G
+        {
+            get;
+            set;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace BRIREREL
+{
+    public enum BRIRERELEscEncodingFlagType
+    {
+        Stop = 0,
+        Start = 1,
+    }
+}

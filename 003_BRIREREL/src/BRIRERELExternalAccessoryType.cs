@@ -1,0 +1,7 @@
+namespace BRIREREL
+{
+    public enum BRIRERELExternalAccessoryType
+    {
+        ExternalAccessoryGimbal = 1,
+    }
+}

@@ -1,0 +1,7 @@
+namespace BRIREREL
+{
+    public enum BRIRERELGimbalAxis
+    {
+        Pitch = 0,
+    }
+}

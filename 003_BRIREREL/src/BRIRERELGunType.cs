@@ -1,0 +1,8 @@
+namespace BRIREREL
+{
+    public enum BRIRERELGunType
+    {
+        WaterGun = 0,
+        NormalBullet = 1,
+    }
+}

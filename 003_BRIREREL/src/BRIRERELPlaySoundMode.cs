@@ -1,0 +1,8 @@
+namespace BRIREREL
+{
+    public enum BRIRERELPlaySoundMode
+    {
+        Stop = 0,
+        PlayFile = 1,
+    }
+}

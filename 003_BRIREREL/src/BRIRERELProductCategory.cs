@@ -1,0 +1,8 @@
+namespace BRIREREL
+{
+    public enum BRIRERELProductCategory
+    {
+        BRIRERELProductCategory_Unknown = 0,
+        Web = 1,
+    }
+}

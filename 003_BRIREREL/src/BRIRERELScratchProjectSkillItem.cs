@@ -1,0 +1,10 @@
+namespace BRIREREL
+{
+    /// <summary>
+    /// The program placed in one skill slot.
+    /// </summary>
+    public class BRIRERELScratchProjectSkillItem
+    {
+        public string Guid;
+    }
+}

@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+using Newtonsoft.Json;
+
+namespace BRIREREL
+{
+    public class BRIRERELSensorAdapterDataSubscribeParamValue : BRIRERELParamValue
+    {
+        [JsonProperty]
+        public List<BRIRERELSensorAdapterData> SensorAdapterData
+        {
+            get;
+            set;
+        }
+    }
+}

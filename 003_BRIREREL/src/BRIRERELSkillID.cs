@@ -1,0 +1,8 @@
+namespace BRIREREL
+{
+    public enum BRIRERELSkillID
+    {
+        kBarrelHeat = 1,
+        kAmmunition = 2,
+    }
+}

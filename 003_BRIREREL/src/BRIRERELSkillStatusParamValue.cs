@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+using Newtonsoft.Json;
+
+namespace BRIREREL
+{
+    public class BRIRERELSkillStatusParamValue : BRIRERELParamValue
+    {
+        [JsonProperty]
+        public List<BRIRERELSkillInfo> skillStatus
+        {
+            get;
+            set;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace BRIREREL
+{
+    public enum BRIRERELTaskType
+    {
+        kUnderpanControlModeTaskId = 1,
+    }
+}

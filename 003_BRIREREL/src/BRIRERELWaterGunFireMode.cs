@@ -1,0 +1,9 @@
+namespace BRIREREL
+{
+    /// <summary>
+    /// Fire mode of the water gun; the values are the gun's mode numbers.
+    /// </summary>
+    public enum BRIRERELWaterGunFireMode
+    {
+    }
+}

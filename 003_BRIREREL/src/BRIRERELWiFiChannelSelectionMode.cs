@@ -1,0 +1,8 @@
+namespace BRIREREL
+{
+    public enum BRIRERELWiFiChannelSelectionMode
+    {
+        BRIRERELWiFiChannelSelectionModeAuto = 0,
+        BRIRERELWiFiChannelSelectionModeManual = 1,
+    }
+}

@@ -1,0 +1,6 @@
+namespace BRIREREL
+{
+    public class BRIRERELWiFiChannelsParamValue : BRIRERELParamValue
+    {
+    }
+}

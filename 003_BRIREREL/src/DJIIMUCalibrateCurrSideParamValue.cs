@@ -1,0 +1,14 @@
+using Newtonsoft.Json;
+
+namespace BRIREREL
+{
+    public class DJIIMUCalibrateCurrSideParamValue : BRIRERELParamValue
+    {
+        [JsonProperty]
+        public IMUCalibrationCurrSide curr_side
+        {
+            get;
+            set;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace BRIREREL
+{
+    public enum DJILEDControlMode
+    {
+        kVisionLed = 1,
+    }
+}

@@ -1,0 +1,8 @@
+namespace BRIREREL
+{
+    public enum DJISDRChannelSelectionMode
+    {
+        AUTO = 0,
+        MANUAL = 1,
+    }
+}

@@ -1,0 +1,8 @@
+namespace BRIREREL
+{
+    public enum IMUCalibrationStatus
+    {
+        FINISH_SUCCESS = 1,
+        FINISH_FAILD = 2,
+    }
+}

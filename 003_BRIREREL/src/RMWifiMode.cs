@@ -1,0 +1,9 @@
+namespace BRIREREL
+{
+    public enum RMWifiMode
+    {
+        None = 0,
+        AP = 1,
+        Station = 2,
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for Unity's UnityEngine.EventSystems.IEndDragHandler (called when a drag of the object ends).
+namespace UnityEngine.EventSystems
+{
+    public interface IEndDragHandler : IEventSystemHandler
+    {
+        void OnEndDrag(PointerEventData eventData);
+    }
+}

@@ -1,0 +1,27 @@
+// Stand-in for Unity's UnityEngine.Events.UnityEvent<T0> (event with 1 argument).
+using System;
+
+namespace UnityEngine.Events
+{
+    [Serializable]
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0> call)
+        {
+            AddCall(call);
+        }
+
+        public void RemoveListener(UnityAction<T0> call)
+        {
+            RemoveCall(call);
+        }
+
+        public void Invoke(T0 arg0)
+        {
+            foreach (Delegate call in GetCalls())
+            {
+                ((UnityAction<T0>)call)(arg0);
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for UnityEngine.Cursor (mouse cursor state; kept, nothing drawn).
+namespace UnityEngine
+{
+    public static class Cursor
+    {
+        public static bool visible { get; set; } = true;
+
+        public static CursorLockMode lockState { get; set; }
+    }
+}

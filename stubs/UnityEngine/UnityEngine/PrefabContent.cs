@@ -1,0 +1,171 @@
+// Stand-in for prefab contents that were not written: placeholder objects that grow the children and components their users ask for, and the serializer's defaults of new components.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    internal static class PrefabContent
+    {
+        // Fields of a placeholder component wire placeholder children, whose components wire their own; this bounds the nesting.
+        private const int MaxWiringDepth = 4;
+
+        private static int sWiringDepth;
+
+        internal static bool CanAdd(Type type)
+        {
+            return typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface && !type.ContainsGenericParameters
+                && type != typeof(Transform) && type != typeof(Component) && type != typeof(Behaviour) && type != typeof(MonoBehaviour);
+        }
+
+        internal static GameObject CreateTemplate(string name)
+        {
+            GameObject template = new GameObject(name, true, true);
+            template.mIsPlaceholder = true;
+            return template;
+        }
+
+        internal static GameObject CreateChild(Transform parent, string name)
+        {
+            GameObject child = new GameObject(name, false, true);
+            child.mIsPlaceholder = true;
+            Engine.SetParent(child.mTransform, parent, false);
+            return child;
+        }
+
+        private static GameObject FindOrCreateChild(Transform parent, string name)
+        {
+            foreach (Transform child in parent.mChildren)
+            {
+                if (child.mGameObject.name == name)
+                {
+                    return child.mGameObject;
+                }
+            }
+            return CreateChild(parent, name);
+        }
+
+        internal static bool IsSerialized(FieldInfo field)
+        {
+            if (field.IsStatic || field.IsInitOnly || field.IsLiteral || field.IsDefined(typeof(NonSerializedAttribute), false))
+            {
+                return false;
+            }
+            return field.IsPublic || field.IsDefined(typeof(SerializeField), false);
+        }
+
+        // Gives a new project component what Unity's serializer gives it (empty strings, arrays and lists, new serializable objects) and, on a placeholder, the children its fields would have been wired to.
+        internal static void Deserialize(Component component)
+        {
+            Type type = component.GetType();
+            if (type.Assembly == typeof(Component).Assembly)
+            {
+                return;
+            }
+            FillDefaults(component, type, component.mGameObject, 0);
+        }
+
+        private static void FillDefaults(object target, Type type, GameObject gameObject, int depth)
+        {
+            for (Type current = type; current != null && current != typeof(object) && current.Assembly != typeof(Component).Assembly; current = current.BaseType)
+            {
+                foreach (FieldInfo field in current.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!IsSerialized(field) || field.GetValue(target) != null)
+                    {
+                        continue;
+                    }
+                    object value = DefaultValue(field.FieldType, depth);
+                    if (value == null && gameObject != null && gameObject.mIsPlaceholder && !field.IsDefined(typeof(HideInInspector), false))
+                    {
+                        value = WiredValue(gameObject, field.Name, field.FieldType);
+                    }
+                    if (value != null)
+                    {
+                        field.SetValue(target, value);
+                    }
+                }
+            }
+        }
+
+        private static object DefaultValue(Type type, int depth)
+        {
+            if (type == typeof(string))
+            {
+                return string.Empty;
+            }
+            if (type.IsArray && type.GetArrayRank() == 1)
+            {
+                return Array.CreateInstance(type.GetElementType(), 0);
+            }
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                return Activator.CreateInstance(type);
+            }
+            if (depth < MaxWiringDepth && IsSerializableClass(type))
+            {
+                object value = Activator.CreateInstance(type, true);
+                FillDefaults(value, type, null, depth + 1);
+                return value;
+            }
+            return null;
+        }
+
+        // Plain classes Unity's serializer stores in a field: the engine's curves, offsets and events, and the project's [Serializable] ones.
+        private static bool IsSerializableClass(Type type)
+        {
+            if (!type.IsClass || type.IsAbstract || type.ContainsGenericParameters || typeof(Object).IsAssignableFrom(type) || typeof(Delegate).IsAssignableFrom(type))
+            {
+                return false;
+            }
+            if (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
+            {
+                return false;
+            }
+            if (type.Assembly == typeof(Component).Assembly)
+            {
+                return type == typeof(AnimationCurve) || type == typeof(RectOffset) || type.Namespace == "UnityEngine.Events";
+            }
+            return type.IsDefined(typeof(SerializableAttribute), false) && !type.IsGenericType && (type.Namespace == null || !type.Namespace.StartsWith("System", StringComparison.Ordinal));
+        }
+
+        private static object WiredValue(GameObject gameObject, string name, Type type)
+        {
+            if (type != typeof(GameObject) && type != typeof(Transform) && type != typeof(RectTransform) && !CanAdd(type))
+            {
+                return null;
+            }
+            if (sWiringDepth >= MaxWiringDepth)
+            {
+                return null;
+            }
+            if (type.Assembly != typeof(Component).Assembly)
+            {
+                // Within the prefab, a project script field is wired to such a script above it when there is one (a back-reference).
+                for (Transform current = gameObject.mTransform; (object)current != null && current.mGameObject.mIsPlaceholder; current = current.mParent)
+                {
+                    Component existing = Engine.FindOwnComponent(current.mGameObject, type);
+                    if ((object)existing != null)
+                    {
+                        return existing;
+                    }
+                }
+            }
+            sWiringDepth++;
+            try
+            {
+                GameObject child = FindOrCreateChild(gameObject.mTransform, name);
+                if (type == typeof(GameObject))
+                {
+                    return child;
+                }
+                return child.GetComponent(type);
+            }
+            finally
+            {
+                sWiringDepth--;
+            }
+        }
+    }
+}

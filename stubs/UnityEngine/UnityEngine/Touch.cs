@@ -1,0 +1,16 @@
+// Stand-in for UnityEngine.Touch (one finger on a touch screen; this desktop run has none).
+namespace UnityEngine
+{
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+
+        public Vector2 position { get; set; }
+
+        public Vector2 deltaPosition { get; set; }
+
+        public TouchPhase phase { get; set; }
+
+        public float pressure { get; set; }
+    }
+}

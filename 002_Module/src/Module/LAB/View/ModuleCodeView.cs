@@ -24,7 +24,7 @@ namespace Module.LAB.View
             transform.Find("LabWorkPanel").gameObject.SetActive(true);
             // The page is laid out into the "webpage" RectTransform, so that child path must exist
             // under this view.
-            Base.TOOL.U3DSingleton<Module.LAB.Virtual.VirtualControlManager>.Instance.LoadWebPageWithType(Module.LAB.Virtual.WebPageType.CodePage,0,0,0,0,  transform.Find("LabWorkPanel/CodePage/Left/webpage").GetComponent<RectTransform>());
+            Base.TOOL.U3DSingleton<Module.LAB.Virtual.VirtualControlManager>.Instance.LoadWebPageWithType(WebPageType.CodePage,0,0,0,0,  transform.Find("LabWorkPanel/CodePage/Left/webpage").GetComponent<RectTransform>());
             // Sent after the page load call so listeners see the program list entered with the
             // page already requested.
             EventMachine.SendEvent(LABEventID.EnterProgramList);

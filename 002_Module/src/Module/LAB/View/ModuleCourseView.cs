@@ -22,7 +22,7 @@ namespace Module.LAB.View
             transform.Find("LabWorkPanel").gameObject.SetActive(true);
             // Uses the same "webpage" RectTransform path as the code view, so both views share one
             // layout.
-            U3DSingleton<VirtualControlManager>.Instance.LoadWebPageWithType(WebPageType.CoursePage, 0, 0, 0, 0, transform.Find("LabWorkPanel/CodePage/Left/webpage").GetComponent<RectTransform>());
+            U3DSingleton<VirtualControlManager>.Instance.LoadWebPageWithType(COMMON.WebPageType.CoursePage, 0, 0, 0, 0, transform.Find("LabWorkPanel/CodePage/Left/webpage").GetComponent<RectTransform>());
         }
 
         protected override void OnDisable()

@@ -1,7 +1,6 @@
 using UnityEngine;
 using BRIREREL;
 using UnityStandardAssets.ImageEffects;
-using MathEx.UnityEngine;
 
 public class RobotShow : MonoBehaviour
 {

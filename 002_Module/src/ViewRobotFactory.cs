@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using melvabex;
 using BRIREREL.Foundations;
 using BRIREREL;
 using Module.RobotFactory.System;

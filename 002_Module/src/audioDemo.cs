@@ -1,12 +1,8 @@
-using melvabex;
 using COMMON;
 using BRIREREL;
 using BRIREREL.Foundations;
-using BRIREREL.Serial;
 using LitJson;
 using Module.LAB;
-using Module.ScratchProject.Protocol;
-using Module.Storage.FirebaseDatabase;
 
 using System.IO;
 using UnityEngine;

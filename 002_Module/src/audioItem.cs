@@ -1,4 +1,3 @@
-using melvabex;
 using COMMON;
 using BRIREREL.Foundations;
 using Module.LAB;

@@ -1,11 +1,10 @@
-using melvabex;
+using BRIREREL;
 using BRIREREL.Foundations;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using System.IO;
 using COMMON;
-using Module.Code.Utils;
 using Module.LAB;
 
 /// <summary>

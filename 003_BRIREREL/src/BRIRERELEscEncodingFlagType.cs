@@ -1,8 +1,11 @@
 namespace BRIREREL
 {
+    /// <summary>
+    /// The flag IControl.SendEscEncodingFlag takes: 1 starts wheel addressing, 2 stops it.
+    /// </summary>
     public enum BRIRERELEscEncodingFlagType
     {
-        Stop = 0,
         Start = 1,
+        Stop = 2,
     }
 }

@@ -28,7 +28,7 @@ namespace COMMON
         private AudioSource mPlayAudioSource;
         private string LogTAG = "BRIRERELLabManager";
 
-        private void Awake()
+        public BRIRERELLabManager()
         {
             // The helper must exist before SkillProjects is read, because that getter walks
             // helper.SkillItems.

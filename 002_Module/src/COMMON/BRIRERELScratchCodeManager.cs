@@ -29,7 +29,7 @@ namespace COMMON
             Debuger.Log("log_ver1.0", new string[] { "DSP:dsp project path:" + this.mFolderPath });
             DirectoryInfo info = new DirectoryInfo(this.mFolderPath);
             Dictionary<string, BRIRERELScratchProject> dictionary = new Dictionary<string, BRIRERELScratchProject>();
-            // GetFiles throws if the folder does not exist; this method does not create it.
+            Directory.CreateDirectory(this.mFolderPath);
             foreach (FileInfo info2 in info.GetFiles("*.dsp"))
             {
                 if (!File.Exists(info2.FullName))

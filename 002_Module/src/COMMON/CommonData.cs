@@ -14,6 +14,7 @@ namespace COMMON
 	}
 	public enum LabEnvironment
 	{
+		ReleaseEnvironment,
 		TestEnvironment,
 		ExperienceEnvironment,
 		DevelopmentEnvironment,

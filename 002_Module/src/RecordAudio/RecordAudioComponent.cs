@@ -345,7 +345,7 @@ namespace RecordAudio
         {
             if(mOpusEncoder == null)
             {
-                mOpusEncoder = OpusEncoder.Create(mSamplingRate, 1, Concentus.Enums.OpusApplication.OPUS_APPLICATION_AUDIO);
+                mOpusEncoder = new OpusEncoder(mSamplingRate, 1, Concentus.Enums.OpusApplication.OPUS_APPLICATION_AUDIO);
                 mOpusEncoder.Bitrate = mBitRate;
             }
             if (outputBuffer == null)
@@ -382,7 +382,7 @@ namespace RecordAudio
             int inLen = inSamlplerData.Length;
             int outLen = mFrameSize;
             FloatArrayToShortArray(inSamlplerData, (uint)inSamlplerData.Length, ref InSablplerBuffer);
-            mSpeexResamlpler.Process(0, InSablplerBuffer, 0, ref inLen, ResamlplerBuffer, 0, ref outLen);
+            mSpeexResamlpler.Process(0, InSablplerBuffer, ref inLen, ResamlplerBuffer, ref outLen);
             // mShortFrameRecord is updated only when a full output frame was produced.
             if(outLen>= mFrameSize)
             {

@@ -1040,7 +1040,7 @@ namespace RecordAudio
         //解码
         if (mOpusDecoder == null)
         {
-            mOpusDecoder = OpusDecoder.Create(mSamplingRate, 1);
+            mOpusDecoder = new OpusDecoder(mSamplingRate, 1);
         }
         var tempchar = new short[mFrameSize];//音频字符
 

@@ -1,7 +1,6 @@
 using BRIREREL;
 using BRIREREL.Foundations;
 using Module.LAB;
-using MathEx.UnityEngine;
 using System;
 using COMMON;
 

@@ -1,7 +1,6 @@
 using COMMON;
 
 using Module.LAB;
-using MathEx.UnityEngine;
 using UnityEngine;
 
 namespace Virtual

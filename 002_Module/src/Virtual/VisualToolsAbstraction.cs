@@ -2,7 +2,6 @@ using System;
 using Base.CONTROL;
 using Base.TOOL;
 using BRIREREL.Foundations;
-using MathEx.UnityEngine;
 using COMMON;
 using Module.LAB;
 using UnityEngine;

@@ -14,7 +14,6 @@ using System.Linq;
 using BRIREREL.Foundations;
 using COMMON;
 using Base.AppService;
-using ValnoRex.Internal;
 using ValnoRex;
 using BRIREREL.Base.Service.Internal;
 using UnityEngine;
@@ -492,7 +491,7 @@ namespace BRIREREL.Activation
             // differ.
             UpdateOfflineActivateStatus(BRIRERELOfflineActivateStatus.OfflineActivateSendRequest, "Robot: Send Activate Request To Server, SN = " + m_CurrentSerialNumber);
 
-            var httpService = new BRIRERELHttpService(BRIRERELServerURLManager.defaultManager().GetURLString(Base.Service.BRIRERELServerURL.RobotActivation, NetworkConst.isDebug));
+            var httpService = new BRIRERELHttpService(BRIRERELServerURLManager.defaultManager().GetURLString(BRIRERELServerURL.RobotActivation, NetworkConst.isDebug));
             httpService.SendParams = parameters;
             httpService.Tag = sn;
             httpService.ContentType = "application/x-www-form-urlencoded";

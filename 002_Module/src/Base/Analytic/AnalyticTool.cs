@@ -3,7 +3,6 @@ using BRIREREL;
 using BRIREREL.Base.Service;
 using BRIREREL.Foundations;
 using BRIREREL.Robot.Service;
-using BRIRERELGamePad;
 using BRIRERELProtocol;
 using System.Collections.Generic;
 using UnityEngine;

@@ -11,9 +11,8 @@ using COMMON;
 using Base.ExceptionHandler;
 using Base.TOOL;
 using UnityEngine;
-using zxing;
-using zxing.common;
-using Base.UI.RcConnect;
+using ZXing;
+using ZXing.Common;
 
 
 namespace  Base.AppService 

@@ -5,7 +5,7 @@ using BRIREREL.Foundations;
 using System;
 using BRIREREL;
 
-using Base.Socket;
+using static BRIREREL.Foundations.BaseEventMachine;
 
 namespace Base.CONTROL
 {
@@ -2056,7 +2056,7 @@ namespace Base.CONTROL
                         Vector2 rectIn = new Vector2(paramValue.zoomInSightBeadPositionX * 1.0E-4f, paramValue.zoomInSightBeadPositionY * 1.0E-4f) * 2 - Vector2.one;
                         callback(rectOut, rectIn);
                     }
-                    else if (result.Key == BRIRERELKeys.BRIRERELRobomasterSystemConnection)
+                    else if (result.Key == BRIRERELKeys.BRIRERELRobomasterSystemConnection || result.Key == BRIRERELKeys.BRIRERELRobomasterSystemIsGameRunning)
                     {
                         callback(result.Value.BoolValue);
                     }
@@ -2155,7 +2155,7 @@ namespace Base.CONTROL
                 // passes zero and is reset.
                 if (mFireTime == mFireClock)
                 {
-                    Listener.Send(BRIRERELKeys.BRIRERELRobomasterWaterGunWaterGunFire);
+                    Listener.Send(BRIRERELKeys.BRIRERELRobomasterWaterGunWaterGunFire, (int)id);
                 }
                 // While id stays 1, mFireTime counts down by the frame time. Once it reaches zero
                 // or less it returns to mFireClock (0.12 s), so the event repeats about every 0.12

@@ -12,6 +12,17 @@ namespace Module.DeviceActivation
     {
         public static InfoShowConnect Instance;
 
+        // Steps of the activation prompt; 1 and 5 send the user to the phone's Wi-Fi settings.
+        public const int STATE_ConnectInternet = 0;
+        public const int STATE_ErrorRecoveryConnectInternetr = 1;
+        public const int STATE_WaitServerReminds = 2;
+        public const int STATE_ErrorServerReminds = 3;
+        public const int STATE_ActivatingRobot = 4;
+        public const int STATE_ErrorActivateFailedNoWIFI = 5;
+        public const int STATE_FailActivationReminds = 6;
+        public const int STATE_ErrorActivateAndRetryByNet = 7;
+        public const int STATE_ActivationSuccessful = 8;
+
         private int mStep;
         /// <summary>
         /// Setting Step plays animator state "State" + step; steps 1 and 5 get the "_IOS" suffix,

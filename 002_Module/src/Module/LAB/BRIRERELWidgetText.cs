@@ -1,5 +1,4 @@
 using BRIREREL;
-using BRIREREL.Utils;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -4,12 +4,14 @@ namespace BRIREREL.Robot.Service
 {
     /// <summary>
     /// An account service reply: code and status (0 is success; the sign-in calls read code, the profile
-    /// calls status) and data, the JSON text of the reply's data object (null when it has none).
+    /// calls status), the service's message and data, the JSON text of the reply's data object (null when it
+    /// has none).
     /// </summary>
     public class BRIRERELResponse
     {
         public int code;
         public int status;
+        public string message;
         public string data;
 
         /// <summary>
@@ -33,6 +35,7 @@ namespace BRIREREL.Robot.Service
             }
             code = reply.Value<int?>("code") ?? -1;
             status = reply.Value<int?>("status") ?? -1;
+            message = reply.Value<string>("message");
             JToken dataToken = reply["data"];
             if (dataToken != null && dataToken.Type != JTokenType.Null)
             {

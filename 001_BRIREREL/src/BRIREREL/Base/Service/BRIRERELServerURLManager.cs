@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using BRIREREL.Base.Service.Internal;
 
@@ -9,6 +10,12 @@ namespace BRIREREL.Base.Service
     /// </summary>
     public class BRIRERELServerURLManager
     {
+        /// <summary>
+        /// Environment setting (e.g. http://127.0.0.1:5080): when set, every URL handed out keeps its path and
+        /// query but goes to this scheme, host and port.
+        /// </summary>
+        public const string kServerURLSetting = "BRIREREL_SERVER_URL";
+
         private readonly BRIRERELServerURLCollection mURLCollections = new BRIRERELServerURLCollection();
 
         private static readonly BRIRERELServerURLManager serverURLManager = new BRIRERELServerURLManager();
@@ -31,11 +38,11 @@ namespace BRIREREL.Base.Service
             {
                 if (debug)
                 {
-                    return urlInfo.DebugURL;
+                    return Redirect(urlInfo.DebugURL);
                 }
                 else
                 {
-                    return urlInfo.ReleaseURL;
+                    return Redirect(urlInfo.ReleaseURL);
                 }
             }
             return null;
@@ -62,11 +69,22 @@ namespace BRIREREL.Base.Service
                     string value = urlInfo.Extras[key];
                     // Path.Combine joins the base URL and the extra with the platform separator.
                     urlString = Path.Combine(urlString, value);
-                    return urlString;
+                    return Redirect(urlString);
                 }
             }
             // Also gives null when the language has no extra, not just when the URL is missing.
             return null;
+        }
+
+        public static string Redirect(string url)
+        {
+            string server = Environment.GetEnvironmentVariable(kServerURLSetting);
+            Uri address;
+            if (string.IsNullOrEmpty(server) || !Uri.TryCreate(url, UriKind.Absolute, out address))
+            {
+                return url;
+            }
+            return server.TrimEnd('/') + address.PathAndQuery;
         }
     }
 

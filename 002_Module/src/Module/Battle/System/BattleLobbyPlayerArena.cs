@@ -7,7 +7,7 @@ using System.Collections.Generic;
 
 namespace Module.Battle.System
 {
-    public class BattleLobbyPlayerArena : AutoLobbyPlayer
+    public partial class BattleLobbyPlayerArena : AutoLobbyPlayer
     {
         public BattleLobbyPlayerArena():base()
         {

@@ -14,7 +14,7 @@ namespace Module.Battle.System
 {
 
 	[NetworkSettings(channel = 0, sendInterval = 0.033f)]
-    public abstract class BattlePlayer : NetworkBehaviour
+    public abstract partial class BattlePlayer : NetworkBehaviour
     {
         public enum state
         {

@@ -763,7 +763,7 @@ namespace Module.FirmwareUpgrade.System {
             public void OnWiFiSSIDChanged(string newSSID) {
                 // The SSID warning is shown at most once per entry into this state, and only for a
                 // real (non-simulated) link.
-                if ((mRoot.mController.GetLinkMode() == ConnectMode.Real) &&
+                if ((mRoot.mController == ControllerFactory.GetControl(ConnectMode.Real)) &&
                     !string.Equals(mTartSSID, newSSID) &&
                     !hadPopupTips) {
                     hadPopupTips = true;

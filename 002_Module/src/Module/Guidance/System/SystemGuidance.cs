@@ -27,6 +27,17 @@ namespace Module.Guidance.System
             failure,
         }
 
+        enum state
+        {
+            none,
+            start,
+            DeviceActivation,
+            MotorAddress,
+            AmorAddress,
+            Finish,
+            end,
+        }
+
         bool mOldIsInGuidanceState = false;
         bool mIsNeedDeviceActivation = false;
         StateMachine<SystemGuidance> mStateMachine;

@@ -428,7 +428,7 @@ namespace Module.InnerTools.View
             dictionaryInfo.Add("token", mToken);
             dictionaryInfo.Add("account", mNickName);
             dictionaryInfo.Add("lan", "zh_cn");
-            UnityWebRequest request = UnityWebRequest.Post("https://firmware-service.example/getfile/getallfile?need_upgrade_app=1", dictionaryInfo);
+            UnityWebRequest request = UnityWebRequest.Post(BRIRERELServerURLManager.Redirect("https://firmware-service.example/getfile/getallfile?need_upgrade_app=1"), dictionaryInfo);
             request.timeout = 30;
             request.certificateHandler = new BRIRERELWebRequestCertHandler();
             yield return request.SendWebRequest();
@@ -485,7 +485,7 @@ namespace Module.InnerTools.View
                 dictionaryInfo.Add("signature", GetSignature(builder.ToString()));
                 dictionaryInfo.Add("token", mToken);
                 dictionaryInfo.Add("account", mNickName);
-                UnityWebRequest request = UnityWebRequest.Post("https://firmware-service.example/getfile/download", dictionaryInfo);
+                UnityWebRequest request = UnityWebRequest.Post(BRIRERELServerURLManager.Redirect("https://firmware-service.example/getfile/download"), dictionaryInfo);
                 request.timeout = 30;
                 yield return request.SendWebRequest();
                 if (!request.isNetworkError)
@@ -796,7 +796,7 @@ namespace Module.InnerTools.View
                 dictionaryInfo.Add("filename", filename);
                 dictionaryInfo.Add("token", mToken);
                 dictionaryInfo.Add("account", mNickName);
-                FirmwareDownloadFileHandler handler = FirmwareDownlaodFileTestTool._Instance.StartDownload("https://firmware-service.example/getfile/firmware", item.filename, dictionaryInfo);
+                FirmwareDownloadFileHandler handler = FirmwareDownlaodFileTestTool._Instance.StartDownload(BRIRERELServerURLManager.Redirect("https://firmware-service.example/getfile/firmware"), item.filename, dictionaryInfo);
                 if (handler != null)
                 {
                     handler.RegisteProgressBack(Progress1);
@@ -827,7 +827,7 @@ namespace Module.InnerTools.View
                 dictionaryInfo.Add("filename", filename);
                 dictionaryInfo.Add("token", mToken);
                 dictionaryInfo.Add("account", mNickName);
-                FirmwareDownloadFileHandler handler = FirmwareDownlaodFileTestTool._Instance.StartDownload("https://firmware-service.example/getfile/firmware", item.filename, dictionaryInfo);
+                FirmwareDownloadFileHandler handler = FirmwareDownlaodFileTestTool._Instance.StartDownload(BRIRERELServerURLManager.Redirect("https://firmware-service.example/getfile/firmware"), item.filename, dictionaryInfo);
                 if (handler != null)
                 {
                     handler.RegisteProgressBack(Progress1);

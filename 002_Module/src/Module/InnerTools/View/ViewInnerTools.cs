@@ -2,7 +2,6 @@ using BRIREREL;
 using BRIREREL.Foundations;
 using System;
 using UI;
-using UI.World;
 using UnityEngine;
 using UnityEngine.UI;
 

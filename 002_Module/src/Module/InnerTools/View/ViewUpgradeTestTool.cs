@@ -1,14 +1,10 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngineEx;
-using MathEx.UnityEngine;
 using LOGIC;
-using Module.InnerTools.Misc;
-using Base.EVENT;
 using Base.TOOL;
 using COMMON;
 using BRIREREL.Foundations;
-using SERVICE;
 using DG.Tweening;
 using Newtonsoft.Json;
 using System.Collections.Generic;
@@ -36,7 +32,7 @@ namespace Module.InnerTools.View
             mSystemTestTool = LogicRoot.Instance.GetComponent<SystemUpgradeTestTool>();
             if (mSystemTestTool == null)
             {
-                mSystemTestTool = LogicRoot.Instance.AddComponent<SystemUpgradeTestTool>();
+                mSystemTestTool = LogicRoot.Instance.gameObject.AddComponent<SystemUpgradeTestTool>();
             }
             mSystemTestTool.StateChangeCallback = StateChange;
             // Push the current state right away, because a reopened view would otherwise stay

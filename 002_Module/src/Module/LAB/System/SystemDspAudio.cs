@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using BRIREREL.Foundations;
 using Concentus.Structs;
 using LOGIC;
 using UnityEngine;
@@ -110,7 +111,7 @@ namespace Module.LAB.System
         {
             if (mOpusDecoder == null)
             {
-                mOpusDecoder = OpusDecoder.Create(mSamplingRate, 1);
+                mOpusDecoder = new OpusDecoder(mSamplingRate, 1);
             }
 
             // Each packet is assumed to decode to one full frame; the buffer is sized to

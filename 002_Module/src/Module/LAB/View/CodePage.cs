@@ -2,7 +2,7 @@ using Base.TOOL;
 using COMMON;
 using Module.LAB.Virtual;
 using System;
-using Base.TOOL;
+using BRIREREL.Foundations;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -269,13 +269,15 @@ namespace Module.LAB.View
             TimeoutUnavailableState(false, mUploadingTimeoutKey);
         }
 
-        private enum LABScriptState
+        public enum LABScriptState
         {
             None,
             Uploading,
             Running,
             Stopping,
-            Complete
+            Complete,
+            CustomSkillRunning,
+            OfflineSkillRunning
         }
 
         public void OnClickRMConnectionButton()

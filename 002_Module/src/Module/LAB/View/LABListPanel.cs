@@ -2,14 +2,11 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using SimpleJSON;
-using Base.DEBUG;
 using COMMON;
 using BRIREREL;
 using BRIREREL.Foundations;
 using DG.Tweening;
 using Module.LAB.Virtual;
-using Decoder;
 using Base.TOOL;
 
 namespace Module.LAB.View

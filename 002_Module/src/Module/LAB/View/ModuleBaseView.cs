@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Base.MODULE;
 using Base.TOOL;
 using COMMON;
 using DG.Tweening;

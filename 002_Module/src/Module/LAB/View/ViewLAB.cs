@@ -8,7 +8,6 @@ using COMMON;
 using BRIREREL.Foundations;
 using BRIREREL.Base.Service;
 using Module.Account;
-using Vision;
 using Virtual;
 
 namespace Module.LAB.View
@@ -158,13 +157,13 @@ namespace Module.LAB.View
             
             string urlString =
                 BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(url,
-                    Languages.CurrentLanguageType, false);
+                    (BRIRERELServerLanguage)Languages.CurrentLanguageType, false);
             // If the current language has no developer guide address, the English one is used
             // instead.
             if (string.IsNullOrEmpty(urlString))
             {
                 urlString = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(url,
-                    BRIRERELLanguageType.en, false);
+                    (BRIRERELServerLanguage)BRIRERELLanguageType.en, false);
             }
 
             OpenURL(urlString);

@@ -7,7 +7,7 @@ using Base;
 using COMMON;
 using BRIREREL;
 using BRIREREL.Foundations;
-using BRIREREL.Webview;
+using Base.TOOL;
 using ICSharpCode.SharpZipLib.Tar;
 using Newtonsoft.Json;
 using UnityEngine;
@@ -15,7 +15,6 @@ using UnityEngine.Networking;
 using Virtual;
 using Application = UnityEngine.Application;
 using Module.Account;
-using Module.LAB.VisionAI;
 
 
 namespace Module.LAB.Virtual
@@ -1672,8 +1671,8 @@ namespace Module.LAB.Virtual
                 var audioNode = new VirtualWebAudioNodeMessage(audioList[i].AudioNmae, audioList[i].AudioID, audioList[i].AudioLength);
                 nodeList.Add(audioNode);
             }
-            var message1 = new VirtualWebAckMessage(new VirtualWebAudioNodeListDataMessage(nodeList));
-            var json  = JsonConvert.SerializeObject(message1);
+            var message2 = new VirtualWebAckMessage(new VirtualWebAudioNodeListDataMessage(nodeList));
+            var json  = JsonConvert.SerializeObject(message2);
             string scriptFormat = "jsbridge." + callBack + "(JSON.parse('" + json + "'));";
             m_webView.EvaluateJS(scriptFormat);
         }

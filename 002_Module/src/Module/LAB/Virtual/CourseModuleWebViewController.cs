@@ -10,6 +10,8 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.Networking;
 using Virtual;
+using Base.TOOL;
+using LABScriptState = Module.LAB.View.CodePage.LABScriptState;
 
 namespace Module.LAB.Virtual
 {

@@ -179,11 +179,11 @@ namespace Module.MotorAddress.System
             bool flag = (bool)args[0];
             if (flag)
             {
-                mControl.SendEscEncodingFlag(BRIRERELEscEncodingFlagType.Start);
+                mControl.SendEscEncodingFlag((int)BRIRERELEscEncodingFlagType.Start);
             }
             else
             {
-                mControl.SendEscEncodingFlag(BRIRERELEscEncodingFlagType.Stop);
+                mControl.SendEscEncodingFlag((int)BRIRERELEscEncodingFlagType.Stop);
             }
         }
 

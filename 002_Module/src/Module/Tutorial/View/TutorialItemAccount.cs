@@ -26,7 +26,7 @@ namespace Module.Tutorial.View
             #region  获取信息
 
 
-            var userName = BRIREREL.Foundations.Singleton<Base.AppService.AccountManager>.Instance.DalmeriaProfileModel.name;
+            var userName = BRIREREL.Foundations.Singleton<Base.AppService.AccountManager>.Instance.SkypixelProfileModel.name;
 
             var imageIndex = BRIREREL.Foundations.Singleton<Base.AppService.AccountManager>.Instance.GetCurrentUserAvatarId();
 

@@ -3,12 +3,10 @@
 using COMMON;
 using DG.Tweening;
 using BRIREREL;
-using BRIREREL.Base.Network;
 using BRIREREL.Base.Service;
 using BRIREREL.Foundations;
 using static BRIREREL.Foundations.BaseEventMachine;
 using BRIREREL.Foundations;
-using OLD.APP;
 using UI;
 using UnityEngine;
 using UnityEngine.UI;

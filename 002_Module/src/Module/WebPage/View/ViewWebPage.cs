@@ -2,7 +2,6 @@
 
 using COMMON;
 using BRIREREL;
-using BRIREREL.Base.Network;
 using BRIREREL.Base.Service;
 using BRIREREL.Foundations;
 using static BRIREREL.Foundations.BaseEventMachine;

@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using Base.TOOL;
+using UI;
+
+namespace COMMON
+{
+    /// <summary>
+    /// Shows the prompt view (MT_InfoShow, UI.ViewInfoShow). A prompt shown while one is open
+    /// replaces its content.
+    /// </summary>
+    public static class InfoShow
+    {
+        public static void ShowPrompt(string content, Action action = null, string title = "", string buttonText = "")
+        {
+            Show(PromptType.Normal, title, content, action, null, buttonText, "", null, -1, null);
+        }
+
+        public static void ShowSelectPrompt(string content, Action confirmAction, Action cancelAction = null, string title = "",
+            string cancelText = "", string confirmText = "")
+        {
+            Show(PromptType.Select, title, content, confirmAction, cancelAction, confirmText, cancelText, null, -1, null);
+        }
+
+        /// <summary>
+        /// Lists the entries with the one at selected chosen; confirm calls selectAction with the
+        /// chosen index.
+        /// </summary>
+        public static void ShowMultiSelectPrompt(List<string> entries, int selected, Action<int> selectAction, Action cancelAction = null,
+            string title = "")
+        {
+            Show(PromptType.MultiSelect, title, "", null, cancelAction, "", "", entries, selected, selectAction);
+        }
+
+        public static void ClosePrompt()
+        {
+            EventMachine.SendEvent(CommonEventID.Event_UIView_Close, ModuleType.MT_InfoShow);
+        }
+
+        private static void Show(PromptType type, string title, string content, Action confirmAction, Action cancelAction,
+            string confirmText, string cancelText, List<string> entries, int selected, Action<int> selectAction)
+        {
+            // Instance makes the view root when none is listening yet.
+            if (!U3DSingleton<UIViewRoot>.Instance.ViewIsExist(ModuleType.MT_InfoShow))
+            {
+                EventMachine.SendEvent(CommonEventID.Event_UIView_Open, ModuleType.MT_InfoShow);
+            }
+            EventMachine.SendEvent(CommonEventID.Event_UIView_InfoShow, type, title, content, confirmAction, cancelAction,
+                confirmText, cancelText, entries, selected, selectAction);
+        }
+    }
+}

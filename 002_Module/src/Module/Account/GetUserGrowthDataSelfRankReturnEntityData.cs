@@ -1,0 +1,8 @@
+namespace Module.Account
+{
+    public class GetUserGrowthDataSelfRankReturnEntityData
+    {
+        public string scoreType;
+        public long rank;
+    }
+}

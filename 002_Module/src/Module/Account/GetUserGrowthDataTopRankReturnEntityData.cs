@@ -1,0 +1,7 @@
+namespace Module.Account
+{
+    public class GetUserGrowthDataTopRankReturnEntityData
+    {
+        public string scoreType;
+    }
+}

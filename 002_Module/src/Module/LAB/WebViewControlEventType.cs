@@ -1,0 +1,7 @@
+namespace Module.LAB
+{
+    public enum WebViewControlEventType
+    {
+        CoursePageDidLoad
+    }
+}

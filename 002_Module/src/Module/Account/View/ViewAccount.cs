@@ -1,7 +1,6 @@
 using Base.AppService;
 using COMMON;
 using UI;
-using UnityEngine;
 using UnityEngine.UI;
 
 namespace Module.Account.View

@@ -2,13 +2,10 @@ using UnityEngine;
 using System;
 using System.Collections;
 using Base.CONTROL;
-using Base.GUTILS.Log;
 using COMMON;
 using DG.Tweening;
 using BRIREREL;
 using BRIREREL.Foundations;
-using BRIREREL.Foundations.UI.Views;
-using BRIREREL.Foundations.Utils;
 using Module.Battle.System;
 using Newtonsoft.Json;
 using UnityEngine.UI;
@@ -62,7 +59,7 @@ namespace Module.Battle.View
         private void Start()
         {
             transform.parent.Find("RobotInfoNode").gameObject.SetActive(true);
-            EventMachine.SendEvent(BattleRaceEventID.EventID_SomeOneEnterRoom);      
+            EventMachine.SendEvent(BattleArenaEventID.EventID_SomeOneEnterRoom);      
             //强制弹出arena引导界面
             if (StatisticManager.GetStatisticValue(StatisticType.BattleArenaGuide) == 0)
             {

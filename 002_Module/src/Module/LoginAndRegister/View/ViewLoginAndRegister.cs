@@ -3,7 +3,6 @@ using Base.ExceptionHandler;
 using BRIREREL.Robot.Service;
 using COMMON;
 using UI;
-using UnityEngine;
 using UnityEngine.UI;
 
 namespace Module.LoginAndRegister.View

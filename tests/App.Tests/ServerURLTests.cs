@@ -3,6 +3,7 @@ using Xunit;
 
 namespace App.Tests
 {
+    [Collection("Engine")]
     public class ServerURLTests
     {
         [Fact]

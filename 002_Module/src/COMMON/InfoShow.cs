@@ -32,9 +32,16 @@ namespace COMMON
             Show(PromptType.MultiSelect, title, "", null, cancelAction, "", "", entries, selected, selectAction);
         }
 
+        /// <summary>
+        /// Views count the open and close events of a prompt, so a close goes out only for an open
+        /// prompt.
+        /// </summary>
         public static void ClosePrompt()
         {
-            EventMachine.SendEvent(CommonEventID.Event_UIView_Close, ModuleType.MT_InfoShow);
+            if (U3DSingleton<UIViewRoot>.Instance.ViewIsExist(ModuleType.MT_InfoShow))
+            {
+                EventMachine.SendEvent(CommonEventID.Event_UIView_Close, ModuleType.MT_InfoShow);
+            }
         }
 
         private static void Show(PromptType type, string title, string content, Action confirmAction, Action cancelAction,

@@ -41,9 +41,16 @@ namespace COMMON
             }
         }
 
+        /// <summary>
+        /// Views count the open and close events of the overlay, so a close goes out only for an
+        /// open overlay.
+        /// </summary>
         public static void CloseWitting()
         {
-            EventMachine.SendEvent(CommonEventID.Event_UIView_Close, ModuleType.MT_Waitting);
+            if (U3DSingleton<UIViewRoot>.Instance.ViewIsExist(ModuleType.MT_Waitting))
+            {
+                EventMachine.SendEvent(CommonEventID.Event_UIView_Close, ModuleType.MT_Waitting);
+            }
         }
     }
 }

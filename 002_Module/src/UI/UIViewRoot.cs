@@ -20,7 +20,7 @@ namespace UI
         /// <summary>
         /// Views whose class is not Module.X.View.ViewX for ModuleType MT_X.
         /// </summary>
-        private static readonly Dictionary<ModuleType, string> sViewClasses = new Dictionary<ModuleType, string>
+        private static readonly Dictionary<ModuleType, string> mViewClasses = new Dictionary<ModuleType, string>
         {
             { ModuleType.MT_InfoShow, "UI.ViewInfoShow" },
             { ModuleType.MT_Toast, "UI.ViewToast" },
@@ -75,7 +75,7 @@ namespace UI
             }
 
             string className;
-            if (!sViewClasses.TryGetValue(type, out className))
+            if (!mViewClasses.TryGetValue(type, out className))
             {
                 string name = type.ToString().Substring("MT_".Length);
                 className = "Module." + name + ".View.View" + name;

@@ -105,7 +105,7 @@ namespace Module.LAB
         /// </summary>
         public void DispatchAttributeInfo(BRIRERELCustomUIAttributeInfoParamValue attributeInfoParamValue)
         {
-            if (attributeInfoParamValue == null) return;
+            if (attributeInfoParamValue == null || attributeInfoParamValue.attributeParams == null) return;
             StringBuilder attributeInfoStr = new StringBuilder();
             for (int i = 0; i < attributeInfoParamValue.attributeParams.Count; i++)
             {

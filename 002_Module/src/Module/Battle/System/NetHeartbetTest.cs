@@ -4,31 +4,23 @@ using UnityEngine.Networking;
 namespace Module.Battle.System
 {
     /// <summary>
-    /// A once-a-second log of the room's connections while the host's network runs.
+    /// A once-a-second log of the room's connections while the host's network that created it runs.
     /// </summary>
     public static class NetHeartbetTest
     {
-        private static bool sIsRunning;
-
         public static void CreateNetHeartbet()
         {
-            if (sIsRunning)
-            {
-                return;
-            }
-            sIsRunning = true;
-            Beat();
+            Beat(NetworkManager.singleton);
         }
 
-        private static void Beat()
+        private static void Beat(NetworkManager manager)
         {
-            if (!NetworkServer.active)
+            if (manager == null || NetworkManager.singleton != manager || !NetworkServer.active)
             {
-                sIsRunning = false;
                 return;
             }
             Debuger.Log("log_ver1.0", "NetHeartbet----->connections: " + NetworkServer.connections.Count);
-            Singleton<ClockMachine>.Instance.CreateClock(1, Beat);
+            Singleton<ClockMachine>.Instance.CreateClock(1, () => Beat(manager));
         }
     }
 }

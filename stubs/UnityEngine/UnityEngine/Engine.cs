@@ -702,13 +702,13 @@ namespace UnityEngine
         {
             component.mIsDestroyed = true;
             Behaviour behaviour = component as Behaviour;
-            if (behaviour == null)
+            if ((object)behaviour == null)
             {
                 return;
             }
             sBehaviours.Remove(behaviour);
             MonoBehaviour owner = behaviour as MonoBehaviour;
-            if (owner != null)
+            if ((object)owner != null)
             {
                 StopAllCoroutines(owner);
                 CancelInvoke(owner, null);

@@ -5,12 +5,12 @@ namespace BRIREREL
     /// </summary>
     public enum BRIRERELAppPage
     {
-        None = 0,
+        None = APP_PAGE_HOME,
         BrirerelAppPageRestUnknown = 1,
         kControllingPage = 2,
         APP_PAGE_HOME = 3,
         MainMenu = 4,
-        DJIAPP_DJIROBOCONFIGMAINPAGE = 5,
+        DJIAPP_DJIROBOCONFIGMAINPAGE = APP_PAGE_HOME,
         GAME = 6,
         Solo = 7,
         Course_page = 8,

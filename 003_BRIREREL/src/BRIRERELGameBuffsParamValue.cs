@@ -7,14 +7,11 @@ namespace BRIREREL
 {
 	public class BRIRERELGameBuffsParamValue : BRIRERELParamValue
 	{
-		/// <summary>
-		/// Has no default list, so Buffs is null until it is set or deserialized.
-		/// </summary>
 		[JsonProperty]
 		public List<BRIRERELBuffInfoParamValue> Buffs
 		{
 			get;
 			set ;
-		}
+		} = new List<BRIRERELBuffInfoParamValue>();
 	}
 }

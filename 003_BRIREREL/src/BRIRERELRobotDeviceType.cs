@@ -2,11 +2,12 @@ namespace BRIREREL
 {
     /// <summary>
     /// Devices the robot reports in its working-device list. The four wheel ESCs carry their
-    /// device numbers 0x314 to 0x317.
+    /// device numbers 0x314 to 0x317; the chassis is 0x100, the device bits (16-31) of its
+    /// message IDs (0x0100xxxx).
     /// </summary>
     public enum BRIRERELRobotDeviceType
     {
-        BRIREREL_ROBOT_DEVICE_TYPE_CHASSIS = 1,
+        BRIREREL_ROBOT_DEVICE_TYPE_CHASSIS = 0x100,
         BRIREREL_ROBOT_DEVICE_TYPE_BATTERY = 2,
         BRIREREL_ROBOT_DEVICE_TYPE_ESC = 3,
         BRIREREL_ROBOT_DEVICE_TYPE_GIMBAL = 4,

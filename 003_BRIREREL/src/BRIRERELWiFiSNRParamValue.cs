@@ -19,6 +19,6 @@ namespace BRIREREL
         {
             get;
             set;
-        }
+        } = new List<ChannelSNR>();
     }
 }

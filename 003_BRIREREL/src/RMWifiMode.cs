@@ -1,9 +1,12 @@
 namespace BRIREREL
 {
+    /// <summary>
+    /// The robot's Wi-Fi link mode as the control layer hands it on (numbered as Base.CONTROL.LinkMode).
+    /// </summary>
     public enum RMWifiMode
     {
-        None = 0,
-        AP = 1,
+        AP = 0,
         Station = 2,
+        None = 4,
     }
 }

@@ -18,5 +18,6 @@ new BulletinService(dataPath).Map(app);
 new QuestionnaireService(accounts).Map(app);
 new ScoreService(accounts).Map(app);
 new ActivationService().Map(app);
+new FeedbackService(Path.Combine(AppContext.BaseDirectory, "Uploads")).Map(app);
 
 app.Run();

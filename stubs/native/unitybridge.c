@@ -9,10 +9,20 @@
  *   {"Tag":tag,"Key":code,"Error":0,"Value":"<stored text as a JSON string>"} (NUL-terminated;
  *   length excludes the NUL). An empty Value makes BRIRERELResult build the key type's default.
  *   SetValue answers with the value just set, then pushes it to every StartListening tag of that
- *   key; PerformAction answers with "". A GetValue sent with a buffer (UnitySendEvent with info)
+ *   key; PerformAction keeps the value it carries (as SetValue, but pushed to no one) and answers with "". A GetValue sent with a buffer (UnitySendEvent with info)
  *   is answered by writing that reply into the buffer instead.
  * - Once UnityBridgeInitialize has run, the link key and the robot system's connection key read
  *   {"value":true}.
+ * - Firmware (FirmwareUpgrade events, BRIRERELFirmwareUpgradeSubTypes): the robot's firmware version
+ *   is the system firmware-version key ({"value":"01.01.0500"} until changed). Whenever the robot
+ *   reports its system connection as true (to a new listener, or a SetValue of true), it first
+ *   reports its firmware cfg (FirmwareCfgString: a brirerel XML whose release carries that version).
+ *   Start (a tar path): a tar holding a "*.cfg.sig" release cfg is taken (transfer progress 50, 100,
+ *   transfer end 0, upgrade progress 50, 100, reboot 1, the cfg's release version becomes the
+ *   robot's, its cfg, end status 1); any other file gives transfer end status 1. A
+ *   DeviceRequestUpgradeAck of 1 starts the robot's own upgrade (upgrade progress 0; it does not
+ *   finish). StartJoyStickUpgrade (a file path): joystick end status 0 when the file can be read,
+ *   else 1. Statuses are int32 data of length 4; the cfg is its UTF-8 text.
  * Threading: callbacks run synchronously on the caller's thread, inside the UnitySendEvent* call
  * that caused them, after the internal lock is released, so a callback may send again (nested
  * answers come before the outer call returns). A caller registers its tag before sending.
@@ -32,6 +42,22 @@
 
 #define KEY_AIR_LINK_CONNECTION 0x07000001u
 #define KEY_SYSTEM_CONNECTION 0x05000001u
+#define KEY_SYSTEM_FIRMWARE_VERSION 0x05000002u
+
+/* BRIRERELUnityEventType.FirmwareUpgrade and BRIRERELFirmwareUpgradeSubTypes (003_BRIREREL/src). */
+#define EVENT_TYPE_FIRMWARE_UPGRADE 7
+#define FIRMWARE_START 1
+#define FIRMWARE_CFG_STRING 2
+#define FIRMWARE_TRANSFER_STATUS 4
+#define FIRMWARE_TRANSFER_END_STATUS 5
+#define FIRMWARE_UPGRADE_STATUS 6
+#define FIRMWARE_END_STATUS 7
+#define FIRMWARE_REBOOT 8
+#define FIRMWARE_DEVICE_REQUEST_UPGRADE_ACK 10
+#define FIRMWARE_START_JOYSTICK_UPGRADE 11
+#define FIRMWARE_JOYSTICK_END_STATUS 12
+#define DEFAULT_FIRMWARE_VERSION "{\"value\":\"01.01.0500\"}"
+#define VERSION_SIZE 32
 
 #define SYNC_BUFFER_SIZE 2048
 #define MAX_CALLBACKS 64
@@ -66,6 +92,7 @@ typedef struct
     uint64_t event;
     uint64_t tag;
     char *data;
+    int32_t length;
 } Delivery;
 
 typedef struct
@@ -217,6 +244,31 @@ static void queue_reply(DeliveryList *list, uint64_t event, uint64_t tag, uint32
     list->items[list->count].event = event;
     list->items[list->count].tag = tag;
     list->items[list->count].data = make_reply(tag, key, value);
+    list->items[list->count].length = (int32_t)strlen(list->items[list->count].data);
+    list->count++;
+}
+
+/* A robot-initiated event with raw data (copied). */
+static void queue_data(DeliveryList *list, uint64_t event, const void *data, int32_t length)
+{
+    EventCallback callback = find_callback(event);
+    if (callback == NULL)
+    {
+        return;
+    }
+    char *copy = malloc((size_t)length + 1);
+    if (copy == NULL)
+    {
+        abort();
+    }
+    memcpy(copy, data, (size_t)length);
+    copy[length] = '\0';
+    list->items = grow(list->items, &list->capacity, list->count, sizeof(Delivery));
+    list->items[list->count].callback = callback;
+    list->items[list->count].event = event;
+    list->items[list->count].tag = 0;
+    list->items[list->count].data = copy;
+    list->items[list->count].length = length;
     list->count++;
 }
 
@@ -238,7 +290,7 @@ static void deliver(DeliveryList *list)
     for (size_t i = 0; i < list->count; i++)
     {
         Delivery *d = &list->items[i];
-        d->callback(d->event, d->data, (int32_t)strlen(d->data), d->tag);
+        d->callback(d->event, d->data, d->length, d->tag);
         free(d->data);
     }
     free(list->items);
@@ -253,6 +305,134 @@ static void set_connected(DeliveryList *list, int connected)
     queue_push(list, KEY_SYSTEM_CONNECTION);
 }
 
+/* True for {"value":true} or a nonzero {"value":N}. */
+static int is_true(const char *text)
+{
+    const char *value = strstr(text, "\"value\":");
+    if (value == NULL)
+    {
+        return 0;
+    }
+    value += 8;
+    return strncmp(value, "true", 4) == 0 || (*value >= '1' && *value <= '9');
+}
+
+/* Copies the text between start and the next quote into version. */
+static int read_quoted(const char *start, char *version)
+{
+    const char *end = start == NULL ? NULL : strchr(start, '"');
+    if (end == NULL || end - start >= VERSION_SIZE)
+    {
+        return 0;
+    }
+    memcpy(version, start, (size_t)(end - start));
+    version[end - start] = '\0';
+    return 1;
+}
+
+static void queue_status(DeliveryList *list, uint32_t subtype, int32_t status)
+{
+    queue_data(list, ((uint64_t)EVENT_TYPE_FIRMWARE_UPGRADE << 32) | subtype, &status, (int32_t)sizeof(status));
+}
+
+static void queue_firmware_cfg(DeliveryList *list)
+{
+    char version[VERSION_SIZE] = "";
+    const char *value = strstr(find_value(KEY_SYSTEM_FIRMWARE_VERSION), "\"value\":\"");
+    read_quoted(value == NULL ? NULL : value + 9, version);
+    char cfg[512];
+    int length = snprintf(cfg, sizeof(cfg), "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<brirerel><device id=\"xw607\"><firmware>"
+        "<release version=\"%s\" antirollback=\"0\" antirollback_ext=\"\" enforce_ext=\"\" enforce_time=\"\" from=\"\" expire=\"\"/>"
+        "</firmware></device></brirerel>", version);
+    queue_data(list, ((uint64_t)EVENT_TYPE_FIRMWARE_UPGRADE << 32) | FIRMWARE_CFG_STRING, cfg, length);
+}
+
+/* The release version of the "*.cfg.sig" entry of a tar (512-byte headers: name at 0, octal size at 124). */
+static int read_tar_version(const char *path, char *version)
+{
+    FILE *file = fopen(path, "rb");
+    if (file == NULL)
+    {
+        return 0;
+    }
+    unsigned char header[512];
+    int found = 0;
+    while (!found && fread(header, 1, sizeof(header), file) == sizeof(header) && header[0] != '\0')
+    {
+        char name[101];
+        char size[13];
+        memcpy(name, header, 100);
+        name[100] = '\0';
+        memcpy(size, header + 124, 12);
+        size[12] = '\0';
+        long length = strtol(size, NULL, 8);
+        size_t nameLength = strlen(name);
+        if (nameLength > 8 && strcmp(name + nameLength - 8, ".cfg.sig") == 0)
+        {
+            char *text = malloc((size_t)length + 1);
+            if (text == NULL)
+            {
+                abort();
+            }
+            if (fread(text, 1, (size_t)length, file) == (size_t)length)
+            {
+                text[length] = '\0';
+                const char *release = strstr(text, "<release");
+                const char *value = release == NULL ? NULL : strstr(release, " version=\"");
+                found = read_quoted(value == NULL ? NULL : value + 10, version);
+            }
+            free(text);
+            break;
+        }
+        fseek(file, (length + 511) / 512 * 512, SEEK_CUR);
+    }
+    fclose(file);
+    return found;
+}
+
+static void handle_firmware(DeliveryList *list, uint32_t subtype, const char *value)
+{
+    char version[VERSION_SIZE];
+    char text[VERSION_SIZE + 16];
+    FILE *file;
+    switch (subtype)
+    {
+    case FIRMWARE_START:
+        if (value == NULL || !read_tar_version(value, version))
+        {
+            queue_status(list, FIRMWARE_TRANSFER_END_STATUS, 1);
+            break;
+        }
+        queue_status(list, FIRMWARE_TRANSFER_STATUS, 50);
+        queue_status(list, FIRMWARE_TRANSFER_STATUS, 100);
+        queue_status(list, FIRMWARE_TRANSFER_END_STATUS, 0);
+        queue_status(list, FIRMWARE_UPGRADE_STATUS, 50);
+        queue_status(list, FIRMWARE_UPGRADE_STATUS, 100);
+        queue_status(list, FIRMWARE_REBOOT, 1);
+        snprintf(text, sizeof(text), "{\"value\":\"%s\"}", version);
+        store_value(KEY_SYSTEM_FIRMWARE_VERSION, text);
+        queue_firmware_cfg(list);
+        queue_status(list, FIRMWARE_END_STATUS, 1);
+        break;
+    case FIRMWARE_DEVICE_REQUEST_UPGRADE_ACK:
+        if (value != NULL && is_true(value))
+        {
+            queue_status(list, FIRMWARE_UPGRADE_STATUS, 0);
+        }
+        break;
+    case FIRMWARE_START_JOYSTICK_UPGRADE:
+        file = value == NULL ? NULL : fopen(value, "rb");
+        queue_status(list, FIRMWARE_JOYSTICK_END_STATUS, file == NULL ? 1 : 0);
+        if (file != NULL)
+        {
+            fclose(file);
+        }
+        break;
+    default:
+        break;
+    }
+}
+
 /* value is NULL when the event carries none. */
 static void handle_event(uint64_t event, const char *value, void *syncBuffer, uint64_t tag)
 {
@@ -264,6 +444,10 @@ static void handle_event(uint64_t event, const char *value, void *syncBuffer, ui
     switch (type)
     {
     case EVENT_TYPE_SET_VALUE:
+        if (key == KEY_SYSTEM_CONNECTION && value != NULL && is_true(value))
+        {
+            queue_firmware_cfg(&list);
+        }
         store_value(key, value ? value : "");
         queue_reply(&list, event, tag, key, find_value(key));
         queue_push(&list, key);
@@ -281,11 +465,22 @@ static void handle_event(uint64_t event, const char *value, void *syncBuffer, ui
         }
         break;
     case EVENT_TYPE_START_LISTENING:
+        if (key == KEY_SYSTEM_CONNECTION && is_true(find_value(key)))
+        {
+            queue_firmware_cfg(&list);
+        }
         add_listener(key, tag);
         queue_reply(&list, event, tag, key, find_value(key));
         break;
     case EVENT_TYPE_PERFORM_ACTION:
+        if (value != NULL && *value)
+        {
+            store_value(key, value);
+        }
         queue_reply(&list, event, tag, key, "");
+        break;
+    case EVENT_TYPE_FIRMWARE_UPGRADE:
+        handle_firmware(&list, key, value);
         break;
     default:
         break;
@@ -322,6 +517,10 @@ int UnityBridgeInitialize(void)
 {
     DeliveryList list = { 0 };
     pthread_mutex_lock(&sLock);
+    if (find_value(KEY_SYSTEM_FIRMWARE_VERSION)[0] == '\0')
+    {
+        store_value(KEY_SYSTEM_FIRMWARE_VERSION, DEFAULT_FIRMWARE_VERSION);
+    }
     set_connected(&list, 1);
     pthread_mutex_unlock(&sLock);
     deliver(&list);

@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using Base.AppService;
 using BRIREREL.Foundations;
 using COMMON;
+using LOGIC;
 using UnityEngine;
 
 namespace App.Tests
@@ -19,6 +22,11 @@ namespace App.Tests
         public RunningApp(string serverUrl = null, bool keepStoredLogin = false)
         {
             Engine.Reset();
+            // The program-wide flags start as a new process has them.
+            GlobeValue.IsInGuidanceState = false;
+            GlobeValue.IsDeviceActivating = false;
+            GlobeValue.IsInUpgrading = false;
+            GlobeValue.IsMotorAddressing = false;
             Environment.SetEnvironmentVariable("BRIREREL_SERVER_URL", serverUrl);
             if (!keepStoredLogin)
             {
@@ -36,12 +44,33 @@ namespace App.Tests
             return Output.ToString();
         }
 
+        /// <summary>
+        /// Stops the running systems (newest first), so that listeners they hold on the static setting and data
+        /// trees go with them, as they would with the process; then takes the scene down.
+        /// </summary>
         public void Dispose()
         {
+            List<ISystem> systems = (List<ISystem>)typeof(SystemManager)
+                .GetField("mSystemList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(SystemManager.Instance);
+            for (int index = systems.Count - 1; index >= 0; index--)
+            {
+                try
+                {
+                    SystemManager.StopSystem(systems[index].GetType());
+                }
+                catch (Exception exception)
+                {
+                    // A test may leave a system half torn down; the rest still have to go.
+                    Debug.Log("teardown: " + exception.Message);
+                }
+            }
             BRIRERELServiceManager.Instance.UnInitSingleton();
             Environment.SetEnvironmentVariable("BRIREREL_SERVER_URL", null);
             Engine.Reset();
             EventMachine.SetNull();
+            // The setting and configuration trees are built again from the files, as by the next process.
+            typeof(SettingManager).GetField("mRoot", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            typeof(ConfigurationManager).GetField("mRoot", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
         /// <summary>The stand-in web server that .ci/run starts; its address comes from STANDIN_SERVER_URL.</summary>

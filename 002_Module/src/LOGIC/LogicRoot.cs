@@ -147,6 +147,7 @@ namespace LOGIC
                 root.gameObject.AddComponent<BRIRERELControllerManager>();
                 root.gameObject.AddComponent<BRIRERELAudioController>();
                 root.gameObject.AddComponent<BRIRERELBulletinManager>();
+                root.gameObject.AddComponent<BRIRERELPushNotificationManager>();
                 BRIRERELProductManager.defaultManager().Start();
                 root.gameObject.AddComponent<Module.Account.BRIRERELUserGrowthManger>();
                 GameObject control = new GameObject("Control");
@@ -187,6 +188,7 @@ namespace LOGIC
                 SystemManager.StartSystem<Module.GamePadStatus.System.SystemGamePadStatus>();
                 //内容指引
                 SystemManager.StartSystem<Module.Tutorial.System.SystemTutorial>();
+                SystemManager.StartSystem<Module.PushNotification.System.SystemPushNotification>();
                 // 版本对比
                 SystemManager.StartSystem<Module.VersionComparison.System.SystemVersionComparison>();
                 // 拓展模块
@@ -341,6 +343,7 @@ namespace LOGIC
                 COMMON.EventMachine.Register(COMMON.CommonEventID.Event_Logic_EnterModule, OnOpenModule);
                 COMMON.EventMachine.Register(COMMON.CommonEventID.Event_Logic_Logout, OnLogout);
                 COMMON.EventMachine.SendEvent(COMMON.CommonEventID.Event_Logic_StateEnter, GetType().ToString());
+                COMMON.EventMachine.SendEvent(COMMON.CommonEventID.Event_CheckHasQuestionnaire);
                 SystemManager.StartSystem<Module.Menu.System.SystemMenu>();
                 root.StartCoroutine(LoadScene());
                 Base.AppService.AccountManager.Instance.CheckIsTokenInvalid(null);
@@ -478,9 +481,10 @@ namespace LOGIC
         }
         private IEnumerator EnterGuidanceState()
         {
-            // Polls every 0.25 s until the login state has been left, then waits one more second
-            // before switching. This keeps the login exit and the guidance entry from overlapping.
-            while ((State)mStateMachine.CurrentStateKey() == State.GS_LoginAndRegister)
+            // Polls every 0.25 s until the start and login states have been left, then waits one
+            // more second before switching. This keeps the login exit and the guidance entry from
+            // overlapping.
+            while ((State)mStateMachine.CurrentStateKey() == State.GS_LoginAndRegister || (State)mStateMachine.CurrentStateKey() == State.GS_Initialize)
             {
                 yield return new WaitForSeconds(0.25f);
             }

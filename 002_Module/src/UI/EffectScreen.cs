@@ -143,10 +143,7 @@ namespace UI
 
             IDataNode fpvFullDisplay = SettingManager.GetSettingData("Display", "FPVFullDisplay");
             SetFPVSize(fpvFullDisplay.GetValue<bool>());
-            fpvFullDisplay.StartListener((object value) =>
-            {
-                SetFPVSize((bool)value);
-            });
+            fpvFullDisplay.StartListener(OnFPVFullDisplay);
 
             SettingManager.GetValue<int>("Control", "Controller");
 
@@ -154,6 +151,16 @@ namespace UI
             // The state machine is created last. Update calls it every frame, so Awake must run
             // before the first Update.
             RegisterState();
+        }
+
+        private void OnDestroy()
+        {
+            SettingManager.GetSettingData("Display", "FPVFullDisplay").StopListener(OnFPVFullDisplay);
+        }
+
+        private void OnFPVFullDisplay(object value)
+        {
+            SetFPVSize((bool)value);
         }
 
         // Update is called once per frame

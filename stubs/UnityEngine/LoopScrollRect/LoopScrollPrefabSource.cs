@@ -10,7 +10,7 @@ namespace UnityEngine.UI
         // Pooled cells wait, inactive, under this object, as under the plug-in's ResourceManager.
         private static GameObject sPoolRoot;
 
-        public string prefabName;
+        public string prefabName = string.Empty;
 
         private readonly Stack<GameObject> mAvailable = new Stack<GameObject>();
 

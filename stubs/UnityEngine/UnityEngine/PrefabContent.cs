@@ -125,7 +125,7 @@ namespace UnityEngine
             }
             if (type.Assembly == typeof(Component).Assembly)
             {
-                return type == typeof(AnimationCurve) || type == typeof(RectOffset) || type.Namespace == "UnityEngine.Events";
+                return type == typeof(AnimationCurve) || type == typeof(RectOffset) || type == typeof(UI.LoopScrollPrefabSource) || type.Namespace == "UnityEngine.Events";
             }
             return type.IsDefined(typeof(SerializableAttribute), false) && !type.IsGenericType && (type.Namespace == null || !type.Namespace.StartsWith("System", StringComparison.Ordinal));
         }

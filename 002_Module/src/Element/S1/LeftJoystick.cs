@@ -10,7 +10,6 @@ using UnityEngine.UI;
 
 using Base.TOOL;
 using System.Collections.Generic;
-using BRIREREL.Foundations.Command.War2;
 
 namespace Element.S1 {
     /// <summary>
@@ -64,9 +63,7 @@ namespace Element.S1 {
             // because both call ChangeState on it.
             InitilizeState();
 
-            ControllerTpye.StartListener((value) => {
-                SetControllerType(value);
-            });
+            ControllerTpye.StartListener(SetControllerType);
 
             SetControllerType(ControllerTpye.GetValue<int>());
 
@@ -103,6 +100,10 @@ namespace Element.S1 {
             if (ResetCallback != null) {
                 ResetCallback();
             }
+        }
+
+        void OnDestroy() {
+            ControllerTpye.StopListener(SetControllerType);
         }
 
         /// <summary>
@@ -517,19 +518,25 @@ namespace Element.S1 {
             // This also sets mCurrReticle, which Update, OnRobotFire and OnSafeModeChange use
             // without a null check.
             SetReticleType(ReticleTypeData.GetValue<int>());
-            ReticleTypeData.StartListener((i) => {
-                SetReticleType((int) i);
-            });
+            ReticleTypeData.StartListener(OnReticleTypeData);
 
             IDataNode _FPVFullDisplay = SettingManager.GetSettingData("Display" , "FPVFullDisplay");
             SetFPVSize(_FPVFullDisplay.GetValue<bool>());
-            _FPVFullDisplay.StartListener((i) => {
-                SetFPVSize((bool) i);
-            });
+            _FPVFullDisplay.StartListener(OnFPVFullDisplay);
+        }
+
+        private void OnReticleTypeData(object i) {
+            SetReticleType((int) i);
+        }
+
+        private void OnFPVFullDisplay(object i) {
+            SetFPVSize((bool) i);
         }
 
 
         private void OnDestroy() {
+            ReticleTypeData.StopListener(OnReticleTypeData);
+            SettingManager.GetSettingData("Display" , "FPVFullDisplay").StopListener(OnFPVFullDisplay);
             EventMachine.Unregister(CommonEventID.Event_RobotFire , OnRobotFire);
             EventMachine.Unregister(CommonEventID.Event_RobotCameraDigitalZoom , OnRobotCameraDigitalZoom);
             EventMachine.Unregister(ElementEventID.Event_SafeModeLock , OnSafeModeChange);

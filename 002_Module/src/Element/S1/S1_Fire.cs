@@ -176,10 +176,7 @@ namespace Element.S1
         private void Awake()
         {
             mStateMachine = new IStateMachine<S1_Fire, State>(this);
-            Guntype.StartListener((type) =>
-            {
-                SetGunType((int)type);
-            });
+            Guntype.StartListener(OnGunTypeChange);
             // Lab mode always uses gun type 0 at start, ignoring the configured value.
             SetGunType(mMode == Mode.Lab ? 0 : Guntype.GetValue<int>());
             IsForceTouchData.StartListener(Set3DTouchSetting);
@@ -198,6 +195,10 @@ namespace Element.S1
 
         private void OnDestroy()
         {
+            Guntype.StopListener(OnGunTypeChange);
+            IsForceTouchData.StopListener(Set3DTouchSetting);
+            ControllerTpye.StopListener(SetControllerType);
+            SafeMode.StopListener(SetSafeMode);
             mStateMachine.ChangeState(State.None);
             EventMachine.Unregister(CommonEventID.Event_RobotLockControl, OnLockControl);
             EventMachine.Unregister(CommonEventID.Event_RobotLockGun, OnLockControl);
@@ -323,6 +324,11 @@ namespace Element.S1
             // Safe mode does not store the value itself. It pulls the current pitch so the lock is
             // recomputed on the next Update.
             Controller.PullValue(BRIRERELKeys.BRIRERELGimbalAttitude, OnGimbalUpdate);
+        }
+
+        void OnGunTypeChange(object type)
+        {
+            SetGunType((int)type);
         }
 
         void SetGunType(int type)

@@ -4,6 +4,7 @@ namespace Module.MediaLibrary
     {
         Event_DeleteMediaUI,
         Event_DetailFullScreen,
-        Event_LoadMedia
+        Event_LoadMedia,
+        Event_DeleteMedia
     }
 }

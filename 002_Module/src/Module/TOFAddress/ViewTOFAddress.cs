@@ -189,7 +189,7 @@ namespace Module.TOFAddress
             {
                 BRIREREL.BRIRERELAddressingParamValue value = new BRIREREL.BRIRERELAddressingParamValue();
                 value.Step = BRIREREL.BRIRERELAddressingStep.StartAddressing;
-                mControl.SendAddressing(BRIREREL.BRIRERELRobotDeviceType.ROBOT_DEVICE_TOF, value, callback);
+                mControl.SendAddressing(BRIREREL.BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_SERVO, value, callback);
             }
         }
          //寻址
@@ -200,7 +200,7 @@ namespace Module.TOFAddress
                 BRIREREL.BRIRERELAddressingParamValue value = new BRIREREL.BRIRERELAddressingParamValue();
                 value.Step = BRIREREL.BRIRERELAddressingStep.AuthenticationID;
                 value.ID = id;
-                mControl.SendAddressing(BRIREREL.BRIRERELRobotDeviceType.ROBOT_DEVICE_TOF, value, callback);
+                mControl.SendAddressing(BRIREREL.BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_SERVO, value, callback);
             }
         }
         //退出消音
@@ -210,7 +210,7 @@ namespace Module.TOFAddress
             {
                 BRIREREL.BRIRERELAddressingParamValue value = new BRIREREL.BRIRERELAddressingParamValue();
                 value.Step = BRIREREL.BRIRERELAddressingStep.QuitAddressing;
-                mControl.SendAddressing(BRIREREL.BRIRERELRobotDeviceType.ROBOT_DEVICE_TOF, value, callback);
+                mControl.SendAddressing(BRIREREL.BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_SERVO, value, callback);
             }
         }
 

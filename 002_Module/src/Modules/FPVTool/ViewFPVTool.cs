@@ -117,9 +117,9 @@ namespace Modules.FPVTool
         }
         private void OnUIFPVToolsType(params object[] args)
         {
-            // In wormhole mode the info, back and setting UI are hidden and the fire panel is
-            // shown.
-            if (gameObject.activeSelf && (OpenFPVToolType)args[0] == OpenFPVToolType.WORMHOLE)
+            // Inside the reticle setting view the info, back and setting UI are hidden and the
+            // fire panel is shown.
+            if (gameObject.activeSelf && (OpenFPVToolType)args[0] == OpenFPVToolType.EReticleSettingView)
             {
                 transform.Find("RobotInfoNode").gameObject.SetActive(false);
                 transform.Find("FirePanel").gameObject.SetActive(true);

@@ -719,6 +719,7 @@ namespace Module.FirmwareUpgrade.System {
 
 
                 EventMachine.Register(FUEventID.Event_DeviceConectChange, OnDeviceConectChange);
+                EventMachine.Register(FUEventID.Event_DeviceReboot, OnDeviceReboot);
 
                 //升级前，先保存下配置，如果网络变换了，就退出吧
                 mTartSSID = Singleton<BRIRERELServiceManager>.Instance.Connection.CurrentSSID;
@@ -733,7 +734,13 @@ namespace Module.FirmwareUpgrade.System {
             public override void Exit(SystemFirmwareUpgrade root) {
                 EventMachine.Unregister(FUEventID.Event_UpgradeStatus, OnUpgradeStatus);
                 EventMachine.Unregister(FUEventID.Event_DeviceConectChange, OnDeviceConectChange);
+                EventMachine.Unregister(FUEventID.Event_DeviceReboot, OnDeviceReboot);
                 BRIRERELNetworkManager.DefaultManager().OnSSIDChanged -= OnWiFiSSIDChanged;
+            }
+
+            private void OnDeviceReboot(params object[] args) {
+                mRoot.mRebootType = (int) args[0];
+                mRoot.mStateMachine.ChangeState(FirmwareUpgradeState.WaitDeviceReboot);
             }
 
 

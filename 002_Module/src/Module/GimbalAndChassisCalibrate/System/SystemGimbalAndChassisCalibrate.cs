@@ -3,11 +3,8 @@ using BRIREREL.Foundations;
 using Base.CONTROL;
 using COMMON;
 using LOGIC;
-using Module.SystemInitError.Control;
 using Newtonsoft.Json;
 using UnityEngine;
-using static Module.SystemInitError.Define.Config;
-using static Module.SystemInitError.Define.EventID;
 
 namespace Module.GimbalAndChassisCalibrate.System
 { 

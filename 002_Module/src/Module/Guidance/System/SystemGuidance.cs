@@ -27,7 +27,7 @@ namespace Module.Guidance.System
             failure,
         }
 
-        enum state
+        public enum state
         {
             none,
             start,

@@ -32,7 +32,7 @@ namespace Module.InnerTools.View
         {
             m_SafeModeText = transform.Find("Viewport/Content/VisionSafeModeNode/Button/Text").GetComponent<UnityEngine.UI.Text>();
             m_AutoAimText = transform.Find("Viewport/Content/VisionAutoAimNode/Button/Text").GetComponent<UnityEngine.UI.Text>();
-            m_AutoFollowText = transform.Find("Viewport/Content/VisionAutoAimNode/Button/Text").GetComponent<UnityEngine.UI.Text>();
+            m_AutoFollowText = transform.Find("Viewport/Content/VisionAutoFollowNode/Button/Text").GetComponent<UnityEngine.UI.Text>();
             m_MarkerText = transform.Find("Viewport/Content/VisionMarkerNode/Button/Text").GetComponent<UnityEngine.UI.Text>();
 
             // Labels start as OFF until the first detection report arrives, so a panel opened with

@@ -1436,7 +1436,7 @@ namespace Module.LAB.Virtual
             string fileName = DateTime.Now.ToString("yyyy-MM-dd HH_mm_ss") + " Log.txt";
             form.AddBinaryData("orderFiles", bytes, fileName);
 
-            UnityWebRequest www = UnityWebRequest.Post("https://feedback.example/feedback/upload/order", form);
+            UnityWebRequest www = UnityWebRequest.Post(BRIREREL.Base.Service.BRIRERELServerURLManager.Redirect("https://feedback.example/feedback/upload/order"), form);
             www.certificateHandler = new BRIRERELWebRequestCertHandler();
             yield return www.SendWebRequest();
 
@@ -1582,7 +1582,7 @@ namespace Module.LAB.Virtual
                 string fileName = DateTime.Now.ToString("yyyy-MM-dd HH_mm_ss") + " RMLog.tar";
                 form.AddBinaryData("orderFiles", bytes, fileName);
 
-                UnityWebRequest www = UnityWebRequest.Post("https://feedback.example/feedback/upload/order", form);
+                UnityWebRequest www = UnityWebRequest.Post(BRIREREL.Base.Service.BRIRERELServerURLManager.Redirect("https://feedback.example/feedback/upload/order"), form);
                 www.timeout = 120;
                 yield return www.SendWebRequest();
 

@@ -1,7 +1,6 @@
 using Base.CONTROL;
 using COMMON;
 using BRIREREL;
-using BRIREREL.Base.Network;
 using BRIREREL.Foundations;
 using UI;
 using UnityEngine;

@@ -17,6 +17,7 @@ namespace Module.RMConnection.System
         {
             mController = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real);
             mController.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotConnection, this);
+            EventMachine.Register(CommonEventID.Event_GetRobotIsConnect, OnGetRobotIsConnect);
         }
 
         public void update()
@@ -26,11 +27,20 @@ namespace Module.RMConnection.System
         public void stop()
         {
             mController.RemoveListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotConnection, this);
+            EventMachine.Unregister(CommonEventID.Event_GetRobotIsConnect, OnGetRobotIsConnect);
         }
 
         private void OnRobotConnection(params object[] args)
         {
             EventMachine.SendEvent(CommonEventID.Event_RobotIsConnect, (bool)args[0]);
+        }
+
+        /// <summary>
+        /// Answers a screen that asks for the link state rather than waiting for a change.
+        /// </summary>
+        private void OnGetRobotIsConnect(params object[] args)
+        {
+            EventMachine.SendEvent(CommonEventID.Event_RobotIsConnect, mController.IsConnect());
         }
     }
 }

@@ -9,7 +9,6 @@ using BRIREREL.Foundations;
 using DG.Tweening;
 using static BRIREREL.Foundations.BaseEventMachine;
 using System;
-using BRIREREL.BRIRERELRobotService;
 using UnityEngine.UI;
 
 namespace Module.Setting.View

@@ -878,13 +878,13 @@ namespace Module.Setting.View
 
         public void OnPrivacyTerms()
         {
-            string urlStr = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(BRIRERELServerURL.UserCenterPrivacyPolicy, Languages.CurrentLanguageType);
+            string urlStr = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(BRIRERELServerURL.UserCenterPrivacyPolicy, (BRIRERELServerLanguage)Languages.CurrentLanguageType);
             // When no privacy link exists for the current language, the English one is used
             // instead.
             if(string.IsNullOrEmpty(urlStr))
             {
                 //因为语言被替换所以英文也有缺，需要回退到英文
-                urlStr = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(BRIRERELServerURL.UserCenterPrivacyPolicy, BRIRERELLanguageType.en);
+                urlStr = BRIRERELServerURLManager.defaultManager().GetURLStringWithLanguage(BRIRERELServerURL.UserCenterPrivacyPolicy, (BRIRERELServerLanguage)BRIRERELLanguageType.en);
             }
             Application.OpenURL(urlStr);
         }

@@ -2,7 +2,6 @@ using Element.S1;
 using UnityEngine;
 using UnityEngine.UI;
 using Base.TOOL;
-using BRIREREL.Foundations.SDK;
 using COMMON;
 using BRIREREL.Foundations;
 

@@ -1,0 +1,8 @@
+namespace Module.GimbalAndChassisCalibrate
+{
+    public enum ECalibrateEndStatus
+    {
+        eSuccess,
+        eFaild
+    }
+}

@@ -1,0 +1,284 @@
+using System.Collections.Generic;
+using BRIREREL;
+using BRIREREL.Foundations;
+using COMMON;
+using Module.Battle;
+using Module.Battle.System;
+using Module.Battle.View;
+using Modules.Battle.View;
+using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.UI;
+using Xunit;
+
+namespace App.Tests
+{
+    /// <summary>
+    /// The battle module from the menu's battle button: lobby, rooms, the match and leaving it. The lobby
+    /// panel has no script in the tree, so the tests send the events its buttons would send.
+    /// </summary>
+    [Collection("Engine")]
+    public class BattleTests
+    {
+        private const string kBattle = "UIViewRoot/ViewBattle";
+        private const string kRoom = kBattle + "/RoomPanel";
+        private const string kPlayers = kRoom + "/PlayersInfo/Players/Viewport/Content";
+        private const string kHostSetting = kRoom + "/RoomSettingPanel/HostModeSetting/Viewport/Content";
+
+        /// <summary>
+        /// The battle prefabs are placeholders, and nothing asks them for the scripts they carry, so
+        /// those are put on them as the prefabs hold them: the network manager and the room discovery,
+        /// the lobby and game players of each mode, and the room and match panels' views.
+        /// </summary>
+        private static void DressBattlePrefabs()
+        {
+            GameObject manager = Resources.Load<GameObject>("BattleNetworkManager");
+            AutoNetworkManager network = manager.AddComponent<AutoNetworkManager>();
+            network.lobbyScene = "RoomScene";
+            network.playScene = "BattleScene";
+            manager.AddComponent<NatDiscovery>();
+            Resources.Load<GameObject>("BattleJudge/BattleRace/LobbyPlayerRace").AddComponent<BattleLobbyPlayerRace>();
+            Resources.Load<GameObject>("BattleJudge/BattleArena/LobbyPlayerArena").AddComponent<BattleLobbyPlayerArena>();
+            Resources.Load<GameObject>("BattleJudge/BattleRace/BattlePlayerRace").AddComponent<BattlePlayerRace>();
+            GameObject raceRoom = Resources.Load<GameObject>("BattleViews/BattleRace/RaceRoomPanel");
+            raceRoom.AddComponent<ViewBattleRoomRace>();
+            raceRoom.transform.Find("FPVPanel").gameObject.AddComponent<ViewBattleFPVPanel>();
+            Resources.Load<GameObject>("BattleViews/BattleArena/ArenaRoomPanel").AddComponent<ViewBattleRoomArena>();
+            Resources.Load<GameObject>("BattleViews/BattleRace/RaceBattlePanel").AddComponent<ViewBattlePlayRace>();
+            GameObject fpv = Resources.Load<GameObject>("BattleViews/FPVBattlePanel");
+            fpv.AddComponent<ViewBattleFPV>();
+            fpv.transform.Find("BuffEffect").gameObject.AddComponent<UIBuffEffect>();
+        }
+
+        private static void WaitFor(RunningApp app, string path)
+        {
+            for (int i = 0; i < 20 && Engine.FindPath(path) == null; i++)
+            {
+                app.Do("wait 0.5");
+            }
+        }
+
+        /// <summary>Logs in, then takes the menu's battle button to the lobby.</summary>
+        private static void OpenLobby(RunningApp app)
+        {
+            app.Do("wait 2");
+            app.Do("type UIViewRoot/ViewLoginAndRegister/AccountInputField learner@example.com");
+            app.Do("type UIViewRoot/ViewLoginAndRegister/PasswordInputField Robot2024");
+            app.Do("click UIViewRoot/ViewLoginAndRegister/ButtonLogin");
+            WaitFor(app, "UIViewRoot/ViewMenu/Scroll View/Viewport/Content/ButtonEnterBattle");
+            DressBattlePrefabs();
+            app.Do("click UIViewRoot/ViewMenu/Scroll View/Viewport/Content/ButtonEnterBattle");
+            app.Do("wait 2");
+        }
+
+        private static void CreateRoom(RunningApp app, string mode)
+        {
+            EventMachine.SendEvent(BattleEventID.EventID_UI2CreateRoom, "Room", mode, 3, 1200, 4, 2, "room-1", GlobeValue.BattleVersion);
+            app.Do("wait 2");
+        }
+
+        private static string TextAt(string path)
+        {
+            return Engine.FindPath(path).GetComponent<Text>().text;
+        }
+
+        /// <summary>The room's row of the local player (rows are named after the player's network id).</summary>
+        private static Transform LocalPlayerRow()
+        {
+            foreach (Transform row in Engine.FindPath(kPlayers).transform)
+            {
+                if (row.gameObject.activeSelf && row.name != "PlayerInfo")
+                {
+                    return row;
+                }
+            }
+            return null;
+        }
+
+        private static string Prompt(RunningApp app)
+        {
+            return app.Do("tree UIViewRoot/ViewInfoShow");
+        }
+
+        /// <summary>Readies the only player of a race room with 4 checkpoints and 2 laps; the countdown then starts the match.</summary>
+        private static void StartRace(RunningApp app)
+        {
+            CreateRoom(app, "Race");
+            Engine.FindPath(kHostSetting + "/CheckPoint/ButtonSelect/Text").GetComponent<Text>().text = "4";
+            Engine.FindPath(kHostSetting + "/LAP/ButtonSelect/Text").GetComponent<Text>().text = "2";
+            ViewBattleRoomRace room = Engine.FindPath(kRoom).GetComponent<ViewBattleRoomRace>();
+            room.OnSetCheckPointNumOrLAPNum();
+            app.Do("wait 1");
+            room.OnReady(true);
+            app.Do("wait 1");
+            Assert.Equal("2", TextAt(kRoom + "/ReadyButton/Text"));
+            app.Do("wait 4");
+        }
+
+        [Fact]
+        public void CreatingARoomSeatsTheHostAndAnnouncesTheRoomOnTheLan()
+        {
+            using (RunningApp app = new RunningApp(RunningApp.ServerUrl))
+            {
+                OpenLobby(app);
+                Assert.NotNull(Engine.FindPath(kBattle + "/LobbyPanel"));
+                Assert.True(NatDiscovery.Instance.isClient);
+
+                CreateRoom(app, "Race");
+
+                Assert.Null(Engine.FindPath(kBattle + "/LobbyPanel"));
+                Transform row = LocalPlayerRow();
+                Assert.Equal("Learner", row.Find("Name").GetComponent<Text>().text);
+                Assert.True(row.Find("Name/host").gameObject.activeSelf);
+                Assert.True(NatDiscovery.Instance.isServer);
+                Assert.StartsWith("Room;Race;3;1200;4;2;room-1;", NatDiscovery.Instance.broadcastData);
+            }
+        }
+
+        [Fact]
+        public void JoiningNeedsTheRoomsBattleVersionAndAHostThatAnswers()
+        {
+            using (RunningApp app = new RunningApp(RunningApp.ServerUrl))
+            {
+                OpenLobby(app);
+
+                EventMachine.SendEvent(BattleEventID.EventID_UI2EnterRoom, "127.0.0.1", "Room", "Arena", 3, 1200, 4, 2, false, "room-1", GlobeValue.BattleVersion + 1);
+                app.Do("wait 1");
+                Assert.Contains("The room uses a newer battle version", Prompt(app));
+                Assert.Null(NetworkManager.singleton.client);
+
+                // A host of another device never answers this one, so the join runs out of time.
+                EventMachine.SendEvent(BattleEventID.EventID_UI2EnterRoom, "127.0.0.1", "Room", "Arena", 3, 1200, 4, 2, false, "room-1", GlobeValue.BattleVersion);
+                app.Do("wait 12");
+                Assert.Contains("Failed to join the room", Prompt(app));
+                Assert.NotNull(Engine.FindPath(kBattle + "/LobbyPanel"));
+                Assert.True(NatDiscovery.Instance.isClient);
+            }
+        }
+
+        [Fact]
+        public void ArenaHostSettingsBecomeTheRobotsJudgeConfiguration()
+        {
+            using (RunningApp app = new RunningApp(RunningApp.ServerUrl))
+            {
+                OpenLobby(app);
+                CreateRoom(app, "Arena");
+
+                Engine.FindPath(kHostSetting + "/Time/ButtonSelect").GetComponent<ButtonSelect>().mCurrSelect = 4;
+                Engine.FindPath(kHostSetting + "/Armor/ButtonSelect").GetComponent<ButtonSelect>().mCurrSelect = 5;
+                Engine.FindPath(kRoom).GetComponent<ViewBattleRoomArena>().OnSetArenaInfo();
+                app.Do("wait 0.5");
+
+                Assert.Equal("5", TextAt(kHostSetting + "/Time/ButtonSelect/Text"));
+                Assert.Equal("600", TextAt(kHostSetting + "/Armor/ButtonSelect/Text"));
+                Assert.Equal(5 * 60 * 1000, ConfigurationManager.GetValue<int>("MultiPlayerConfigurationData", "JudgeConfiguration", "Time", "value"));
+                Assert.Equal(600, ConfigurationManager.GetValue<int>("MultiPlayerConfigurationData", "JudgeConfiguration", "MaxHP", "value"));
+            }
+        }
+
+        [Fact]
+        public void FpvPreviewInTheRoomShowsTheJoystickUntilClosed()
+        {
+            using (RunningApp app = new RunningApp(RunningApp.ServerUrl))
+            {
+                OpenLobby(app);
+                CreateRoom(app, "Race");
+
+                Engine.FindPath(kRoom).GetComponent<ViewBattleRoomRace>().OnFPVButtonClick();
+                app.Do("wait 0.5");
+                Assert.True(Engine.FindPath(kRoom + "/FPVPanel/JoystickPanel").activeSelf);
+
+                Engine.FindPath(kRoom + "/FPVPanel").GetComponent<ViewBattleFPVPanel>().OnExistButtonClick();
+                app.Do("wait 0.5");
+                Assert.False(Engine.FindPath(kRoom + "/FPVPanel/JoystickPanel").activeSelf);
+            }
+        }
+
+        [Fact]
+        public void ReadyingTheRoomStartsTheRaceWithTheRoomsSettings()
+        {
+            using (RunningApp app = new RunningApp(RunningApp.ServerUrl))
+            {
+                OpenLobby(app);
+
+                StartRace(app);
+
+                Assert.Null(Engine.FindPath(kRoom));
+                Assert.NotNull(Engine.FindPath(kBattle + "/FPVBattlePanel"));
+                Assert.Equal("1/2    LAP", TextAt(kBattle + "/BattlePanel/LAP/Image/Text"));
+                BRIRERELResult safeMode = BRIRERELServiceManager.Instance.Command.GetAvailableValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemSafeMode);
+                Assert.Equal((long)BRIRERELSystemSafeMode.Normal, safeMode.Value.LongValue);
+            }
+        }
+
+        [Fact]
+        public void HitsAndBuffsOnTheRobotReachTheMatchAndTheLastHitReportsTheKill()
+        {
+            using (RunningApp app = new RunningApp(RunningApp.ServerUrl))
+            {
+                OpenLobby(app);
+                StartRace(app);
+                List<object[]> damages = new List<object[]>();
+                List<float> hps = new List<float>();
+                EventMachine.Register(BattleEventID.EventID_RobotDamageDone, args => damages.Add(args));
+                // The player's HP is set by its command and again by its sync var, and each tells the screen.
+                EventMachine.Register(CommonEventID.Event_RobotHPChange, args =>
+                {
+                    if (hps.Count == 0 || hps[hps.Count - 1] != (float)args[0])
+                    {
+                        hps.Add((float)args[0]);
+                    }
+                });
+                BRIRERELCommandController robot = BRIRERELServiceManager.Instance.Command;
+                robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemTotalHP, new BRIRERELFloatParamValue(1200));
+                robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemCurrentHP, new BRIRERELFloatParamValue(1200));
+                app.Do("wait 0.2");
+
+                foreach (float left in new[] { 600f, 0f })
+                {
+                    robot.SetValueForKey(BRIRERELKeys.BRIRERELArmorUnderAttack, new BRIRERELArmorUnderAttackParamValue { index = 2, damage = 600, playerID = 5 });
+                    app.Do("wait 0.2");
+                    robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemCurrentHP, new BRIRERELFloatParamValue(left));
+                    app.Do("wait 0.2");
+                }
+
+                BRIRERELGameBuffsParamValue buffs = new BRIRERELGameBuffsParamValue();
+                buffs.Buffs.Add(new BRIRERELBuffInfoParamValue { buffID = 1401, fromPlayer = 5, fromSkill = 1101 });
+                robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemBuffs, buffs);
+                app.Do("wait 0.2");
+                Assert.NotNull(Engine.FindPath(kBattle + "/FPVBattlePanel/BuffEffect/buff_1401_Effect"));
+                robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemBuffs, new BRIRERELGameBuffsParamValue());
+                app.Do("wait 0.2");
+                Assert.Null(Engine.FindPath(kBattle + "/FPVBattlePanel/BuffEffect/buff_1401_Effect"));
+
+                Assert.Equal(new[] { 1200f, 600f, 0f }, hps.GetRange(hps.Count - 3, 3));
+                Assert.Equal(2, damages.Count);
+                Assert.Equal(new object[] { 5, 0, false }, new[] { damages[0][0], damages[0][1], damages[0][3] });
+                Assert.Equal(new object[] { 5, 0, true }, new[] { damages[1][0], damages[1][1], damages[1][3] });
+            }
+        }
+
+        [Fact]
+        public void LosingTheRobotInAMatchReturnsToTheLobbyAndTheLobbyLeadsBackToTheMenu()
+        {
+            using (RunningApp app = new RunningApp(RunningApp.ServerUrl))
+            {
+                OpenLobby(app);
+                StartRace(app);
+
+                BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemConnection, new BRIRERELBoolParamValue(false));
+                app.Do("wait 1");
+                Assert.Contains("Lost the connection to the robot", Prompt(app));
+                app.Do("wait 11");
+                Assert.Contains("Check the connection to the robot", Prompt(app));
+                Assert.NotNull(Engine.FindPath(kBattle + "/LobbyPanel"));
+                Assert.Null(Engine.FindPath(kBattle + "/BattlePanel"));
+
+                EventMachine.SendEvent(BattleEventID.EventID_UI2BackToMenu);
+                app.Do("wait 3");
+                Assert.NotNull(Engine.FindPath("UIViewRoot/ViewMenu"));
+                Assert.Null(NetworkManager.singleton);
+            }
+        }
+    }
+}

@@ -1,0 +1,609 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Concentus.Structs;
+using BRIREREL;
+using BRIREREL.Foundations;
+using BRIREREL.Robot.Service.Internal;
+using COMMON;
+using Element.S1;
+using Element.S1Edu;
+using Module.SinglePlayer.View;
+using Module.MediaLibrary;
+using Newtonsoft.Json.Linq;
+using RecordAudio;
+using UI;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace App.Tests
+{
+    /// <summary>Single player from the menu's Solo button, with the robot stand-in playing the robot.</summary>
+    [Collection("Engine")]
+    public class SinglePlayerTests
+    {
+        private const string kView = "UIViewRoot/ViewSinglePlayer";
+        private static BRIRERELCommandController Robot
+        {
+            get { return BRIRERELServiceManager.Instance.Command; }
+        }
+
+        private static ViewSinglePlayer View
+        {
+            get { return Engine.FindPath(kView).GetComponent<ViewSinglePlayer>(); }
+        }
+
+        /// <summary>
+        /// Gives the placeholder prefabs the parts the single-player prefab carries (the code finds them by
+        /// these paths, but only the prefab puts the components there).
+        /// </summary>
+        private static void Dress()
+        {
+            Transform view = Resources.Load<GameObject>("Views/ViewSinglePlayer").transform;
+            Transform sticks = view.Find("JoystickPanel");
+            sticks.Find("LeftJoystick").gameObject.AddComponent<LeftJoystick>();
+            sticks.Find("RightJoystick").gameObject.AddComponent<RightJoystick>();
+            sticks.gameObject.AddComponent<S1_Joystick>();
+            view.Find("FirePanel").gameObject.AddComponent<S1_Fire>();
+            view.Find("HPPanel").gameObject.AddComponent<S1_HP>();
+            view.Find("ReticlePanel/Reticle").gameObject.AddComponent<Reticle>();
+            view.Find("ReticlePanel/FireOverHeat").gameObject.AddComponent<FireOverHeat>();
+            view.Find("FPVScreen/EffectScreen").gameObject.AddComponent<EffectScreen>();
+            view.Find("FPVScreen").gameObject.AddComponent<FPVScreen>();
+            Transform arm = view.Find("RoboticArmControlPanelRoot/RoboticArmControlPanel");
+            arm.gameObject.AddComponent<RoboticArmControlPanel>();
+            arm.Find("ControlPanel/RoboticArmControl").gameObject.AddComponent<RoboticArmControl>();
+            // The recorder sits on the panel, where the panel and its record control both find it.
+            GameObject recorder = view.Find("RecordAudioPanel").gameObject;
+            recorder.AddComponent<RecordAudioComponent>();
+            recorder.AddComponent<RecordAudioPanel>();
+            Resources.Load<GameObject>("CommonMediaPanel").AddComponent<CommonMediaPanel>();
+            Resources.Load<GameObject>("FollowPanel").AddComponent<ViewVisionFollow>();
+        }
+
+        /// <summary>
+        /// The app signed in (as SignInTests does) and in single player from the menu's Solo button, with the
+        /// robot at full health. Leaving returns to the menu first, as the program leaves a module, so the
+        /// views close while the robot link is still up.
+        /// </summary>
+        private sealed class Solo : IDisposable
+        {
+            private readonly RunningApp mApp = new RunningApp(RunningApp.ServerUrl);
+
+            public Solo(bool robotOnline = true)
+            {
+                EnterSolo(mApp, robotOnline);
+            }
+
+            public string Do(string action)
+            {
+                return mApp.Do(action);
+            }
+
+            public void Dispose()
+            {
+                EventMachine.SendEvent(CommonEventID.Event_Logic_EnterMenu);
+                mApp.Do("wait 0.5");
+                mApp.Dispose();
+            }
+        }
+
+        private static void EnterSolo(RunningApp app, bool robotOnline)
+        {
+            // On a fresh data folder guidance comes first after sign-in; that wizard is not this test's job.
+            StatisticManager.Set(StatisticType.GuidanceStep, 1);
+            app.Do("wait 2");
+            app.Do("type UIViewRoot/ViewLoginAndRegister/AccountInputField learner@example.com");
+            app.Do("type UIViewRoot/ViewLoginAndRegister/PasswordInputField Robot2024");
+            app.Do("click UIViewRoot/ViewLoginAndRegister/ButtonLogin");
+            app.Do("wait 3");
+            Robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemTotalHP, new BRIRERELFloatParamValue(1200));
+            Robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemCurrentHP, new BRIRERELFloatParamValue(1200));
+            BRIRERELListParamValue devices = new BRIRERELListParamValue();
+            devices.list = new List<int> { (int)BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_GIMBAL, (int)BRIRERELRobotDeviceType.WATER_GUN };
+            Robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemWorkingDevices, devices);
+            if (!robotOnline)
+            {
+                Robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemConnection, new BRIRERELBoolParamValue(false));
+            }
+            Dress();
+            app.Do("click UIViewRoot/ViewMenu/Scroll View/Viewport/Content/ButtonEnterSinglePlayer");
+            app.Do("wait 1.5");
+        }
+
+        private static T RobotValue<T>(BRIRERELKeys key) where T : BRIRERELParamValue
+        {
+            return (T)Robot.GetAvailableValueForKey(key).Value;
+        }
+
+        /// <summary>What the robot keeps for a key, as the JSON it was sent.</summary>
+        private static JObject RobotKept(BRIRERELKeys key)
+        {
+            BRIRERELUnityEvent read = new BRIRERELUnityEvent(BRIRERELUnityEventType.GetValue, BRIRERELKeyHelper.GetKeyValueByKey(key));
+            string kept = (string)JObject.Parse(BRIRERELUnityBridge.Instance().GetStringValueWithEvent(read))["Value"];
+            return kept == "" ? null : JObject.Parse(kept);
+        }
+
+        /// <summary>The stick frame last sent: forward, sideways, yaw and pitch from 364 to 1684 around 1024.</summary>
+        private static int[] Pose()
+        {
+            ulong pose = (ulong)RobotKept(BRIRERELKeys.BRIRERELMainControllerVirtualStick)["value"];
+            return new[] { (int)(pose & 0x7FF), (int)((pose >> 11) & 0x7FF), (int)((pose >> 22) & 0x7FF), (int)((pose >> 33) & 0x7FF) };
+        }
+
+        private static string Shown(Solo app, string path)
+        {
+            return app.Do("tree " + path);
+        }
+
+        [Fact]
+        public void SoloButtonStartsTrainingWithTheJudgeTableOnTheRobot()
+        {
+            using (Solo app = new Solo())
+            {
+
+                Assert.NotNull(Engine.FindPath(kView));
+                Assert.Equal(new[] { 0, 0, 800, 100, 0, 5, 0, 200, 100, 1500, 1, 1, 1, 1 },
+                    RobotValue<BRIRERELListParamValue>(BRIRERELKeys.BRIRERELRobomasterSystemGameConfigList).list);
+                JObject page = RobotKept(BRIRERELKeys.BRIRERELRobomasterSystemAppStatus);
+                Assert.Equal((int)BRIRERELAppPage.GAME, (int)page["currentPage"]);
+                Assert.Equal((int)BRIRERELAppScene.TRAINING, (int)page["currentScene"]);
+                Assert.Null(Engine.FindPath("UIViewRoot/ViewInfoShow"));
+            }
+        }
+
+        [Fact]
+        public void OfflineRobotIsOfferedTheConnectionScreen()
+        {
+            using (Solo app = new Solo(false))
+            {
+
+                Assert.Contains("The robot is not connected.", Shown(app, "UIViewRoot/ViewInfoShow"));
+                app.Do("click UIViewRoot/ViewInfoShow/ButtonConfirm");
+                app.Do("wait 0.5");
+                Assert.NotNull(Engine.FindPath("UIViewRoot/ViewRMConnection"));
+            }
+        }
+
+        [Fact]
+        public void HeldWKeyDrivesTheRobotForward()
+        {
+            using (Solo app = new Solo())
+            {
+
+                app.Do("key W");
+                app.Do("key W");
+
+                Assert.Equal(new[] { 1354, 1024, 1024, 1024 }, Pose());
+                app.Do("wait 0.1");
+                Assert.Equal(new[] { 1024, 1024, 1024, 1024 }, Pose());
+            }
+        }
+
+        [Fact]
+        public void ArrowKeysAimOnlyWhileTheMouseIsCaptured()
+        {
+            using (Solo app = new Solo())
+            {
+
+                app.Do("key RightArrow");
+                app.Do("key RightArrow");
+                Assert.Equal(1024, Pose()[3]);
+
+                // Nothing in single player captures the mouse; this stands for the capture the FPV tool makes.
+                Cursor.visible = false;
+                app.Do("key RightArrow");
+                app.Do("key RightArrow");
+                Cursor.visible = true;
+                Assert.True(Pose()[3] > 1024);
+            }
+        }
+
+        /// <summary>Presses the on-screen aiming area where the right fire button is, as a finger does.</summary>
+        private static PointerEventData PressFire()
+        {
+            RectTransform button = (RectTransform)Engine.FindPath(kView + "/FirePanel/RightFire").transform;
+            PointerEventData finger = new PointerEventData(EventSystem.current);
+            finger.position = (Vector2)button.position + new Vector2(-button.sizeDelta.x / 2, button.sizeDelta.y / 2);
+            Engine.FindPath(kView + "/JoystickPanel/RightJoystick").GetComponent<RightJoystick>().OnPointerDown(finger);
+            return finger;
+        }
+
+        private static void UseTouchControls()
+        {
+            // The Control tab of the settings stores this choice; the app starts with keyboard and mouse.
+            SettingManager.SetValue(0, "Control", "Controller");
+        }
+
+        [Fact]
+        public void HoldingTheFireButtonShootsUntilReleased()
+        {
+            using (Solo app = new Solo())
+            {
+                UseTouchControls();
+                int fired = 0;
+                EventMachine.Register(CommonEventID.Event_RobotFire, args => fired++);
+
+                PointerEventData finger = PressFire();
+                app.Do("wait 0.1");
+                Assert.Equal(1, (int)RobotKept(BRIRERELKeys.BRIRERELRobomasterWaterGunWaterGunFire)["value"]);
+                Assert.True(fired > 0);
+
+                Engine.FindPath(kView + "/JoystickPanel/RightJoystick").GetComponent<RightJoystick>().OnPointerUp(finger);
+                app.Do("wait 0.1");
+                Assert.Equal(0, (int)RobotKept(BRIRERELKeys.BRIRERELRobomasterWaterGunWaterGunFire)["value"]);
+            }
+        }
+
+        [Fact]
+        public void SafeModeBlocksFiringWhileTheGimbalPointsUp()
+        {
+            using (Solo app = new Solo())
+            {
+                UseTouchControls();
+                SettingManager.SetValue(true, "Control", "SafeMode");
+                BRIRERELGimbalAttitudeParamValue raised = new BRIRERELGimbalAttitudeParamValue();
+                raised.pitch = 20f;
+                Robot.SetValueForKey(BRIRERELKeys.BRIRERELGimbalAttitude, raised);
+                app.Do("wait 0.1");
+
+                PressFire();
+                app.Do("wait 0.1");
+
+                Assert.Equal(0, (int)RobotKept(BRIRERELKeys.BRIRERELRobomasterWaterGunWaterGunFire)["value"]);
+                Assert.Contains("Safe mode is on. Firing is disabled.", Shown(app, "UIViewRoot/ViewToast"));
+            }
+        }
+
+        [Fact]
+        public void HotBarrelOffersCoolDownWhichTheRobotIsAskedFor()
+        {
+            using (Solo app = new Solo())
+            {
+                const string kCoolDown = kView + "/ReticlePanel/FireOverHeat/ButtonOverheatCoolDown";
+                int asked = 0;
+                EventMachine.Register(CommonEventID.Event_RobotOverheatCoolDown, args => asked++);
+
+                Robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemGunCoolDown, new BRIRERELLongParamValue(1000));
+                app.Do("wait 0.1");
+                Assert.True(Engine.FindPath(kCoolDown).activeSelf);
+
+                Engine.FindPath(kView + "/ReticlePanel/FireOverHeat").GetComponent<FireOverHeat>().OnOverheatCoolDown();
+                Assert.Equal(1, asked);
+
+                Robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemGunCoolDown, new BRIRERELLongParamValue(0));
+                app.Do("wait 0.1");
+                Assert.False(Engine.FindPath(kCoolDown).activeSelf);
+            }
+        }
+
+        [Fact]
+        public void HitsAndHealthFromTheRobotShowOnTheScreen()
+        {
+            using (Solo app = new Solo())
+            {
+
+                BRIRERELArmorUnderAttackParamValue hit = new BRIRERELArmorUnderAttackParamValue();
+                hit.index = 1;
+                hit.damage = 900;
+                Robot.SetValueForKey(BRIRERELKeys.BRIRERELArmorUnderAttack, hit);
+                Robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemCurrentHP, new BRIRERELFloatParamValue(300));
+                app.Do("wait 0");
+
+                Assert.Contains("HP 300", Shown(app, kView + "/HPPanel"));
+                Assert.Equal(Color.red, Engine.FindPath(kView + "/HPPanel/HPLine/Fill Area/Fill").GetComponent<Image>().color);
+                Color flash = Engine.FindPath(kView + "/FPVScreen/EffectScreen/hited_b").GetComponent<Image>().color;
+                Assert.True(flash.a > 0.5f && flash.g < 0.1f);
+            }
+        }
+
+        [Fact]
+        public void AutoFollowTracksWithTheRobotsVisionAndSendsTheFollowDistance()
+        {
+            using (Solo app = new Solo())
+            {
+
+                View.OnOpenAutoFollowPanel(true);
+                app.Do("wait 0.1");
+                Assert.Equal((int)BRIRERELDetectionType.BRIRERELDetectionTypeTracking, (int)RobotKept(BRIRERELKeys.BRIRERELVisionDetectionEnable)["type"]);
+                Assert.Contains("Toast1", Shown(app, kView + "/FollowPanel"));
+
+                BRIRERELVisionRunningStatusParamValue tracking = new BRIRERELVisionRunningStatusParamValue();
+                tracking.Status = BRIRERELVisionRunningStatus.TRACKING;
+                tracking.Rects = new List<BRIRERELVisionRect> { new BRIRERELVisionRect() };
+                Robot.SetValueForKey(BRIRERELKeys.BRIRERELVisionTrackingRunningStatus, tracking);
+                for (int i = 0; i < 4; i++)
+                {
+                    app.Do("key W");
+                }
+                Assert.DoesNotContain("Toast1", Shown(app, kView + "/FollowPanel"));
+                Assert.Equal(50, (int)RobotKept(BRIRERELKeys.BRIRERELVisionTrackingDistance)["value"]);
+
+                View.OnOpenAutoFollowPanel(false);
+                app.Do("wait 0.1");
+                Assert.Equal((int)BRIRERELDetectionType.BRIRERELDetectionTypeNone, (int)RobotKept(BRIRERELKeys.BRIRERELVisionDetectionEnable)["type"]);
+            }
+        }
+
+        [Fact]
+        public void CustomSkillRunsTheFpvSkillProgramAndStopsWhenTheRobotEndsIt()
+        {
+            using (Solo app = new Solo())
+            {
+                // The lab's program list installs a program as the FPV skill; this stands for that choice.
+                BRIRERELLabManager lab = Singleton<BRIRERELLabManager>.Instance;
+                lab.SetSkillProjectType(lab.NewProject(), BrirerelScratchProjectSkillType.FpvSkill);
+
+                View.OnSendCustomSkill();
+                app.Do("wait 0.1");
+                Assert.Equal(1200, (int)RobotKept(BRIRERELKeys.BRIRERELRobomasterSystemAbilitiesAttack)["value"]);
+                Assert.Contains("CustomSkillPanel", Shown(app, kView));
+
+                BRIRERELGameBuffsParamValue buffs = new BRIRERELGameBuffsParamValue();
+                BRIRERELBuffInfoParamValue running = new BRIRERELBuffInfoParamValue();
+                running.buffID = 1600;
+                buffs.Buffs.Add(running);
+                Robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemBuffs, buffs);
+                app.Do("wait 0.1");
+                Robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemBuffs, new BRIRERELGameBuffsParamValue());
+                app.Do("wait 0.1");
+                Assert.Contains("SettingButton", Shown(app, kView));
+            }
+        }
+
+        [Fact]
+        public void CustomSkillWithoutAProgramSendsNothing()
+        {
+            using (Solo app = new Solo())
+            {
+
+                View.OnSendCustomSkill();
+                app.Do("wait 0.1");
+
+                Assert.Null(RobotKept(BRIRERELKeys.BRIRERELRobomasterSystemAbilitiesAttack));
+                Assert.Contains("A program is running. Stop it first.", Shown(app, "UIViewRoot/ViewToast"));
+            }
+        }
+
+        [Fact]
+        public void SpaceWithWMovesTheArmInsteadOfTheChassis()
+        {
+            using (Solo app = new Solo())
+            {
+                const string kArm = kView + "/RoboticArmControlPanelRoot/RoboticArmControlPanel";
+
+                Engine.FindPath(kArm).GetComponent<RoboticArmControlPanel>().OnOpenRobotArmControlPanel();
+                app.Do("wait 0.1");
+                Assert.DoesNotContain("FirePanel", Shown(app, kView));
+                app.Do("key Space");
+                for (int i = 0; i < 2; i++)
+                {
+                    Engine.PressKey(KeyCode.Space);
+                    Engine.PressKey(KeyCode.W);
+                    Engine.RunFrame();
+                }
+
+                ulong arm = (ulong)RobotKept(BRIRERELKeys.BRIRERELRobomasterArmCtrl)["value"];
+                Assert.Equal(1684UL, arm & 0x7FF);
+                Assert.Equal(1024, Pose()[0]);
+            }
+        }
+
+        [Fact]
+        public void PhotoAndVideoButtonsWorkTheRobotCamera()
+        {
+            using (Solo app = new Solo())
+            {
+                const string kMedia = kView + "/CommonMediaPanel/CommonMediaPanel";
+                Robot.SetValueForKey(BRIRERELKeys.BRIRERELCameraConnection, new BRIRERELBoolParamValue(true));
+                Robot.SetValueForKey(BRIRERELKeys.BRIRERELCameraSDCardIsInserted, new BRIRERELBoolParamValue(true));
+                Robot.SetValueForKey(BRIRERELKeys.BRIRERELCameraSDCardAvailablePhotoCount, new BRIRERELLongParamValue(50));
+                Robot.SetValueForKey(BRIRERELKeys.BRIRERELCameraSDCardAvailableRecordingTimeInSeconds, new BRIRERELLongParamValue(600));
+                int photos = 0;
+                EventMachine.Register(CommonEventID.Event_RobotTakePhoto, args => photos++);
+                app.Do("wait 0.1");
+
+                app.Do("click " + kMedia + "/StartRecordButton");
+                app.Do("wait 0.1");
+                Assert.Equal((int)BRIRERELCameraMode.BRIRERELCameraModeVideo, RobotValue<BRIRERELParamValue>(BRIRERELKeys.BRIRERELCameraMode).IntValue);
+                Assert.Contains("00:00", Shown(app, kMedia + "/StopRecordButton"));
+                app.Do("click " + kMedia + "/StopRecordButton");
+                app.Do("wait 2.5");
+
+                app.Do("click " + kMedia + "/TakePhotoButton");
+                app.Do("wait 0.1");
+                Assert.Equal(1, photos);
+                Assert.Equal((int)BRIRERELCameraMode.BRIRERELCameraModePhotography, RobotValue<BRIRERELParamValue>(BRIRERELKeys.BRIRERELCameraMode).IntValue);
+            }
+        }
+
+        [Fact]
+        public void PhotoWithoutACardIsRefused()
+        {
+            using (Solo app = new Solo())
+            {
+                Robot.SetValueForKey(BRIRERELKeys.BRIRERELCameraConnection, new BRIRERELBoolParamValue(true));
+                int photos = 0;
+                EventMachine.Register(CommonEventID.Event_RobotTakePhoto, args => photos++);
+                app.Do("wait 0.1");
+
+                app.Do("click " + kView + "/CommonMediaPanel/CommonMediaPanel/TakePhotoButton");
+                app.Do("wait 0.1");
+
+                Assert.Equal(0, photos);
+                Assert.Contains("microSD", Shown(app, "UIViewRoot/ViewInfoShow"));
+            }
+        }
+
+        [Fact]
+        public void VoiceButtonTurnsTheRobotSoundOff()
+        {
+            using (Solo app = new Solo())
+            {
+                Robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemSoundEnabled, new BRIRERELBoolParamValue(true));
+                app.Do("wait 0.1");
+
+                app.Do("click " + kView + "/CommonMediaPanel/CommonMediaPanel/VoiceButton");
+                app.Do("wait 0.1");
+
+                Assert.False(RobotValue<BRIRERELParamValue>(BRIRERELKeys.BRIRERELRobomasterSystemSoundEnabled).BoolValue);
+                Assert.False(SettingManager.GetValue<bool>("Display", "Audio"));
+            }
+        }
+
+        private const string kRecorder = kView + "/RecordAudioPanel";
+
+        private static List<string> Clips()
+        {
+            return new List<string>(Directory.GetFiles(Common.DataPath + "RecordAudio", "*.opus"));
+        }
+
+        /// <summary>Holds a record button down for the given time and lets go where it was pressed.</summary>
+        private static void HoldRecord(Solo app, string button, float seconds)
+        {
+            DragProxy proxy = Engine.FindPath(button).GetComponent<DragProxy>();
+            PointerEventData finger = new PointerEventData(EventSystem.current);
+            proxy.OnPointerDown(finger);
+            app.Do("wait " + seconds.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            proxy.OnPointerUp(finger);
+            app.Do("wait 0.2");
+        }
+
+        /// <summary>The samples of an Opus file as RecordAudioComponent writes it (2-byte length, packet).</summary>
+        private static List<short> DecodeOpus(string path)
+        {
+            byte[] data = File.ReadAllBytes(path);
+            OpusDecoder decoder = new OpusDecoder(48000, 1);
+            List<short> samples = new List<short>();
+            short[] frame = new short[960];
+            for (int at = 0; at + 2 <= data.Length;)
+            {
+                int length = data[at] | data[at + 1] << 8;
+                decoder.Decode(data, at + 2, length, frame, 0, 960, false);
+                samples.AddRange(frame);
+                at += 2 + length;
+            }
+            return samples;
+        }
+
+        [Fact]
+        public void VoiceRecordedInTheClipListIsKeptAndPlayedOnTheRobot()
+        {
+            using (Solo app = new Solo())
+            {
+                List<string> before = Clips();
+                app.Do("click " + kRecorder + "/mRecordAudioBtn");
+                Assert.Contains("mRecordAudioMsgPanel", Shown(app, kRecorder));
+
+                HoldRecord(app, kRecorder + "/mRecordAudioControl/mRecordBtn", 1.5f);
+
+                List<string> clips = Clips();
+                clips.RemoveAll(before.Contains);
+                Assert.Single(clips);
+                Assert.EndsWith("_1.opus", clips[0]);
+                List<short> samples = DecodeOpus(clips[0]);
+                Assert.True(samples.Count >= 48000);
+                Assert.Contains(samples, sample => Math.Abs((int)sample) > 8000);
+                JObject pushed = RobotKept(BRIRERELKeys.BRIRERELRobomasterSystemPushFile);
+                Assert.Equal(clips[0], (string)pushed["FilePath"]);
+                JObject played = RobotKept(BRIRERELKeys.BRIRERELRobomasterSystemPlaySound);
+                Assert.Equal((uint)pushed["FileID"], (uint)played["SoundID"]);
+                Assert.Equal(1, (int)played["PlayTimes"]);
+            }
+        }
+
+        [Fact]
+        public void VoiceRecordedStraightFromTheButtonIsSentAndNotKept()
+        {
+            using (Solo app = new Solo())
+            {
+                List<string> before = Clips();
+                HoldRecord(app, kRecorder + "/mRecordAudioBtn", 1.5f);
+
+                Assert.Equal(RecordAudioPanel.mConstFileID, (uint)RobotKept(BRIRERELKeys.BRIRERELRobomasterSystemPushFile)["FileID"]);
+                Assert.Equal(RecordAudioPanel.mConstFileID, (uint)RobotKept(BRIRERELKeys.BRIRERELRobomasterSystemPlaySound)["SoundID"]);
+                Assert.Equal(before, Clips());
+            }
+        }
+
+        [Fact]
+        public void DigitalZoomButtonZoomsTheRobotCameraInAndOut()
+        {
+            using (Solo app = new Solo())
+            {
+
+                View.OnCameraDigitalZoom();
+                app.Do("wait 1");
+                Assert.Equal(400, RobotValue<BRIRERELParamValue>(BRIRERELKeys.BRIRERELCameraDigitalZoomFactor).IntValue);
+                Assert.DoesNotContain("SettingButton", Shown(app, kView));
+
+                View.OnCameraDigitalZoom();
+                app.Do("wait 1");
+                Assert.Equal(100, RobotValue<BRIRERELParamValue>(BRIRERELKeys.BRIRERELCameraDigitalZoomFactor).IntValue);
+                Assert.Contains("SettingButton", Shown(app, kView));
+            }
+        }
+
+        [Fact]
+        public void SettingsPauseDrivingUntilTheyClose()
+        {
+            using (Solo app = new Solo())
+            {
+
+                View.OpenSetting();
+                app.Do("wait 0.2");
+                app.Do("key W");
+                app.Do("key W");
+                Assert.Equal(1024, Pose()[0]);
+
+                EventMachine.SendEvent(CommonEventID.Event_UIView_Close, ModuleType.MT_Setting);
+                app.Do("wait 0.2");
+                app.Do("key W");
+                app.Do("key W");
+                Assert.Equal(1354, Pose()[0]);
+            }
+        }
+
+        [Fact]
+        public void RobotAtZeroHealthShowsReviveAndReviveAsksTheRobot()
+        {
+            using (Solo app = new Solo())
+            {
+
+                Robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemCurrentHP, new BRIRERELFloatParamValue(0));
+                app.Do("wait 0.1");
+                string shown = Shown(app, kView);
+                Assert.Contains("RevivedPanel", shown);
+                Assert.DoesNotContain("JoystickPanel", shown);
+
+                View.OnRobotRevived();
+                Assert.Equal((int)RobotState.ReviveWithWudi, (int)RobotKept(BRIRERELKeys.BRIRERELRobomasterSystemRevive)["value"]);
+                Robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemCurrentHP, new BRIRERELFloatParamValue(1200));
+                app.Do("wait 0.1");
+                shown = Shown(app, kView);
+                Assert.DoesNotContain("RevivedPanel", shown);
+                Assert.Contains("JoystickPanel", shown);
+            }
+        }
+
+        [Fact]
+        public void LeavingAfterConfirmReturnsToTheMenuAndParksTheRobot()
+        {
+            using (Solo app = new Solo())
+            {
+
+                View.BackToMenu();
+                app.Do("wait 0.1");
+                Assert.Contains("Quit Solo mode?", Shown(app, "UIViewRoot/ViewInfoShow"));
+                app.Do("click UIViewRoot/ViewInfoShow/ButtonConfirm");
+                app.Do("wait 2");
+
+                Assert.Null(Engine.FindPath(kView));
+                Assert.NotNull(Engine.FindPath("UIViewRoot/ViewMenu"));
+                Assert.Equal((int)BRIRERELSystemSafeMode.CAMP, (int)RobotKept(BRIRERELKeys.BRIRERELRobomasterSystemSafeMode)["value"]);
+            }
+        }
+    }
+}

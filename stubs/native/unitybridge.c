@@ -23,6 +23,13 @@
  *   DeviceRequestUpgradeAck of 1 starts the robot's own upgrade (upgrade progress 0; it does not
  *   finish). StartJoyStickUpgrade (a file path): joystick end status 0 when the file can be read,
  *   else 1. Statuses are int32 data of length 4; the cfg is its UTF-8 text.
+ * - Local album (RemoteLink events, RemoteLink_Sub): the video stream's frames are placeholders. The
+ *   two storage paths (base, thumbnails) are made as folders. TakePhoto writes a photo and its
+ *   thumbnail named "<seconds>_<index>_<size>_1_0.jpg"; RecordStart..RecordStop writes a video
+ *   "<seconds>_<index>_<size>_2_<duration>.mp4" (duration in wall-clock seconds, at least 1) with a
+ *   .jpg thumbnail, then reports RecordStop with the video's name; both report FetchThumbnailSuceed.
+ *   FetchPhotoStart (a name) reports FetchPhotoSuceed when that photo is in the base folder, else
+ *   FetchPhotoFailed, with the name.
  * Threading: callbacks run synchronously on the caller's thread, inside the UnitySendEvent* call
  * that caused them, after the internal lock is released, so a callback may send again (nested
  * answers come before the outer call returns). A caller registers its tag before sending.
@@ -32,6 +39,8 @@
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
+#include <sys/stat.h>
+#include <time.h>
 
 /* Numbers of BRIRERELUnityEventType and BRIRERELControlEventSubType (003_BRIREREL/src/Robot/Service/Internal). */
 #define EVENT_TYPE_SET_VALUE 1
@@ -56,6 +65,20 @@
 #define FIRMWARE_DEVICE_REQUEST_UPGRADE_ACK 10
 #define FIRMWARE_START_JOYSTICK_UPGRADE 11
 #define FIRMWARE_JOYSTICK_END_STATUS 12
+/* BRIRERELUnityEventType.RemoteLink and RemoteLink_Sub (003_BRIREREL/src/Robot/Service/Internal). */
+#define EVENT_TYPE_REMOTE_LINK 8
+#define ALBUM_STORAGE_PATH_BASE 1
+#define ALBUM_STORAGE_PATH_THUMBNAIL 2
+#define ALBUM_TAKE_PHOTO 3
+#define ALBUM_RECORD_START 4
+#define ALBUM_RECORD_STOP 5
+#define ALBUM_FETCH_PHOTO_START 7
+#define ALBUM_FETCH_PHOTO_SUCCEED 8
+#define ALBUM_FETCH_PHOTO_FAILED 9
+#define ALBUM_FETCH_THUMBNAIL_SUCCEED 10
+#define ALBUM_PATH_SIZE 1024
+#define ALBUM_PLACEHOLDER_FRAME "placeholder frame"
+
 #define DEFAULT_FIRMWARE_VERSION "{\"value\":\"01.01.0500\"}"
 #define VERSION_SIZE 32
 
@@ -433,6 +456,101 @@ static void handle_firmware(DeliveryList *list, uint32_t subtype, const char *va
     }
 }
 
+static char sAlbumBase[ALBUM_PATH_SIZE];
+static char sAlbumThumbnails[ALBUM_PATH_SIZE];
+static int sAlbumIndex;
+static time_t sRecordStart;
+static int sRecording;
+
+/* Makes the folder and the folders above it. */
+static void make_folders(const char *path)
+{
+    char folder[ALBUM_PATH_SIZE];
+    snprintf(folder, sizeof(folder), "%s", path);
+    for (char *at = folder + 1; *at; at++)
+    {
+        if (*at == '/')
+        {
+            *at = '\0';
+            mkdir(folder, 0755);
+            *at = '/';
+        }
+    }
+    mkdir(folder, 0755);
+}
+
+static void write_placeholder(const char *folder, const char *name, const char *extension)
+{
+    char path[ALBUM_PATH_SIZE * 2];
+    snprintf(path, sizeof(path), "%s%s.%s", folder, name, extension);
+    FILE *file = fopen(path, "wb");
+    if (file != NULL)
+    {
+        fputs(ALBUM_PLACEHOLDER_FRAME, file);
+        fclose(file);
+    }
+}
+
+/* A file of the album, as BRIRERELLocalAlbumFile reads its name; type 1 is a photo. */
+static void write_album_file(char *name, size_t size, int type, long duration)
+{
+    snprintf(name, size, "%ld_%d_%d_%d_%ld", (long)time(NULL), ++sAlbumIndex, (int)strlen(ALBUM_PLACEHOLDER_FRAME), type, duration);
+    write_placeholder(sAlbumBase, name, type == 1 ? "jpg" : "mp4");
+    write_placeholder(sAlbumThumbnails, name, "jpg");
+}
+
+static void queue_album(DeliveryList *list, uint32_t subtype, const char *text)
+{
+    queue_data(list, ((uint64_t)EVENT_TYPE_REMOTE_LINK << 32) | subtype, text, (int32_t)strlen(text) + 1);
+}
+
+static void handle_album(DeliveryList *list, uint32_t subtype, const char *value)
+{
+    char name[128];
+    char path[ALBUM_PATH_SIZE + 160];
+    long duration;
+    struct stat info;
+    switch (subtype)
+    {
+    case ALBUM_STORAGE_PATH_BASE:
+    case ALBUM_STORAGE_PATH_THUMBNAIL:
+        if (value != NULL)
+        {
+            snprintf(subtype == ALBUM_STORAGE_PATH_BASE ? sAlbumBase : sAlbumThumbnails, ALBUM_PATH_SIZE, "%s", value);
+            make_folders(value);
+        }
+        break;
+    case ALBUM_TAKE_PHOTO:
+        write_album_file(name, sizeof(name), 1, 0);
+        queue_album(list, ALBUM_FETCH_THUMBNAIL_SUCCEED, "");
+        break;
+    case ALBUM_RECORD_START:
+        sRecordStart = time(NULL);
+        sRecording = 1;
+        break;
+    case ALBUM_RECORD_STOP:
+        if (!sRecording)
+        {
+            break;
+        }
+        sRecording = 0;
+        duration = (long)(time(NULL) - sRecordStart);
+        write_album_file(name, sizeof(name), 2, duration < 1 ? 1 : duration);
+        queue_album(list, ALBUM_RECORD_STOP, name);
+        queue_album(list, ALBUM_FETCH_THUMBNAIL_SUCCEED, "");
+        break;
+    case ALBUM_FETCH_PHOTO_START:
+        if (value != NULL)
+        {
+            snprintf(path, sizeof(path), "%s%s.jpg", sAlbumBase, value);
+            queue_album(list, stat(path, &info) == 0 ? ALBUM_FETCH_PHOTO_SUCCEED : ALBUM_FETCH_PHOTO_FAILED, value);
+        }
+        break;
+    default:
+        break;
+    }
+}
+
 /* value is NULL when the event carries none. */
 static void handle_event(uint64_t event, const char *value, void *syncBuffer, uint64_t tag)
 {
@@ -481,6 +599,9 @@ static void handle_event(uint64_t event, const char *value, void *syncBuffer, ui
         break;
     case EVENT_TYPE_FIRMWARE_UPGRADE:
         handle_firmware(&list, key, value);
+        break;
+    case EVENT_TYPE_REMOTE_LINK:
+        handle_album(&list, key, value);
         break;
     default:
         break;

@@ -46,7 +46,7 @@ namespace App.Tests
         {
             RunningApp app = new RunningApp(RunningApp.ServerUrl);
             StatisticManager.Set(StatisticType.GuidanceStep, 5);
-            BRIRERELPlayerPrefs.DeleteKey(kNewVersionShowKey);
+            BRIRERELPlayerPrefs.DeleteKey(NewVersionShowKey);
             app.Do("wait 2");
             app.Do("type " + kLogin + "/AccountInputField learner@example.com");
             app.Do("type " + kLogin + "/PasswordInputField Robot2024");
@@ -55,7 +55,7 @@ namespace App.Tests
             return app;
         }
 
-        private static string kNewVersionShowKey
+        private static string NewVersionShowKey
         {
             get { return Application.version + "_newVersionShowKey"; }
         }
@@ -67,7 +67,7 @@ namespace App.Tests
         public void Dispose()
         {
             StatisticManager.Set(StatisticType.GuidanceStep, 0);
-            foreach (string key in new[] { kNewVersionShowKey, Common.FirmwareVersionKey, "WiFiCountryCodeSwitch", "kNetworkInterfaceType",
+            foreach (string key in new[] { NewVersionShowKey, Common.FirmwareVersionKey, "WiFiCountryCodeSwitch", "kNetworkInterfaceType",
                 "kWireConnectSSID", "RM_CONNECTED_DEVICE_ID_KEY", "connect_latest_wifi_name_pc_key", "connect_latest_wifi_pwd_pc_key", "connect_prefix_wifi_pwdHomeNet" })
             {
                 PlayerPrefs.DeleteKey(key);

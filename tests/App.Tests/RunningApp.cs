@@ -64,9 +64,9 @@ namespace App.Tests
                     Debug.Log("teardown: " + exception.Message);
                 }
             }
+            Engine.Reset();
             BRIRERELServiceManager.Instance.UnInitSingleton();
             Environment.SetEnvironmentVariable("BRIREREL_SERVER_URL", null);
-            Engine.Reset();
             EventMachine.SetNull();
             // The setting and configuration trees are built again from the files, as by the next process.
             typeof(SettingManager).GetField("mRoot", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);

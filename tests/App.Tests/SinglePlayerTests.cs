@@ -9,6 +9,8 @@ using COMMON;
 using Element.S1;
 using Element.S1Edu;
 using Module.SinglePlayer.View;
+using Module.Account;
+using Module.Challenger;
 using Module.MediaLibrary;
 using Newtonsoft.Json.Linq;
 using RecordAudio;
@@ -61,6 +63,31 @@ namespace App.Tests
             recorder.AddComponent<RecordAudioPanel>();
             Resources.Load<GameObject>("CommonMediaPanel").AddComponent<CommonMediaPanel>();
             Resources.Load<GameObject>("FollowPanel").AddComponent<ViewVisionFollow>();
+            DressChallenges(Resources.Load<GameObject>("ViewChallenger").transform);
+        }
+
+        /// <summary>The challenge prefab: a card per challenge with its target selector, the two games (hidden until started), the IR target and the ready animation.</summary>
+        private static void DressChallenges(Transform challenges)
+        {
+            Transform cards = challenges.Find("InfoPanel/Scroll View/Viewport/Content");
+            cards.Find("GameInfoShoot/Viewport/ExpendPanel/Panel/Marker/ButtonSelect/Text").GetComponent<Text>().text = "0";
+            cards.Find("GameInfoShoot").gameObject.AddComponent<GameInfo>();
+            cards.Find("GameInfoRace/Viewport/ExpendPanel/Panel/Marker/ButtonSelect/Text").GetComponent<Text>().text = "2";
+            cards.Find("GameInfoRace").gameObject.AddComponent<GameInfo>();
+            Transform shoot = challenges.Find("ChallengerShootGame");
+            shoot.Find("PlayState/Markers/Marker");
+            shoot.Find("PlayState/Markers/Checker");
+            shoot.gameObject.AddComponent<JudgeShoot>();
+            shoot.gameObject.SetActive(false);
+            Transform race = challenges.Find("ChallengerRaceGame");
+            race.Find("PlayState/Markers/Marker");
+            race.Find("PlayState/ScorePanel/Score");
+            race.gameObject.AddComponent<JudgeRace>();
+            race.gameObject.SetActive(false);
+            challenges.Find("IrShootMarker").gameObject.AddComponent<IrShootMarker>();
+            challenges.Find("IrShootMarker").gameObject.SetActive(false);
+            challenges.Find("VisionDetection").gameObject.SetActive(false);
+            challenges.Find("ReadyAnima").gameObject.AddComponent<ReadyAnima>();
         }
 
         /// <summary>
@@ -392,7 +419,7 @@ namespace App.Tests
         }
 
         [Fact]
-        public void PhotoAndVideoButtonsWorkTheRobotCamera()
+        public void PhotoAndVideoButtonsWorkTheRobotCameraAndKeepACopyInTheLocalAlbum()
         {
             using (Solo app = new Solo())
             {
@@ -401,8 +428,9 @@ namespace App.Tests
                 Robot.SetValueForKey(BRIRERELKeys.BRIRERELCameraSDCardIsInserted, new BRIRERELBoolParamValue(true));
                 Robot.SetValueForKey(BRIRERELKeys.BRIRERELCameraSDCardAvailablePhotoCount, new BRIRERELLongParamValue(50));
                 Robot.SetValueForKey(BRIRERELKeys.BRIRERELCameraSDCardAvailableRecordingTimeInSeconds, new BRIRERELLongParamValue(600));
-                int photos = 0;
-                EventMachine.Register(CommonEventID.Event_RobotTakePhoto, args => photos++);
+                BRIRERELLocalAlbumController album = BRIRERELControllerManager.Instance().GetLocalAlbumController();
+                int photos = album.LoadAlbumFiles().FindAll(file => file.isPicture).Count;
+                int videos = album.LoadAlbumFiles().FindAll(file => !file.isPicture && file.videoLength >= 1).Count;
                 app.Do("wait 0.1");
 
                 app.Do("click " + kMedia + "/StartRecordButton");
@@ -411,11 +439,12 @@ namespace App.Tests
                 Assert.Contains("00:00", Shown(app, kMedia + "/StopRecordButton"));
                 app.Do("click " + kMedia + "/StopRecordButton");
                 app.Do("wait 2.5");
+                Assert.Equal(videos + 1, album.LoadAlbumFiles().FindAll(file => !file.isPicture && file.videoLength >= 1).Count);
 
                 app.Do("click " + kMedia + "/TakePhotoButton");
                 app.Do("wait 0.1");
-                Assert.Equal(1, photos);
                 Assert.Equal((int)BRIRERELCameraMode.BRIRERELCameraModePhotography, RobotValue<BRIRERELParamValue>(BRIRERELKeys.BRIRERELCameraMode).IntValue);
+                Assert.Equal(photos + 1, album.LoadAlbumFiles().FindAll(file => file.isPicture).Count);
             }
         }
 
@@ -525,6 +554,93 @@ namespace App.Tests
                 Assert.Equal(RecordAudioPanel.mConstFileID, (uint)RobotKept(BRIRERELKeys.BRIRERELRobomasterSystemPushFile)["FileID"]);
                 Assert.Equal(RecordAudioPanel.mConstFileID, (uint)RobotKept(BRIRERELKeys.BRIRERELRobomasterSystemPlaySound)["SoundID"]);
                 Assert.Equal(before, Clips());
+            }
+        }
+
+        private const string kChallenges = kView + "/ChallengerPanel/ViewChallenger";
+
+        /// <summary>
+        /// Taps Start on a challenge card; the game is then shown (the prefab's part: nothing in the tree
+        /// handles the StartGame event) and its ready animation runs to its end.
+        /// </summary>
+        private static GameObject StartChallenge(Solo app, string card, string game)
+        {
+            Engine.FindPath(kChallenges + "/InfoPanel/Scroll View/Viewport/Content/" + card).GetComponent<GameInfo>().OnClickStart();
+            GameObject shown = Engine.FindPath(kChallenges + "/" + game);
+            shown.SetActive(true);
+            app.Do("wait 0.1");
+            Engine.FindPath(kChallenges + "/ReadyAnima").GetComponent<ReadyAnima>().OnStartAnimaEnd();
+            app.Do("wait 0.1");
+            return shown;
+        }
+
+        /// <summary>
+        /// What the challenge's marker drawer (VisionDetection, not in the tree) hands on when the robot sees
+        /// marker id under the reticle: its rectangles, one per marker id, only that one showing.
+        /// </summary>
+        private static void MarkerUnderReticle(int id)
+        {
+            RectTransform reticle = (RectTransform)Engine.FindPath(kView + "/ReticlePanel/Reticle/reticleA").transform;
+            List<VisionRectMarker> rects = new List<VisionRectMarker>();
+            for (int marker = 0; marker <= id; marker++)
+            {
+                VisionRectMarker rect = new GameObject("Marker" + marker, typeof(RectTransform)).AddComponent<VisionRectMarker>();
+                rect.MarkerID = marker;
+                ((RectTransform)rect.transform).anchoredPosition = reticle.anchoredPosition;
+                rect.gameObject.SetActive(marker == id);
+                rects.Add(rect);
+            }
+            EventMachine.SendEvent(CommonEventID.Event_UIView_DrawRectFinish, rects);
+        }
+
+        private static void Shoot(Solo app)
+        {
+            PointerEventData finger = PressFire();
+            app.Do("wait 0.1");
+            Engine.FindPath(kView + "/JoystickPanel/RightJoystick").GetComponent<RightJoystick>().OnPointerUp(finger);
+            app.Do("wait 0.6");
+        }
+
+        [Fact]
+        public void ShootingChallengeScoresHitTargetsAndKeepsTheBestScore()
+        {
+            using (Solo app = new Solo())
+            {
+                UseTouchControls();
+                GameObject game = StartChallenge(app, "GameInfoShoot", "ChallengerShootGame");
+                Transform target = game.transform.Find("PlayState/Markers").GetChild(2);
+                int label = int.Parse(target.Find("Text").GetComponent<Text>().text);
+
+                MarkerUnderReticle(label + 10);
+                Shoot(app);
+                Assert.Contains("100", Shown(app, kChallenges + "/ChallengerShootGame/PlayState/ScorePanel"));
+
+                app.Do("wait 12");
+                Assert.Contains("\"100\"", Shown(app, kChallenges + "/ChallengerShootGame/EndState/ResultPanel/Score"));
+                app.Do("type " + kChallenges + "/ChallengerShootGame/EndState/ResultPanel/InputField Ada");
+                game.GetComponent<JudgeShoot>().OnEnterNewRecords();
+                Assert.Contains("Ada", Shown(app, kChallenges + "/ChallengerShootGame/EndState/RankingPanel"));
+                Assert.Equal(100, BRIRERELUserGrowthManger.defaultManager().GetUserGrowthDataFromCache(UserGrowthDataType.ChallengeTargetPracticeScore));
+            }
+        }
+
+        [Fact]
+        public void RaceChallengeEndsWhenEveryCheckpointIsHit()
+        {
+            using (Solo app = new Solo())
+            {
+                UseTouchControls();
+                StartChallenge(app, "GameInfoRace", "ChallengerRaceGame");
+                Assert.Contains("PlayState", Shown(app, kChallenges + "/ChallengerRaceGame"));
+
+                MarkerUnderReticle(11);
+                Shoot(app);
+                MarkerUnderReticle(12);
+                Shoot(app);
+
+                string result = Shown(app, kChallenges + "/ChallengerRaceGame/EndState/ResultPanel/Score");
+                Assert.Matches("\"00:0[0-9]\\.[0-9][0-9]\"", result);
+                Assert.DoesNotContain("\"00:00.00\"", result);
             }
         }
 

@@ -112,7 +112,7 @@ namespace UnityEngine
             return null;
         }
 
-        // Plain classes Unity's serializer stores in a field: the engine's curves, offsets and events, and the project's [Serializable] ones.
+        // Plain classes Unity's serializer stores in a field: the engine's curves, offsets and events, the LoopScrollRect plug-in's prefab source, and the project's [Serializable] ones.
         private static bool IsSerializableClass(Type type)
         {
             if (!type.IsClass || type.IsAbstract || type.ContainsGenericParameters || typeof(Object).IsAssignableFrom(type) || typeof(Delegate).IsAssignableFrom(type))

@@ -20,7 +20,6 @@ namespace App.Tests
     [Collection("Engine")]
     public class BattleTests
     {
-        static BattleTests() { var w = new System.IO.StreamWriter("/tmp/bt/err.txt") { AutoFlush = true }; System.Console.SetError(w); }
         private const string kBattle = "UIViewRoot/ViewBattle";
         private const string kRoom = kBattle + "/RoomPanel";
         private const string kPlayers = kRoom + "/PlayersInfo/Players/Viewport/Content";
@@ -68,9 +67,8 @@ namespace App.Tests
             app.Do("click UIViewRoot/ViewLoginAndRegister/ButtonLogin");
             WaitFor(app, "UIViewRoot/ViewMenu/Scroll View/Viewport/Content/ButtonEnterBattle");
             DressBattlePrefabs();
-            System.Console.Error.WriteLine("CLICK " + app.Do("click UIViewRoot/ViewMenu/Scroll View/Viewport/Content/ButtonEnterBattle") + " VC=" + GlobeValue.VersionComparison);
+            app.Do("click UIViewRoot/ViewMenu/Scroll View/Viewport/Content/ButtonEnterBattle");
             app.Do("wait 2");
-            System.Console.Error.WriteLine("AFTER " + app.Do("tree UIViewRoot"));
         }
 
         private static void CreateRoom(RunningApp app, string mode)

@@ -1,17 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Concentus.Structs;
 using BRIREREL;
 using BRIREREL.Foundations;
 using BRIREREL.Robot.Service.Internal;
+using Concentus.Structs;
 using COMMON;
 using Element.S1;
 using Element.S1Edu;
-using Module.SinglePlayer.View;
 using Module.Account;
 using Module.Challenger;
 using Module.MediaLibrary;
+using Module.SinglePlayer.View;
 using Newtonsoft.Json.Linq;
 using RecordAudio;
 using UI;
@@ -27,6 +27,9 @@ namespace App.Tests
     public class SinglePlayerTests
     {
         private const string kView = "UIViewRoot/ViewSinglePlayer";
+        private const string kRecorder = kView + "/RecordAudioPanel";
+        private const string kChallenges = kView + "/ChallengerPanel/ViewChallenger";
+
         private static BRIRERELCommandController Robot
         {
             get { return BRIRERELServiceManager.Instance.Command; }
@@ -91,9 +94,8 @@ namespace App.Tests
         }
 
         /// <summary>
-        /// The app signed in (as SignInTests does) and in single player from the menu's Solo button, with the
-        /// robot at full health. Leaving returns to the menu first, as the program leaves a module, so the
-        /// views close while the robot link is still up.
+        /// The app signed in (as SignInTests does) and in single player from the menu's Solo button, the robot
+        /// at full health with its gimbal and blaster.
         /// </summary>
         private sealed class Solo : IDisposable
         {
@@ -101,7 +103,25 @@ namespace App.Tests
 
             public Solo(bool robotOnline = true)
             {
-                EnterSolo(mApp, robotOnline);
+                // On a fresh data folder guidance comes first after sign-in; that wizard is not this test's job.
+                StatisticManager.Set(StatisticType.GuidanceStep, 1);
+                Do("wait 2");
+                Do("type UIViewRoot/ViewLoginAndRegister/AccountInputField learner@example.com");
+                Do("type UIViewRoot/ViewLoginAndRegister/PasswordInputField Robot2024");
+                Do("click UIViewRoot/ViewLoginAndRegister/ButtonLogin");
+                Do("wait 3");
+                Robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemTotalHP, new BRIRERELFloatParamValue(1200));
+                Robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemCurrentHP, new BRIRERELFloatParamValue(1200));
+                BRIRERELListParamValue devices = new BRIRERELListParamValue();
+                devices.list = new List<int> { (int)BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_GIMBAL, (int)BRIRERELRobotDeviceType.WATER_GUN };
+                Robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemWorkingDevices, devices);
+                if (!robotOnline)
+                {
+                    Robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemConnection, new BRIRERELBoolParamValue(false));
+                }
+                Dress();
+                Do("click UIViewRoot/ViewMenu/Scroll View/Viewport/Content/ButtonEnterSinglePlayer");
+                Do("wait 1.5");
             }
 
             public string Do(string action)
@@ -111,33 +131,8 @@ namespace App.Tests
 
             public void Dispose()
             {
-                EventMachine.SendEvent(CommonEventID.Event_Logic_EnterMenu);
-                mApp.Do("wait 0.5");
                 mApp.Dispose();
             }
-        }
-
-        private static void EnterSolo(RunningApp app, bool robotOnline)
-        {
-            // On a fresh data folder guidance comes first after sign-in; that wizard is not this test's job.
-            StatisticManager.Set(StatisticType.GuidanceStep, 1);
-            app.Do("wait 2");
-            app.Do("type UIViewRoot/ViewLoginAndRegister/AccountInputField learner@example.com");
-            app.Do("type UIViewRoot/ViewLoginAndRegister/PasswordInputField Robot2024");
-            app.Do("click UIViewRoot/ViewLoginAndRegister/ButtonLogin");
-            app.Do("wait 3");
-            Robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemTotalHP, new BRIRERELFloatParamValue(1200));
-            Robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemCurrentHP, new BRIRERELFloatParamValue(1200));
-            BRIRERELListParamValue devices = new BRIRERELListParamValue();
-            devices.list = new List<int> { (int)BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_GIMBAL, (int)BRIRERELRobotDeviceType.WATER_GUN };
-            Robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemWorkingDevices, devices);
-            if (!robotOnline)
-            {
-                Robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemConnection, new BRIRERELBoolParamValue(false));
-            }
-            Dress();
-            app.Do("click UIViewRoot/ViewMenu/Scroll View/Viewport/Content/ButtonEnterSinglePlayer");
-            app.Do("wait 1.5");
         }
 
         private static T RobotValue<T>(BRIRERELKeys key) where T : BRIRERELParamValue
@@ -165,12 +160,102 @@ namespace App.Tests
             return app.Do("tree " + path);
         }
 
+        /// <summary>Presses the on-screen aiming area where the right fire button is, as a finger does.</summary>
+        private static PointerEventData PressFire()
+        {
+            RectTransform button = (RectTransform)Engine.FindPath(kView + "/FirePanel/RightFire").transform;
+            PointerEventData finger = new PointerEventData(EventSystem.current);
+            finger.position = (Vector2)button.position + new Vector2(-button.sizeDelta.x / 2, button.sizeDelta.y / 2);
+            Engine.FindPath(kView + "/JoystickPanel/RightJoystick").GetComponent<RightJoystick>().OnPointerDown(finger);
+            return finger;
+        }
+
+        private static void UseTouchControls()
+        {
+            // The Control tab of the settings stores this choice; the app starts with keyboard and mouse.
+            SettingManager.SetValue(0, "Control", "Controller");
+        }
+
+        private static List<string> Clips()
+        {
+            return new List<string>(Directory.GetFiles(Common.DataPath + "RecordAudio", "*.opus"));
+        }
+
+        /// <summary>Holds a record button down for the given time and lets go where it was pressed.</summary>
+        private static void HoldRecord(Solo app, string button, float seconds)
+        {
+            DragProxy proxy = Engine.FindPath(button).GetComponent<DragProxy>();
+            PointerEventData finger = new PointerEventData(EventSystem.current);
+            proxy.OnPointerDown(finger);
+            app.Do("wait " + seconds.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            proxy.OnPointerUp(finger);
+            app.Do("wait 0.2");
+        }
+
+        /// <summary>The samples of an Opus file as RecordAudioComponent writes it (2-byte length, packet).</summary>
+        private static List<short> DecodeOpus(string path)
+        {
+            byte[] data = File.ReadAllBytes(path);
+            OpusDecoder decoder = new OpusDecoder(48000, 1);
+            List<short> samples = new List<short>();
+            short[] frame = new short[960];
+            for (int at = 0; at + 2 <= data.Length;)
+            {
+                int length = data[at] | data[at + 1] << 8;
+                decoder.Decode(data, at + 2, length, frame, 0, 960, false);
+                samples.AddRange(frame);
+                at += 2 + length;
+            }
+            return samples;
+        }
+
+        /// <summary>
+        /// Taps Start on a challenge card; the game is then shown (the prefab's part: nothing in the tree
+        /// handles the StartGame event) and its ready animation runs to its end.
+        /// </summary>
+        private static GameObject StartChallenge(Solo app, string card, string game)
+        {
+            Engine.FindPath(kChallenges + "/InfoPanel/Scroll View/Viewport/Content/" + card).GetComponent<GameInfo>().OnClickStart();
+            GameObject shown = Engine.FindPath(kChallenges + "/" + game);
+            shown.SetActive(true);
+            app.Do("wait 0.1");
+            Engine.FindPath(kChallenges + "/ReadyAnima").GetComponent<ReadyAnima>().OnStartAnimaEnd();
+            app.Do("wait 0.1");
+            return shown;
+        }
+
+        /// <summary>
+        /// What the challenge's marker drawer (VisionDetection, not in the tree) hands on when the robot sees
+        /// marker id under the reticle: its rectangles, one per marker id, only that one showing.
+        /// </summary>
+        private static void MarkerUnderReticle(int id)
+        {
+            RectTransform reticle = (RectTransform)Engine.FindPath(kView + "/ReticlePanel/Reticle/reticleA").transform;
+            List<VisionRectMarker> rects = new List<VisionRectMarker>();
+            for (int marker = 0; marker <= id; marker++)
+            {
+                VisionRectMarker rect = new GameObject("Marker" + marker, typeof(RectTransform)).AddComponent<VisionRectMarker>();
+                rect.MarkerID = marker;
+                ((RectTransform)rect.transform).anchoredPosition = reticle.anchoredPosition;
+                rect.gameObject.SetActive(marker == id);
+                rects.Add(rect);
+            }
+            EventMachine.SendEvent(CommonEventID.Event_UIView_DrawRectFinish, rects);
+        }
+
+        private static void Shoot(Solo app)
+        {
+            PointerEventData finger = PressFire();
+            app.Do("wait 0.1");
+            Engine.FindPath(kView + "/JoystickPanel/RightJoystick").GetComponent<RightJoystick>().OnPointerUp(finger);
+            app.Do("wait 0.6");
+        }
+
         [Fact]
         public void SoloButtonStartsTrainingWithTheJudgeTableOnTheRobot()
         {
             using (Solo app = new Solo())
             {
-
                 Assert.NotNull(Engine.FindPath(kView));
                 Assert.Equal(new[] { 0, 0, 800, 100, 0, 5, 0, 200, 100, 1500, 1, 1, 1, 1 },
                     RobotValue<BRIRERELListParamValue>(BRIRERELKeys.BRIRERELRobomasterSystemGameConfigList).list);
@@ -186,7 +271,6 @@ namespace App.Tests
         {
             using (Solo app = new Solo(false))
             {
-
                 Assert.Contains("The robot is not connected.", Shown(app, "UIViewRoot/ViewInfoShow"));
                 app.Do("click UIViewRoot/ViewInfoShow/ButtonConfirm");
                 app.Do("wait 0.5");
@@ -199,7 +283,6 @@ namespace App.Tests
         {
             using (Solo app = new Solo())
             {
-
                 app.Do("key W");
                 app.Do("key W");
 
@@ -214,7 +297,6 @@ namespace App.Tests
         {
             using (Solo app = new Solo())
             {
-
                 app.Do("key RightArrow");
                 app.Do("key RightArrow");
                 Assert.Equal(1024, Pose()[3]);
@@ -226,22 +308,6 @@ namespace App.Tests
                 Cursor.visible = true;
                 Assert.True(Pose()[3] > 1024);
             }
-        }
-
-        /// <summary>Presses the on-screen aiming area where the right fire button is, as a finger does.</summary>
-        private static PointerEventData PressFire()
-        {
-            RectTransform button = (RectTransform)Engine.FindPath(kView + "/FirePanel/RightFire").transform;
-            PointerEventData finger = new PointerEventData(EventSystem.current);
-            finger.position = (Vector2)button.position + new Vector2(-button.sizeDelta.x / 2, button.sizeDelta.y / 2);
-            Engine.FindPath(kView + "/JoystickPanel/RightJoystick").GetComponent<RightJoystick>().OnPointerDown(finger);
-            return finger;
-        }
-
-        private static void UseTouchControls()
-        {
-            // The Control tab of the settings stores this choice; the app starts with keyboard and mouse.
-            SettingManager.SetValue(0, "Control", "Controller");
         }
 
         [Fact]
@@ -270,6 +336,7 @@ namespace App.Tests
             using (Solo app = new Solo())
             {
                 UseTouchControls();
+                // The safe-mode switch of the Control tab.
                 SettingManager.SetValue(true, "Control", "SafeMode");
                 BRIRERELGimbalAttitudeParamValue raised = new BRIRERELGimbalAttitudeParamValue();
                 raised.pitch = 20f;
@@ -311,7 +378,6 @@ namespace App.Tests
         {
             using (Solo app = new Solo())
             {
-
                 BRIRERELArmorUnderAttackParamValue hit = new BRIRERELArmorUnderAttackParamValue();
                 hit.index = 1;
                 hit.damage = 900;
@@ -331,7 +397,6 @@ namespace App.Tests
         {
             using (Solo app = new Solo())
             {
-
                 View.OnOpenAutoFollowPanel(true);
                 app.Do("wait 0.1");
                 Assert.Equal((int)BRIRERELDetectionType.BRIRERELDetectionTypeTracking, (int)RobotKept(BRIRERELKeys.BRIRERELVisionDetectionEnable)["type"]);
@@ -385,12 +450,11 @@ namespace App.Tests
         {
             using (Solo app = new Solo())
             {
-
                 View.OnSendCustomSkill();
                 app.Do("wait 0.1");
 
                 Assert.Null(RobotKept(BRIRERELKeys.BRIRERELRobomasterSystemAbilitiesAttack));
-                Assert.Contains("A program is running. Stop it first.", Shown(app, "UIViewRoot/ViewToast"));
+                Assert.Contains("No custom skill program is set.", Shown(app, "UIViewRoot/ViewToast"));
             }
         }
 
@@ -415,6 +479,31 @@ namespace App.Tests
                 ulong arm = (ulong)RobotKept(BRIRERELKeys.BRIRERELRobomasterArmCtrl)["value"];
                 Assert.Equal(1684UL, arm & 0x7FF);
                 Assert.Equal(1024, Pose()[0]);
+            }
+        }
+
+        [Fact]
+        public void HeldClawSliderWorksTheGripper()
+        {
+            using (Solo app = new Solo())
+            {
+                const string kArm = kView + "/RoboticArmControlPanelRoot/RoboticArmControlPanel";
+                Engine.FindPath(kArm).GetComponent<RoboticArmControlPanel>().OnOpenRobotArmControlPanel();
+                app.Do("wait 0.1");
+
+                GameObject claw = Engine.FindPath(kArm + "/ControlPanel/RoboticArmControl/ControlSliderClaw");
+                PointerEventData finger = new PointerEventData(EventSystem.current);
+                claw.GetComponent<ControlSlider>().OnPointerDown(finger);
+                claw.GetComponent<Slider>().value = claw.GetComponent<Slider>().minValue;
+                app.Do("wait 0.1");
+                ulong arm = (ulong)RobotKept(BRIRERELKeys.BRIRERELRobomasterArmCtrl)["value"];
+                Assert.Equal(364UL, (arm >> 33) & 0x7FF);
+                Assert.Equal(1UL, (arm >> 47) & 1);
+
+                claw.GetComponent<ControlSlider>().OnPointerUp(finger);
+                app.Do("wait 0.1");
+                arm = (ulong)RobotKept(BRIRERELKeys.BRIRERELRobomasterArmCtrl)["value"];
+                Assert.Equal(0UL, (arm >> 47) & 1);
             }
         }
 
@@ -482,41 +571,6 @@ namespace App.Tests
             }
         }
 
-        private const string kRecorder = kView + "/RecordAudioPanel";
-
-        private static List<string> Clips()
-        {
-            return new List<string>(Directory.GetFiles(Common.DataPath + "RecordAudio", "*.opus"));
-        }
-
-        /// <summary>Holds a record button down for the given time and lets go where it was pressed.</summary>
-        private static void HoldRecord(Solo app, string button, float seconds)
-        {
-            DragProxy proxy = Engine.FindPath(button).GetComponent<DragProxy>();
-            PointerEventData finger = new PointerEventData(EventSystem.current);
-            proxy.OnPointerDown(finger);
-            app.Do("wait " + seconds.ToString(System.Globalization.CultureInfo.InvariantCulture));
-            proxy.OnPointerUp(finger);
-            app.Do("wait 0.2");
-        }
-
-        /// <summary>The samples of an Opus file as RecordAudioComponent writes it (2-byte length, packet).</summary>
-        private static List<short> DecodeOpus(string path)
-        {
-            byte[] data = File.ReadAllBytes(path);
-            OpusDecoder decoder = new OpusDecoder(48000, 1);
-            List<short> samples = new List<short>();
-            short[] frame = new short[960];
-            for (int at = 0; at + 2 <= data.Length;)
-            {
-                int length = data[at] | data[at + 1] << 8;
-                decoder.Decode(data, at + 2, length, frame, 0, 960, false);
-                samples.AddRange(frame);
-                at += 2 + length;
-            }
-            return samples;
-        }
-
         [Fact]
         public void VoiceRecordedInTheClipListIsKeptAndPlayedOnTheRobot()
         {
@@ -557,48 +611,22 @@ namespace App.Tests
             }
         }
 
-        private const string kChallenges = kView + "/ChallengerPanel/ViewChallenger";
-
-        /// <summary>
-        /// Taps Start on a challenge card; the game is then shown (the prefab's part: nothing in the tree
-        /// handles the StartGame event) and its ready animation runs to its end.
-        /// </summary>
-        private static GameObject StartChallenge(Solo app, string card, string game)
+        [Fact]
+        public void RecordingNeedsTheRobotAndMoreThanAFewFrames()
         {
-            Engine.FindPath(kChallenges + "/InfoPanel/Scroll View/Viewport/Content/" + card).GetComponent<GameInfo>().OnClickStart();
-            GameObject shown = Engine.FindPath(kChallenges + "/" + game);
-            shown.SetActive(true);
-            app.Do("wait 0.1");
-            Engine.FindPath(kChallenges + "/ReadyAnima").GetComponent<ReadyAnima>().OnStartAnimaEnd();
-            app.Do("wait 0.1");
-            return shown;
-        }
-
-        /// <summary>
-        /// What the challenge's marker drawer (VisionDetection, not in the tree) hands on when the robot sees
-        /// marker id under the reticle: its rectangles, one per marker id, only that one showing.
-        /// </summary>
-        private static void MarkerUnderReticle(int id)
-        {
-            RectTransform reticle = (RectTransform)Engine.FindPath(kView + "/ReticlePanel/Reticle/reticleA").transform;
-            List<VisionRectMarker> rects = new List<VisionRectMarker>();
-            for (int marker = 0; marker <= id; marker++)
+            using (Solo app = new Solo())
             {
-                VisionRectMarker rect = new GameObject("Marker" + marker, typeof(RectTransform)).AddComponent<VisionRectMarker>();
-                rect.MarkerID = marker;
-                ((RectTransform)rect.transform).anchoredPosition = reticle.anchoredPosition;
-                rect.gameObject.SetActive(marker == id);
-                rects.Add(rect);
-            }
-            EventMachine.SendEvent(CommonEventID.Event_UIView_DrawRectFinish, rects);
-        }
+                List<string> before = Clips();
+                HoldRecord(app, kRecorder + "/mRecordAudioBtn", 0.25f);
+                Assert.Null(RobotKept(BRIRERELKeys.BRIRERELRobomasterSystemPushFile));
 
-        private static void Shoot(Solo app)
-        {
-            PointerEventData finger = PressFire();
-            app.Do("wait 0.1");
-            Engine.FindPath(kView + "/JoystickPanel/RightJoystick").GetComponent<RightJoystick>().OnPointerUp(finger);
-            app.Do("wait 0.6");
+                Robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemConnection, new BRIRERELBoolParamValue(false));
+                app.Do("wait 0.1");
+                HoldRecord(app, kRecorder + "/mRecordAudioBtn", 1.5f);
+                Assert.Null(RobotKept(BRIRERELKeys.BRIRERELRobomasterSystemPushFile));
+                Assert.Contains("The robot is not connected.", Shown(app, "UIViewRoot/ViewToast"));
+                Assert.Equal(before, Clips());
+            }
         }
 
         [Fact]
@@ -649,7 +677,6 @@ namespace App.Tests
         {
             using (Solo app = new Solo())
             {
-
                 View.OnCameraDigitalZoom();
                 app.Do("wait 1");
                 Assert.Equal(400, RobotValue<BRIRERELParamValue>(BRIRERELKeys.BRIRERELCameraDigitalZoomFactor).IntValue);
@@ -667,7 +694,6 @@ namespace App.Tests
         {
             using (Solo app = new Solo())
             {
-
                 View.OpenSetting();
                 app.Do("wait 0.2");
                 app.Do("key W");
@@ -687,7 +713,6 @@ namespace App.Tests
         {
             using (Solo app = new Solo())
             {
-
                 Robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemCurrentHP, new BRIRERELFloatParamValue(0));
                 app.Do("wait 0.1");
                 string shown = Shown(app, kView);
@@ -709,7 +734,6 @@ namespace App.Tests
         {
             using (Solo app = new Solo())
             {
-
                 View.BackToMenu();
                 app.Do("wait 0.1");
                 Assert.Contains("Quit Solo mode?", Shown(app, "UIViewRoot/ViewInfoShow"));

@@ -51,7 +51,7 @@ namespace COMMON
                 string path = FilePath(table);
                 if (File.Exists(path))
                 {
-                    ReadNode(XDocument.Load(path).Root, FindOrCreate(new[] { table }));
+                    SettingManager.ReadNode(XDocument.Load(path).Root, FindOrCreate(new[] { table }));
                 }
             }
         }
@@ -130,7 +130,7 @@ namespace COMMON
             TextAsset defaults = Resources.Load<TextAsset>(table);
             if (defaults != null)
             {
-                ReadNode(XDocument.Parse(defaults.text).Root, FindOrCreate(new[] { table }));
+                SettingManager.ReadNode(XDocument.Parse(defaults.text).Root, FindOrCreate(new[] { table }));
             }
         }
 
@@ -138,7 +138,7 @@ namespace COMMON
         {
             string path = FilePath(table);
             Directory.CreateDirectory(Path.GetDirectoryName(path));
-            new XDocument(WriteNode(FindOrCreate(new[] { table }))).Save(path);
+            new XDocument(SettingManager.WriteNode(FindOrCreate(new[] { table }))).Save(path);
         }
 
         private static Data FindOrCreate(string[] keys)
@@ -154,75 +154,6 @@ namespace COMMON
                 data = child;
             }
             return data;
-        }
-
-        /// <summary>
-        /// An element is a node: its name the key, attributes "type" (int, float, bool, string)
-        /// and "value" its value, child elements its children.
-        /// </summary>
-        private static void ReadNode(XElement element, Data data)
-        {
-            XAttribute type = element.Attribute("type");
-            if (type != null)
-            {
-                data.Value = ParseValue(type.Value, (string)element.Attribute("value") ?? "");
-            }
-            foreach (XElement childElement in element.Elements())
-            {
-                Data child = data.FindChild(childElement.Name.LocalName);
-                if (child == null)
-                {
-                    child = data.CreatChildData(childElement.Name.LocalName, null);
-                }
-                ReadNode(childElement, child);
-            }
-        }
-
-        private static XElement WriteNode(Data data)
-        {
-            XElement element = new XElement(data.Key);
-            if (data.Value != null)
-            {
-                element.SetAttributeValue("type", TypeName(data.Value));
-                element.SetAttributeValue("value", Convert.ToString(data.Value, CultureInfo.InvariantCulture));
-            }
-            foreach (Data child in data.Children)
-            {
-                element.Add(WriteNode(child));
-            }
-            return element;
-        }
-
-        private static object ParseValue(string type, string text)
-        {
-            switch (type)
-            {
-                case "int":
-                    return int.Parse(text, CultureInfo.InvariantCulture);
-                case "float":
-                    return float.Parse(text, CultureInfo.InvariantCulture);
-                case "bool":
-                    return bool.Parse(text);
-                default:
-                    return text;
-            }
-        }
-
-        private static string TypeName(object value)
-        {
-            if (value is int)
-            {
-                return "int";
-            }
-            if (value is float)
-            {
-                return "float";
-            }
-            if (value is bool)
-            {
-                return "bool";
-            }
-            return "string";
         }
     }
 }

@@ -134,9 +134,9 @@ namespace COMMON
 
         /// <summary>
         /// An element is a node: its name the key, attributes "type" (int, float, bool, string)
-        /// and "value" its value, child elements its children.
+        /// and "value" its value, child elements its children. The configuration tables use the same form.
         /// </summary>
-        private static void ReadNode(XElement element, Data data)
+        internal static void ReadNode(XElement element, Data data)
         {
             XAttribute type = element.Attribute("type");
             if (type != null)
@@ -154,7 +154,7 @@ namespace COMMON
             }
         }
 
-        private static XElement WriteNode(Data data)
+        internal static XElement WriteNode(Data data)
         {
             XElement element = new XElement(data.Key);
             if (data.Value != null)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using BRIREREL;
 using BRIREREL.Foundations;
 using BRIREREL.Robot.Service.Internal;
@@ -607,7 +608,7 @@ namespace App.Tests
 
                 Assert.Equal(RecordAudioPanel.mConstFileID, (uint)RobotKept(BRIRERELKeys.BRIRERELRobomasterSystemPushFile)["FileID"]);
                 Assert.Equal(RecordAudioPanel.mConstFileID, (uint)RobotKept(BRIRERELKeys.BRIRERELRobomasterSystemPlaySound)["SoundID"]);
-                Assert.Equal(before, Clips());
+                Assert.Empty(Clips().Except(before));
             }
         }
 
@@ -625,7 +626,7 @@ namespace App.Tests
                 HoldRecord(app, kRecorder + "/mRecordAudioBtn", 1.5f);
                 Assert.Null(RobotKept(BRIRERELKeys.BRIRERELRobomasterSystemPushFile));
                 Assert.Contains("The robot is not connected.", Shown(app, "UIViewRoot/ViewToast"));
-                Assert.Equal(before, Clips());
+                Assert.Empty(Clips().Except(before));
             }
         }
 

@@ -63,7 +63,6 @@ namespace Module.Setting.System
             mControl.SendGamePadParameter(BRIRERELKeys.BRIRERELRobomasterGamePadCtrlSensitivityYaw, new BRIRERELFloatParamValue(yawValue/ 100.0f * controllerType));
 
             var pitchValue = SettingManager.GetValue<int>(new[] { "Control", "GimbalPitchSensitivity" + 3 });
-            // The pitch setting is sent under the RobotSpeedParams key, not a gimbal pitch key.
             mControl.SendGamePadParameter(BRIRERELKeys.BRIRERELRobomasterGamePadCtrlSensitivityPitch, new BRIRERELFloatParamValue(pitchValue/100.0f * controllerType));
 
             mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterGamePadConnection, OnGamePadConnect , this);

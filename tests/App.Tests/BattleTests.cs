@@ -14,8 +14,7 @@ using Xunit;
 namespace App.Tests
 {
     /// <summary>
-    /// The battle module from the menu's battle button: lobby, rooms, the match and leaving it. The lobby
-    /// panel has no script in the tree, so the tests send the events its buttons would send.
+    /// The battle module from the menu's battle button: lobby, rooms, the match and leaving it.
     /// </summary>
     [Collection("Engine")]
     public class BattleTests
@@ -24,31 +23,6 @@ namespace App.Tests
         private const string kRoom = kBattle + "/RoomPanel";
         private const string kPlayers = kRoom + "/PlayersInfo/Players/Viewport/Content";
         private const string kHostSetting = kRoom + "/RoomSettingPanel/HostModeSetting/Viewport/Content";
-
-        /// <summary>
-        /// The battle prefabs are placeholders, and nothing asks them for the scripts they carry, so
-        /// those are put on them as the prefabs hold them: the network manager and the room discovery,
-        /// the lobby and game players of each mode, and the room and match panels' views.
-        /// </summary>
-        private static void DressBattlePrefabs()
-        {
-            GameObject manager = Resources.Load<GameObject>("BattleNetworkManager");
-            AutoNetworkManager network = manager.AddComponent<AutoNetworkManager>();
-            network.lobbyScene = "RoomScene";
-            network.playScene = "BattleScene";
-            manager.AddComponent<NatDiscovery>();
-            Resources.Load<GameObject>("BattleJudge/BattleRace/LobbyPlayerRace").AddComponent<BattleLobbyPlayerRace>();
-            Resources.Load<GameObject>("BattleJudge/BattleArena/LobbyPlayerArena").AddComponent<BattleLobbyPlayerArena>();
-            Resources.Load<GameObject>("BattleJudge/BattleRace/BattlePlayerRace").AddComponent<BattlePlayerRace>();
-            GameObject raceRoom = Resources.Load<GameObject>("BattleViews/BattleRace/RaceRoomPanel");
-            raceRoom.AddComponent<ViewBattleRoomRace>();
-            raceRoom.transform.Find("FPVPanel").gameObject.AddComponent<ViewBattleFPVPanel>();
-            Resources.Load<GameObject>("BattleViews/BattleArena/ArenaRoomPanel").AddComponent<ViewBattleRoomArena>();
-            Resources.Load<GameObject>("BattleViews/BattleRace/RaceBattlePanel").AddComponent<ViewBattlePlayRace>();
-            GameObject fpv = Resources.Load<GameObject>("BattleViews/FPVBattlePanel");
-            fpv.AddComponent<ViewBattleFPV>();
-            fpv.transform.Find("BuffEffect").gameObject.AddComponent<UIBuffEffect>();
-        }
 
         private static void WaitFor(RunningApp app, string path)
         {
@@ -66,14 +40,14 @@ namespace App.Tests
             app.Do("type UIViewRoot/ViewLoginAndRegister/PasswordInputField Robot2024");
             app.Do("click UIViewRoot/ViewLoginAndRegister/ButtonLogin");
             WaitFor(app, "UIViewRoot/ViewMenu/Scroll View/Viewport/Content/ButtonEnterBattle");
-            DressBattlePrefabs();
             app.Do("click UIViewRoot/ViewMenu/Scroll View/Viewport/Content/ButtonEnterBattle");
             app.Do("wait 2");
         }
 
         private static void CreateRoom(RunningApp app, string mode)
         {
-            EventMachine.SendEvent(BattleEventID.EventID_UI2CreateRoom, "Room", mode, 3, 1200, 4, 2, "room-1", GlobeValue.BattleVersion);
+            app.Do("type " + kBattle + "/LobbyPanel/RoomNameInputField Room");
+            app.Do("click " + kBattle + "/LobbyPanel/ButtonCreate" + mode);
             app.Do("wait 2");
         }
 
@@ -131,7 +105,7 @@ namespace App.Tests
                 Assert.Equal("Learner", row.Find("Name").GetComponent<Text>().text);
                 Assert.True(row.Find("Name/host").gameObject.activeSelf);
                 Assert.True(NatDiscovery.Instance.isServer);
-                Assert.StartsWith("Room;Race;3;1200;4;2;room-1;", NatDiscovery.Instance.broadcastData);
+                Assert.StartsWith("Room;Race;300000;800;4;2;", NatDiscovery.Instance.broadcastData);
             }
         }
 
@@ -208,6 +182,12 @@ namespace App.Tests
                 Assert.Equal("1/2    LAP", TextAt(kBattle + "/BattlePanel/LAP/Image/Text"));
                 BRIRERELResult safeMode = BRIRERELServiceManager.Instance.Command.GetAvailableValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemSafeMode);
                 Assert.Equal((long)BRIRERELSystemSafeMode.Normal, safeMode.Value.LongValue);
+
+                // The race judge brings the player through the synchronisation, and the pairing step gives the robot its role.
+                app.Do("wait 15");
+                BRIRERELGameRoleConfigParamValue role = (BRIRERELGameRoleConfigParamValue)BRIRERELServiceManager.Instance.Command
+                    .GetAvailableValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemGameRoleConfig).Value;
+                Assert.Equal(16, role.numberOfTeams);
             }
         }
 
@@ -274,7 +254,7 @@ namespace App.Tests
                 Assert.NotNull(Engine.FindPath(kBattle + "/LobbyPanel"));
                 Assert.Null(Engine.FindPath(kBattle + "/BattlePanel"));
 
-                EventMachine.SendEvent(BattleEventID.EventID_UI2BackToMenu);
+                app.Do("click " + kBattle + "/LobbyPanel/ButtonBack");
                 app.Do("wait 3");
                 Assert.NotNull(Engine.FindPath("UIViewRoot/ViewMenu"));
                 Assert.Null(NetworkManager.singleton);

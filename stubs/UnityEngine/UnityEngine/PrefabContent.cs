@@ -26,6 +26,55 @@ namespace UnityEngine
             return template;
         }
 
+        // Each line of a prefab's script list: [child/path:] Namespace.ScriptType [field=value ...]; '#' starts a comment.
+        internal static void AddScripts(GameObject prefab, string[] lines)
+        {
+            foreach (string line in lines)
+            {
+                string entry = line.Trim();
+                if (entry.Length == 0 || entry[0] == '#')
+                {
+                    continue;
+                }
+                GameObject target = prefab;
+                int colon = entry.IndexOf(':');
+                if (colon >= 0)
+                {
+                    target = prefab.transform.Find(entry.Substring(0, colon).Trim()).gameObject;
+                    entry = entry.Substring(colon + 1).Trim();
+                }
+                string[] parts = entry.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                Component script = target.AddComponent(FindType(parts[0]));
+                for (int i = 1; i < parts.Length; i++)
+                {
+                    int equals = parts[i].IndexOf('=');
+                    string name = parts[i].Substring(0, equals);
+                    string value = parts[i].Substring(equals + 1);
+                    FieldInfo field = script.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                    if (field != null)
+                    {
+                        field.SetValue(script, Convert.ChangeType(value, field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                        continue;
+                    }
+                    PropertyInfo property = script.GetType().GetProperty(name);
+                    property.SetValue(script, Convert.ChangeType(value, property.PropertyType, System.Globalization.CultureInfo.InvariantCulture));
+                }
+            }
+        }
+
+        private static Type FindType(string fullName)
+        {
+            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type type = assembly.GetType(fullName);
+                if (type != null)
+                {
+                    return type;
+                }
+            }
+            throw new TypeLoadException("A prefab names a script that is not built: " + fullName);
+        }
+
         internal static GameObject CreateChild(Transform parent, string name)
         {
             GameObject child = new GameObject(name, false, true);

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Resources: data files under 002_Module/Resources load as TextAssets; missing prefabs, images, sounds and other assets load as blank placeholders.
+// Stand-in for UnityEngine.Resources: data files under 002_Module/Resources load as TextAssets; prefabs, images, sounds and other assets load as blank placeholders, a prefab with the scripts its <path>.prefab file lists.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -75,7 +75,13 @@ namespace UnityEngine
             }
             if (type == typeof(GameObject) || type == typeof(Object))
             {
-                return PrefabContent.CreateTemplate(name);
+                GameObject prefab = PrefabContent.CreateTemplate(name);
+                string prefabFile = ResourcePath(path) + ".prefab";
+                if (File.Exists(prefabFile))
+                {
+                    PrefabContent.AddScripts(prefab, File.ReadAllLines(prefabFile));
+                }
+                return prefab;
             }
             if (typeof(Component).IsAssignableFrom(type))
             {
@@ -100,9 +106,15 @@ namespace UnityEngine
             return placeholder;
         }
 
+        private static string ResourcePath(string path)
+        {
+            return Path.Combine(Application.ProjectRoot, "002_Module", "Resources", path.Replace('/', Path.DirectorySeparatorChar));
+        }
+
+        // A data file of that name; a prefab's script list is not one.
         private static string FindFile(string path)
         {
-            string full = Path.Combine(Application.ProjectRoot, "002_Module", "Resources", path.Replace('/', Path.DirectorySeparatorChar));
+            string full = ResourcePath(path);
             string directory = Path.GetDirectoryName(full);
             if (!Directory.Exists(directory))
             {
@@ -112,7 +124,7 @@ namespace UnityEngine
             Array.Sort(files, StringComparer.Ordinal);
             foreach (string file in files)
             {
-                if (!file.EndsWith(".meta", StringComparison.Ordinal))
+                if (!file.EndsWith(".meta", StringComparison.Ordinal) && !file.EndsWith(".prefab", StringComparison.Ordinal))
                 {
                     return file;
                 }

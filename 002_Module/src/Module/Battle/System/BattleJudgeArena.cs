@@ -1,0 +1,26 @@
+using System.Collections;
+
+namespace Module.Battle.System
+{
+    /// <summary>
+    /// The judge on the BattleJudge/BattleArena/BattleJudgeArena prefab: on the host it brings every player
+    /// through the base's synchronisation and then starts the match.
+    /// </summary>
+    public class BattleJudgeArena : BattleJudge
+    {
+        public override void ServerStart()
+        {
+            StartCoroutine(Judge());
+        }
+
+        public override void ServerStop()
+        {
+        }
+
+        private IEnumerator Judge()
+        {
+            yield return JudgeReady();
+            State = state.Playing;
+        }
+    }
+}

@@ -183,11 +183,13 @@ namespace App.Tests
                 BRIRERELResult safeMode = BRIRERELServiceManager.Instance.Command.GetAvailableValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemSafeMode);
                 Assert.Equal((long)BRIRERELSystemSafeMode.Normal, safeMode.Value.LongValue);
 
-                // The race judge brings the player through the synchronisation, and the pairing step gives the robot its role.
+                // The race judge brings the player through the synchronisation, the pairing step gives the robot its
+                // role, and the end of the start animation hands the driving controls over.
                 app.Do("wait 15");
                 BRIRERELGameRoleConfigParamValue role = (BRIRERELGameRoleConfigParamValue)BRIRERELServiceManager.Instance.Command
                     .GetAvailableValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemGameRoleConfig).Value;
                 Assert.Equal(16, role.numberOfTeams);
+                Assert.True(Engine.FindPath(kBattle + "/FPVBattlePanel/JoystickPanel").activeSelf);
             }
         }
 

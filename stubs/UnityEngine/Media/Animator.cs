@@ -1,4 +1,5 @@
 // Stand-in for Unity's UnityEngine.Animator (plays states of an animator controller; it keeps the state asked for on each layer and the parameters set, nothing moves).
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -7,6 +8,9 @@ namespace UnityEngine
     {
         private readonly Dictionary<int, string> mStates = new Dictionary<int, string>();
         private readonly Dictionary<string, int> mIntegers = new Dictionary<string, int>();
+
+        // The clips' animation events, as a prefab's script list gives them: "State>Method;State>Method".
+        private string events = string.Empty;
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
@@ -19,6 +23,32 @@ namespace UnityEngine
         public void Play(string stateName, int layer)
         {
             mStates[layer < 0 ? 0 : layer] = stateName;
+            foreach (string entry in events.Split(';'))
+            {
+                int arrow = entry.IndexOf('>');
+                if (arrow > 0 && entry.Substring(0, arrow) == stateName)
+                {
+                    SendAtClipEnd(entry.Substring(arrow + 1));
+                }
+            }
+        }
+
+        // A clip takes no time here, so its events reach the object's scripts on the next frame.
+        private void SendAtClipEnd(string method)
+        {
+            Action send = null;
+            send = () =>
+            {
+                Engine.FrameUpdated -= send;
+                if (this != null)
+                {
+                    foreach (MonoBehaviour script in GetComponents<MonoBehaviour>())
+                    {
+                        ScriptMessages.Send(script, method);
+                    }
+                }
+            };
+            Engine.FrameUpdated += send;
         }
 
         public void SetInteger(string name, int value)

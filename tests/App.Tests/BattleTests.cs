@@ -194,6 +194,49 @@ namespace App.Tests
         }
 
         [Fact]
+        public void TeamRoomSeatsPlayersAndTheHostsRulesReachTheRoom()
+        {
+            using (RunningApp app = new RunningApp(RunningApp.ServerUrl))
+            {
+                OpenLobby(app);
+                CreateRoom(app, "Team");
+                ViewBattleRoomTeam room = Engine.FindPath(kRoom).GetComponent<ViewBattleRoomTeam>();
+
+                Assert.Equal("Learner", TextAt(kRoom + "/PlayersInfo/Content/PlayerInfo_Red_1/Name"));
+                Engine.FindPath(kHostSetting + "/Time/ButtonSelect").GetComponent<ButtonSelect>().mCurrSelect = 7;
+                room.OnChangeGameTime();
+                room.OnChangeNum(5);
+                app.Do("wait 1");
+
+                Assert.Equal("8", TextAt(kHostSetting + "/Time/ButtonSelect/Text"));
+                Assert.Equal(8 * 60000, ConfigurationManager.GetValue<int>("MultiPlayerConfigurationData", "JudgeConfiguration", "Time", "value"));
+                Assert.Equal("Learner", TextAt(kRoom + "/PlayersInfo/Content/PlayerInfo_Blue_2/Name"));
+                Assert.False(Engine.FindPath(kRoom + "/PlayersInfo/Content/PlayerInfo_Red_1/Name").activeSelf);
+            }
+        }
+
+        [Fact]
+        public void TheRefereeSeatLeadsToTheRefereePanelInsteadOfTheRobotsView()
+        {
+            using (RunningApp app = new RunningApp(RunningApp.ServerUrl))
+            {
+                OpenLobby(app);
+                CreateRoom(app, "Team");
+                ViewBattleRoomTeam room = Engine.FindPath(kRoom).GetComponent<ViewBattleRoomTeam>();
+                room.OnChangeNum(0);
+                app.Do("wait 1");
+                Assert.Equal("Learner", TextAt(kRoom + "/PlayersInfo/PlayerInfo_Judge/Name"));
+
+                room.OnReady(true);
+                app.Do("wait 6");
+
+                Assert.Equal(-1, Common.FindData("BattleData", "LocalPlayerData", "TeamID").GetValue<int>());
+                Assert.NotNull(Engine.FindPath(kBattle + "/BattlePanel"));
+                Assert.Null(Engine.FindPath(kBattle + "/FPVBattlePanel"));
+            }
+        }
+
+        [Fact]
         public void HitsAndBuffsOnTheRobotReachTheMatchAndTheLastHitReportsTheKill()
         {
             using (RunningApp app = new RunningApp(RunningApp.ServerUrl))

@@ -284,6 +284,46 @@ namespace App.Tests
         }
 
         [Fact]
+        public void TheArenaJudgeCountsKillsAndTheClockEndsTheMatchWithTheResultsInTheRoom()
+        {
+            using (RunningApp app = new RunningApp(RunningApp.ServerUrl))
+            {
+                OpenLobby(app);
+                CreateRoom(app, "Arena");
+                ViewBattleRoomArena room = Engine.FindPath(kRoom).GetComponent<ViewBattleRoomArena>();
+                Engine.FindPath(kHostSetting + "/Time/ButtonSelect").GetComponent<ButtonSelect>().mCurrSelect = 0;
+                room.OnSetArenaInfo();
+                app.Do("wait 0.5");
+                room.OnReady(true);
+                app.Do("wait 30");
+                Assert.Equal("00:", TextAt(kBattle + "/BattlePanel/TimePanel/Image/TimeText").Substring(0, 3));
+
+                BRIRERELCommandController robot = BRIRERELServiceManager.Instance.Command;
+                robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemTotalHP, new BRIRERELFloatParamValue(100));
+                robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemCurrentHP, new BRIRERELFloatParamValue(100));
+                app.Do("wait 0.2");
+                robot.SetValueForKey(BRIRERELKeys.BRIRERELArmorUnderAttack, new BRIRERELArmorUnderAttackParamValue { index = 1, damage = 100, playerID = 5 });
+                app.Do("wait 0.2");
+                robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemCurrentHP, new BRIRERELFloatParamValue(0));
+                app.Do("wait 0.5");
+                int id = Common.FindData("BattleData", "LocalPlayerData", "ID").GetValue<int>();
+                Assert.Equal("1", TextAt(kBattle + "/BattlePanel/PlayerRank/RankPanel/Viewport/Content/RankCell" + id + "/RankInfo/Rank/Text"));
+
+                GameObject resultPanel = Engine.FindPath(kBattle + "/BattlePanel/ResultPanelNode/ResultPanel");
+                for (int i = 0; i < 70 && !resultPanel.activeSelf; i++)
+                {
+                    app.Do("wait 1");
+                }
+                Assert.True(resultPanel.activeSelf);
+                app.Do("wait 6");
+                Transform result = Engine.FindPath(kBattle + "/AccountsPanel/PlayersInfo/Players/Viewport/Content/Player@1").transform;
+                Assert.Equal("Learner", result.Find("Name").GetComponent<Text>().text);
+                Assert.Equal("1", result.Find("Death").GetComponent<Text>().text);
+                Assert.NotNull(Engine.FindPath(kRoom));
+            }
+        }
+
+        [Fact]
         public void LosingTheRobotInAMatchReturnsToTheLobbyAndTheLobbyLeadsBackToTheMenu()
         {
             using (RunningApp app = new RunningApp(RunningApp.ServerUrl))

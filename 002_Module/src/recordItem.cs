@@ -37,7 +37,7 @@ public class recordItem : MonoBehaviour
             byte[] data = new byte[fs.Length];
             fs.Read(data, 0, (int)fs.Length);
             fs.Close();
-            EventMachine.SendEvent(LABEventID.PlayCustomAudio, new object[] { data, null });
+            EventMachine.SendEvent(LABEventID.PlayCustomAudio, new object[] { "opus", data, null });
         }
     }
     public void Import()

@@ -599,6 +599,29 @@ namespace App.Tests
         }
 
         [Fact]
+        public void TheAudioTestPagePlaysARecordingOnThisDevice()
+        {
+            using (Solo app = new Solo())
+            {
+                List<string> before = Clips();
+                app.Do("click " + kRecorder + "/mRecordAudioBtn");
+                HoldRecord(app, kRecorder + "/mRecordAudioControl/mRecordBtn", 1.5f);
+                string clip = Clips().Except(before).Single();
+
+                recordItem item = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("recordItem")).GetComponent<recordItem>();
+                item.SetFileNameAndPath(Path.GetFileNameWithoutExtension(clip), clip);
+                item.Play();
+                for (int i = 0; i < 50 && Singleton<BRIRERELLabManager>.Instance.GetAudioSource() == null; i++)
+                {
+                    System.Threading.Thread.Sleep(20);
+                    app.Do("wait 0.1");
+                }
+
+                Assert.True(Singleton<BRIRERELLabManager>.Instance.GetAudioSource().clip.length >= 1f);
+            }
+        }
+
+        [Fact]
         public void VoiceRecordedStraightFromTheButtonIsSentAndNotKept()
         {
             using (Solo app = new Solo())

@@ -194,6 +194,36 @@ namespace App.Tests
         }
 
         [Fact]
+        public void TheRaceJudgeTimesAndRanksTheRunAndTheLastCheckpointEndsIt()
+        {
+            using (RunningApp app = new RunningApp(RunningApp.ServerUrl))
+            {
+                OpenLobby(app);
+                StartRace(app);
+                app.Do("wait 15");
+                int id = Common.FindData("BattleData", "LocalPlayerData", "ID").GetValue<int>();
+                string row = kBattle + "/BattlePanel/PlayerRank/RankPanel/Viewport/Content/RankCell" + id + "/RankInfo/";
+
+                for (int checkpoint = 1; checkpoint <= 8; checkpoint++)
+                {
+                    BRIRERELVisionRunningStatusParamValue markers = new BRIRERELVisionRunningStatusParamValue();
+                    markers.Rects.Add(new BRIRERELVisionRect { Info = 10 + (checkpoint - 1) % 4 + 1 });
+                    BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELVisionMarkerRunningStatus, markers);
+                    app.Do("wait 1");
+                    if (checkpoint == 3)
+                    {
+                        Assert.Equal("3", TextAt(row + "CheckPointNum"));
+                        Assert.NotEqual("00:00:00", TextAt(kBattle + "/BattlePanel/Time/Image/Text"));
+                    }
+                }
+
+                Assert.Equal("1", TextAt(row + "Rank/Text"));
+                app.Do("wait 6");
+                Assert.NotNull(Engine.FindPath(kRoom));
+            }
+        }
+
+        [Fact]
         public void TeamRoomSeatsPlayersAndTheHostsRulesReachTheRoom()
         {
             using (RunningApp app = new RunningApp(RunningApp.ServerUrl))

@@ -3,10 +3,10 @@ using System.Collections;
 namespace Module.Battle.System
 {
     /// <summary>
-    /// The judge on each mode's BattleJudge/Battle&lt;Mode&gt;/BattleJudge&lt;Mode&gt; prefab: on the host it brings
-    /// every player through the base's synchronisation and then starts the match.
+    /// The team mode's judge (BattleJudge/BattleTeam/BattleJudgeTeam): on the host it brings every player
+    /// through the base's synchronisation and then starts the match.
     /// </summary>
-    public class BattleJudgeCommon : BattleJudge
+    public class BattleJudgeTeam : BattleJudge
     {
         public override void ServerStart()
         {

@@ -242,6 +242,11 @@ namespace App.Tests
                 Assert.Equal(8 * 60000, ConfigurationManager.GetValue<int>("MultiPlayerConfigurationData", "JudgeConfiguration", "Time", "value"));
                 Assert.Equal("Learner", TextAt(kRoom + "/PlayersInfo/Content/PlayerInfo_Blue_2/Name"));
                 Assert.False(Engine.FindPath(kRoom + "/PlayersInfo/Content/PlayerInfo_Red_1/Name").activeSelf);
+
+                room.OnOpenAdvanced();
+                app.Do("wait 0.2");
+                Engine.FindPath(kRoom + "/AdvancedPanel(Clone)").GetComponent<ViewBattleAdvanced>().OnSetHit(50);
+                Assert.Equal(50, ConfigurationManager.GetValue<int>("MultiPlayerConfigurationData", "JudgeConfiguration", "Hit", "value"));
             }
         }
 

@@ -14,6 +14,8 @@ namespace UnityEngine
         internal bool mIsAsset;
         // True for a prefab's stand-in content (Resources placeholders, their clones and children).
         internal bool mIsPlaceholder;
+        // True when a prefab's script list names all of the object's children: Find creates no others.
+        internal bool mChildrenListed;
         private string mTag = "Untagged";
 
         public GameObject() : this("New Game Object")

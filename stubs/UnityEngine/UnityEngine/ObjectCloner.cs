@@ -86,6 +86,7 @@ namespace UnityEngine
             clone.tag = source.tag;
             clone.layer = source.layer;
             clone.mIsPlaceholder = source.mIsPlaceholder;
+            clone.mChildrenListed = source.mChildrenListed;
             map[source] = clone;
             Transform cloneTransform = clone.mTransform;
             map[sourceTransform] = cloneTransform;

@@ -26,7 +26,9 @@ namespace UnityEngine
             return template;
         }
 
-        // Each line of a prefab's script list: [child/path:] Namespace.ScriptType [field=value ...]; '#' starts a comment.
+        // Each line of a prefab's script list: [child/path:] Namespace.ScriptType [field=value ...], where a list field takes
+        // value,value...; or [child/path:] inactive (the object starts inactive); or [child/path:] children=name,name...
+        // (the object holds just these children, so a Find of any other gives null). '#' starts a comment.
         internal static void AddScripts(GameObject prefab, string[] lines)
         {
             foreach (string line in lines)
@@ -44,6 +46,20 @@ namespace UnityEngine
                     entry = entry.Substring(colon + 1).Trim();
                 }
                 string[] parts = entry.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                if (parts[0] == "inactive")
+                {
+                    target.SetActive(false);
+                    continue;
+                }
+                if (parts[0].StartsWith("children=", StringComparison.Ordinal))
+                {
+                    foreach (string child in parts[0].Substring("children=".Length).Split(','))
+                    {
+                        FindOrCreateChild(target.mTransform, child);
+                    }
+                    target.mChildrenListed = true;
+                    continue;
+                }
                 Component script = target.AddComponent(FindType(parts[0]));
                 for (int i = 1; i < parts.Length; i++)
                 {
@@ -53,13 +69,30 @@ namespace UnityEngine
                     FieldInfo field = script.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                     if (field != null)
                     {
-                        field.SetValue(script, Convert.ChangeType(value, field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                        field.SetValue(script, ParseValue(value, field.FieldType));
                         continue;
                     }
                     PropertyInfo property = script.GetType().GetProperty(name);
-                    property.SetValue(script, Convert.ChangeType(value, property.PropertyType, System.Globalization.CultureInfo.InvariantCulture));
+                    property.SetValue(script, ParseValue(value, property.PropertyType));
                 }
             }
+        }
+
+        private static object ParseValue(string value, Type type)
+        {
+            Type element = type.IsArray ? type.GetElementType()
+                : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
+            if (element == null)
+            {
+                return type.IsEnum ? Enum.Parse(type, value) : Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+            }
+            string[] items = value.Split(',');
+            Array array = Array.CreateInstance(element, items.Length);
+            for (int i = 0; i < items.Length; i++)
+            {
+                array.SetValue(ParseValue(items[i], element), i);
+            }
+            return type.IsArray ? array : Activator.CreateInstance(type, array);
         }
 
         private static Type FindType(string fullName)

@@ -76,7 +76,7 @@ namespace UnityEngine
                 }
                 if ((object)next == null)
                 {
-                    if (!current.mGameObject.mIsPlaceholder)
+                    if (!current.mGameObject.mIsPlaceholder || current.mGameObject.mChildrenListed)
                     {
                         return null;
                     }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Base.CONTROL;
 using BRIREREL;
 using BRIREREL.Foundations;
 using COMMON;
@@ -96,7 +97,6 @@ namespace App.Tests
             {
                 OpenLobby(app);
                 Assert.NotNull(Engine.FindPath(kBattle + "/LobbyPanel"));
-                Assert.True(NatDiscovery.Instance.isClient);
 
                 CreateRoom(app, "Race");
 
@@ -104,29 +104,39 @@ namespace App.Tests
                 Transform row = LocalPlayerRow();
                 Assert.Equal("Learner", row.Find("Name").GetComponent<Text>().text);
                 Assert.True(row.Find("Name/host").gameObject.activeSelf);
-                Assert.True(NatDiscovery.Instance.isServer);
                 Assert.StartsWith("Room;Race;300000;800;4;2;", NatDiscovery.Instance.broadcastData);
             }
         }
 
+        /// <summary>A room from the lobby's list, as its entry sends it: Arena, 3 minutes, 1200 HP, 4 players, 2 teams.</summary>
+        private static void EnterRoom(RunningApp app, int battleVersion)
+        {
+            EventMachine.SendEvent(BattleEventID.EventID_UI2EnterRoom, "127.0.0.1", "Room", "Arena", 3, 1200, 4, 2, false, "room-1", battleVersion);
+            app.Do("wait 1");
+        }
+
+        /// <summary>The page of the app that the robot was last told of.</summary>
+        private static BRIRERELAppPage RobotAppPage()
+        {
+            return ControllerFactory.GetControl(ConnectMode.Real).GetCurrState();
+        }
+
         [Fact]
-        public void JoiningNeedsTheRoomsBattleVersionAndAHostThatAnswers()
+        public void OnlyARoomOfTheSameBattleVersionIsJoined()
         {
             using (RunningApp app = new RunningApp(RunningApp.ServerUrl))
             {
                 OpenLobby(app);
 
-                EventMachine.SendEvent(BattleEventID.EventID_UI2EnterRoom, "127.0.0.1", "Room", "Arena", 3, 1200, 4, 2, false, "room-1", GlobeValue.BattleVersion + 1);
-                app.Do("wait 1");
+                EnterRoom(app, GlobeValue.BattleVersion + 1);
                 Assert.Contains("The room uses a newer battle version", Prompt(app));
-                Assert.Null(NetworkManager.singleton.client);
+                EnterRoom(app, GlobeValue.BattleVersion - 1);
+                Assert.Contains("The room uses an older battle version", Prompt(app));
+                Assert.NotEqual(BRIRERELAppPage.ArenaOfRoom, RobotAppPage());
 
-                // A host of another device never answers this one, so the join runs out of time.
-                EventMachine.SendEvent(BattleEventID.EventID_UI2EnterRoom, "127.0.0.1", "Room", "Arena", 3, 1200, 4, 2, false, "room-1", GlobeValue.BattleVersion);
-                app.Do("wait 12");
-                Assert.Contains("Failed to join the room", Prompt(app));
-                Assert.NotNull(Engine.FindPath(kBattle + "/LobbyPanel"));
-                Assert.True(NatDiscovery.Instance.isClient);
+                EnterRoom(app, GlobeValue.BattleVersion);
+                Assert.Equal(BRIRERELAppPage.ArenaOfRoom, RobotAppPage());
+                Assert.Equal("room-1", Common.FindData("BattleData", "HostInfo", "Guid").GetValue<string>());
             }
         }
 

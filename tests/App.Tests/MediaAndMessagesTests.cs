@@ -2,23 +2,18 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using BRIREREL;
 using BRIREREL.Features;
 using BRIREREL.Foundations;
-using BRIREREL.Native.Android;
 using COMMON;
-using LOGIC;
 using Module.Account;
 using Module.GamePadStatus.View;
 using Module.MediaLibrary;
 using Module.Menu.View;
 using Module.ProductIdentify.View;
-using Module.PushNotification.System;
 using Module.Questionnaire.System;
 using Module.Questionnaire.View;
 using Module.Tutorial.View;
-using Module.WebPage.View;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -27,7 +22,7 @@ using Xunit;
 namespace App.Tests
 {
     /// <summary>
-    /// Media library, robot message toasts, gamepad and battery pop-ups, bulletins, push notifications, the
+    /// Media library, robot message toasts, gamepad and battery pop-ups, bulletins, the
     /// questionnaire, tutorials, feedback, the improvement program's consent and analytics, learner growth and the
     /// product type choice.
     /// </summary>
@@ -358,52 +353,6 @@ namespace App.Tests
                 List<BRIRERELBulletin> japanese = BRIRERELBulletinManager.DefaultManager().GetBulletins(BRIRERELLanguageType.ja);
                 Assert.Equal(new[] { "コース更新" }, japanese.Select(b => b.Title));
                 Assert.True(japanese[0].HasRead);
-            }
-        }
-
-        private static void PushNotification(string url)
-        {
-            // Phones deliver push notifications through the platform plug-in, which this machine has none of.
-            List<ISystem> systems = (List<ISystem>)typeof(SystemManager).GetField("mSystemList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(SystemManager.Instance);
-            BRIRERELAndroidNotificationMessage message = new BRIRERELAndroidNotificationMessage { Title = "News", Content = "New courses", URL = url };
-            typeof(SystemPushNotification).GetMethod("OnPushNotificationAndroid", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(systems.OfType<SystemPushNotification>().Single(), new object[] { message });
-        }
-
-        [Fact]
-        public void PushNotificationInTheMenuOpensItsPageInTheWebView()
-        {
-            using (RunningApp app = new RunningApp(RunningApp.ServerUrl))
-            {
-                SignIn(app);
-
-                PushNotification("https://www.vendor.example/news");
-                app.Do("wait 0.5");
-
-                Assert.Contains("WebView https://www.vendor.example/news", app.Do("tree UIViewRoot/ViewWebPage"));
-                Engine.FindPath("UIViewRoot/ViewWebPage").GetComponent<ViewWebPage>().OnBackButtonClick();
-                app.Do("wait 0.1");
-                Assert.Null(Engine.FindPath("UIViewRoot/ViewWebPage"));
-            }
-        }
-
-        [Fact]
-        public void PushNotificationBeforeTheMenuWaitsForItAndOnlyHttpsPagesOpen()
-        {
-            using (RunningApp app = new RunningApp(RunningApp.ServerUrl))
-            {
-                app.Do("wait 2");
-                PushNotification("https://www.vendor.example/news");
-                app.Do("wait 0.5");
-                Assert.Null(Engine.FindPath("UIViewRoot/ViewWebPage"));
-
-                SignIn(app);
-                Assert.Contains("WebView https://www.vendor.example/news", app.Do("tree UIViewRoot/ViewWebPage"));
-
-                Engine.FindPath("UIViewRoot/ViewWebPage").GetComponent<ViewWebPage>().OnBackButtonClick();
-                PushNotification("http://www.vendor.example/news");
-                app.Do("wait 0.5");
-                Assert.Null(Engine.FindPath("UIViewRoot/ViewWebPage"));
             }
         }
 

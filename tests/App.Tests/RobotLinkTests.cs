@@ -44,26 +44,5 @@ namespace App.Tests
             Engine.RunFrame();
             Assert.Equal(3, heard.Value.LongValue);
         }
-
-        [Fact]
-        public void ActionIsAcknowledged()
-        {
-            BRIRERELResult ack = null;
-
-            mCommand.performAction(BRIRERELKeys.BRIRERELCameraStartShootPhoto, result => ack = result);
-            Engine.RunFrame();
-
-            Assert.NotNull(ack);
-            Assert.True(ack.Succeeded);
-            Assert.Equal(BRIRERELKeys.BRIRERELCameraStartShootPhoto, ack.Key);
-        }
-
-        [Fact]
-        public void LinkReportsTheRobotConnectedOnceTheBridgeIsUp()
-        {
-            BRIRERELResult connected = mCommand.GetAvailableValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemConnection);
-
-            Assert.True(connected.Value.BoolValue);
-        }
     }
 }

@@ -182,6 +182,18 @@ namespace App.Tests
             return new List<string>(Directory.GetFiles(Common.DataPath + "RecordAudio", "*.opus"));
         }
 
+        /// <summary>
+        /// Removes the clips kept by earlier tests: a clip is named after the second it stopped in, so one
+        /// recorded in the same second replaces theirs instead of adding a file.
+        /// </summary>
+        private static void ClearClips()
+        {
+            foreach (string clip in Clips())
+            {
+                File.Delete(clip);
+            }
+        }
+
         /// <summary>Holds a record button down for the given time and lets go where it was pressed.</summary>
         private static void HoldRecord(Solo app, string button, float seconds)
         {
@@ -577,14 +589,13 @@ namespace App.Tests
         {
             using (Solo app = new Solo())
             {
-                List<string> before = Clips();
+                ClearClips();
                 app.Do("click " + kRecorder + "/mRecordAudioBtn");
                 Assert.Contains("mRecordAudioMsgPanel", Shown(app, kRecorder));
 
                 HoldRecord(app, kRecorder + "/mRecordAudioControl/mRecordBtn", 1.5f);
 
                 List<string> clips = Clips();
-                clips.RemoveAll(before.Contains);
                 Assert.Single(clips);
                 Assert.EndsWith("_1.opus", clips[0]);
                 List<short> samples = DecodeOpus(clips[0]);
@@ -603,10 +614,10 @@ namespace App.Tests
         {
             using (Solo app = new Solo())
             {
-                List<string> before = Clips();
+                ClearClips();
                 app.Do("click " + kRecorder + "/mRecordAudioBtn");
                 HoldRecord(app, kRecorder + "/mRecordAudioControl/mRecordBtn", 1.5f);
-                string clip = Clips().Except(before).Single();
+                string clip = Clips().Single();
 
                 recordItem item = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("recordItem")).GetComponent<recordItem>();
                 item.SetFileNameAndPath(Path.GetFileNameWithoutExtension(clip), clip);
@@ -626,12 +637,12 @@ namespace App.Tests
         {
             using (Solo app = new Solo())
             {
-                List<string> before = Clips();
+                ClearClips();
                 HoldRecord(app, kRecorder + "/mRecordAudioBtn", 1.5f);
 
                 Assert.Equal(RecordAudioPanel.mConstFileID, (uint)RobotKept(BRIRERELKeys.BRIRERELRobomasterSystemPushFile)["FileID"]);
                 Assert.Equal(RecordAudioPanel.mConstFileID, (uint)RobotKept(BRIRERELKeys.BRIRERELRobomasterSystemPlaySound)["SoundID"]);
-                Assert.Empty(Clips().Except(before));
+                Assert.Empty(Clips());
             }
         }
 
@@ -640,7 +651,7 @@ namespace App.Tests
         {
             using (Solo app = new Solo())
             {
-                List<string> before = Clips();
+                ClearClips();
                 HoldRecord(app, kRecorder + "/mRecordAudioBtn", 0.25f);
                 Assert.Null(RobotKept(BRIRERELKeys.BRIRERELRobomasterSystemPushFile));
 
@@ -649,7 +660,7 @@ namespace App.Tests
                 HoldRecord(app, kRecorder + "/mRecordAudioBtn", 1.5f);
                 Assert.Null(RobotKept(BRIRERELKeys.BRIRERELRobomasterSystemPushFile));
                 Assert.Contains("The robot is not connected.", Shown(app, "UIViewRoot/ViewToast"));
-                Assert.Empty(Clips().Except(before));
+                Assert.Empty(Clips());
             }
         }
 

@@ -145,16 +145,22 @@ namespace App.Tests
             Engine.FindPath("UIViewRoot/ViewMenu").GetComponent<ViewMenu>().OnClickSettingButton();
             app.Do("wait 0.5");
             Engine.FindPath("UIViewRoot/ViewSetting").GetComponent<ViewSetting>().OnToggleChange((int)ESettingViewType.SettingView_System);
-            ViewSettingSystem page = Engine.FindPath(kSystemPage).GetComponent<ViewSettingSystem>();
+            ViewSettingSystem page = Carried<ViewSettingSystem>(Engine.FindPath(kSystemPage));
             app.Do("wait 0.5");
             return page;
         }
 
         private static ViewFirmwareUpgrade OpenUpgradeFromTheMenuBadge(RunningApp app)
         {
-            Engine.FindPath("UIViewRoot/ViewMenu/FirmwareUpgradeStateInfo").GetComponent<FirmwareUpgradeInfo>().OnClick();
+            Carried<FirmwareUpgradeInfo>(Engine.FindPath("UIViewRoot/ViewMenu/FirmwareUpgradeStateInfo")).OnClick();
             app.Do("wait 1");
             return Engine.FindPath(kView).GetComponent<ViewFirmwareUpgrade>();
+        }
+
+        /// <summary>The script a layout's prefab carries (never added here, so a prefab without it fails).</summary>
+        private static T Carried<T>(GameObject holder)
+        {
+            return Assert.Single(holder.GetComponents<T>());
         }
 
         private static bool Shown(string path)
@@ -357,13 +363,11 @@ namespace App.Tests
         {
             using (RunningApp app = SignedInWithTheReleaseDownloaded())
             {
-                Engine.FindPath("UIViewRoot/ViewMenu/FirmwareUpgradeStateInfo").GetComponent<FirmwareUpgradeInfo>();
                 app.Do("wait 0.2");
                 Assert.Equal("Update", TextAt("UIViewRoot/ViewMenu/FirmwareUpgradeStateInfo/ImageBg/TextStatus"));
 
                 OpenSystemPage(app);
-                FirmwareUpgradeSettingInfo row = Engine.FindPath(kSystemPage).transform.Find("Viewport/Content/FirmwareUpgradeNode")
-                    .GetComponent<FirmwareUpgradeSettingInfo>();
+                FirmwareUpgradeSettingInfo row = Carried<FirmwareUpgradeSettingInfo>(Engine.FindPath(kSystemPage + "/Viewport/Content/FirmwareUpgradeNode"));
                 app.Do("wait 0.2");
                 Assert.Equal("Update", TextAt(kSystemPage + "/Viewport/Content/FirmwareUpgradeNode/Textversion"));
                 Assert.Equal(kRelease, TextAt(kSystemPage + "/Viewport/Content/FirmwareCacheNode/Textversion"));

@@ -473,7 +473,7 @@ namespace App.Tests
                 SignIn(app);
 
                 // The tip's close button is wired in its prefab.
-                Engine.FindPath("UIViewRoot/ViewTutorial/TutorialViewEnterMenuPatch").GetComponent<TutorialViewItem>().OnCloseButtonClick();
+                Assert.Single(Engine.FindPath("UIViewRoot/ViewTutorial/TutorialViewEnterMenuPatch").GetComponents<TutorialViewItem>()).OnCloseButtonClick();
                 app.Do("wait 0.1");
                 Assert.Null(Engine.FindPath("UIViewRoot/ViewTutorial"));
 

@@ -85,7 +85,7 @@ namespace App.Tests
         {
             Menu.OnClickRMConnectionButton();
             app.Do("wait 0.1");
-            ViewRMConnectionPCNew guide = Engine.FindPath(kGuide).GetComponent<ViewRMConnectionPCNew>();
+            ViewRMConnectionPCNew guide = Carried<ViewRMConnectionPCNew>(Engine.FindPath(kGuide));
             app.Do("wait 0.1");
             return guide;
         }
@@ -99,6 +99,12 @@ namespace App.Tests
         private static BRIRERELParamValue RobotValue(BRIRERELKeys key)
         {
             return BRIRERELServiceManager.Instance.Command.GetAvailableValueForKey(key).Value;
+        }
+
+        /// <summary>The script a layout's prefab carries (never added here, so a prefab without it fails).</summary>
+        private static T Carried<T>(GameObject holder)
+        {
+            return Assert.Single(holder.GetComponents<T>());
         }
 
         private static string Shown(string path)
@@ -437,10 +443,9 @@ namespace App.Tests
         {
             using (RunningApp app = SignedInAtMenu())
             {
-                // The status bar of a view's prefab holds the spawner, and the spawned prefab its RobotInfo.
+                // The menu's status bar holds the spawner, and the spawned prefab its RobotInfo.
                 GameObject statusBar = Engine.FindPath(kMenu).transform.Find("StatusBar").gameObject;
-                statusBar.AddComponent<RobotInfoSpawner>();
-                Engine.FindPath(kMenu + "/StatusBar/RobotInfo").GetComponent<RobotInfo>();
+                Carried<RobotInfo>(Engine.FindPath(kMenu + "/StatusBar/RobotInfo"));
                 const string info = kMenu + "/StatusBar/RobotInfo";
                 try
                 {

@@ -138,9 +138,15 @@ namespace App.Tests
         private static T OpenPage<T>(RunningApp app, ESettingViewType type, string page) where T : Component
         {
             OpenSettings(app).OnToggleChange((int)type);
-            T view = Engine.FindPath(kSetting + "/RightBar/" + page).GetComponent<T>();
+            T view = Carried<T>(Engine.FindPath(kSetting + "/RightBar/" + page));
             app.Do("wait 0.5");
             return view;
+        }
+
+        /// <summary>The script a layout's prefab carries (never added here, so a prefab without it fails).</summary>
+        private static T Carried<T>(GameObject holder)
+        {
+            return Assert.Single(holder.GetComponents<T>());
         }
 
         private static GameObject Find(string path)
@@ -302,14 +308,7 @@ namespace App.Tests
         {
             using (RunningApp app = SignedInAtMenu())
             {
-                OpenSettings(app).OnToggleChange((int)ESettingViewType.SettingView_Connect);
-                // The bar list as the prefab holds it, only the bar template: the page looks a bar
-                // up by name and makes it when absent, which a placeholder list would never report.
-                Transform page = Find(kSetting + "/RightBar/ConnectionScrollView").transform;
-                GameObject list = new GameObject("Content");
-                list.transform.SetParent(page.Find("Viewport/Content/WiFiSignalQualityPanel/Form/Viewport"), false);
-                UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Views/SettingChannelBar"), list.transform).name = "channel";
-                page.GetComponent<ViewSettingConnect>();
+                OpenPage<ViewSettingConnect>(app, ESettingViewType.SettingView_Connect, "ConnectionScrollView");
                 RobotSets(BRIRERELKeys.BRIRERELWiFiLinkCurrentChannelNumber, new BRIRERELLongParamValue(149));
                 BRIRERELWiFiSNRParamValue snr = new BRIRERELWiFiSNRParamValue();
                 snr.channels.Add(new BRIRERELWiFiSNRParamValue.ChannelSNR { channel = 36, value = -62 });
@@ -618,7 +617,7 @@ namespace App.Tests
 
                 // Hidden in the prefab until asked for.
                 GameObject tutorial = Setting().transform.Find("TutorialPanels/GamePadConnectTutorial/TutorialViewGamePadConnect").gameObject;
-                tutorial.SetActive(false);
+                Assert.False(tutorial.activeSelf);
                 page.OnControlNodeGamePad();
                 Assert.True(tutorial.activeSelf);
 
@@ -647,7 +646,7 @@ namespace App.Tests
                 ViewSettingControl page = OpenPage<ViewSettingControl>(app, ESettingViewType.SettingView_Control, "ControlScrollView");
 
                 page.OnOpenReticleSettingView();
-                ReticleSettingView reticle = Find(kSetting + "/ReticleSettingView").GetComponent<ReticleSettingView>();
+                ReticleSettingView reticle = Carried<ReticleSettingView>(Find(kSetting + "/ReticleSettingView"));
                 app.Do("wait 0.5");
                 string fpv = kSetting + "/ReticleSettingView/FPVNode/ViewFPVTool";
                 Assert.True(Find(fpv + "/FirePanel").activeSelf);

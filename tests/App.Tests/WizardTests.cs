@@ -85,7 +85,8 @@ namespace App.Tests
             Engine.FindPath("UIViewRoot/ViewMenu").GetComponent<ViewMenu>().OnClickSettingButton();
             app.Do("wait 0.5");
             Engine.FindPath(kSetting).GetComponent<ViewSetting>().OnToggleChange((int)type);
-            T view = Engine.FindPath(kSetting + "/RightBar/" + page).GetComponent<T>();
+            // The page's prefab carries its script; it is not added here.
+            T view = Assert.Single(Engine.FindPath(kSetting + "/RightBar/" + page).GetComponents<T>());
             app.Do("wait 0.5");
             return view;
         }

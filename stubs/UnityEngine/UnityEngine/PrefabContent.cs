@@ -28,7 +28,7 @@ namespace UnityEngine
 
         // Each line of a prefab's script list: [child/path:] Namespace.ScriptType [field=value ...], where a list field takes
         // value,value...; or [child/path:] inactive (the object starts inactive); or [child/path:] children=name,name...
-        // (the object holds just these children, so a Find of any other gives null). '#' starts a comment.
+        // (the object holds just these children, none when the list is empty, so a Find of any other gives null). '#' starts a comment.
         internal static void AddScripts(GameObject prefab, string[] lines)
         {
             foreach (string line in lines)
@@ -53,7 +53,7 @@ namespace UnityEngine
                 }
                 if (parts[0].StartsWith("children=", StringComparison.Ordinal))
                 {
-                    foreach (string child in parts[0].Substring("children=".Length).Split(','))
+                    foreach (string child in parts[0].Substring("children=".Length).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
                     {
                         FindOrCreateChild(target.mTransform, child);
                     }

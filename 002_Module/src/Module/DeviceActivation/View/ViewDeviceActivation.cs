@@ -32,7 +32,7 @@ namespace Module.DeviceActivation.View
             EventMachine.Register(DeviceActivationEventID.Event_DeviceActivationInfo, OnDeviceActivationType);
             // The panel is switched on and straight back off, so it goes through an activation
             // once and ends up hidden.
-            transform.Find("ConnectPanel").GetComponent<InfoShowConnect>().gameObject.SetActive(true);
+            transform.Find("ConnectPanel").gameObject.SetActive(true);
             transform.Find("ConnectPanel").gameObject.SetActive(false);
             // 隐藏所有语言的免责声明界面
             foreach (BRIRERELLanguageType langType in Enum.GetValues(typeof(BRIRERELLanguageType)))

@@ -1,8 +1,10 @@
-// Stand-in for the Unity player's main loop and its user input: runs frames and plays the user's actions, one a line (wait, click, toggle, type, slide, select, key, web, tree, quit).
+// Stand-in for the Unity player's main loop and its user input: runs frames and plays the user's actions, one a line (wait, click, hold, drag, toggle, type, slide, select, key, web, call, robot, tree, quit).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Text;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -11,6 +13,9 @@ namespace UnityEngine
 {
     public class FrameLoop
     {
+        // Steps of a drag, a frame apart.
+        private const int kDragSteps = 5;
+
         private readonly TextWriter mOutput;
 
         public FrameLoop(TextWriter output)
@@ -58,6 +63,12 @@ namespace UnityEngine
                     case "click":
                         Click(rest);
                         break;
+                    case "hold":
+                        Hold(rest);
+                        break;
+                    case "drag":
+                        Drag(rest);
+                        break;
                     case "toggle":
                         Toggle(rest);
                         break;
@@ -75,6 +86,12 @@ namespace UnityEngine
                         break;
                     case "web":
                         Web(rest);
+                        break;
+                    case "call":
+                        Call(rest);
+                        break;
+                    case "robot":
+                        Robot(rest);
                         break;
                     default:
                         Error("unknown action '" + verb + "'");
@@ -114,13 +131,85 @@ namespace UnityEngine
                 return;
             }
             PointerEventData eventData = NewPointer(target);
-            // As Unity's input module does: the press goes to the nearest object up the hierarchy that takes it,
-            // the release to that object, and the click when that object is also the one that takes clicks.
+            Release(target, Press(target, eventData), eventData);
+        }
+
+        // Pointer down, SECONDS of frames, pointer up.
+        private void Hold(string argument)
+        {
+            string path;
+            string word = LastWord(argument, out path);
+            float seconds;
+            if (!float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds) || seconds < 0f)
+            {
+                Error("hold needs a number of seconds, got '" + word + "'");
+                return;
+            }
+            GameObject target = FindActive(path);
+            if (target == null)
+            {
+                return;
+            }
+            PointerEventData eventData = NewPointer(target);
+            GameObject pressed = Press(target, eventData);
+            Engine.Wait(seconds);
+            Release(target, pressed, eventData);
+        }
+
+        // Pointer down, the pointer moves by DX, DY in a few steps a frame apart, end of the drag, pointer up.
+        private void Drag(string argument)
+        {
+            string rest;
+            string dy = LastWord(argument, out rest);
+            string path;
+            string dx = LastWord(rest, out path);
+            float x;
+            float y;
+            if (!float.TryParse(dx, NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+                || !float.TryParse(dy, NumberStyles.Float, CultureInfo.InvariantCulture, out y))
+            {
+                Error("drag needs DX and DY, got '" + dx + " " + dy + "'");
+                return;
+            }
+            GameObject target = FindActive(path);
+            if (target == null)
+            {
+                return;
+            }
+            PointerEventData eventData = NewPointer(target);
+            GameObject pressed = ExecuteHierarchy<IPointerDownHandler>(target, handler => handler.OnPointerDown(eventData));
+            GameObject dragged = GetEventHandler<IDragHandler>(target);
+            eventData.delta = new Vector2(x / kDragSteps, y / kDragSteps);
+            for (int step = 0; step < kDragSteps && dragged != null; step++)
+            {
+                Engine.RunFrame();
+                eventData.position += eventData.delta;
+                Execute<IDragHandler>(dragged, handler => handler.OnDrag(eventData));
+            }
+            if (dragged != null)
+            {
+                Execute<IEndDragHandler>(dragged, handler => handler.OnEndDrag(eventData));
+            }
+            if (pressed != null)
+            {
+                Execute<IPointerUpHandler>(pressed, handler => handler.OnPointerUp(eventData));
+            }
+        }
+
+        // As Unity's input module does: the press goes to the nearest object up the hierarchy that takes it.
+        private static GameObject Press(GameObject target, PointerEventData eventData)
+        {
             GameObject pressed = ExecuteHierarchy<IPointerDownHandler>(target, handler => handler.OnPointerDown(eventData));
             if (pressed == null)
             {
                 pressed = GetEventHandler<IPointerClickHandler>(target);
             }
+            return pressed;
+        }
+
+        // The release goes to the pressed object, and the click when that object is also the one that takes clicks.
+        private static void Release(GameObject target, GameObject pressed, PointerEventData eventData)
+        {
             if (pressed == null)
             {
                 return;
@@ -239,6 +328,147 @@ namespace UnityEngine
             webView.CallFromJS(message);
         }
 
+        // Plays a persistent listener: the public method of a component of the object, with no argument or one
+        // of the kinds a persistent call takes (int, float, bool, string, an enum member's name).
+        private void Call(string argument)
+        {
+            string rest;
+            string path = SplitPath(argument, out rest);
+            int space = rest.IndexOf(' ');
+            string member = space < 0 ? rest : rest.Substring(0, space);
+            string text = space < 0 ? null : rest.Substring(space + 1);
+            int dot = member.LastIndexOf('.');
+            if (dot <= 0)
+            {
+                Error("call needs Type.Method, got '" + member + "'");
+                return;
+            }
+            GameObject target = FindActive(path);
+            if (target == null)
+            {
+                return;
+            }
+            string typeName = member.Substring(0, dot);
+            string methodName = member.Substring(dot + 1);
+            Component component = null;
+            foreach (Component candidate in target.GetComponents<Component>())
+            {
+                if (candidate.GetType().Name == typeName || candidate.GetType().FullName == typeName)
+                {
+                    component = candidate;
+                    break;
+                }
+            }
+            if (component == null)
+            {
+                Error("'" + path + "' has no " + typeName);
+                return;
+            }
+            foreach (MethodInfo method in component.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
+            {
+                object[] arguments;
+                if (method.Name == methodName && TryArguments(method.GetParameters(), text, out arguments))
+                {
+                    try
+                    {
+                        method.Invoke(component, arguments);
+                    }
+                    catch (TargetInvocationException e)
+                    {
+                        Debug.LogException(e.InnerException);
+                    }
+                    return;
+                }
+            }
+            Error(typeName + " has no public method " + methodName + (text == null ? " without an argument" : " taking '" + text + "'"));
+        }
+
+        private static bool TryArguments(ParameterInfo[] parameters, string text, out object[] arguments)
+        {
+            arguments = new object[parameters.Length];
+            if (text == null || parameters.Length != 1)
+            {
+                return text == null && parameters.Length == 0;
+            }
+            Type type = parameters[0].ParameterType;
+            if (type == typeof(string))
+            {
+                arguments[0] = text;
+                return true;
+            }
+            if (type.IsEnum)
+            {
+                if (!Enum.IsDefined(type, text))
+                {
+                    return false;
+                }
+                arguments[0] = Enum.Parse(type, text);
+                return true;
+            }
+            int integer;
+            float number;
+            bool flag;
+            if (type == typeof(int) && int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out integer))
+            {
+                arguments[0] = integer;
+                return true;
+            }
+            if (type == typeof(float) && float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
+            {
+                arguments[0] = number;
+                return true;
+            }
+            if (type == typeof(bool) && bool.TryParse(text, out flag))
+            {
+                arguments[0] = flag;
+                return true;
+            }
+            return false;
+        }
+
+        // The robot stand-in takes VALUE (its stored JSON) as its own value of the BRIRERELKeys member KEY and
+        // tells the key's listeners; `robot activate` sends the robot's activation request.
+        private void Robot(string argument)
+        {
+            if (argument == "activate")
+            {
+                StandInRobotRequestActivation();
+                return;
+            }
+            int space = argument.IndexOf(' ');
+            string name = space < 0 ? argument : argument.Substring(0, space);
+            string value = space < 0 ? string.Empty : argument.Substring(space + 1);
+            Type keys = FindLoadedType("BRIREREL.BRIRERELKeys");
+            FieldInfo key = keys == null ? null : keys.GetField(name, BindingFlags.Public | BindingFlags.Static);
+            uint code = key == null ? 0u : (uint)FindLoadedType("BRIREREL.BRIRERELKeyHelper").GetMethod("GetKeyValueByKey").Invoke(null, new object[] { key.GetValue(null) });
+            if (code == 0u)
+            {
+                Error("the robot has no key '" + name + "'");
+                return;
+            }
+            StandInRobotReportValue(code, value);
+        }
+
+        private static Type FindLoadedType(string fullName)
+        {
+            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type type = assembly.GetType(fullName);
+                if (type != null)
+                {
+                    return type;
+                }
+            }
+            return null;
+        }
+
+        // Entry points of the robot stand-in (stubs/native/unitybridge.c) that only the stand-in's user has.
+        [DllImport("unitybridge")]
+        private static extern void StandInRobotReportValue(uint key, string value);
+
+        [DllImport("unitybridge")]
+        private static extern void StandInRobotRequestActivation();
+
         private void Tree(string path)
         {
             if (path.Length == 0)
@@ -274,6 +504,15 @@ namespace UnityEngine
                 if (shown != null)
                 {
                     line.Append(" [").Append(shown).Append(']');
+                }
+                WebViewObject webView = component as WebViewObject;
+                if (webView != null)
+                {
+                    // What the app sent the page since a tree last showed it, a line each.
+                    foreach (string script in webView.TakeUnshownScripts())
+                    {
+                        line.AppendLine().Append(' ', depth * 2 + 2).Append("sent: ").Append(script);
+                    }
                 }
             }
             mOutput.WriteLine(line.ToString());

@@ -30,6 +30,12 @@
  *   .jpg thumbnail, then reports RecordStop with the video's name; both report FetchThumbnailSuceed.
  *   FetchPhotoStart (a name) reports FetchPhotoSuceed when that photo is in the base folder, else
  *   FetchPhotoFailed, with the name.
+ * - Stand-in only (the frame loop's `robot` action): StandInRobotReportValue makes a value the robot's
+ *   own, as when something happens to it (stored and pushed to the key's listeners; a system connection
+ *   of true reports the firmware cfg first). StandInRobotRequestActivation sends the robot's activation
+ *   request (RoboMaster events, BRIRERELActivationEventSubTypes): its serial number (the text of the
+ *   system serial-number key's {"value":"..."}, "" if unset) and then the status
+ *   RequestForegroundActivate (RMActivationStatus, int32).
  * Threading: callbacks run synchronously on the caller's thread, inside the UnitySendEvent* call
  * that caused them, after the internal lock is released, so a callback may send again (nested
  * answers come before the outer call returns). A caller registers its tag before sending.
@@ -724,4 +730,39 @@ static void render_event(int eventId)
 void *GetRenderEventFunc(void)
 {
     return (void *)render_event;
+}
+
+/* BRIRERELUnityEventType.RoboMaster, BRIRERELActivationEventSubTypes and RMActivationStatus (002_Module, 003_BRIREREL). */
+#define EVENT_TYPE_ROBOMASTER 9
+#define ACTIVATION_SERIAL_NUMBER 10
+#define ACTIVATION_ROBOT_STATUS 11
+#define ACTIVATION_STATUS_REQUEST_FOREGROUND 1
+#define KEY_SYSTEM_SERIAL_NUMBER 0x05000005u
+
+void StandInRobotReportValue(uint32_t key, const char *value)
+{
+    DeliveryList list = { 0 };
+    pthread_mutex_lock(&sLock);
+    if (key == KEY_SYSTEM_CONNECTION && value != NULL && is_true(value))
+    {
+        queue_firmware_cfg(&list);
+    }
+    store_value(key, value ? value : "");
+    queue_push(&list, key);
+    pthread_mutex_unlock(&sLock);
+    deliver(&list);
+}
+
+void StandInRobotRequestActivation(void)
+{
+    char serial[VERSION_SIZE] = "";
+    int32_t status = ACTIVATION_STATUS_REQUEST_FOREGROUND;
+    DeliveryList list = { 0 };
+    pthread_mutex_lock(&sLock);
+    const char *value = strstr(find_value(KEY_SYSTEM_SERIAL_NUMBER), "\"value\":\"");
+    read_quoted(value == NULL ? NULL : value + 9, serial);
+    queue_data(&list, ((uint64_t)EVENT_TYPE_ROBOMASTER << 32) | ACTIVATION_SERIAL_NUMBER, serial, (int32_t)strlen(serial) + 1);
+    queue_data(&list, ((uint64_t)EVENT_TYPE_ROBOMASTER << 32) | ACTIVATION_ROBOT_STATUS, &status, (int32_t)sizeof(status));
+    pthread_mutex_unlock(&sLock);
+    deliver(&list);
 }

@@ -1,4 +1,4 @@
-// Stand-in for the unity-webview plug-in's WebViewObject (a native web view: it records the page asked for and the JavaScript run in it; the frame loop's `web` action plays a message from the page).
+// Stand-in for the unity-webview plug-in's WebViewObject (a native web view: it records the page asked for and the JavaScript run in it, which the frame loop's `tree` shows; the frame loop's `web` action plays a message from the page).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -11,6 +11,7 @@ public class WebViewObject : MonoBehaviour
     private Action<string> mOnLoaded;
     private bool mVisibility;
     private string mUrl;
+    private int mShownCount;
 
     // Every script passed to EvaluateJS, oldest first.
     public IList<string> EvaluatedJS
@@ -44,6 +45,14 @@ public class WebViewObject : MonoBehaviour
     public void SetVisibility(bool v)
     {
         mVisibility = v;
+    }
+
+    // The scripts passed to EvaluateJS since the last call.
+    internal List<string> TakeUnshownScripts()
+    {
+        List<string> scripts = mEvaluatedJS.GetRange(mShownCount, mEvaluatedJS.Count - mShownCount);
+        mShownCount = mEvaluatedJS.Count;
+        return scripts;
     }
 
     public bool GetVisibility()

@@ -209,6 +209,22 @@ namespace App.Tests
         }
 
         [Fact]
+        public void BatteryLevelTheRobotReportsReachesTheFirmwareSystem()
+        {
+            using (RunningApp app = Started())
+            {
+                LogIn(app);
+                app.Do("wait 3");
+                List<int> levels = new List<int>();
+                EventMachine.Register(FUEventID.Event_DeviceBatteryChange, args => levels.Add((int)args[0]));
+
+                app.Do("robot BRIRERELRobomasterBatteryPowerPercent {\"value\":30}");
+
+                Assert.Contains(30, levels);
+            }
+        }
+
+        [Fact]
         public void ModuleWhoseMd5DoesNotMatchIsDeletedAndDownloadedAgain()
         {
             // A partial download left with wrong bytes: resumed, the file is whole but its MD5 differs.

@@ -234,6 +234,20 @@ namespace App.Tests
             }
         }
 
+        [Fact]
+        public void CallPlaysTheHandlersThePrefabsWireAndReportsAMethodTheyLack()
+        {
+            using (RunningApp app = SignedInAtMenu())
+            {
+                Assert.StartsWith("error: ", app.Do("call UIViewRoot/ViewMenu ViewMenu.OnClickSettingsButton"));
+                app.Do("call UIViewRoot/ViewMenu ViewMenu.OnClickSettingButton");
+                app.Do("call " + kSetting + " ViewSetting.OnToggleChange 4");
+
+                Assert.True(Find(kSetting + "/RightBar/SystemScrollView").activeInHierarchy);
+                Assert.False(Find(kSetting + "/RightBar/DeviceScrollView").activeInHierarchy);
+            }
+        }
+
         // D1: the Modules page is offered for the main robot only.
         [Fact]
         public void ModulesToggleFollowsTheProductTheRobotReports()

@@ -69,6 +69,15 @@ namespace App.Tests
             return null;
         }
 
+        /// <summary>Clicks a host setting's next (or, for a negative count, previous) button that many times.</summary>
+        private static void Step(RunningApp app, string setting, int steps)
+        {
+            for (int i = 0; i < System.Math.Abs(steps); i++)
+            {
+                app.Do("click " + kHostSetting + "/" + setting + "/ButtonSelect/" + (steps > 0 ? "mNextButton" : "mPreviousButton"));
+            }
+        }
+
         private static string Prompt(RunningApp app)
         {
             return app.Do("tree UIViewRoot/ViewInfoShow");
@@ -78,12 +87,10 @@ namespace App.Tests
         private static void StartRace(RunningApp app)
         {
             CreateRoom(app, "Race");
-            Engine.FindPath(kHostSetting + "/CheckPoint/ButtonSelect/Text").GetComponent<Text>().text = "4";
-            Engine.FindPath(kHostSetting + "/LAP/ButtonSelect/Text").GetComponent<Text>().text = "2";
-            ViewBattleRoomRace room = Engine.FindPath(kRoom).GetComponent<ViewBattleRoomRace>();
-            room.OnSetCheckPointNumOrLAPNum();
+            Step(app, "CheckPoint", -1);
+            Step(app, "LAP", -1);
             app.Do("wait 1");
-            room.OnReady(true);
+            Engine.FindPath(kRoom).GetComponent<ViewBattleRoomRace>().OnReady(true);
             app.Do("wait 1");
             Assert.Equal("2", TextAt(kRoom + "/ReadyButton/Text"));
             app.Do("wait 4");
@@ -138,9 +145,8 @@ namespace App.Tests
                 OpenLobby(app);
                 CreateRoom(app, "Arena");
 
-                Engine.FindPath(kHostSetting + "/Time/ButtonSelect").GetComponent<ButtonSelect>().mCurrSelect = 4;
-                Engine.FindPath(kHostSetting + "/Armor/ButtonSelect").GetComponent<ButtonSelect>().mCurrSelect = 5;
-                Engine.FindPath(kRoom).GetComponent<ViewBattleRoomArena>().OnSetArenaInfo();
+                Step(app, "Time", 2);
+                Step(app, "Armor", -6);
                 app.Do("wait 0.5");
 
                 Assert.Equal("5", TextAt(kHostSetting + "/Time/ButtonSelect/Text"));
@@ -233,8 +239,7 @@ namespace App.Tests
                 ViewBattleRoomTeam room = Engine.FindPath(kRoom).GetComponent<ViewBattleRoomTeam>();
 
                 Assert.Equal("Learner", TextAt(kRoom + "/PlayersInfo/Content/PlayerInfo_Red_1/Name"));
-                Engine.FindPath(kHostSetting + "/Time/ButtonSelect").GetComponent<ButtonSelect>().mCurrSelect = 7;
-                room.OnChangeGameTime();
+                Step(app, "Time", 3);
                 room.OnChangeNum(5);
                 app.Do("wait 1");
 
@@ -326,8 +331,7 @@ namespace App.Tests
                 OpenLobby(app);
                 CreateRoom(app, "Arena");
                 ViewBattleRoomArena room = Engine.FindPath(kRoom).GetComponent<ViewBattleRoomArena>();
-                Engine.FindPath(kHostSetting + "/Time/ButtonSelect").GetComponent<ButtonSelect>().mCurrSelect = 0;
-                room.OnSetArenaInfo();
+                Step(app, "Time", -2);
                 app.Do("wait 0.5");
                 room.OnReady(true);
                 app.Do("wait 30");

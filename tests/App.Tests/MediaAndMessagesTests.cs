@@ -301,9 +301,8 @@ namespace App.Tests
                 app.Do("wait 0.5");
                 Assert.False(Shows(kPopUp + "/ConnectStatus"));
 
-                // The pop-up's close animation ends with this event.
-                Engine.FindPath(kPopUp).GetComponent<ViewGamePadStatus>().OnCloseAnimFinish();
-                app.Do("wait 0.5");
+                // The pop-up closes at the end of its animation.
+                app.Do("wait 3");
                 Assert.Equal("Gamepad connected", Text(kPopUp + "/ConnectStatus/Text"));
                 Assert.False(Shows(kPopUp + "/LowBattery"));
             }
@@ -317,8 +316,7 @@ namespace App.Tests
                 app.Do("wait 2");
                 RobotSets(BRIRERELKeys.BRIRERELRobomasterBatteryPowerPercent, new BRIRERELLongParamValue(15));
                 app.Do("wait 2.5");
-                Engine.FindPath(kPopUp).GetComponent<ViewGamePadStatus>().OnCloseAnimFinish();
-                app.Do("wait 0.5");
+                app.Do("wait 3");
 
                 RobotSets(BRIRERELKeys.BRIRERELRobomasterBatteryPowerPercent, new BRIRERELLongParamValue(10));
                 app.Do("wait 0.5");
@@ -424,19 +422,13 @@ namespace App.Tests
                 NewSurvey(app);
                 SignIn(app);
 
-                ViewQuestionnaire survey = Engine.FindPath("UIViewRoot/ViewQuestionnaire").GetComponent<ViewQuestionnaire>();
                 Assert.True(Shows("UIViewRoot/ViewQuestionnaire/ContentPanel/Step1"));
-                // The survey's buttons are wired in its prefab.
-                survey.OnStartButtonClick();
+                app.Do("click UIViewRoot/ViewQuestionnaire/ContentPanel/Step1/StartButton");
                 foreach (int question in new[] { 1, 2, 3 })
                 {
-                    for (int choice = 1; choice <= 3; choice++)
-                    {
-                        survey.transform.Find(kQuestions + question + "/ChociesPanel/Choice" + choice);
-                    }
                     app.Do("toggle UIViewRoot/ViewQuestionnaire/" + kQuestions + question + "/ChociesPanel/Choice2 on");
                 }
-                survey.OnSubmitButtonClick();
+                app.Do("click UIViewRoot/ViewQuestionnaire/ContentPanel/Step2/Scroll View/Viewport/Content/OKButton");
                 app.Do("wait 1");
 
                 Assert.Equal("Submitted. Thank you!", Text(kToast + "/Text"));

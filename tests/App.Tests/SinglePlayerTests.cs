@@ -42,59 +42,6 @@ namespace App.Tests
         }
 
         /// <summary>
-        /// Gives the placeholder prefabs the parts the single-player prefab carries (the code finds them by
-        /// these paths, but only the prefab puts the components there).
-        /// </summary>
-        private static void Dress()
-        {
-            Transform view = Resources.Load<GameObject>("Views/ViewSinglePlayer").transform;
-            Transform sticks = view.Find("JoystickPanel");
-            sticks.Find("LeftJoystick").gameObject.AddComponent<LeftJoystick>();
-            sticks.Find("RightJoystick").gameObject.AddComponent<RightJoystick>();
-            sticks.gameObject.AddComponent<S1_Joystick>();
-            view.Find("FirePanel").gameObject.AddComponent<S1_Fire>();
-            view.Find("HPPanel").gameObject.AddComponent<S1_HP>();
-            view.Find("ReticlePanel/Reticle").gameObject.AddComponent<Reticle>();
-            view.Find("ReticlePanel/FireOverHeat").gameObject.AddComponent<FireOverHeat>();
-            view.Find("FPVScreen/EffectScreen").gameObject.AddComponent<EffectScreen>();
-            view.Find("FPVScreen").gameObject.AddComponent<FPVScreen>();
-            Transform arm = view.Find("RoboticArmControlPanelRoot/RoboticArmControlPanel");
-            arm.gameObject.AddComponent<RoboticArmControlPanel>();
-            arm.Find("ControlPanel/RoboticArmControl").gameObject.AddComponent<RoboticArmControl>();
-            // The recorder sits on the panel, where the panel and its record control both find it.
-            GameObject recorder = view.Find("RecordAudioPanel").gameObject;
-            recorder.AddComponent<RecordAudioComponent>();
-            recorder.AddComponent<RecordAudioPanel>();
-            Resources.Load<GameObject>("CommonMediaPanel").AddComponent<CommonMediaPanel>();
-            Resources.Load<GameObject>("FollowPanel").AddComponent<ViewVisionFollow>();
-            DressChallenges(Resources.Load<GameObject>("ViewChallenger").transform);
-        }
-
-        /// <summary>The challenge prefab: a card per challenge with its target selector, the two games (hidden until started), the IR target and the ready animation.</summary>
-        private static void DressChallenges(Transform challenges)
-        {
-            Transform cards = challenges.Find("InfoPanel/Scroll View/Viewport/Content");
-            cards.Find("GameInfoShoot/Viewport/ExpendPanel/Panel/Marker/ButtonSelect/Text").GetComponent<Text>().text = "0";
-            cards.Find("GameInfoShoot").gameObject.AddComponent<GameInfo>();
-            cards.Find("GameInfoRace/Viewport/ExpendPanel/Panel/Marker/ButtonSelect/Text").GetComponent<Text>().text = "2";
-            cards.Find("GameInfoRace").gameObject.AddComponent<GameInfo>();
-            Transform shoot = challenges.Find("ChallengerShootGame");
-            shoot.Find("PlayState/Markers/Marker");
-            shoot.Find("PlayState/Markers/Checker");
-            shoot.gameObject.AddComponent<JudgeShoot>();
-            shoot.gameObject.SetActive(false);
-            Transform race = challenges.Find("ChallengerRaceGame");
-            race.Find("PlayState/Markers/Marker");
-            race.Find("PlayState/ScorePanel/Score");
-            race.gameObject.AddComponent<JudgeRace>();
-            race.gameObject.SetActive(false);
-            challenges.Find("IrShootMarker").gameObject.AddComponent<IrShootMarker>();
-            challenges.Find("IrShootMarker").gameObject.SetActive(false);
-            challenges.Find("VisionDetection").gameObject.SetActive(false);
-            challenges.Find("ReadyAnima").gameObject.AddComponent<ReadyAnima>();
-        }
-
-        /// <summary>
         /// The app signed in (as SignInTests does) and in single player from the menu's Solo button, the robot
         /// at full health with its gimbal and blaster.
         /// </summary>
@@ -120,7 +67,6 @@ namespace App.Tests
                 {
                     Robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemConnection, new BRIRERELBoolParamValue(false));
                 }
-                Dress();
                 Do("click UIViewRoot/ViewMenu/Scroll View/Viewport/Content/ButtonEnterSinglePlayer");
                 Do("wait 1.5");
             }

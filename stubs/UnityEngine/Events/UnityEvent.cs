@@ -18,6 +18,7 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            InvokePersistentCalls();
             foreach (Delegate call in GetCalls())
             {
                 ((UnityAction)call)();

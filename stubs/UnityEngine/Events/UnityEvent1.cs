@@ -18,6 +18,7 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0)
         {
+            InvokePersistentCalls(arg0);
             foreach (Delegate call in GetCalls())
             {
                 ((UnityAction<T0>)call)(arg0);

@@ -9,6 +9,10 @@ namespace UnityEngine.Events
     {
         private readonly List<Delegate> mCalls = new List<Delegate>();
 
+        // The listeners a prefab's script list wires (persistent calls): method names of scripts on the owner's object or above it.
+        private readonly List<string> mPersistentMethods = new List<string>();
+        private Component mPersistentOwner;
+
         protected void AddCall(Delegate call)
         {
             if (call != null)
@@ -25,6 +29,28 @@ namespace UnityEngine.Events
         public void RemoveAllListeners()
         {
             mCalls.Clear();
+        }
+
+        internal void AddPersistentCall(Component owner, string method)
+        {
+            mPersistentOwner = owner;
+            mPersistentMethods.Add(method);
+        }
+
+        // A copy of the prefab keeps its persistent calls, now on the copy's component.
+        internal void CopyPersistentCalls(UnityEventBase source, Component owner)
+        {
+            mPersistentOwner = owner;
+            mPersistentMethods.AddRange(source.mPersistentMethods);
+        }
+
+        // As in Unity, the persistent calls run before the listeners added by code.
+        protected void InvokePersistentCalls(params object[] arguments)
+        {
+            foreach (string method in mPersistentMethods)
+            {
+                ScriptMessages.SendUpwards(mPersistentOwner.gameObject, method, arguments);
+            }
         }
 
         // Listeners added or removed while the event runs take effect from the next Invoke, as in Unity.

@@ -9,7 +9,8 @@ namespace UnityEngine
         private readonly Dictionary<int, string> mStates = new Dictionary<int, string>();
         private readonly Dictionary<string, int> mIntegers = new Dictionary<string, int>();
 
-        // The clips' animation events, as a prefab's script list gives them: "State>Method;State>Method".
+        // The clips' animation events, as a prefab's script list gives them: "State>Method;State>Method@seconds" (an event
+        // at that time of the clip; without one, at its end).
         private string events = string.Empty;
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
@@ -28,17 +29,22 @@ namespace UnityEngine
                 int arrow = entry.IndexOf('>');
                 if (arrow > 0 && entry.Substring(0, arrow) == stateName)
                 {
-                    SendAtClipEnd(entry.Substring(arrow + 1));
+                    string[] method = entry.Substring(arrow + 1).Split('@');
+                    SendAtClipEnd(method[0], method.Length > 1 ? Time.time + float.Parse(method[1], System.Globalization.CultureInfo.InvariantCulture) : 0f);
                 }
             }
         }
 
-        // A clip takes no time here, so its events reach the object's scripts on the next frame.
-        private void SendAtClipEnd(string method)
+        // A clip takes no time here, so its events reach the object's scripts on the next frame, or once their time has come.
+        private void SendAtClipEnd(string method, float time)
         {
             Action send = null;
             send = () =>
             {
+                if (Time.time < time)
+                {
+                    return;
+                }
                 Engine.FrameUpdated -= send;
                 if (this != null)
                 {

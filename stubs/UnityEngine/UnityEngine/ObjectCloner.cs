@@ -154,6 +154,11 @@ namespace UnityEngine
                     if (copy == value && value != null && !(value is Object) && !(value is string) && !field.FieldType.IsValueType && field.GetValue(target) != null)
                     {
                         // An object the new component made for itself (an event, a helper) stays its own.
+                        UnityEngine.Events.UnityEventBase unityEvent = value as UnityEngine.Events.UnityEventBase;
+                        if (unityEvent != null)
+                        {
+                            ((UnityEngine.Events.UnityEventBase)field.GetValue(target)).CopyPersistentCalls(unityEvent, target);
+                        }
                         continue;
                     }
                     field.SetValue(target, copy);

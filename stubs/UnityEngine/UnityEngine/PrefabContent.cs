@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
+using UnityEngine.Events;
 
 namespace UnityEngine
 {
@@ -27,7 +28,8 @@ namespace UnityEngine
         }
 
         // Each line of a prefab's script list: [child/path:] Namespace.ScriptType [field=value ...], where a list field takes
-        // value,value...; or [child/path:] inactive (the object starts inactive); or [child/path:] children=name,name...
+        // value,value...; an event field wired as event>Method calls that method of the nearest script on the object or above it
+        // (a persistent listener); or [child/path:] inactive (the object starts inactive); or [child/path:] children=name,name...
         // (the object holds just these children, so a Find of any other gives null). '#' starts a comment.
         internal static void AddScripts(GameObject prefab, string[] lines)
         {
@@ -63,6 +65,14 @@ namespace UnityEngine
                 Component script = target.AddComponent(FindType(parts[0]));
                 for (int i = 1; i < parts.Length; i++)
                 {
+                    int arrow = parts[i].IndexOf('>');
+                    if (arrow > 0 && parts[i].IndexOf('=') < 0)
+                    {
+                        UnityEventBase unityEvent = (UnityEventBase)(script.GetType().GetField(parts[i].Substring(0, arrow), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(script)
+                            ?? script.GetType().GetProperty(parts[i].Substring(0, arrow)).GetValue(script));
+                        unityEvent.AddPersistentCall(script, parts[i].Substring(arrow + 1));
+                        continue;
+                    }
                     int equals = parts[i].IndexOf('=');
                     string name = parts[i].Substring(0, equals);
                     string value = parts[i].Substring(equals + 1);

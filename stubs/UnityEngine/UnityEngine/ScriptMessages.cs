@@ -54,6 +54,24 @@ namespace UnityEngine
             return Call(target, method, null);
         }
 
+        // Calls the named method, with the arguments or with none, on the nearest script of the object or its parents that has it.
+        internal static void SendUpwards(GameObject gameObject, string name, object[] arguments)
+        {
+            for (Transform current = gameObject.transform; current != null; current = current.parent)
+            {
+                foreach (MonoBehaviour script in current.GetComponents<MonoBehaviour>())
+                {
+                    MethodInfo method = Find(script.GetType(), name, arguments.Length) ?? Find(script.GetType(), name, 0);
+                    if (method != null)
+                    {
+                        Call(script, method, method.GetParameters().Length == 0 ? null : arguments);
+                        return;
+                    }
+                }
+            }
+            Debug.LogError("No script above '" + gameObject.name + "' has the method '" + name + "' its event calls");
+        }
+
         internal static IEnumerator CallForRoutine(MonoBehaviour target, string name, object value)
         {
             MethodInfo method = Find(target.GetType(), name, value == null ? 0 : 1);

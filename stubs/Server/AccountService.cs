@@ -12,6 +12,8 @@ namespace Server
         // UserCenterSMSType values of the codes that register and reset use (they send no smsType).
         private const string kSmsRegister = "2";
         private const string kSmsResetPassword = "3";
+        // Wrong passwords in a row after which signing in to that account needs a picture code.
+        private const int kFailuresBeforePictureCode = 3;
 
         private readonly object mLock = new object();
         private readonly List<JsonObject> mAccounts = new List<JsonObject>();
@@ -27,6 +29,10 @@ namespace Server
         /// srandom → the code drawn on that picture.
         /// </summary>
         private readonly Dictionary<string, string> mPictureCodes = new Dictionary<string, string>();
+        /// <summary>
+        /// user_id → wrong passwords in a row.
+        /// </summary>
+        private readonly Dictionary<string, int> mFailedLogIns = new Dictionary<string, int>();
         private readonly string mCipherKey;
         private readonly string mCipherVector;
 
@@ -97,11 +103,21 @@ namespace Server
             {
                 return Reply(524, "Wrong verification code.");
             }
+            string userId = Text(account, "user_id") ?? "";
+            if (mFailedLogIns.GetValueOrDefault(userId) >= kFailuresBeforePictureCode && string.IsNullOrEmpty(Field(fields, "verificationCode")))
+            {
+                return Reply(526, "Enter the picture code.");
+            }
             string password = ReadSecret(request, fields, "password");
             if (account == null || password == null || Text(account, "password") != password)
             {
+                if (account != null)
+                {
+                    mFailedLogIns[userId] = mFailedLogIns.GetValueOrDefault(userId) + 1;
+                }
                 return Reply(305, "Wrong account or password.");
             }
+            mFailedLogIns.Remove(userId);
             return SignIn(account);
         }
 
@@ -265,6 +281,9 @@ namespace Server
             return Field(fields, "areaCode") + " " + Field(fields, "phone") + " " + smsType;
         }
 
+        /// <summary>
+        /// No one looks at the picture here: its code is also written to the server's console.
+        /// </summary>
         private IResult PictureCode(string srandom)
         {
             if (string.IsNullOrEmpty(srandom))
@@ -276,6 +295,7 @@ namespace Server
             {
                 mPictureCodes[srandom] = code;
             }
+            Console.WriteLine("[account] picture code " + srandom + ": " + code);
             return Results.Bytes(CaptchaImage.Draw(code), "image/png");
         }
 

@@ -14,7 +14,7 @@ namespace UnityEngine
         public static event LogCallback logMessageReceived;
         public static event LogCallback logMessageReceivedThreaded;
 
-        // Last URL given to OpenURL (nothing is opened); read by tests.
+        // Last URL given to OpenURL (nothing is opened, the URL is logged); read by tests.
         public static string LastOpenedURL { get; private set; }
 
         // Set by Quit; the host reads it and ends the run.
@@ -123,6 +123,7 @@ namespace UnityEngine
         public static void OpenURL(string url)
         {
             LastOpenedURL = url;
+            Console.Error.WriteLine("OpenURL " + url);
         }
 
         public static void Quit()

@@ -296,6 +296,44 @@ namespace BRIREREL.Base.Service.Internal
                 ReleaseURL = "https://www.vendor.example/robomaster-s1/programming-guide"
             };
             this.m_urlDict.Add(BRIRERELServerURL.RoboAcademyBlockGuide, info);
+
+            //开发者指南接口URL
+            info = new URLInfo
+            {
+                DebugURL = "https://www.vendor.example/robomaster-s1/developer-guide",
+                ReleaseURL = "https://www.vendor.example/robomaster-s1/developer-guide"
+            };
+            info.Extras.Add(0, "?lang=cn");
+            info.Extras.Add(1, "?lang=en");
+            info.Extras.Add(2, "?lang=jp");
+            this.m_urlDict.Add(BRIRERELServerURL.RoboAcademyDeveloperGuide, info);
+
+            //教育版课程接口URL
+            info = new URLInfo
+            {
+                DebugURL = "https://www.vendor.example/robomaster-edu/video-courses",
+                ReleaseURL = "https://www.vendor.example/robomaster-edu/video-courses"
+            };
+            this.m_urlDict.Add(BRIRERELServerURL.RoboAcademyVideoCourses_EDU, info);
+
+            //教育版块使用指南接口URL
+            info = new URLInfo
+            {
+                DebugURL = "https://www.vendor.example/robomaster-edu/programming-guide",
+                ReleaseURL = "https://www.vendor.example/robomaster-edu/programming-guide"
+            };
+            this.m_urlDict.Add(BRIRERELServerURL.RoboAcademyBlockGuide_EDU, info);
+
+            //教育版开发者指南接口URL
+            info = new URLInfo
+            {
+                DebugURL = "https://www.vendor.example/robomaster-edu/developer-guide",
+                ReleaseURL = "https://www.vendor.example/robomaster-edu/developer-guide"
+            };
+            info.Extras.Add(0, "?lang=cn");
+            info.Extras.Add(1, "?lang=en");
+            info.Extras.Add(2, "?lang=jp");
+            this.m_urlDict.Add(BRIRERELServerURL.RoboAcademyDeveloperGuide_EDU, info);
             #endregion
 
             #region 售后主面板功能链接

@@ -42,15 +42,15 @@ namespace App.Tests
         /// (GuidanceStep 0, see LogicState.StateLoginAndRegister); the step is set through the program's own
         /// StatisticManager to the value a finished guidance leaves, so the sign-in lands on the menu.
         /// </summary>
-        private static RunningApp SignedInAtMenu()
+        private static RunningApp SignedInAtMenu(string account = "learner@example.com", string button = "ButtonLogin")
         {
             RunningApp app = new RunningApp(RunningApp.ServerUrl);
             StatisticManager.Set(StatisticType.GuidanceStep, 5);
             BRIRERELPlayerPrefs.DeleteKey(NewVersionShowKey);
             app.Do("wait 2");
-            app.Do("type " + kLogin + "/AccountInputField learner@example.com");
+            app.Do("type " + kLogin + "/AccountInputField " + account);
             app.Do("type " + kLogin + "/PasswordInputField Robot2024");
-            app.Do("click " + kLogin + "/ButtonLogin");
+            app.Do("click " + kLogin + "/" + button);
             app.Do("wait 3");
             return app;
         }
@@ -240,6 +240,45 @@ namespace App.Tests
                 app.Do("wait 0.1");
 
                 Assert.Equal("Learner", Shown("UIViewRoot/ViewAccount/NickNameText"));
+            }
+        }
+
+        [Fact]
+        public void NicknameChangedInTheAccountViewShowsInTheMenuAndIsWhatTheProfileGivesAtTheNextSignIn()
+        {
+            string email = "nickname-" + Guid.NewGuid().ToString("N") + "@example.com";
+            using (RunningApp app = SignedInAtMenu(email, "ButtonRegister"))
+            {
+                Menu.OnClickAccountButton();
+                app.Do("wait 0.1");
+                app.Do("type UIViewRoot/ViewAccount/NickNameInputField RoboFan");
+                app.Do("click UIViewRoot/ViewAccount/ButtonChangeNickName");
+                app.Do("wait 2");
+
+                Assert.Equal("RoboFan", Shown(kMenu + "/customButton/Text"));
+            }
+            using (RunningApp app = SignedInAtMenu(email))
+            {
+                Assert.Equal("RoboFan", Shown(kMenu + "/customButton/Text"));
+            }
+        }
+
+        [Fact]
+        public void SupportButtonsOpenTheAfterSalesLinksAndTheFeedbackPage()
+        {
+            using (RunningApp app = SignedInAtMenu())
+            {
+                Menu.OnClickFeedbackButton();
+                app.Do("wait 0.1");
+                app.Do("click UIViewRoot/ViewSupport/ButtonFixSupport");
+                Assert.EndsWith("/repair/index/?lang=en", Application.LastOpenedURL);
+                app.Do("click UIViewRoot/ViewSupport/ButtonOnlineService");
+                Assert.EndsWith("/EchatRobotWeb/en/ECHATROBOT/echat?pro=robomaster", Application.LastOpenedURL);
+
+                app.Do("click UIViewRoot/ViewSupport/ButtonFeedBack");
+                app.Do("wait 0.1");
+
+                Assert.NotNull(Engine.FindPath("UIViewRoot/ViewFeedBack"));
             }
         }
 

@@ -78,5 +78,25 @@ namespace App.Tests
         {
             get { return Environment.GetEnvironmentVariable("STANDIN_SERVER_URL") ?? "http://127.0.0.1:5080"; }
         }
+
+        /// <summary>
+        /// The SMS code the stand-in web server last wrote to its console (server.log in APP_DATA_PATH, where .ci/run
+        /// puts it) for this phone and UserCenterSMSType; it has no phone to send it to. Waits a few seconds for it.
+        /// </summary>
+        public static string SmsCodeSentTo(string phone, UserCenterSMSType smsType)
+        {
+            string log = Path.Combine(Environment.GetEnvironmentVariable("APP_DATA_PATH") ?? "", "server.log");
+            string sent = "[account] SMS code for +86 " + phone + " (type " + (int)smsType + "): ";
+            for (int attempt = 0; attempt < 50; attempt++)
+            {
+                string line = File.Exists(log) ? Array.FindLast(File.ReadAllLines(log), l => l.StartsWith(sent)) : null;
+                if (line != null)
+                {
+                    return line.Substring(sent.Length);
+                }
+                System.Threading.Thread.Sleep(100);
+            }
+            throw new InvalidOperationException("no SMS code for " + phone + " in " + log);
+        }
     }
 }

@@ -12,10 +12,10 @@ namespace App.Tests
     {
         private const string kLogin = "UIViewRoot/ViewLoginAndRegister";
 
-        private static void LogIn(RunningApp app, string password)
+        private static void LogIn(RunningApp app, string password, string account = "learner@example.com")
         {
             app.Do("wait 2");
-            app.Do("type " + kLogin + "/AccountInputField learner@example.com");
+            app.Do("type " + kLogin + "/AccountInputField " + account);
             app.Do("type " + kLogin + "/PasswordInputField " + password);
             app.Do("click " + kLogin + "/ButtonLogin");
             app.Do("wait 3");
@@ -43,6 +43,45 @@ namespace App.Tests
                 Assert.False(AccountManager.Instance.CheckIsLogin());
                 Assert.NotNull(Engine.FindPath(kLogin));
                 Assert.Contains("Wrong account or password", app.Do("tree UIViewRoot/ViewInfoShow"));
+            }
+        }
+
+        [Fact]
+        public void PasswordResetBySmsCodeLetsTheNewPasswordSignInAndRefusesTheOldAndAWrongCode()
+        {
+            string phone = "139" + System.Random.Shared.Next(10000000, 100000000);
+            using (RunningApp app = new RunningApp(RunningApp.ServerUrl))
+            {
+                app.Do("wait 2");
+                app.Do("type " + kLogin + "/AccountInputField " + phone);
+                app.Do("click " + kLogin + "/ButtonSendSmsCode");
+                app.Do("wait 1");
+                app.Do("type " + kLogin + "/SmsCodeInputField " + RunningApp.SmsCodeSentTo(phone, UserCenterSMSType.UserCenterSMSType_Register));
+                app.Do("type " + kLogin + "/PasswordInputField Robot2024");
+                app.Do("click " + kLogin + "/ButtonRegister");
+                app.Do("wait 3");
+                Assert.True(AccountManager.Instance.CheckIsLogin());
+            }
+            using (RunningApp app = new RunningApp(RunningApp.ServerUrl))
+            {
+                app.Do("wait 2");
+                app.Do("type " + kLogin + "/AccountInputField " + phone);
+                app.Do("click " + kLogin + "/ButtonSendResetSmsCode");
+                app.Do("wait 1");
+                string code = RunningApp.SmsCodeSentTo(phone, UserCenterSMSType.UserCenterSMSType_ResetPass);
+                app.Do("type " + kLogin + "/SmsCodeInputField " + (code == "000000" ? "111111" : "000000"));
+                app.Do("type " + kLogin + "/PasswordInputField Reset2025");
+                app.Do("click " + kLogin + "/ButtonResetPassword");
+                app.Do("wait 2");
+                Assert.Contains("Wrong SMS code", app.Do("tree UIViewRoot/ViewInfoShow"));
+
+                app.Do("type " + kLogin + "/SmsCodeInputField " + code);
+                app.Do("click " + kLogin + "/ButtonResetPassword");
+                app.Do("wait 2");
+                LogIn(app, "Robot2024", phone);
+                Assert.False(AccountManager.Instance.CheckIsLogin());
+                LogIn(app, "Reset2025", phone);
+                Assert.True(AccountManager.Instance.CheckIsLogin());
             }
         }
 

@@ -13,8 +13,11 @@ namespace Module.Account.View
     /// </summary>
     public class ViewAccount : UIView
     {
+        private InputField mNickNameInput;
+
         private void Awake()
         {
+            mNickNameInput = transform.Find("NickNameInputField").GetComponent<InputField>();
             transform.Find("ButtonLogout").GetComponent<Button>().onClick.AddListener(OnLogoutButtonClick);
             transform.Find("ButtonClose").GetComponent<Button>().onClick.AddListener(OnCloseButtonClick);
             transform.Find("ButtonChangeNickName").GetComponent<Button>().onClick.AddListener(OnChangeNickNameButtonClick);
@@ -36,7 +39,7 @@ namespace Module.Account.View
         {
             AccountManager account = AccountManager.Instance;
             SkypixelProfileModelTemp profile = new SkypixelProfileModelTemp();
-            profile.name = transform.Find("NickNameInputField").GetComponent<InputField>().text;
+            profile.name = mNickNameInput.text;
             // The update stores all three fields, so the ones not changed are sent as they are.
             profile.country_code = account.SkypixelProfileModel.country_code;
             profile.gender = account.SkypixelProfileModel.gender;

@@ -22,9 +22,9 @@ namespace BRIREREL
         private ulong mLastTag;
         private readonly Dictionary<ulong, Action<BRIRERELResult>> mRequests = new Dictionary<ulong, Action<BRIRERELResult>>();
         /// <summary>
-        /// Listeners added to a key already listened to, waiting for the key's current value.
+        /// The last value the robot pushed for each listened key, for listeners added later.
         /// </summary>
-        private readonly Dictionary<ulong, KeyListener> mCurrentValueRequests = new Dictionary<ulong, KeyListener>();
+        private readonly Dictionary<BRIRERELKeys, string> mPushedValues = new Dictionary<BRIRERELKeys, string>();
         /// <summary>
         /// The robot keeps pushing a key once it is listened to, so each key is started once and its tag kept.
         /// </summary>
@@ -52,7 +52,7 @@ namespace BRIREREL
             lock (mLock)
             {
                 mRequests.Clear();
-                mCurrentValueRequests.Clear();
+                mPushedValues.Clear();
                 mListenTags.Clear();
                 mListenKeys.Clear();
                 mListeners.Clear();
@@ -108,32 +108,32 @@ namespace BRIREREL
         }
 
         /// <summary>
-        /// Calls the callback with the key's value now and with every later one. With isIgnoreRepeat a value
+        /// Calls the callback with the key's value as soon as the robot has reported one, and with every later one. With isIgnoreRepeat a value
         /// equal to the one this listener last got is skipped.
         /// </summary>
         public void StartListeningOnKey(BRIRERELKeys key, object listener, Action<BRIRERELResult> callback, bool isIgnoreRepeat = false)
         {
             KeyListener entry = new KeyListener(key, listener, callback, isIgnoreRepeat);
-            BRIRERELUnityEventType type;
             ulong tag;
+            string pushed;
             lock (mLock)
             {
                 mListeners.Add(entry);
-                tag = NextTag();
                 if (mListenTags.ContainsKey(key))
                 {
-                    // Already pushed to the others: this listener asks for the current value alone.
-                    type = BRIRERELUnityEventType.GetValue;
-                    mCurrentValueRequests[tag] = entry;
+                    // Already pushed to the others: this listener gets the last value the robot pushed, if any.
+                    if (mPushedValues.TryGetValue(key, out pushed))
+                    {
+                        BRIRERELResult result = new BRIRERELResult(pushed);
+                        MonoSingleton<BRIRERELThreading>.Instance.DispatchOnMainThread(() => Notify(entry, result, ValueText(pushed)));
+                    }
+                    return;
                 }
-                else
-                {
-                    type = BRIRERELUnityEventType.StartListening;
-                    mListenTags[key] = tag;
-                    mListenKeys[tag] = key;
-                }
+                tag = NextTag();
+                mListenTags[key] = tag;
+                mListenKeys[tag] = key;
             }
-            BRIRERELUnityEvent e = new BRIRERELUnityEvent(type, BRIRERELKeyHelper.GetKeyValueByKey(key));
+            BRIRERELUnityEvent e = new BRIRERELUnityEvent(BRIRERELUnityEventType.StartListening, BRIRERELKeyHelper.GetKeyValueByKey(key));
             BRIRERELUnityBridge.Instance().SendEvent(e, IntPtr.Zero, tag);
         }
 
@@ -164,20 +164,14 @@ namespace BRIREREL
             List<KeyListener> listeners = null;
             lock (mLock)
             {
-                KeyListener listener;
                 BRIRERELKeys key;
                 if (mRequests.TryGetValue(tag, out request))
                 {
                     mRequests.Remove(tag);
                 }
-                else if (mCurrentValueRequests.TryGetValue(tag, out listener))
-                {
-                    mCurrentValueRequests.Remove(tag);
-                    listeners = new List<KeyListener>();
-                    listeners.Add(listener);
-                }
                 else if (e.Type == BRIRERELUnityEventType.StartListening && mListenKeys.TryGetValue(tag, out key))
                 {
+                    mPushedValues[key] = json;
                     listeners = mListeners.FindAll((entry) => entry.Key == key);
                 }
             }

@@ -12,11 +12,12 @@ namespace Server
         }
 
         /// <summary>
-        /// A flat string map whose status is not "200" (1105: the device may not be activated), sent as HTTP 403.
+        /// A flat string map whose status is not "200" (1105: the device may not be activated), sent with HTTP 200 as the
+        /// service answers a request it read, so the app takes the refusal from the status.
         /// </summary>
         private static IResult Refuse()
         {
-            return ServerRequest.Json(403, new JsonObject { ["status"] = "1105", ["message"] = "Activation refused: this device may not be activated." });
+            return ServerRequest.Json(200, new JsonObject { ["status"] = "1105", ["message"] = "Activation refused: this device may not be activated." });
         }
     }
 }

@@ -12,7 +12,17 @@
  *   key; PerformAction keeps the value it carries (as SetValue, but pushed to no one) and answers with "". A GetValue sent with a buffer (UnitySendEvent with info)
  *   is answered by writing that reply into the buffer instead.
  * - Once UnityBridgeInitialize has run, the link key and the robot system's connection key read
- *   {"value":true}.
+ *   {"value":true}, and every key listed in robot-state.txt (beside this library: one
+ *   "code name value" a line, # for comments) that holds nothing yet reads that value: the state
+ *   a connected robot reports. A new listener gets the key's value only when the robot has one.
+ * - HP: a judge table (GameConfigList, its third number the total HP) sets the total and the
+ *   current HP; a Revive action without a state or with Revive/ReviveWithWudi restores the current
+ *   HP to the total. Both are pushed to their listeners.
+ * - Programs: the two MD5 inquiries are answered with their Ack keys' values (the robot holds no
+ *   copy nor audio of a program: match 0, no resources). An upload (UploadScratchByFTP) reports the
+ *   program's result on ScratchCallback: Success, or UploadSuccess when it installs a skill, as
+ *   does InstallScratchSkill. ControlScratch kStart reports ScratchState running, then idle (the
+ *   program moves nothing, so it ends at once); kCancel of a running program reports idle.
  * - Firmware (FirmwareUpgrade events, BRIRERELFirmwareUpgradeSubTypes): the robot's firmware version
  *   is the system firmware-version key ({"value":"01.01.0500"} until changed). Whenever the robot
  *   reports its system connection as true (to a new listener, or a SetValue of true), it first
@@ -34,6 +44,9 @@
  * that caused them, after the internal lock is released, so a callback may send again (nested
  * answers come before the outer call returns). A caller registers its tag before sending.
  */
+#define _GNU_SOURCE
+#include <dlfcn.h>
+#include <libgen.h>
 #include <pthread.h>
 #include <stdint.h>
 #include <stdio.h>
@@ -52,6 +65,30 @@
 #define KEY_AIR_LINK_CONNECTION 0x07000001u
 #define KEY_SYSTEM_CONNECTION 0x05000001u
 #define KEY_SYSTEM_FIRMWARE_VERSION 0x05000002u
+#define KEY_SYSTEM_REVIVE 0x05000009u
+#define KEY_UPLOAD_SCRATCH_BY_FTP 0x05000017u
+#define KEY_INSTALL_SCRATCH_SKILL 0x05000019u
+#define KEY_INQUIRY_DSP_MD5 0x0500001Au
+#define KEY_INQUIRY_DSP_MD5_ACK 0x0500001Bu
+#define KEY_INQUIRY_DSP_RESOURCE_MD5 0x0500001Cu
+#define KEY_INQUIRY_DSP_RESOURCE_MD5_ACK 0x0500001Du
+#define KEY_CONTROL_SCRATCH 0x05000020u
+#define KEY_SCRATCH_STATE 0x05000021u
+#define KEY_SCRATCH_CALLBACK 0x05000022u
+#define KEY_CURRENT_HP 0x05000025u
+#define KEY_TOTAL_HP 0x05000026u
+#define KEY_GAME_CONFIG_LIST 0x0500002Du
+
+/* BRIRERELScratchResult, BRIRERELControlScratchType and RobotState (ControlCommon.cs). */
+#define SCRATCH_RESULT_SUCCESS 0
+#define SCRATCH_RESULT_UPLOAD_SUCCESS 1
+#define CONTROL_SCRATCH_START 0
+#define CONTROL_SCRATCH_CANCEL 1
+#define ROBOT_STATE_REVIVE 1
+#define ROBOT_STATE_REVIVE_WITH_WUDI 2
+
+#define ROBOT_STATE_FILE "robot-state.txt"
+#define GUID_SIZE 128
 
 /* BRIRERELUnityEventType.FirmwareUpgrade and BRIRERELFirmwareUpgradeSubTypes (003_BRIREREL/src). */
 #define EVENT_TYPE_FIRMWARE_UPGRADE 7
@@ -79,7 +116,6 @@
 #define ALBUM_PATH_SIZE 1024
 #define ALBUM_PLACEHOLDER_FRAME "placeholder frame"
 
-#define DEFAULT_FIRMWARE_VERSION "{\"value\":\"01.01.0500\"}"
 #define VERSION_SIZE 32
 
 #define SYNC_BUFFER_SIZE 2048
@@ -551,6 +587,155 @@ static void handle_album(DeliveryList *list, uint32_t subtype, const char *value
     }
 }
 
+/* The robot's state when it connects, from robot-state.txt beside this library; held values stay. */
+static void load_robot_state(void)
+{
+    Dl_info info;
+    char path[ALBUM_PATH_SIZE];
+    char line[SYNC_BUFFER_SIZE];
+    if (dladdr((void *)load_robot_state, &info) == 0 || info.dli_fname == NULL)
+    {
+        return;
+    }
+    snprintf(line, sizeof(line), "%s", info.dli_fname);
+    snprintf(path, sizeof(path), "%s/%s", dirname(line), ROBOT_STATE_FILE);
+    FILE *file = fopen(path, "r");
+    if (file == NULL)
+    {
+        return;
+    }
+    while (fgets(line, sizeof(line), file) != NULL)
+    {
+        char *end;
+        uint32_t key = (uint32_t)strtoul(line, &end, 0);
+        char *value = end + strspn(end, " \t");
+        value += strcspn(value, " \t");
+        value += strspn(value, " \t");
+        value[strcspn(value, "\r\n")] = '\0';
+        if (line[0] != '#' && end != line && *value != '\0' && find_value(key)[0] == '\0')
+        {
+            store_value(key, value);
+        }
+    }
+    fclose(file);
+}
+
+/* The number after "name": in a JSON object, or fallback. */
+static long read_json_number(const char *json, const char *name, long fallback)
+{
+    char field[64];
+    snprintf(field, sizeof(field), "\"%s\":", name);
+    const char *at = json == NULL ? NULL : strstr(json, field);
+    return at == NULL ? fallback : strtol(at + strlen(field), NULL, 10);
+}
+
+/* The string after "name": in a JSON object (empty when absent). */
+static void read_json_text(const char *json, const char *name, char *text, size_t size)
+{
+    char field[64];
+    snprintf(field, sizeof(field), "\"%s\":\"", name);
+    const char *at = json == NULL ? NULL : strstr(json, field);
+    text[0] = '\0';
+    if (at != NULL)
+    {
+        at += strlen(field);
+        snprintf(text, size, "%.*s", (int)strcspn(at, "\""), at);
+    }
+}
+
+/* Stores a robot report and pushes it to the key's listeners. */
+static void report(DeliveryList *list, uint32_t key, const char *value)
+{
+    store_value(key, value);
+    queue_push(list, key);
+}
+
+static void report_program(DeliveryList *list, uint32_t key, const char *field, const char *guid, int code)
+{
+    char text[GUID_SIZE + 128];
+    if (key == KEY_SCRATCH_STATE)
+    {
+        snprintf(text, sizeof(text), "{\"state\":%d,\"key\":\"%s\",\"blockId\":\"\",\"variables\":[],\"lists\":[],\"blockExecuteState\":0}", code, guid);
+    }
+    else
+    {
+        snprintf(text, sizeof(text), "{\"key\":\"%s\",\"%s\":%d}", guid, field, code);
+    }
+    report(list, key, text);
+}
+
+/* The MD5 inquiries are answered with their Ack keys' values; 1 when the request was answered here. */
+static int answer_inquiry(DeliveryList *list, uint64_t event, uint64_t tag, uint32_t key, const char *value)
+{
+    char text[96];
+    if (key == KEY_INQUIRY_DSP_MD5)
+    {
+        queue_reply(list, event, tag, KEY_INQUIRY_DSP_MD5_ACK, "{\"retCode\":0,\"match\":0}");
+        return 1;
+    }
+    if (key == KEY_INQUIRY_DSP_RESOURCE_MD5)
+    {
+        snprintf(text, sizeof(text), "{\"retCode\":0,\"type\":%ld,\"resList\":[]}", read_json_number(value, "type", 0));
+        queue_reply(list, event, tag, KEY_INQUIRY_DSP_RESOURCE_MD5_ACK, text);
+        return 1;
+    }
+    return 0;
+}
+
+/* What the robot does on its own after a set or an action: HP from the judge table and revives, programs. */
+static void follow_robot_rules(DeliveryList *list, uint32_t key, const char *value)
+{
+    char guid[GUID_SIZE];
+    char hp[48];
+    const char *table;
+    long state;
+    read_json_text(value, "guid", guid, sizeof(guid));
+    switch (key)
+    {
+    case KEY_GAME_CONFIG_LIST:
+        table = value == NULL ? NULL : strstr(value, "\"list\":[");
+        if (table != NULL)
+        {
+            char *at = (char *)table + 8;
+            strtol(at, &at, 10);
+            strtol(at + 1, &at, 10);
+            snprintf(hp, sizeof(hp), "{\"value\":%ld}", strtol(at + 1, NULL, 10));
+            report(list, KEY_TOTAL_HP, hp);
+            report(list, KEY_CURRENT_HP, hp);
+        }
+        break;
+    case KEY_SYSTEM_REVIVE:
+        state = read_json_number(value, "value", ROBOT_STATE_REVIVE);
+        if ((state == ROBOT_STATE_REVIVE || state == ROBOT_STATE_REVIVE_WITH_WUDI) && find_value(KEY_TOTAL_HP)[0] != '\0')
+        {
+            snprintf(hp, sizeof(hp), "%s", find_value(KEY_TOTAL_HP));
+            report(list, KEY_CURRENT_HP, hp);
+        }
+        break;
+    case KEY_UPLOAD_SCRATCH_BY_FTP:
+        report_program(list, KEY_SCRATCH_CALLBACK, "resultCode", guid,
+            read_json_number(value, "SkillIndex", -1) < 0 ? SCRATCH_RESULT_SUCCESS : SCRATCH_RESULT_UPLOAD_SUCCESS);
+        break;
+    case KEY_INSTALL_SCRATCH_SKILL:
+        report_program(list, KEY_SCRATCH_CALLBACK, "resultCode", guid, SCRATCH_RESULT_UPLOAD_SUCCESS);
+        break;
+    case KEY_CONTROL_SCRATCH:
+        state = read_json_number(value, "type", -1);
+        if (state == CONTROL_SCRATCH_START)
+        {
+            report_program(list, KEY_SCRATCH_STATE, NULL, guid, 1);
+            report_program(list, KEY_SCRATCH_STATE, NULL, guid, 0);
+        }
+        else if (state == CONTROL_SCRATCH_CANCEL && read_json_number(find_value(KEY_SCRATCH_STATE), "state", 0) != 0)
+        {
+            report_program(list, KEY_SCRATCH_STATE, NULL, guid, 0);
+        }
+        break;
+    default:
+        break;
+    }
+}
+
 /* value is NULL when the event carries none. */
 static void handle_event(uint64_t event, const char *value, void *syncBuffer, uint64_t tag)
 {
@@ -567,8 +752,12 @@ static void handle_event(uint64_t event, const char *value, void *syncBuffer, ui
             queue_firmware_cfg(&list);
         }
         store_value(key, value ? value : "");
-        queue_reply(&list, event, tag, key, find_value(key));
+        if (!answer_inquiry(&list, event, tag, key, value))
+        {
+            queue_reply(&list, event, tag, key, find_value(key));
+        }
         queue_push(&list, key);
+        follow_robot_rules(&list, key, value);
         break;
     case EVENT_TYPE_GET_VALUE:
         if (syncBuffer != NULL)
@@ -588,7 +777,10 @@ static void handle_event(uint64_t event, const char *value, void *syncBuffer, ui
             queue_firmware_cfg(&list);
         }
         add_listener(key, tag);
-        queue_reply(&list, event, tag, key, find_value(key));
+        if (find_value(key)[0] != '\0')
+        {
+            queue_reply(&list, event, tag, key, find_value(key));
+        }
         break;
     case EVENT_TYPE_PERFORM_ACTION:
         if (value != NULL && *value)
@@ -596,6 +788,7 @@ static void handle_event(uint64_t event, const char *value, void *syncBuffer, ui
             store_value(key, value);
         }
         queue_reply(&list, event, tag, key, "");
+        follow_robot_rules(&list, key, value);
         break;
     case EVENT_TYPE_FIRMWARE_UPGRADE:
         handle_firmware(&list, key, value);
@@ -638,10 +831,7 @@ int UnityBridgeInitialize(void)
 {
     DeliveryList list = { 0 };
     pthread_mutex_lock(&sLock);
-    if (find_value(KEY_SYSTEM_FIRMWARE_VERSION)[0] == '\0')
-    {
-        store_value(KEY_SYSTEM_FIRMWARE_VERSION, DEFAULT_FIRMWARE_VERSION);
-    }
+    load_robot_state();
     set_connected(&list, 1);
     pthread_mutex_unlock(&sLock);
     deliver(&list);

@@ -269,6 +269,9 @@ namespace App.Tests
                     app.Do("click " + kGuidance + "/Step2/ButtonStart");
                     View<ViewMotorAddress>().OnStage0Step0ButtonClick();
                     app.Do("wait 4.5");
+                    // Until the robot reports the addressing done, the walkthrough stays on it.
+                    Assert.True(Shown(kGuidance + "/Step2"));
+                    Assert.NotNull(Engine.FindPath("UIViewRoot/ViewMotorAddress"));
                     RobotSets(BRIRERELKeys.BRIRERELRobomasterMainControllerEscEncodingStatus, new BRIRERELEscEncodingStatusParamValue { state = 1, percent = 100 });
                     app.Do("wait 0.5");
                     Assert.True(Shown(kGuidance + "/Step3"));
@@ -399,7 +402,7 @@ namespace App.Tests
                     // Asked for it, the robot hands its activation request over.
                     RobotSendsText(BRIRERELActivationEventSubTypes.RequestForegroundActivate, "request-F1");
                     app.Do("wait 2");
-                    Assert.Equal(Text("deviceActivation_message5"), PromptText());
+                    Assert.Equal(Text("deviceActivation_message3"), PromptText());
                     Assert.Equal(InfoShowConnect.STATE_ErrorServerReminds, InfoShowConnect.Instance.Step);
                     Assert.True(Shown(kGuidance + "/Step1"));
                     Assert.Equal(2, StatisticManager.GetStatisticValue(StatisticType.GuidanceStep));
@@ -445,7 +448,7 @@ namespace App.Tests
         // ---- F2 background activation ----
 
         [Fact]
-        public void BackgroundRequestIsCachedRefusedKeptAndSentAgainWhenTheInternetReturns()
+        public void BackgroundRequestIsCachedSentWhenTheInternetReturnsAndDroppedWhenRefused()
         {
             PlayerPrefs.DeleteKey(kActivationCacheKey);
             try
@@ -467,7 +470,8 @@ namespace App.Tests
                     handler.OnServerReachabilityChanged(true);
                     app.Do("wait 1");
                     Assert.Equal(new[] { BRIRERELOfflineActivateStatus.OfflineActivateSendRequest, BRIRERELOfflineActivateStatus.OfflineActivateRecvResult }, statuses);
-                    Assert.Equal("", (string)ActivationCache()["SN-F2"]["result"]);
+                    // A refused request is dropped from the cache.
+                    Assert.Null(ActivationCache()["SN-F2"]);
                     handler.Destroy();
                 }
             }

@@ -140,7 +140,7 @@ namespace Module.LAB.System
         private void OnUploadScratchCallback(BRIRERELScratchCallbackParamValue value)
         {
             //上传dsp工程回调
-            if (value == null || value.key == null)
+            if (value == null)
             {
                 Debuger.Log("log_ver1.0", new string[] { "set mIsUploaded to false , callback null" });
                 Debuger.Log("log_ver1.0", new string[] { "OnUploadScratchCallback: value  = null" });
@@ -329,7 +329,7 @@ namespace Module.LAB.System
                         customAudio,
                         (result) =>
                         {
-                            if (result.Value is BRIRERELInquiryDspResourceMd5AckParamValue)
+                            if (result.Succeeded)
                             {
                                 var value = result.Value as BRIRERELInquiryDspResourceMd5AckParamValue;
                                 Debuger.Log("log_ver1.0", new string[] { "test dsp audio md5 2:" + value.type });
@@ -375,7 +375,7 @@ namespace Module.LAB.System
                 inquiryMd5Value,
                 (result) =>
                 {
-                    if (result.Value is BRIRERELInquiryDspMd5AckParamValue)
+                    if (result.Succeeded)
                     {
                         var value = result.Value as BRIRERELInquiryDspMd5AckParamValue;
                         Debug.Log(string.Format("test dsp md5 {0} / {1}", value.retCode, value.match));

@@ -290,13 +290,12 @@ namespace App.Tests
                     }
                 });
                 BRIRERELCommandController robot = BRIRERELServiceManager.Instance.Command;
-                robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemTotalHP, new BRIRERELFloatParamValue(1200));
-                robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemCurrentHP, new BRIRERELFloatParamValue(1200));
                 app.Do("wait 0.2");
 
-                foreach (float left in new[] { 600f, 0f })
+                // The robot's HP is the match's judge table total (800).
+                foreach (float left in new[] { 400f, 0f })
                 {
-                    robot.SetValueForKey(BRIRERELKeys.BRIRERELArmorUnderAttack, new BRIRERELArmorUnderAttackParamValue { index = 2, damage = 600, playerID = 5 });
+                    robot.SetValueForKey(BRIRERELKeys.BRIRERELArmorUnderAttack, new BRIRERELArmorUnderAttackParamValue { index = 2, damage = 400, playerID = 5 });
                     app.Do("wait 0.2");
                     robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemCurrentHP, new BRIRERELFloatParamValue(left));
                     app.Do("wait 0.2");
@@ -311,7 +310,8 @@ namespace App.Tests
                 app.Do("wait 0.2");
                 Assert.Null(Engine.FindPath(kBattle + "/FPVBattlePanel/BuffEffect/buff_1401_Effect"));
 
-                Assert.Equal(new[] { 1200f, 600f, 0f }, hps.GetRange(hps.Count - 3, 3));
+                // Killed, the player is revived and the robot restores its HP.
+                Assert.Equal(new[] { 400f, 0f, 800f }, hps.GetRange(hps.Count - 3, 3));
                 Assert.Equal(2, damages.Count);
                 Assert.Equal(new object[] { 5, 0, false }, new[] { damages[0][0], damages[0][1], damages[0][3] });
                 Assert.Equal(new object[] { 5, 0, true }, new[] { damages[1][0], damages[1][1], damages[1][3] });

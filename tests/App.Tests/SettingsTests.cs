@@ -573,6 +573,8 @@ namespace App.Tests
             RunningApp app = SignedInAtMenu();
             try
             {
+                // The robot reports its devices without the blaster.
+                RobotSets(BRIRERELKeys.BRIRERELRobomasterSystemWorkingDevices, new BRIRERELListParamValue { list = new List<int> { (int)BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_GIMBAL } });
                 ViewSettingControl page = OpenPage<ViewSettingControl>(app, ESettingViewType.SettingView_Control, "ControlScrollView");
                 Assert.Equal("1", Reported("control_firing_mode"));
 
@@ -749,6 +751,7 @@ namespace App.Tests
         {
             using (RunningApp app = SignedInAtMenu())
             {
+                RobotSets(BRIRERELKeys.BRIRERELCameraSDCardIsInserted, new BRIRERELBoolParamValue(false));
                 ViewSettingSystem page = OpenPage<ViewSettingSystem>(app, ESettingViewType.SettingView_System, "SystemScrollView");
                 page.OnSDCardFormat();
                 Assert.Equal(Languages.GetTextByKey("setting_system_sdcard_not_insert"), Prompt());

@@ -96,7 +96,7 @@ namespace App.Tests
 
         /// <summary>
         /// The app signed in (as SignInTests does) and in single player from the menu's Solo button, the robot
-        /// at full health with its gimbal and blaster.
+        /// with its gimbal and blaster (its health set by the judge table the app sends).
         /// </summary>
         private sealed class Solo : IDisposable
         {
@@ -111,8 +111,6 @@ namespace App.Tests
                 Do("type UIViewRoot/ViewLoginAndRegister/PasswordInputField Robot2024");
                 Do("click UIViewRoot/ViewLoginAndRegister/ButtonLogin");
                 Do("wait 3");
-                Robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemTotalHP, new BRIRERELFloatParamValue(1200));
-                Robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemCurrentHP, new BRIRERELFloatParamValue(1200));
                 BRIRERELListParamValue devices = new BRIRERELListParamValue();
                 devices.list = new List<int> { (int)BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_GIMBAL, (int)BRIRERELRobotDeviceType.WATER_GUN };
                 Robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemWorkingDevices, devices);
@@ -383,10 +381,10 @@ namespace App.Tests
                 hit.index = 1;
                 hit.damage = 900;
                 Robot.SetValueForKey(BRIRERELKeys.BRIRERELArmorUnderAttack, hit);
-                Robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemCurrentHP, new BRIRERELFloatParamValue(300));
+                Robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemCurrentHP, new BRIRERELFloatParamValue(200));
                 app.Do("wait 0");
 
-                Assert.Contains("HP 300", Shown(app, kView + "/HPPanel"));
+                Assert.Contains("HP 200", Shown(app, kView + "/HPPanel"));
                 Assert.Equal(Color.red, Engine.FindPath(kView + "/HPPanel/HPLine/Fill Area/Fill").GetComponent<Image>().color);
                 Color flash = Engine.FindPath(kView + "/FPVScreen/EffectScreen/hited_b").GetComponent<Image>().color;
                 Assert.True(flash.a > 0.5f && flash.g < 0.1f);
@@ -543,7 +541,7 @@ namespace App.Tests
         {
             using (Solo app = new Solo())
             {
-                Robot.SetValueForKey(BRIRERELKeys.BRIRERELCameraConnection, new BRIRERELBoolParamValue(true));
+                Robot.SetValueForKey(BRIRERELKeys.BRIRERELCameraSDCardIsInserted, new BRIRERELBoolParamValue(false));
                 int photos = 0;
                 EventMachine.Register(CommonEventID.Event_RobotTakePhoto, args => photos++);
                 app.Do("wait 0.1");
@@ -737,6 +735,9 @@ namespace App.Tests
         {
             using (Solo app = new Solo())
             {
+                // The robot's health is the judge table's total (800).
+                Assert.Contains("HP 800", Shown(app, kView + "/HPPanel"));
+                Assert.Contains("JoystickPanel", Shown(app, kView));
                 Robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemCurrentHP, new BRIRERELFloatParamValue(0));
                 app.Do("wait 0.1");
                 string shown = Shown(app, kView);
@@ -745,7 +746,6 @@ namespace App.Tests
 
                 View.OnRobotRevived();
                 Assert.Equal((int)RobotState.ReviveWithWudi, (int)RobotKept(BRIRERELKeys.BRIRERELRobomasterSystemRevive)["value"]);
-                Robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemCurrentHP, new BRIRERELFloatParamValue(1200));
                 app.Do("wait 0.1");
                 shown = Shown(app, kView);
                 Assert.DoesNotContain("RevivedPanel", shown);

@@ -448,7 +448,7 @@ namespace App.Tests
         // ---- F2 background activation ----
 
         [Fact]
-        public void BackgroundRequestIsCachedSentWhenTheInternetReturnsAndDroppedWhenRefused()
+        public void BackgroundRequestIsSentAndARefusedOneIsNotSentAgainWhenTheInternetReturns()
         {
             PlayerPrefs.DeleteKey(kActivationCacheKey);
             try
@@ -463,14 +463,13 @@ namespace App.Tests
                     RobotSendsText(BRIRERELActivationEventSubTypes.ActivationSerialNumber, "SN-F2");
                     RobotSendsText(BRIRERELActivationEventSubTypes.RequestBackgroundActivate, "request-F2");
                     app.Do("wait 1");
-                    Assert.Contains(BRIRERELOfflineActivateStatus.OfflineActivateRecvRequest, statuses);
-                    Assert.Equal("request-F2", (string)ActivationCache()["SN-F2"]["request"]);
+                    Assert.Equal(new[] { BRIRERELOfflineActivateStatus.OfflineActivateRecvRequest, BRIRERELOfflineActivateStatus.OfflineActivateSendRequest, BRIRERELOfflineActivateStatus.OfflineActivateRecvResult }, statuses);
 
+                    // Refused, the request leaves the cache, so the internet's return sends nothing again.
                     statuses.Clear();
                     handler.OnServerReachabilityChanged(true);
                     app.Do("wait 1");
-                    Assert.Equal(new[] { BRIRERELOfflineActivateStatus.OfflineActivateSendRequest, BRIRERELOfflineActivateStatus.OfflineActivateRecvResult }, statuses);
-                    // A refused request is dropped from the cache.
+                    Assert.Empty(statuses);
                     Assert.Null(ActivationCache()["SN-F2"]);
                     handler.Destroy();
                 }

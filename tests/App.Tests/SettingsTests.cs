@@ -524,6 +524,22 @@ namespace App.Tests
             }
         }
 
+        // D10: the connected robot reports its chassis ranges, which hold the stored speeds.
+        [Fact]
+        public void OpeningTheControlPageKeepsTheStoredChassisSpeeds()
+        {
+            using (RunningApp app = SignedInAtMenu())
+            {
+                float forward = SettingManager.GetValue<float>("Control", "ChassisMoveFSpeed");
+                float acceleration = SettingManager.GetValue<float>("Control", "ChassisMoveACCSpeed");
+                OpenPage<ViewSettingControl>(app, ESettingViewType.SettingView_Control, "ControlScrollView");
+                app.Do("wait 0.1");
+
+                Assert.Equal(forward, SettingManager.GetValue<float>("Control", "ChassisMoveFSpeed"));
+                Assert.Equal(acceleration, SettingManager.GetValue<float>("Control", "ChassisMoveACCSpeed"));
+            }
+        }
+
         // D10
         [Fact]
         public void CustomChassisSpeedsReachTheRobotWithinItsRangesAndAreKept()

@@ -537,6 +537,22 @@ namespace App.Tests
             }
         }
 
+        // D10: the connected robot reports its chassis ranges, which hold the stored speeds.
+        [Fact]
+        public void OpeningTheControlPageKeepsTheStoredChassisSpeeds()
+        {
+            using (RunningApp app = SignedInAtMenu())
+            {
+                float forward = SettingManager.GetValue<float>("Control", "ChassisMoveFSpeed");
+                float acceleration = SettingManager.GetValue<float>("Control", "ChassisMoveACCSpeed");
+                OpenPage<ViewSettingControl>(app, ESettingViewType.SettingView_Control, "ControlScrollView");
+                app.Do("wait 0.1");
+
+                Assert.Equal(forward, SettingManager.GetValue<float>("Control", "ChassisMoveFSpeed"));
+                Assert.Equal(acceleration, SettingManager.GetValue<float>("Control", "ChassisMoveACCSpeed"));
+            }
+        }
+
         // D10
         [Fact]
         public void CustomChassisSpeedsReachTheRobotWithinItsRangesAndAreKept()
@@ -586,6 +602,8 @@ namespace App.Tests
             RunningApp app = SignedInAtMenu();
             try
             {
+                // The robot reports its devices without the blaster.
+                RobotSets(BRIRERELKeys.BRIRERELRobomasterSystemWorkingDevices, new BRIRERELListParamValue { list = new List<int> { (int)BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_GIMBAL } });
                 ViewSettingControl page = OpenPage<ViewSettingControl>(app, ESettingViewType.SettingView_Control, "ControlScrollView");
                 Assert.Equal("1", Reported("control_firing_mode"));
 
@@ -762,6 +780,7 @@ namespace App.Tests
         {
             using (RunningApp app = SignedInAtMenu())
             {
+                RobotSets(BRIRERELKeys.BRIRERELCameraSDCardIsInserted, new BRIRERELBoolParamValue(false));
                 ViewSettingSystem page = OpenPage<ViewSettingSystem>(app, ESettingViewType.SettingView_System, "SystemScrollView");
                 page.OnSDCardFormat();
                 Assert.Equal(Languages.GetTextByKey("setting_system_sdcard_not_insert"), Prompt());

@@ -270,6 +270,9 @@ namespace App.Tests
                     app.Do("click " + kGuidance + "/Step2/ButtonStart");
                     View<ViewMotorAddress>().OnStage0Step0ButtonClick();
                     app.Do("wait 4.5");
+                    // Until the robot reports the addressing done, the walkthrough stays on it.
+                    Assert.True(Shown(kGuidance + "/Step2"));
+                    Assert.NotNull(Engine.FindPath("UIViewRoot/ViewMotorAddress"));
                     RobotSets(BRIRERELKeys.BRIRERELRobomasterMainControllerEscEncodingStatus, new BRIRERELEscEncodingStatusParamValue { state = 1, percent = 100 });
                     app.Do("wait 0.5");
                     Assert.True(Shown(kGuidance + "/Step3"));
@@ -400,7 +403,7 @@ namespace App.Tests
                     // Asked for it, the robot hands its activation request over.
                     RobotSendsText(BRIRERELActivationEventSubTypes.RequestForegroundActivate, "request-F1");
                     app.Do("wait 2");
-                    Assert.Equal(Text("deviceActivation_message5"), PromptText());
+                    Assert.Equal(Text("deviceActivation_message3"), PromptText());
                     Assert.Equal(InfoShowConnect.STATE_ErrorServerReminds, InfoShowConnect.Instance.Step);
                     Assert.True(Shown(kGuidance + "/Step1"));
                     Assert.Equal(2, StatisticManager.GetStatisticValue(StatisticType.GuidanceStep));
@@ -446,7 +449,7 @@ namespace App.Tests
         // ---- F2 background activation ----
 
         [Fact]
-        public void BackgroundRequestIsCachedRefusedKeptAndSentAgainWhenTheInternetReturns()
+        public void BackgroundRequestIsSentAndARefusedOneIsNotSentAgainWhenTheInternetReturns()
         {
             PlayerPrefs.DeleteKey(kActivationCacheKey);
             try
@@ -461,14 +464,14 @@ namespace App.Tests
                     RobotSendsText(BRIRERELActivationEventSubTypes.ActivationSerialNumber, "SN-F2");
                     RobotSendsText(BRIRERELActivationEventSubTypes.RequestBackgroundActivate, "request-F2");
                     app.Do("wait 1");
-                    Assert.Contains(BRIRERELOfflineActivateStatus.OfflineActivateRecvRequest, statuses);
-                    Assert.Equal("request-F2", (string)ActivationCache()["SN-F2"]["request"]);
+                    Assert.Equal(new[] { BRIRERELOfflineActivateStatus.OfflineActivateRecvRequest, BRIRERELOfflineActivateStatus.OfflineActivateSendRequest, BRIRERELOfflineActivateStatus.OfflineActivateRecvResult }, statuses);
 
+                    // Refused, the request leaves the cache, so the internet's return sends nothing again.
                     statuses.Clear();
                     handler.OnServerReachabilityChanged(true);
                     app.Do("wait 1");
-                    Assert.Equal(new[] { BRIRERELOfflineActivateStatus.OfflineActivateSendRequest, BRIRERELOfflineActivateStatus.OfflineActivateRecvResult }, statuses);
-                    Assert.Equal("", (string)ActivationCache()["SN-F2"]["result"]);
+                    Assert.Empty(statuses);
+                    Assert.Null(ActivationCache()["SN-F2"]);
                     handler.Destroy();
                 }
             }

@@ -4,7 +4,7 @@ using COMMON;
 namespace Module.MessageCenter
 {
     /// <summary>
-    /// One robot message, read from its 32-bit ID: the top byte is the module (a device type of the
+    /// One robot message, read from its 32-bit ID: bits 16-31 are the module (a device number of the
     /// working-device list) and the low 16 bits the message code. The code's range in the message
     /// table gives the message type.
     /// </summary>
@@ -34,7 +34,7 @@ namespace Module.MessageCenter
         public MessageEntity(int id)
         {
             MessageId = "0x" + id.ToString("X8");
-            ModuleId = (id >> 24) & 0xFF;
+            ModuleId = (id >> 16) & 0xFFFF;
             MessageCode = id & 0xFFFF;
             MessageType = -1;
             for (int i = 0; i < scopeValues.Count; i++)

@@ -1338,6 +1338,37 @@ namespace Base.CONTROL
                     }
                 }, true);
             }
+            else if (key == BRIRERELKeys.BRIRERELRobomasterGamePadHasMouse)
+            {
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterGamePadHasMouse, listener, delegate (BRIRERELResult result)
+                {
+                    if (result.Succeeded)
+                    {
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterGamePadHasMouse, result.Value.BoolValue);
+                    }
+                }, true);
+            }
+            else if (key == BRIRERELKeys.BRIRERELRobomasterGamePadHasKeyboard)
+            {
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterGamePadHasKeyboard, listener, delegate (BRIRERELResult result)
+                {
+                    if (result.Succeeded)
+                    {
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterGamePadHasKeyboard, result.Value.BoolValue);
+                    }
+                }, true);
+            }
+            else if (key == BRIRERELKeys.BRIRERELRobomasterGamePadBatteryWarning)
+            {
+                BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterGamePadBatteryWarning, listener, delegate (BRIRERELResult result)
+                {
+                    // Only a raised warning is handed on: its listeners warn on every call.
+                    if (result.Succeeded && result.Value.BoolValue)
+                    {
+                        Listener.Send(BRIRERELKeys.BRIRERELRobomasterGamePadBatteryWarning, result.Value.BoolValue);
+                    }
+                }, true);
+            }
             else if (key == BRIRERELKeys.BRIRERELRobomasterSystemCurrentBullets)
             {
                 BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELRobomasterSystemCurrentBullets, listener, delegate (BRIRERELResult result)
@@ -1881,6 +1912,18 @@ namespace Base.CONTROL
             else if (key == BRIRERELKeys.BRIRERELRobomasterGamePadFn)
             {
                 BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterGamePadFn, listener);
+            }
+            else if (key == BRIRERELKeys.BRIRERELRobomasterGamePadHasMouse)
+            {
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterGamePadHasMouse, listener);
+            }
+            else if (key == BRIRERELKeys.BRIRERELRobomasterGamePadHasKeyboard)
+            {
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterGamePadHasKeyboard, listener);
+            }
+            else if (key == BRIRERELKeys.BRIRERELRobomasterGamePadBatteryWarning)
+            {
+                BRIRERELServiceManager.Instance.Command.StopListening(BRIRERELKeys.BRIRERELRobomasterGamePadBatteryWarning, listener);
             }
             else if (key == BRIRERELKeys.BRIRERELRobomasterSystemCurrentBullets)
             {

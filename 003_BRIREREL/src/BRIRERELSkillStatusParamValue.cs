@@ -10,6 +10,6 @@ namespace BRIREREL
         {
             get;
             set;
-        }
+        } = new List<BRIRERELSkillInfo>();
     }
 }

@@ -173,6 +173,8 @@ namespace Module.Battle.System
             public override void Enter(SystemBattle root)
             {
                 mRoot = root;
+                // The room's judge data goes with the room: the next room (of any mode) writes its own.
+                DataPool.FindChild("BattleData").DeleteChildData("LocalJudgeData");
                 mRoot.mCoroutineTool.StartCoroutine(InitNat());
                 ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real)
                     .SendCurrState(BRIRERELAppPage.MainMenu, BRIRERELAppScene.NotShow);

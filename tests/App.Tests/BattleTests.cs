@@ -194,6 +194,51 @@ namespace App.Tests
         }
 
         [Fact]
+        public void TheMatchStartsWithoutAnException()
+        {
+            List<string> exceptions = new List<string>();
+            Application.LogCallback onLog = (text, trace, type) =>
+            {
+                if (type == LogType.Exception)
+                {
+                    exceptions.Add(text + trace);
+                }
+            };
+            using (RunningApp app = new RunningApp(RunningApp.ServerUrl))
+            {
+                OpenLobby(app);
+                Application.logMessageReceived += onLog;
+                try
+                {
+                    StartRace(app);
+                }
+                finally
+                {
+                    Application.logMessageReceived -= onLog;
+                }
+                Assert.NotNull(Engine.FindPath(kBattle + "/FPVBattlePanel"));
+                Assert.Empty(exceptions);
+            }
+        }
+
+        [Fact]
+        public void ARaceRoomAfterAnArenaRoomInOneVisitStillPlaysTheRace()
+        {
+            using (RunningApp app = new RunningApp(RunningApp.ServerUrl))
+            {
+                OpenLobby(app);
+                CreateRoom(app, "Arena");
+                Engine.FindPath(kRoom).GetComponent<ViewBattleRoomArena>().OnEnterLobby();
+                WaitFor(app, kBattle + "/LobbyPanel");
+
+                StartRace(app);
+
+                Assert.Equal("race", Common.FindData("BattleData", "LocalJudgeData", "Mode").GetValue<string>());
+                Assert.NotNull(Engine.FindPath(kBattle + "/FPVBattlePanel"));
+            }
+        }
+
+        [Fact]
         public void TheRaceJudgeTimesAndRanksTheRunAndTheLastCheckpointEndsIt()
         {
             using (RunningApp app = new RunningApp(RunningApp.ServerUrl))

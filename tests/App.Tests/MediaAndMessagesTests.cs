@@ -237,7 +237,7 @@ namespace App.Tests
             using (RunningApp app = new RunningApp(RunningApp.ServerUrl))
             {
                 app.Do("wait 2");
-                RobotSets(BRIRERELKeys.BRIRERELRobomasterSystemWorkingDevices, List((int)BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_ESC));
+                RobotSets(BRIRERELKeys.BRIRERELRobomasterSystemWorkingDevices, List((int)BRIRERELRobotDeviceType.ESC_WHEEL0));
 
                 RobotSets(BRIRERELKeys.BRIRERELRobomasterSystemExceptions, List(0x03140001, 0x0314C001));
                 app.Do("wait 0.1");
@@ -272,7 +272,7 @@ namespace App.Tests
                 Assert.False(Shows(kToast));
 
                 // A message already reported stays quiet when its device comes up.
-                RobotSets(BRIRERELKeys.BRIRERELRobomasterSystemWorkingDevices, List((int)BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_ESC));
+                RobotSets(BRIRERELKeys.BRIRERELRobomasterSystemWorkingDevices, List((int)BRIRERELRobotDeviceType.ESC_WHEEL0));
                 RobotSets(BRIRERELKeys.BRIRERELRobomasterSystemExceptions, List(0x0314C001, 0x0314C002));
                 app.Do("wait 0.1");
                 Assert.Equal("0x0314C002", Text(kToast + "/Text"));
@@ -280,10 +280,23 @@ namespace App.Tests
                 app.Do("wait 2.5");
                 RobotSets(BRIRERELKeys.BRIRERELRobomasterSystemConnection, new BRIRERELBoolParamValue(false));
                 RobotSets(BRIRERELKeys.BRIRERELRobomasterSystemConnection, new BRIRERELBoolParamValue(true));
-                RobotSets(BRIRERELKeys.BRIRERELRobomasterSystemWorkingDevices, List((int)BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_ESC, (int)BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_GIMBAL));
+                RobotSets(BRIRERELKeys.BRIRERELRobomasterSystemWorkingDevices, List((int)BRIRERELRobotDeviceType.ESC_WHEEL0, (int)BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_GIMBAL));
                 RobotSets(BRIRERELKeys.BRIRERELRobomasterSystemExceptions, List(0x0314C001));
                 app.Do("wait 0.1");
                 Assert.Equal("0x0314C001", Text(kToast + "/Text"));
+            }
+        }
+
+        [Fact]
+        public void RobotMessagesOfEveryDeviceNumberReachTheToast()
+        {
+            using (RunningApp app = new RunningApp(RunningApp.ServerUrl))
+            {
+                app.Do("wait 2");
+                RobotSets(BRIRERELKeys.BRIRERELRobomasterSystemWorkingDevices, List((int)BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_GIMBAL));
+                RobotSets(BRIRERELKeys.BRIRERELRobomasterSystemExceptions, List(0x04008001, 0x03008201, 0x03000101, 0x18008001));
+                app.Do("wait 0.1");
+                Assert.Equal("0x04008001", Text(kToast + "/Text"));
             }
         }
 
@@ -306,6 +319,18 @@ namespace App.Tests
                 app.Do("wait 0.5");
                 Assert.Equal("Gamepad connected", Text(kPopUp + "/ConnectStatus/Text"));
                 Assert.False(Shows(kPopUp + "/LowBattery"));
+            }
+        }
+
+        [Fact]
+        public void AKeyboardPluggedIntoTheGamepadIsToldByAPopUp()
+        {
+            using (RunningApp app = new RunningApp(RunningApp.ServerUrl))
+            {
+                app.Do("wait 2");
+                RobotSets(BRIRERELKeys.BRIRERELRobomasterGamePadHasKeyboard, new BRIRERELBoolParamValue(true));
+                app.Do("wait 2.5");
+                Assert.Equal("Keyboard connected", Text(kPopUp + "/ConnectStatus/Text"));
             }
         }
 

@@ -228,7 +228,7 @@ namespace Module.TOFAddress
                 value.time1 = 0;
                 value.time2 = 0;
                 
-                mControl.SendDeviceLEDColor(BRIREREL.BRIRERELRobotDeviceType.ROBOT_DEVICE_TOF, value);
+                mControl.SendDeviceLEDColor(BRIREREL.BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_SERVO, value);
                 // The same controller is fetched again inside the delayed call; after 3 s it sends
                 // ConstantBreathingOff with the same green colour to the same device.
                 Singleton<ClockMachine>.Instance.CreateClock(3,()=>{
@@ -241,7 +241,7 @@ namespace Module.TOFAddress
                     value1.loopCount = 0;
                     value1.time1 = 0;
                     value1.time2 = 0;
-                    ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real).SendDeviceLEDColor(BRIREREL.BRIRERELRobotDeviceType.ROBOT_DEVICE_TOF, value1);
+                    ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real).SendDeviceLEDColor(BRIREREL.BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_SERVO, value1);
                 });
 
                 // The callback reports true as soon as the commands are queued; it does not wait

@@ -101,6 +101,7 @@ namespace Module.MotorAddress.View
             EventMachine.SendEvent(MotorAddressEventID.SendAddressFlag, false);
             EventMachine.Unregister(CommonEventID.Event_RobotIsConnect, OnRobotIsConnect);
             EventMachine.Unregister(MotorAddressEventID.AddressProgress, OnRobomasterEscEncodingStatus);
+            Singleton<ClockMachine>.Instance.DestroyClock(nameof(ViewMotorAddress));
         }
 
         void OnRobotIsConnect(params object[] args)
@@ -301,7 +302,7 @@ namespace Module.MotorAddress.View
             // 到达第五步自动跳转
             if (step == 5 && mIsVideoFinish)
             {
-                Singleton<ClockMachine>.Instance.CreateClock(1, () => 
+                Singleton<ClockMachine>.Instance.CreateClock(nameof(ViewMotorAddress), 1, () => 
                 {
                     OnStage1NextStepButtonClick();
                 });

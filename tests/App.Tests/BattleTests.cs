@@ -105,7 +105,7 @@ namespace App.Tests
                 Assert.Equal("Learner", row.Find("Name").GetComponent<Text>().text);
                 Assert.True(row.Find("Name/host").gameObject.activeSelf);
                 Assert.True(NatDiscovery.Instance.isServer);
-                Assert.StartsWith("Room;Race;300000;800;4;2;", NatDiscovery.Instance.broadcastData);
+                Assert.StartsWith("Room;Race;300000;800;10;16;", NatDiscovery.Instance.broadcastData);
             }
         }
 

@@ -1,9 +1,12 @@
-// Stand-in for Unity's UnityEngine.Networking.NetworkTransport (the transport layer under the game network; here only its started state).
+// Stand-in for Unity's UnityEngine.Networking.NetworkTransport (the transport layer under the game network; here its started state and whether a discovery runs).
 namespace UnityEngine.Networking
 {
     public static class NetworkTransport
     {
         private static bool sIsStarted;
+
+        // Discoveries announcing or listening now (NetworkDiscovery counts itself in and out).
+        internal static int sDiscoveries;
 
         static NetworkTransport()
         {
@@ -25,10 +28,9 @@ namespace UnityEngine.Networking
             sIsStarted = false;
         }
 
-        // No LAN broadcast is sent from this machine, so discovery never runs.
         public static bool IsBroadcastDiscoveryRunning()
         {
-            return false;
+            return sDiscoveries > 0;
         }
     }
 }

@@ -111,7 +111,7 @@ namespace App.Tests
                 Transform row = LocalPlayerRow();
                 Assert.Equal("Learner", row.Find("Name").GetComponent<Text>().text);
                 Assert.True(row.Find("Name/host").gameObject.activeSelf);
-                Assert.StartsWith("Room;Race;300000;800;4;2;", NatDiscovery.Instance.broadcastData);
+                Assert.StartsWith("Room;Race;300000;800;10;16;", NatDiscovery.Instance.broadcastData);
             }
         }
 
@@ -206,6 +206,51 @@ namespace App.Tests
                     .GetAvailableValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemGameRoleConfig).Value;
                 Assert.Equal(16, role.numberOfTeams);
                 Assert.True(Engine.FindPath(kBattle + "/FPVBattlePanel/JoystickPanel").activeSelf);
+            }
+        }
+
+        [Fact]
+        public void TheMatchStartsWithoutAnException()
+        {
+            List<string> exceptions = new List<string>();
+            Application.LogCallback onLog = (text, trace, type) =>
+            {
+                if (type == LogType.Exception)
+                {
+                    exceptions.Add(text + trace);
+                }
+            };
+            using (RunningApp app = new RunningApp(RunningApp.ServerUrl))
+            {
+                OpenLobby(app);
+                Application.logMessageReceived += onLog;
+                try
+                {
+                    StartRace(app);
+                }
+                finally
+                {
+                    Application.logMessageReceived -= onLog;
+                }
+                Assert.NotNull(Engine.FindPath(kBattle + "/FPVBattlePanel"));
+                Assert.Empty(exceptions);
+            }
+        }
+
+        [Fact]
+        public void ARaceRoomAfterAnArenaRoomInOneVisitStillPlaysTheRace()
+        {
+            using (RunningApp app = new RunningApp(RunningApp.ServerUrl))
+            {
+                OpenLobby(app);
+                CreateRoom(app, "Arena");
+                Engine.FindPath(kRoom).GetComponent<ViewBattleRoomArena>().OnEnterLobby();
+                WaitFor(app, kBattle + "/LobbyPanel");
+
+                StartRace(app);
+
+                Assert.Equal("race", Common.FindData("BattleData", "LocalJudgeData", "Mode").GetValue<string>());
+                Assert.NotNull(Engine.FindPath(kBattle + "/FPVBattlePanel"));
             }
         }
 

@@ -45,7 +45,9 @@
  *   of true reports the firmware cfg first). StandInRobotRequestActivation sends the robot's activation
  *   request (RoboMaster events, BRIRERELActivationEventSubTypes): its serial number (the text of the
  *   system serial-number key's {"value":"..."}, "" if unset) and then the status
- *   RequestForegroundActivate (RMActivationStatus, int32).
+ *   RequestForegroundActivate (RMActivationStatus, int32). The app's StartServerActivation is answered,
+ *   as the robot does, with its request for the activation service (RequestForegroundActivate, the text
+ *   {"sn":"<serial number>"}), which the app posts to that service.
  * Threading: callbacks run synchronously on the caller's thread, inside the UnitySendEvent* call
  * that caused them, after the internal lock is released, so a callback may send again (nested
  * answers come before the outer call returns). A caller registers its tag before sending.
@@ -123,6 +125,15 @@
 #define ALBUM_PLACEHOLDER_FRAME "placeholder frame"
 
 #define VERSION_SIZE 32
+
+/* BRIRERELUnityEventType.RoboMaster, BRIRERELActivationEventSubTypes and RMActivationStatus (002_Module, 003_BRIREREL). */
+#define EVENT_TYPE_ROBOMASTER 9
+#define ACTIVATION_START_SERVER 5
+#define ACTIVATION_REQUEST_FOREGROUND 8
+#define ACTIVATION_SERIAL_NUMBER 10
+#define ACTIVATION_ROBOT_STATUS 11
+#define ACTIVATION_STATUS_REQUEST_FOREGROUND 1
+#define KEY_SYSTEM_SERIAL_NUMBER 0x05000005u
 
 #define SYNC_BUFFER_SIZE 2048
 #define MAX_CALLBACKS 64
@@ -802,6 +813,17 @@ static void handle_event(uint64_t event, const char *value, void *syncBuffer, ui
     case EVENT_TYPE_REMOTE_LINK:
         handle_album(&list, key, value);
         break;
+    case EVENT_TYPE_ROBOMASTER:
+        if (key == ACTIVATION_START_SERVER)
+        {
+            char serial[VERSION_SIZE] = "";
+            char request[VERSION_SIZE + 16];
+            const char *at = strstr(find_value(KEY_SYSTEM_SERIAL_NUMBER), "\"value\":\"");
+            read_quoted(at == NULL ? NULL : at + 9, serial);
+            snprintf(request, sizeof(request), "{\"sn\":\"%s\"}", serial);
+            queue_data(&list, ((uint64_t)EVENT_TYPE_ROBOMASTER << 32) | ACTIVATION_REQUEST_FOREGROUND, request, (int32_t)strlen(request) + 1);
+        }
+        break;
     default:
         break;
     }
@@ -921,13 +943,6 @@ void *GetRenderEventFunc(void)
 {
     return (void *)render_event;
 }
-
-/* BRIRERELUnityEventType.RoboMaster, BRIRERELActivationEventSubTypes and RMActivationStatus (002_Module, 003_BRIREREL). */
-#define EVENT_TYPE_ROBOMASTER 9
-#define ACTIVATION_SERIAL_NUMBER 10
-#define ACTIVATION_ROBOT_STATUS 11
-#define ACTIVATION_STATUS_REQUEST_FOREGROUND 1
-#define KEY_SYSTEM_SERIAL_NUMBER 0x05000005u
 
 void StandInRobotReportValue(uint32_t key, const char *value)
 {

@@ -399,10 +399,8 @@ namespace App.Tests
                     Assert.True(SettingManager.GetValue<bool>("System", "BRIRERELRobotInfo"));
 
                     view.OnDeviceActivation();
-                    app.Do("wait 2");
-                    // Asked for it, the robot hands its activation request over.
-                    RobotSendsText(BRIRERELActivationEventSubTypes.RequestForegroundActivate, "request-F1");
-                    app.Do("wait 2");
+                    // Asked for it, the robot hands its activation request over, and the service refuses it.
+                    app.Do("wait 4");
                     Assert.Equal(Text("deviceActivation_message3"), PromptText());
                     Assert.Equal(InfoShowConnect.STATE_ErrorServerReminds, InfoShowConnect.Instance.Step);
                     Assert.True(Shown(kGuidance + "/Step1"));

@@ -438,28 +438,15 @@ namespace UnityEngine
             int space = argument.IndexOf(' ');
             string name = space < 0 ? argument : argument.Substring(0, space);
             string value = space < 0 ? string.Empty : argument.Substring(space + 1);
-            Type keys = FindLoadedType("BRIREREL.BRIRERELKeys");
+            Type keys = PrefabContent.FindLoadedType("BRIREREL.BRIRERELKeys");
             FieldInfo key = keys == null ? null : keys.GetField(name, BindingFlags.Public | BindingFlags.Static);
-            uint code = key == null ? 0u : (uint)FindLoadedType("BRIREREL.BRIRERELKeyHelper").GetMethod("GetKeyValueByKey").Invoke(null, new object[] { key.GetValue(null) });
+            uint code = key == null ? 0u : (uint)PrefabContent.FindLoadedType("BRIREREL.BRIRERELKeyHelper").GetMethod("GetKeyValueByKey").Invoke(null, new object[] { key.GetValue(null) });
             if (code == 0u)
             {
                 Error("the robot has no key '" + name + "'");
                 return;
             }
             StandInRobotReportValue(code, value);
-        }
-
-        private static Type FindLoadedType(string fullName)
-        {
-            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                Type type = assembly.GetType(fullName);
-                if (type != null)
-                {
-                    return type;
-                }
-            }
-            return null;
         }
 
         // Entry points of the robot stand-in (stubs/native/unitybridge.c) that only the stand-in's user has.

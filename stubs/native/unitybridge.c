@@ -816,10 +816,9 @@ static void handle_event(uint64_t event, const char *value, void *syncBuffer, ui
     case EVENT_TYPE_ROBOMASTER:
         if (key == ACTIVATION_START_SERVER)
         {
-            char serial[VERSION_SIZE] = "";
+            char serial[VERSION_SIZE];
             char request[VERSION_SIZE + 16];
-            const char *at = strstr(find_value(KEY_SYSTEM_SERIAL_NUMBER), "\"value\":\"");
-            read_quoted(at == NULL ? NULL : at + 9, serial);
+            read_json_text(find_value(KEY_SYSTEM_SERIAL_NUMBER), "value", serial, sizeof(serial));
             snprintf(request, sizeof(request), "{\"sn\":\"%s\"}", serial);
             queue_data(&list, ((uint64_t)EVENT_TYPE_ROBOMASTER << 32) | ACTIVATION_REQUEST_FOREGROUND, request, (int32_t)strlen(request) + 1);
         }
@@ -952,20 +951,18 @@ void StandInRobotReportValue(uint32_t key, const char *value)
     {
         queue_firmware_cfg(&list);
     }
-    store_value(key, value ? value : "");
-    queue_push(&list, key);
+    report(&list, key, value ? value : "");
     pthread_mutex_unlock(&sLock);
     deliver(&list);
 }
 
 void StandInRobotRequestActivation(void)
 {
-    char serial[VERSION_SIZE] = "";
+    char serial[VERSION_SIZE];
     int32_t status = ACTIVATION_STATUS_REQUEST_FOREGROUND;
     DeliveryList list = { 0 };
     pthread_mutex_lock(&sLock);
-    const char *value = strstr(find_value(KEY_SYSTEM_SERIAL_NUMBER), "\"value\":\"");
-    read_quoted(value == NULL ? NULL : value + 9, serial);
+    read_json_text(find_value(KEY_SYSTEM_SERIAL_NUMBER), "value", serial, sizeof(serial));
     queue_data(&list, ((uint64_t)EVENT_TYPE_ROBOMASTER << 32) | ACTIVATION_SERIAL_NUMBER, serial, (int32_t)strlen(serial) + 1);
     queue_data(&list, ((uint64_t)EVENT_TYPE_ROBOMASTER << 32) | ACTIVATION_ROBOT_STATUS, &status, (int32_t)sizeof(status));
     pthread_mutex_unlock(&sLock);

@@ -107,6 +107,17 @@ namespace UnityEngine
 
         private static Type FindType(string fullName)
         {
+            Type type = FindLoadedType(fullName);
+            if (type == null)
+            {
+                throw new TypeLoadException("A prefab names a script that is not built: " + fullName);
+            }
+            return type;
+        }
+
+        // The type of that full name in any loaded assembly, or null.
+        internal static Type FindLoadedType(string fullName)
+        {
             foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
             {
                 Type type = assembly.GetType(fullName);
@@ -115,7 +126,7 @@ namespace UnityEngine
                     return type;
                 }
             }
-            throw new TypeLoadException("A prefab names a script that is not built: " + fullName);
+            return null;
         }
 
         internal static GameObject CreateChild(Transform parent, string name)

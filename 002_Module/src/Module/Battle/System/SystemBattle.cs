@@ -173,8 +173,6 @@ namespace Module.Battle.System
             public override void Enter(SystemBattle root)
             {
                 mRoot = root;
-                // The room's judge data goes with the room: the next room (of any mode) writes its own.
-                DataPool.FindChild("BattleData").DeleteChildData("LocalJudgeData");
                 mRoot.mCoroutineTool.StartCoroutine(InitNat());
                 ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real)
                     .SendCurrState(BRIRERELAppPage.MainMenu, BRIRERELAppScene.NotShow);
@@ -396,6 +394,10 @@ namespace Module.Battle.System
                 // reuses the live connection, and starting it again would fail.
                 if (mRoot.mLastState == State.Lobby)
                 {
+                    // The last room's player and judge data go with it (its players may write them until the
+                    // network is rebuilt): this room (of any mode) writes its own.
+                    DataPool.FindChild("BattleData").DeleteChildData("LocalPlayerData");
+                    DataPool.FindChild("BattleData").DeleteChildData("LocalJudgeData");
                     if (IsHost)
                     {
                         mRoot.mCoroutineTool.StartCoroutine(StartHost());

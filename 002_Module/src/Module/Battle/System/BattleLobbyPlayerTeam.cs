@@ -98,8 +98,33 @@ namespace Module.Battle.System
             EventMachine.SendEvent(BattleTeamEventID.EventID_UpdateLobbyPlayerInfo, netId.Value, mName, mIsHost, mIsReady, mTeamID, mAvatarID, isLocalPlayer, mTeamNum);
             if (mIsHost)
             {
+                WriteJudgeInfo();
                 EventMachine.SendEvent(BattleTeamEventID.EventID_UpdateLobbyJudgeInfo, isServer, mGunMode, mGameTime, mMaxHp, mSpeed, mReviveEnable, mStronghold);
             }
+        }
+
+        // The host's player carries the rules, so every device writes the room's judge record from it.
+        private void WriteJudgeInfo()
+        {
+            LOGIC.Data judgeData = LOGIC.DataPool.FindChild("BattleData", "LocalJudgeData");
+            if (judgeData == null)
+            {
+                judgeData = LOGIC.DataPool.FindChild("BattleData").CreatChildData("LocalJudgeData", "localplayer");
+                judgeData.CreatChildData("Mode", "conquer");
+                judgeData.CreatChildData("Time", mGameTime);
+                judgeData.CreatChildData("Armor", mMaxHp);
+                judgeData.CreatChildData("WaterGunType", mGunMode);
+                judgeData.CreatChildData("SpeedLevel", mSpeed);
+                judgeData.CreatChildData("ReviveEnable", mReviveEnable == 1);
+                judgeData.CreatChildData("Stronghold", mStronghold);
+            }
+            judgeData.FindChild("Mode").Value = "conquer";
+            judgeData.FindChild("Time").Value = mGameTime;
+            judgeData.FindChild("Armor").Value = mMaxHp;
+            judgeData.FindChild("WaterGunType").Value = mGunMode;
+            judgeData.FindChild("SpeedLevel").Value = mSpeed;
+            judgeData.FindChild("ReviveEnable").Value = mReviveEnable == 1;
+            judgeData.FindChild("Stronghold").Value = mStronghold;
         }
 
         #region room events of the local player

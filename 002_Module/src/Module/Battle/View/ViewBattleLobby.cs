@@ -30,7 +30,7 @@ namespace Module.Battle.View
 
         private Transform mRoomList;
 
-        private readonly List<string> mListedRooms = new List<string>();
+        private readonly Dictionary<string, GameObject> mListedRooms = new Dictionary<string, GameObject>();
 
         private void Start()
         {
@@ -46,8 +46,10 @@ namespace Module.Battle.View
         }
 
         /// <summary>
-        /// A room is listed once, under its guid, from the first announcement heard
-        /// (Name;Mode;Time;HPMax;MaxNum;TeamCount;Guid;BattleVersion;IsPlaying).
+        /// The list follows the announcements the discovery holds
+        /// (Name;Mode;Time;HPMax;MaxNum;TeamCount;Guid;BattleVersion;IsPlaying): a row per room not
+        /// playing, under its guid, showing its latest announcement; a room no longer heard or now
+        /// playing leaves the list.
         /// </summary>
         private void Update()
         {
@@ -55,20 +57,35 @@ namespace Module.Battle.View
             {
                 return;
             }
+            List<string> heard = new List<string>();
             foreach (NetworkBroadcastResult broadcast in NatDiscovery.Instance.broadcastsReceived.Values)
             {
                 string[] room = Encoding.Unicode.GetString(broadcast.broadcastData).Split(';');
-                if (room.Length < 9 || mListedRooms.Contains(room[6]))
+                if (room.Length < 9 || bool.Parse(room[8]))
                 {
                     continue;
                 }
-                mListedRooms.Add(room[6]);
-                GameObject row = Instantiate(mRoomList.Find("Room").gameObject, mRoomList);
-                row.name = room[6];
-                row.SetActive(true);
+                heard.Add(room[6]);
+                GameObject row;
+                if (!mListedRooms.TryGetValue(room[6], out row))
+                {
+                    row = Instantiate(mRoomList.Find("Room").gameObject, mRoomList);
+                    row.name = room[6];
+                    row.SetActive(true);
+                    mListedRooms.Add(room[6], row);
+                }
                 row.transform.Find("Name").GetComponent<Text>().text = room[0] + " (" + room[1] + ")";
                 string ip = broadcast.serverAddress;
+                row.GetComponent<Button>().onClick.RemoveAllListeners();
                 row.GetComponent<Button>().onClick.AddListener(() => OnEnterRoom(ip, room));
+            }
+            foreach (string guid in new List<string>(mListedRooms.Keys))
+            {
+                if (!heard.Contains(guid))
+                {
+                    Destroy(mListedRooms[guid]);
+                    mListedRooms.Remove(guid);
+                }
             }
         }
 

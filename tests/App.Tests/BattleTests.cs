@@ -255,6 +255,62 @@ namespace App.Tests
         }
 
         [Fact]
+        public void ArenaAndRaceRoomsAfterATeamRoomSeatThePlayerAndTheArenaMatchRunsItsClock()
+        {
+            using (RunningApp app = new RunningApp(RunningApp.ServerUrl))
+            {
+                OpenLobby(app);
+                CreateRoom(app, "Team");
+                Engine.FindPath(kRoom).GetComponent<ViewBattleRoomTeam>().OnEnterLobby();
+                WaitFor(app, kBattle + "/LobbyPanel");
+
+                CreateRoom(app, "Arena");
+                Assert.Equal("Learner", LocalPlayerRow().Find("Name").GetComponent<Text>().text);
+                Assert.StartsWith("Room;Arena;", NatDiscovery.Instance.broadcastData);
+                Engine.FindPath(kRoom).GetComponent<ViewBattleRoomArena>().OnReady(true);
+                app.Do("wait 30");
+                Assert.NotEqual(-1, Common.FindData("BattleData", "LocalPlayerData", "ID").GetValue<int>());
+                Assert.StartsWith("02:", TextAt(kBattle + "/BattlePanel/TimePanel/Image/TimeText"));
+
+                // Leaving from the match, the arena's players write their records until the network is rebuilt.
+                Engine.FindPath(kBattle + "/BattlePanel").GetComponent<ViewBattlePlayArena>().OnEnterLobby();
+                app.Do("click UIViewRoot/ViewInfoShow/ButtonConfirm");
+                WaitFor(app, kBattle + "/LobbyPanel");
+                StartRace(app);
+                Assert.Equal("race", Common.FindData("BattleData", "LocalJudgeData", "Mode").GetValue<string>());
+                Assert.Equal("Learner", Common.FindData("BattleData", "LocalPlayerData", "Name").GetValue<string>());
+            }
+        }
+
+        [Fact]
+        public void ATeamMatchKeepsTheRoomsChoicesAndEndsAtItsTimeBackInTheRoom()
+        {
+            using (RunningApp app = new RunningApp(RunningApp.ServerUrl))
+            {
+                OpenLobby(app);
+                CreateRoom(app, "Team");
+                ViewBattleRoomTeam room = Engine.FindPath(kRoom).GetComponent<ViewBattleRoomTeam>();
+                Step(app, "Time", -4);
+                Step(app, "Speed", 1);
+                room.OnChangeReviverEnable(true);
+                app.Do("wait 0.5");
+                room.OnReady(true);
+                app.Do("wait 30");
+
+                Assert.Null(Engine.FindPath(kRoom));
+                Assert.Equal("conquer", Common.FindData("BattleData", "LocalJudgeData", "Mode").GetValue<string>());
+                Assert.Equal(1, Common.FindData("BattleData", "LocalJudgeData", "Time").GetValue<int>());
+                Assert.Equal(2, Common.FindData("BattleData", "LocalJudgeData", "SpeedLevel").GetValue<int>());
+                Assert.True(Common.FindData("BattleData", "LocalJudgeData", "ReviveEnable").GetValue<bool>());
+                for (int i = 0; i < 70 && Engine.FindPath(kRoom) == null; i++)
+                {
+                    app.Do("wait 1");
+                }
+                Assert.NotNull(Engine.FindPath(kRoom));
+            }
+        }
+
+        [Fact]
         public void TheRaceJudgeTimesAndRanksTheRunAndTheLastCheckpointEndsIt()
         {
             using (RunningApp app = new RunningApp(RunningApp.ServerUrl))
@@ -305,7 +361,7 @@ namespace App.Tests
 
                 room.OnOpenAdvanced();
                 app.Do("wait 0.2");
-                Engine.FindPath(kRoom + "/AdvancedPanel(Clone)").GetComponent<ViewBattleAdvanced>().OnSetHit(50);
+                app.Do("slide " + kRoom + "/AdvancedPanel(Clone)/Background/AdvancedView/Viewport/Content/BulletATKNode/Slider 50");
                 Assert.Equal(50, ConfigurationManager.GetValue<int>("MultiPlayerConfigurationData", "JudgeConfiguration", "Hit", "value"));
             }
         }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity player's main loop and its user input: runs frames and plays the user's actions, one a line (wait, click, hold, drag, toggle, type, slide, select, key, web, call, robot, tree, quit).
+// Stand-in for the Unity player's main loop and its user input: runs frames and plays the user's actions, one a line (wait, click, hold, drag, toggle, type, slide, select, key, keydown, keyup, mouse, web, call, robot, tree, quit).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -83,6 +83,15 @@ namespace UnityEngine
                         break;
                     case "key":
                         Key(rest);
+                        break;
+                    case "keydown":
+                        HoldKey(rest, true);
+                        break;
+                    case "keyup":
+                        HoldKey(rest, false);
+                        break;
+                    case "mouse":
+                        Mouse(rest);
                         break;
                     case "web":
                         Web(rest);
@@ -308,6 +317,34 @@ namespace UnityEngine
                 return;
             }
             Engine.PressKey(key);
+        }
+
+        // The key (or mouse button, Mouse0/Mouse1) is held from `keydown` until `keyup`.
+        private void HoldKey(string argument, bool held)
+        {
+            KeyCode key;
+            if (!Enum.TryParse(argument, true, out key))
+            {
+                Error("unknown key '" + argument + "'");
+                return;
+            }
+            Input.Hold(key, held);
+        }
+
+        // The mouse moves by DX, DY in the next frame.
+        private void Mouse(string argument)
+        {
+            string dx;
+            string dy = LastWord(argument, out dx);
+            float x;
+            float y;
+            if (!float.TryParse(dx, NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+                || !float.TryParse(dy, NumberStyles.Float, CultureInfo.InvariantCulture, out y))
+            {
+                Error("mouse needs DX and DY, got '" + argument + "'");
+                return;
+            }
+            Input.MoveMouse(x, y);
         }
 
         private void Web(string argument)

@@ -250,20 +250,58 @@ namespace App.Tests
         }
 
         [Fact]
-        public void ArrowKeysAimOnlyWhileTheMouseIsCaptured()
+        public void CursorIsCapturedInSoloAndFreedWhileAViewIsOverItOrTabIsHeld()
         {
             using (Solo app = new Solo())
             {
-                app.Do("key RightArrow");
-                app.Do("key RightArrow");
+                Assert.False(Cursor.visible);
+                Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
+
+                app.Do("call " + kView + " ViewSinglePlayer.OpenSetting");
+                app.Do("wait 0.5");
+                Assert.True(Cursor.visible);
+                Assert.Equal(CursorLockMode.None, Cursor.lockState);
+                app.Do("mouse 40 0");
                 Assert.Equal(1024, Pose()[3]);
 
-                // Nothing in single player captures the mouse; this stands for the capture the FPV tool makes.
-                Cursor.visible = false;
-                app.Do("key RightArrow");
-                app.Do("key RightArrow");
-                Cursor.visible = true;
+                app.Do("call UIViewRoot/ViewSetting ViewSetting.OnCloseSetting");
+                app.Do("wait 0.5");
+                Assert.False(Cursor.visible);
+                app.Do("keydown Tab");
+                Assert.True(Cursor.visible);
+                app.Do("keyup Tab");
+                Assert.False(Cursor.visible);
+
+                app.Do("call " + kView + " ViewSinglePlayer.BackToMenu");
+                app.Do("click UIViewRoot/ViewInfoShow/ButtonConfirm");
+                app.Do("wait 1");
+                Assert.True(Cursor.visible);
+            }
+        }
+
+        [Fact]
+        public void HeldShiftAndWDriveAtFullSpeedWhileTheMouseAimsAndItsLeftButtonFires()
+        {
+            using (Solo app = new Solo())
+            {
+                app.Do("keydown LeftShift");
+                app.Do("keydown W");
+                app.Do("wait 0.2");
+                Assert.Equal(1684, Pose()[0]);
+                app.Do("keyup W");
+                app.Do("keyup LeftShift");
+
+                app.Do("mouse 40 0");
                 Assert.True(Pose()[3] > 1024);
+                app.Do("wait 0.1");
+                Assert.Equal(1024, Pose()[3]);
+
+                app.Do("keydown Mouse0");
+                app.Do("wait 0.1");
+                Assert.Equal(1, (int)RobotKept(BRIRERELKeys.BRIRERELRobomasterWaterGunWaterGunFire)["value"]);
+                app.Do("keyup Mouse0");
+                app.Do("wait 0.1");
+                Assert.Equal(0, (int)RobotKept(BRIRERELKeys.BRIRERELRobomasterWaterGunWaterGunFire)["value"]);
             }
         }
 

@@ -6,5 +6,12 @@ namespace UnityEngine
         public static bool visible { get; set; } = true;
 
         public static CursorLockMode lockState { get; set; }
+
+        // A new start shows the cursor, free, as the player starts.
+        internal static void ResetCursor()
+        {
+            visible = true;
+            lockState = CursorLockMode.None;
+        }
     }
 }

@@ -165,6 +165,7 @@ namespace UnityEngine
             Random.ResetSeed();
             Screen.ResetScreen();
             Input.ResetInput();
+            Cursor.ResetCursor();
             PlayerPrefs.ResetForTests();
             Resources.ResetCache();
             Application.ResetState();

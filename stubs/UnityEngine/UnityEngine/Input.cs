@@ -1,4 +1,6 @@
-// Stand-in for UnityEngine.Input: keys come from Engine.PressKey for one frame; no mouse buttons, axes, joysticks or touches on this desktop run.
+// Stand-in for UnityEngine.Input: keys come from Engine.PressKey for one frame or are held from Hold(key, true) to Hold(key, false)
+// (Mouse0 and Mouse1 are the mouse buttons); the mouse moves by MoveMouse (the "Mouse X"/"Mouse Y" axes for one frame); no other
+// axes, no joysticks or touches on this desktop run.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -7,9 +9,13 @@ namespace UnityEngine
     {
         private static readonly object sLock = new object();
         private static readonly HashSet<KeyCode> sPressed = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> sHolding = new HashSet<KeyCode>();
         private static HashSet<KeyCode> sHeld = new HashSet<KeyCode>();
         private static HashSet<KeyCode> sDown = new HashSet<KeyCode>();
         private static HashSet<KeyCode> sUp = new HashSet<KeyCode>();
+        private static Vector2 sMouseMove;
+        private static Vector2 sMouseDelta;
+        private static Vector3 sMousePosition;
         private static readonly Gyroscope sGyro = new Gyroscope();
         private static readonly LocationService sLocation = new LocationService();
 
@@ -32,7 +38,7 @@ namespace UnityEngine
 
         public static Vector3 mousePosition
         {
-            get { return Vector3.zero; }
+            get { return sMousePosition; }
         }
 
         public static Gyroscope gyro
@@ -62,7 +68,11 @@ namespace UnityEngine
 
         public static float GetAxis(string axisName)
         {
-            return 0f;
+            if (axisName == "Mouse X")
+            {
+                return sMouseDelta.x;
+            }
+            return axisName == "Mouse Y" ? sMouseDelta.y : 0f;
         }
 
         public static bool GetButton(string buttonName)
@@ -72,12 +82,12 @@ namespace UnityEngine
 
         public static bool GetMouseButton(int button)
         {
-            return false;
+            return GetKey(KeyCode.Mouse0 + button);
         }
 
         public static bool GetMouseButtonDown(int button)
         {
-            return false;
+            return GetKeyDown(KeyCode.Mouse0 + button);
         }
 
         public static string[] GetJoystickNames()
@@ -93,12 +103,36 @@ namespace UnityEngine
             }
         }
 
-        // Keys pressed since the last frame are down and held in this frame; keys held in the last frame and not pressed again are up.
+        internal static void Hold(KeyCode key, bool held)
+        {
+            lock (sLock)
+            {
+                if (held)
+                {
+                    sHolding.Add(key);
+                }
+                else
+                {
+                    sHolding.Remove(key);
+                }
+            }
+        }
+
+        internal static void MoveMouse(float x, float y)
+        {
+            lock (sLock)
+            {
+                sMouseMove += new Vector2(x, y);
+            }
+        }
+
+        // Keys pressed since the last frame or held are down and held in this frame; keys held in the last frame and not pressed again are up.
         internal static void BeginFrame()
         {
             lock (sLock)
             {
                 HashSet<KeyCode> held = new HashSet<KeyCode>(sPressed);
+                held.UnionWith(sHolding);
                 HashSet<KeyCode> up = new HashSet<KeyCode>(sHeld);
                 up.ExceptWith(held);
                 HashSet<KeyCode> down = new HashSet<KeyCode>(held);
@@ -107,6 +141,9 @@ namespace UnityEngine
                 sHeld = held;
                 sDown = down;
                 sUp = up;
+                sMouseDelta = sMouseMove;
+                sMouseMove = Vector2.zero;
+                sMousePosition += (Vector3)sMouseDelta;
             }
         }
 
@@ -115,6 +152,10 @@ namespace UnityEngine
             lock (sLock)
             {
                 sPressed.Clear();
+                sHolding.Clear();
+                sMouseMove = Vector2.zero;
+                sMouseDelta = Vector2.zero;
+                sMousePosition = Vector3.zero;
                 sHeld = new HashSet<KeyCode>();
                 sDown = new HashSet<KeyCode>();
                 sUp = new HashSet<KeyCode>();

@@ -24,6 +24,8 @@ namespace UnityEngine
         DownArrow = 274,
         RightArrow = 275,
         LeftArrow = 276,
-        LeftShift = 304
+        LeftShift = 304,
+        Mouse0 = 323,
+        Mouse1 = 324
     }
 }

@@ -248,7 +248,7 @@ namespace UnityEngine
             }
         }
 
-        // The user presses the handle, drags it to the value and lets go.
+        // The user presses the handle, drags it to the value, holds it there for a frame and lets go.
         private void Slide(string argument)
         {
             string path;
@@ -269,6 +269,7 @@ namespace UnityEngine
             GameObject pressed = ExecuteHierarchy<IPointerDownHandler>(target, handler => handler.OnPointerDown(eventData));
             slider.value = value;
             Execute<IDragHandler>(target, handler => handler.OnDrag(eventData));
+            Engine.RunFrame();
             Execute<IEndDragHandler>(target, handler => handler.OnEndDrag(eventData));
             if (pressed != null)
             {

@@ -28,9 +28,11 @@ namespace UnityEngine
         }
 
         // Each line of a prefab's script list: [child/path:] Namespace.ScriptType [field=value ...], where a list field takes
-        // value,value...; an event field wired as event>Method calls that method of the nearest script on the object or above it
-        // (a persistent listener); or [child/path:] inactive (the object starts inactive); or [child/path:] children=name,name...
-        // (the object holds just these children, none when the list is empty, so a Find of any other gives null). '#' starts a comment.
+        // value,value..., an object or component field the path of an object in the prefab, and field.field=value sets a field
+        // of the object a field holds (made when it holds none); an event field wired as event>Method calls that method of the
+        // nearest script on the object or above it (a persistent listener); or [child/path:] inactive (the object starts
+        // inactive); or [child/path:] children=name,name... (the object holds just these children, none when the list is empty,
+        // so a Find of any other gives null). '#' starts a comment.
         internal static void AddScripts(GameObject prefab, string[] lines)
         {
             foreach (string line in lines)
@@ -76,20 +78,34 @@ namespace UnityEngine
                     int equals = parts[i].IndexOf('=');
                     string name = parts[i].Substring(0, equals);
                     string value = parts[i].Substring(equals + 1);
-                    FieldInfo field = script.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                    object owner = script;
+                    int dot = name.IndexOf('.');
+                    if (dot > 0)
+                    {
+                        FieldInfo outer = script.GetType().GetField(name.Substring(0, dot), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                        owner = outer.GetValue(script) ?? Activator.CreateInstance(outer.FieldType);
+                        outer.SetValue(script, owner);
+                        name = name.Substring(dot + 1);
+                    }
+                    FieldInfo field = owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                     if (field != null)
                     {
-                        field.SetValue(script, ParseValue(value, field.FieldType));
+                        field.SetValue(owner, ParseValue(value, field.FieldType, prefab));
                         continue;
                     }
-                    PropertyInfo property = script.GetType().GetProperty(name);
-                    property.SetValue(script, ParseValue(value, property.PropertyType));
+                    PropertyInfo property = owner.GetType().GetProperty(name);
+                    property.SetValue(owner, ParseValue(value, property.PropertyType, prefab));
                 }
             }
         }
 
-        private static object ParseValue(string value, Type type)
+        private static object ParseValue(string value, Type type, GameObject prefab)
         {
+            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                Transform found = prefab.transform.Find(value);
+                return type == typeof(GameObject) ? (object)found.gameObject : found.GetComponent(type);
+            }
             Type element = type.IsArray ? type.GetElementType()
                 : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
             if (element == null)
@@ -100,7 +116,7 @@ namespace UnityEngine
             Array array = Array.CreateInstance(element, items.Length);
             for (int i = 0; i < items.Length; i++)
             {
-                array.SetValue(ParseValue(items[i], element), i);
+                array.SetValue(ParseValue(items[i], element, prefab), i);
             }
             return type.IsArray ? array : Activator.CreateInstance(type, array);
         }

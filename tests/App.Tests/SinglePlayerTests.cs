@@ -149,6 +149,13 @@ namespace App.Tests
             app.Do("wait 0.2");
         }
 
+        /// <summary>The robot reports a button of its gamepad pressed, then released.</summary>
+        private static void Gamepad(Solo app, BRIRERELKeys button)
+        {
+            app.Do("robot " + button + " {\"value\":true}");
+            app.Do("robot " + button + " {\"value\":false}");
+        }
+
         /// <summary>The samples of an Opus file as RecordAudioComponent writes it (2-byte length, packet).</summary>
         private static List<short> DecodeOpus(string path)
         {
@@ -321,7 +328,7 @@ namespace App.Tests
                 app.Do("wait 0.1");
                 Assert.True(Engine.FindPath(kCoolDown).activeSelf);
 
-                Engine.FindPath(kView + "/ReticlePanel/FireOverHeat").GetComponent<FireOverHeat>().OnOverheatCoolDown();
+                Gamepad(app, BRIRERELKeys.BRIRERELRobomasterGamePadC1);
                 Assert.Equal(1, asked);
 
                 Robot.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemGunCoolDown, new BRIRERELLongParamValue(0));
@@ -416,6 +423,26 @@ namespace App.Tests
         }
 
         [Fact]
+        public void GamepadFnStartsTheCustomSkillAndStopsIt()
+        {
+            using (Solo app = new Solo())
+            {
+                BRIRERELLabManager lab = Singleton<BRIRERELLabManager>.Instance;
+                BRIRERELScratchProject skill = lab.NewProject();
+                lab.SetSkillProjectType(skill, BrirerelScratchProjectSkillType.FpvSkill);
+
+                Gamepad(app, BRIRERELKeys.BRIRERELRobomasterGamePadFn);
+                Assert.Equal(1200, (int)RobotKept(BRIRERELKeys.BRIRERELRobomasterSystemAbilitiesAttack)["value"]);
+                Assert.Null(RobotKept(BRIRERELKeys.BRIRERELRobomasterSystemStopSinglePlayerCustomSkill));
+
+                Gamepad(app, BRIRERELKeys.BRIRERELRobomasterGamePadFn);
+                Assert.Equal(1200, (int)RobotKept(BRIRERELKeys.BRIRERELRobomasterSystemStopSinglePlayerCustomSkill)["value"]);
+                Assert.Contains("Loading", Shown(app, kView + "/CustomSkillPanel"));
+                lab.SetSkillProjectType(skill, BrirerelScratchProjectSkillType.Normal);
+            }
+        }
+
+        [Fact]
         public void SpaceWithWMovesTheArmInsteadOfTheChassis()
         {
             using (Solo app = new Solo())
@@ -461,6 +488,29 @@ namespace App.Tests
                 app.Do("wait 0.1");
                 arm = (ulong)RobotKept(BRIRERELKeys.BRIRERELRobomasterArmCtrl)["value"];
                 Assert.Equal(0UL, (arm >> 47) & 1);
+            }
+        }
+
+        [Fact]
+        public void ArmStylesTwoAndThreeMoveTheArm()
+        {
+            using (Solo app = new Solo())
+            {
+                const string kArm = kView + "/RoboticArmControlPanelRoot/RoboticArmControlPanel";
+                app.Do("call " + kArm + " RoboticArmControlPanel.OnOpenRobotArmControlPanel");
+                app.Do("call " + kArm + " RoboticArmControlPanel.OnToggleTypeChanged 1");
+                app.Do("slide " + kArm + "/ControlPanel/RoboticArmControlType2/Slider1 1.5");
+                Assert.Equal(1354UL, (ulong)RobotKept(BRIRERELKeys.BRIRERELRobomasterArmCtrl)["value"] & 0x7FF);
+
+                app.Do("call " + kArm + " RoboticArmControlPanel.OnToggleTypeChanged 2");
+                GameObject stick = Engine.FindPath(kArm + "/ControlPanel/RoboticArmControlType3/ArmJoystick");
+                PointerEventData finger = new PointerEventData(EventSystem.current);
+                finger.position = (Vector2)stick.transform.position + new Vector2(0, 100);
+                stick.GetComponent<ArmJoystick>().OnPointerDown(finger);
+                app.Do("wait 0.1");
+                ulong arm = (ulong)RobotKept(BRIRERELKeys.BRIRERELRobomasterArmCtrl)["value"];
+                Assert.Equal(1024UL, arm & 0x7FF);
+                Assert.Equal(1684UL, (arm >> 11) & 0x7FF);
             }
         }
 
@@ -550,6 +600,29 @@ namespace App.Tests
                 JObject played = RobotKept(BRIRERELKeys.BRIRERELRobomasterSystemPlaySound);
                 Assert.Equal((uint)pushed["FileID"], (uint)played["SoundID"]);
                 Assert.Equal(1, (int)played["PlayTimes"]);
+            }
+        }
+
+        [Fact]
+        public void ClipListShowsAKeptClipWhichALongPressAndDeleteRemove()
+        {
+            using (Solo app = new Solo())
+            {
+                const string kCells = kRecorder + "/Root/AudioMsgPanel/Left/ScrollView/Viewport/Content";
+                ClearClips();
+                app.Do("click " + kRecorder + "/mRecordAudioBtn");
+                HoldRecord(app, kRecorder + "/mRecordAudioControl/mRecordBtn", 1.5f);
+                Assert.Contains("mAudioLength [Text \"1\"\"]", Shown(app, kCells));
+
+                app.Do("hold " + kCells + "/RecordAudioItem(Clone) 0.5");
+                Assert.Contains("mPopBtnRoot", Shown(app, kRecorder));
+                app.Do("call " + kRecorder + " RecordAudioPanel.OnDeleteAudioFile");
+                Assert.Empty(Clips());
+                Assert.DoesNotContain("mPopBtnRoot", Shown(app, kRecorder));
+                Assert.Single(Engine.FindPath(kCells).GetComponentsInChildren<RecordAudioItem>());
+
+                app.Do("click " + kRecorder + "/mCloseRecordAudioBtn");
+                Assert.DoesNotContain("mRecordAudioMsgPanel", Shown(app, kRecorder));
             }
         }
 
@@ -652,16 +725,16 @@ namespace App.Tests
         }
 
         [Fact]
-        public void DigitalZoomButtonZoomsTheRobotCameraInAndOut()
+        public void GamepadRightButtonZoomsTheRobotCameraInAndOut()
         {
             using (Solo app = new Solo())
             {
-                View.OnCameraDigitalZoom();
+                Gamepad(app, BRIRERELKeys.BRIRERELRobomasterGamePadMouseRightButton);
                 app.Do("wait 1");
                 Assert.Equal(400, RobotValue<BRIRERELParamValue>(BRIRERELKeys.BRIRERELCameraDigitalZoomFactor).IntValue);
                 Assert.DoesNotContain("SettingButton", Shown(app, kView));
 
-                View.OnCameraDigitalZoom();
+                Gamepad(app, BRIRERELKeys.BRIRERELRobomasterGamePadMouseRightButton);
                 app.Do("wait 1");
                 Assert.Equal(100, RobotValue<BRIRERELParamValue>(BRIRERELKeys.BRIRERELCameraDigitalZoomFactor).IntValue);
                 Assert.Contains("SettingButton", Shown(app, kView));

@@ -476,11 +476,18 @@ namespace RecordAudio
 
         public void OnLongPressItem(RecordAudioItem Item)
         {
+            mSelectItemIndex = Item.GetIndex();
+            mPopBtnRoot.SetActive(true);
         }
 
         //删除消息
         public void OnDeleteAudioFile()
         {
+            File.Delete(GetFileName(mSelectItemIndex));
+            mAudioRecordItemList.RemoveAt(mSelectItemIndex);
+            mLoopScrollRect.totalCount = mAudioRecordItemList.Count;
+            mPopBtnRoot.SetActive(false);
+            SetToBottom();
         }
 
         public void OnPlayLoopAudio()

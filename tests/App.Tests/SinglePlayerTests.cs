@@ -654,13 +654,13 @@ namespace App.Tests
 
                 app.Do("hold " + kCells + "/RecordAudioItem(Clone) 0.5");
                 Assert.Contains("mPopBtnRoot", Shown(app, kRecorder));
-                app.Do("call " + kRecorder + " RecordAudioPanel.OnDeleteAudioFile");
+                app.Do("click " + kRecorder + "/mPopBtnRoot/ButtonDelete");
                 Assert.Empty(Clips());
                 Assert.DoesNotContain("mPopBtnRoot", Shown(app, kRecorder));
                 Assert.Single(Engine.FindPath(kCells).GetComponentsInChildren<RecordAudioItem>());
 
                 app.Do("click " + kRecorder + "/mCloseRecordAudioBtn");
-                Assert.DoesNotContain("mRecordAudioMsgPanel", Shown(app, kRecorder));
+                Assert.DoesNotContain(" AudioMsgPanel", Shown(app, kRecorder));
             }
         }
 

@@ -137,6 +137,7 @@ namespace App.Tests
 
                 EnterRoom(app, GlobeValue.BattleVersion + 1);
                 Assert.Contains("The room uses a newer battle version", Prompt(app));
+                app.Do("click UIViewRoot/ViewInfoShow/ButtonConfirm");
                 EnterRoom(app, GlobeValue.BattleVersion - 1);
                 Assert.Contains("The room uses an older battle version", Prompt(app));
                 Assert.NotEqual(BRIRERELAppPage.ArenaOfRoom, RobotAppPage());
@@ -424,6 +425,8 @@ namespace App.Tests
             {
                 OpenLobby(app);
                 StartRace(app);
+                // Lost after the match's own link check 2 seconds in, which would give a second prompt.
+                app.Do("wait 2");
 
                 BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemConnection, new BRIRERELBoolParamValue(false));
                 app.Do("wait 1");

@@ -71,6 +71,8 @@ namespace App.Tests
             // The setting and configuration trees are built again from the files, as by the next process.
             typeof(SettingManager).GetField("mRoot", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             typeof(ConfigurationManager).GetField("mRoot", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            // Prompts still waiting for the open one go with the process.
+            ((Queue<object[]>)typeof(InfoShow).GetField("mWaitingPrompts", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         }
 
         /// <summary>The stand-in web server that .ci/run starts; its address comes from STANDIN_SERVER_URL.</summary>

@@ -848,6 +848,7 @@ namespace App.Tests
 
                 RobotSets(BRIRERELKeys.BRIRERELRobomasterSystemConnection, new BRIRERELBoolParamValue(false));
                 app.Do("wait 0.1");
+                app.Do("click " + kPrompt + "/ButtonConfirm");
                 page.OnTOFAddress();
                 app.Do("wait 0.1");
                 Assert.Equal(Languages.GetTextByKey("popup_armor_info2_desc"), Prompt());

@@ -373,6 +373,35 @@ namespace App.Tests
             }
         }
 
+        [Fact]
+        public void RobotLostDuringWheelAddressingShowsBothPromptsInTurnAndTheWalkthroughFails()
+        {
+            try
+            {
+                using (RunningApp app = StartWithSavedStep(3))
+                {
+                    LogIn(app);
+                    app.Do("wait 1.5");
+                    app.Do("click " + kGuidance + "/Step2/ButtonStart");
+                    RobotSets(BRIRERELKeys.BRIRERELRobomasterSystemConnection, new BRIRERELBoolParamValue(false));
+                    app.Do("wait 0.2");
+                    Assert.Equal(Text("guidance_disconnect_info"), PromptText());
+
+                    app.Do("click " + kPrompt + "/ButtonConfirm");
+                    app.Do("wait 0.2");
+                    Assert.Equal(Text("motor_address_disconnect_info"), PromptText());
+                    Assert.True(Shown(kGuidance + "/Failure"));
+                    app.Do("click " + kPrompt + "/ButtonConfirm");
+                    app.Do("wait 0.2");
+                    Assert.Null(PromptText());
+                }
+            }
+            finally
+            {
+                Forget();
+            }
+        }
+
         // ---- F1 activation in the walkthrough ----
 
         [Fact]
@@ -564,6 +593,7 @@ namespace App.Tests
                     app.Do("wait 0.2");
                     Assert.Null(Engine.FindPath("UIViewRoot/ViewMotorAddress"));
                     Assert.Equal(Text("motor_address_disconnect_info"), PromptText());
+                    app.Do("click " + kPrompt + "/ButtonConfirm");
 
                     system.OnMotorAddress();
                     app.Do("wait 0.1");

@@ -12,7 +12,7 @@ namespace UI
     /// has the confirm button only; a MultiSelect prompt lists its entries as toggles
     /// "Scroll View/Viewport/Content/Item0".. made from the inactive template "Item" there, and
     /// confirm hands the chosen index on. Either button closes the prompt before its action runs,
-    /// so an action may show the next prompt.
+    /// so an action may show the next prompt; then the first prompt that waited opens.
     /// </summary>
     public class ViewInfoShow : UIView
     {
@@ -128,6 +128,7 @@ namespace UI
             {
                 mConfirmAction();
             }
+            InfoShow.ShowWaitingPrompt();
         }
 
         private void OnCancelButtonClick()
@@ -137,6 +138,7 @@ namespace UI
             {
                 mCancelAction();
             }
+            InfoShow.ShowWaitingPrompt();
         }
     }
 }

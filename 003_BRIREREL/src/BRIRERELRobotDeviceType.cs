@@ -24,6 +24,8 @@ namespace BRIREREL
         Claw = 0xF00,
         RMADD_DELUXE_DEVICE = 0x1000,
         RMADD_DELUXE_CAST_DEVICE = 0x1100,
+        // No code names it, but RealController files each reported message under its device in a dictionary built
+        // from these members: the compass's messages (0x18008001, 0x18009001, which the message center hides) need it.
         BRIREREL_ROBOT_DEVICE_TYPE_COMPASS = 0x1800,
         ESC_WHEEL0 = 0x314,
         ESC_WHEEL1 = 0x315,

@@ -82,13 +82,13 @@ namespace UnityEngine
                         Select(rest);
                         break;
                     case "key":
-                        Key(rest);
+                        Key(rest, Engine.PressKey);
                         break;
                     case "keydown":
-                        HoldKey(rest, true);
+                        Key(rest, key => Input.Hold(key, true));
                         break;
                     case "keyup":
-                        HoldKey(rest, false);
+                        Key(rest, key => Input.Hold(key, false));
                         break;
                     case "mouse":
                         Mouse(rest);
@@ -309,7 +309,8 @@ namespace UnityEngine
             dropdown.value = index;
         }
 
-        private void Key(string argument)
+        // `key` presses the key for one frame; `keydown` holds it (or the mouse button Mouse0/Mouse1) until `keyup`.
+        private void Key(string argument, Action<KeyCode> play)
         {
             KeyCode key;
             if (!Enum.TryParse(argument, true, out key))
@@ -317,19 +318,7 @@ namespace UnityEngine
                 Error("unknown key '" + argument + "'");
                 return;
             }
-            Engine.PressKey(key);
-        }
-
-        // The key (or mouse button, Mouse0/Mouse1) is held from `keydown` until `keyup`.
-        private void HoldKey(string argument, bool held)
-        {
-            KeyCode key;
-            if (!Enum.TryParse(argument, true, out key))
-            {
-                Error("unknown key '" + argument + "'");
-                return;
-            }
-            Input.Hold(key, held);
+            play(key);
         }
 
         // The mouse moves by DX, DY in the next frame.

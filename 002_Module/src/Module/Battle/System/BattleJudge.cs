@@ -254,6 +254,31 @@ namespace Module.Battle.System
             yield return new WaitForSeconds(5);
         }
 
+        // Counts the room's time (JudgeConfiguration Time, in milliseconds) down on every device, a second a step, to 0.
+        protected IEnumerator CountDown()
+        {
+            int left = COMMON.ConfigurationManager.GetValue<int>("MultiPlayerConfigurationData", "JudgeConfiguration", "Time", "value") / 1000;
+            while (left > 0)
+            {
+                RpcTimeChange(left);
+                yield return new WaitForSeconds(1);
+                left--;
+            }
+            RpcTimeChange(0);
+        }
+
+        [ClientRpc]
+        private void RpcTimeChange(int secondsLeft)
+        {
+            COMMON.EventMachine.SendEvent(BattleEventID.EventID_BattleTimeChange, secondsLeft);
+        }
+
+        [ClientRpc]
+        protected void RpcReturnToRoom()
+        {
+            COMMON.EventMachine.SendEvent(BattleEventID.EventID_ReturnToRoom);
+        }
+
         [ClientRpc]
         void RpcChangeJudgeState(int value)
         {

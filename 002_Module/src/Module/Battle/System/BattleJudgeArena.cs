@@ -50,14 +50,7 @@ namespace Module.Battle.System
         {
             yield return JudgeReady();
             State = state.Playing;
-            int left = ConfigurationManager.GetValue<int>("MultiPlayerConfigurationData", "JudgeConfiguration", "Time", "value") / 1000;
-            while (left > 0)
-            {
-                RpcTimeChange(left);
-                yield return new WaitForSeconds(1);
-                left--;
-            }
-            RpcTimeChange(0);
+            yield return CountDown();
             State = state.GameEnd;
             RpcMatchEnd(JsonConvert.SerializeObject(Ranked()));
             yield return new WaitForSeconds(kResultSeconds);
@@ -127,12 +120,6 @@ namespace Module.Battle.System
         }
 
         [ClientRpc]
-        private void RpcTimeChange(int secondsLeft)
-        {
-            EventMachine.SendEvent(BattleEventID.EventID_BattleTimeChange, secondsLeft);
-        }
-
-        [ClientRpc]
         private void RpcAttackSuccess(int attacker, float damage)
         {
             EventMachine.SendEvent(BattleEventID.EventID_RobotAttackSuccess, attacker, damage);
@@ -183,12 +170,6 @@ namespace Module.Battle.System
             }
             EventMachine.SendEvent(BattleEventID.EventID_BattleEnd, 0);
             EventMachine.SendEvent(BattleArenaEventID.EventID_ShowFinalRankUI, rank);
-        }
-
-        [ClientRpc]
-        private void RpcReturnToRoom()
-        {
-            EventMachine.SendEvent(BattleEventID.EventID_ReturnToRoom);
         }
     }
 }

@@ -104,11 +104,5 @@ namespace Module.Battle.System
         {
             EventMachine.SendEvent(BattleRaceEventID.EventID_UpdateRealTimeRankUI, info);
         }
-
-        [ClientRpc]
-        private void RpcReturnToRoom()
-        {
-            EventMachine.SendEvent(BattleEventID.EventID_ReturnToRoom);
-        }
     }
 }

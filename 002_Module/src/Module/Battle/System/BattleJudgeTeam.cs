@@ -1,6 +1,5 @@
 using System.Collections;
 using COMMON;
-using UnityEngine;
 using UnityEngine.Networking;
 
 namespace Module.Battle.System
@@ -25,35 +24,16 @@ namespace Module.Battle.System
         {
             yield return JudgeReady();
             State = state.Playing;
-            int left = ConfigurationManager.GetValue<int>("MultiPlayerConfigurationData", "JudgeConfiguration", "Time", "value") / 1000;
-            while (left > 0)
-            {
-                RpcTimeChange(left);
-                yield return new WaitForSeconds(1);
-                left--;
-            }
-            RpcTimeChange(0);
+            yield return CountDown();
             State = state.GameEnd;
             RpcMatchEnd();
             RpcReturnToRoom();
         }
 
         [ClientRpc]
-        private void RpcTimeChange(int secondsLeft)
-        {
-            EventMachine.SendEvent(BattleEventID.EventID_BattleTimeChange, secondsLeft);
-        }
-
-        [ClientRpc]
         private void RpcMatchEnd()
         {
             EventMachine.SendEvent(BattleEventID.EventID_BattleEnd, 0);
-        }
-
-        [ClientRpc]
-        private void RpcReturnToRoom()
-        {
-            EventMachine.SendEvent(BattleEventID.EventID_ReturnToRoom);
         }
     }
 }

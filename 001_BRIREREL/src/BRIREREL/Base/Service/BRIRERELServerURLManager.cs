@@ -67,8 +67,9 @@ namespace BRIREREL.Base.Service
                 if (urlInfo.Extras.ContainsKey(key))
                 {
                     string value = urlInfo.Extras[key];
-                    // Path.Combine joins the base URL and the extra with the platform separator.
-                    urlString = Path.Combine(urlString, value);
+                    // The base URL and the extra are joined with a single '/' separator; an empty
+                    // base leaves the extra, a whole address, as it is.
+                    urlString = string.IsNullOrEmpty(urlString) ? value : urlString.TrimEnd('/') + "/" + value.TrimStart('/');
                     return Redirect(urlString);
                 }
             }

@@ -174,6 +174,10 @@ namespace BRIREREL.Base.Service.Internal
             // Channel is not assigned here either, so it also falls back to "Unknown".
             AnalyticsSetAppChannel(GetNonnull(this.mCommonInfo.Channel, "Unknown"));
             AnalyticsSetUserToken(GetNonnull(this.mCommonInfo.Token, "Unknown"));
+            AnalyticsSetAppLanguage(GetNonnull(this.mCommonInfo.Language, "Unknown"));
+            if (!string.IsNullOrEmpty(this.mCommonInfo.CountryCode)) {
+                AnalyticsSetCountryInfo(GetNonnull(this.mCommonInfo.Country), GetNonnull(this.mCommonInfo.CountryCode));
+            }
 
             this.PrintCommonInfo();
         }
@@ -231,6 +235,8 @@ namespace BRIREREL.Base.Service.Internal
             if (string.IsNullOrEmpty(language))
                 return;
             this.mCommonInfo.Language = language;
+            if (!this.mInitializd)
+                return;
             AnalyticsSetAppLanguage(GetNonnull(language));
             this.PrintCommonInfo();
         }
@@ -251,6 +257,8 @@ namespace BRIREREL.Base.Service.Internal
 
             this.mCommonInfo.CountryCode = countryCode;
             this.mCommonInfo.Country = country;
+            if (!this.mInitializd)
+                return;
             AnalyticsSetCountryInfo(GetNonnull(country), GetNonnull(countryCode));
             this.PrintCommonInfo();
         }

@@ -62,7 +62,7 @@ namespace BRIREREL.Base.Service.Internal
         }
         /// <summary>
         /// Order: first the last matched border, then the borders of nearby cities, then the
-        /// farthest of those cities as a fallback.
+        /// nearest of those cities as a fallback.
         /// </summary>
         private AreaCodeGetterResult getAreaCodeByGPS(int lat, int lng)
         {
@@ -105,11 +105,11 @@ namespace BRIREREL.Base.Service.Internal
                 {
                     return null;
                 }
-                // 先用最远的点
-                String ret = nodes[num - 1].Value;
-                // The loop runs from farthest to nearest and stops at index 1, so nodes[0] is
-                // never border-checked. Each area code's file is read at most once per call.
-                for (int i = num - 1; i > 0; i--)
+                // 先用最近的点
+                String ret = nodes[0].Value;
+                // The loop runs from nearest to farthest, so nodes[0] is border-checked first.
+                // Each area code's file is read at most once per call.
+                for (int i = 0; i < num; i++)
                 {
                     String ac = nodes[i].Value;
                     if (!checks.Contains(ac))
@@ -129,7 +129,7 @@ namespace BRIREREL.Base.Service.Internal
                         }
                     }
                 }
-                // When no border contains the point, the result is the farthest of the returned
+                // When no border contains the point, the result is the nearest of the returned
                 // cities.
                 if (ret != null)
                 {

@@ -2332,8 +2332,9 @@ namespace Base.CONTROL
             while (mTargetZoom != mCurrZoom)
             {
                 // The zoom eases toward the target at a rate of deltaTime*10 per frame. Casting to
-                // long truncates the result, so steps can stall short of the target.
-                mCurrZoom = (long)Mathf.Lerp(mCurrZoom, mTargetZoom, Time.deltaTime * 10f);
+                // long truncates the result, so a step of zero becomes one unit toward the target.
+                long nextZoom = (long)Mathf.Lerp(mCurrZoom, mTargetZoom, Time.deltaTime * 10f);
+                mCurrZoom = nextZoom == mCurrZoom ? mCurrZoom + Math.Sign(mTargetZoom - mCurrZoom) : nextZoom;
                 // Within 6 of the target, the value snaps to the target so the loop always ends.
                 // Without the snap, truncation could keep it one short of the target forever.
                 mCurrZoom = Mathf.Abs(mTargetZoom - mCurrZoom) < 6 ? mTargetZoom : mCurrZoom;

@@ -301,7 +301,7 @@ namespace Base.CONTROL
         }
         public override void SendLEDReset()
         {
-            mRobot.SendLEDReset();
+            if(mRobot != null) mRobot.SendLEDReset();
         }
         #endregion
 
@@ -362,10 +362,12 @@ namespace Base.CONTROL
             float targetSpeed = angle / duration;
             gimbalCoroutine = StartGimbalMove((int)targetSpeed, axis);
             StartCoroutine(gimbalCoroutine);
+            var angleCoroutine = gimbalCoroutine;
             Singleton<ClockMachine>.Instance.CreateClock(duration, () =>
             {
-                // The lambda reads the field when it fires, so it can stop a newer gimbal command
-                // that started in the meantime.
+                // The lambda only stops the movement if no newer gimbal command has started in
+                // the meantime.
+                if (gimbalCoroutine != angleCoroutine) return;
                 StopCoroutine(gimbalCoroutine);
                 SendStopGimbal();
             });
@@ -378,7 +380,7 @@ namespace Base.CONTROL
         public override void SendStopGimbal()
         {
             if (gimbalCoroutine != null) StopCoroutine(gimbalCoroutine);
-            mRobot.StopGimbal();
+            if (mRobot != null) mRobot.StopGimbal();
         }
 
         #endregion

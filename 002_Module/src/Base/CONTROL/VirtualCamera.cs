@@ -59,8 +59,8 @@ namespace Base.CONTROL
         {
             get
             {
-                // This returns true when there is no target texture.
-                return GetComponent<Camera>().targetTexture == null;
+                // This returns true when there is a target texture.
+                return GetComponent<Camera>().targetTexture != null;
             }
             set
             {
@@ -79,9 +79,9 @@ namespace Base.CONTROL
             set
             {
                 mSearchName = value;
-                // This only creates the enumerator and never starts it, so setting the name does
-                // not run a new search.
-                SearchTargetWithName();
+                // Setting the name clears the current target and runs a new search.
+                mTarget = null;
+                StartCoroutine(SearchTargetWithName());
             }
             get
             {

@@ -353,7 +353,7 @@ namespace COMMON
                     bool begin = (bool) args[2];
                     
                     Dictionary<string,string> dict = new Dictionary<string, string>();
-                    dict.Add("label","lab_road_to_mastery");
+                    dict.Add("label","lab_myprograme");
                     if (begin)
                     {
                         AnalyticTool.EventBegin(BaseEventID.rm_app_function_stay_duration.ToString(),dict);

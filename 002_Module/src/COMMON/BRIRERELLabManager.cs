@@ -103,14 +103,18 @@ namespace COMMON
                         int item = -1;
                         try
                         {
-                            // Only overflow is caught; the pattern guarantees digits, so format
-                            // errors are not expected. A failed parse leaves item at -1, and -1 is
-                            // never added to the list.
+                            // Overflow and format errors are caught; \d also matches non-ASCII
+                            // digits, which int.Parse rejects. A failed parse leaves item at -1,
+                            // and -1 is never added to the list.
                             item = int.Parse(input);
                         }
                         catch (OverflowException exception)
                         {
                             Debug.LogError(string.Concat(new object[] { "lab : untitle number too large: ", input, " ,error : ", exception }));
+                        }
+                        catch (FormatException exception)
+                        {
+                            Debug.LogError(string.Concat(new object[] { "lab : untitle number not parsable: ", input, " ,error : ", exception }));
                         }
                         finally
                         {

@@ -17,9 +17,9 @@ namespace COMMON
             request.timeout = 2;
             request.certificateHandler = new BRIRERELWebRequestCertHandler();
             yield return request.SendWebRequest();
-            // Only network errors count as failure, so an HTTP error response still reaches
-            // successCallback with its body.
-            if (!request.isNetworkError)
+            // Network errors and HTTP error responses count as failure and reach
+            // failedCallback with the response code.
+            if (!request.isNetworkError && !request.isHttpError)
             {
                 Debuger.Log("log_ver1.0", new string[] { "lab: download dsp succeed." });
                 text = request.downloadHandler.text;

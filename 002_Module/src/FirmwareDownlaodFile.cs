@@ -6,7 +6,7 @@ using COMMON;
 using BRIREREL.Foundations;
 
 /// <summary>
-/// Holds one request per save path. Update reaps finished requests and reports network errors by
+/// Holds one request per save path. Update reaps finished requests and reports network and HTTP errors by
 /// save path.
 /// </summary>
 public class FirmwareDownlaodFile : MonoBehaviour
@@ -143,9 +143,9 @@ public class FirmwareDownlaodFile : MonoBehaviour
             {
                 UnityWebRequest req = listRequest[keyList[i]];
                 listRequest.Remove(keyList[i]);
-                // Only network errors close the file and fire the callback. HTTP error codes are
-                // just logged and the request disposed.
-                if (req.isNetworkError) // File error
+                // Network errors and HTTP error codes close the file and fire the callback.
+                // Every finished request is then disposed.
+                if (req.isNetworkError || req.isHttpError) // File error
                 {
                     Debug.Log("网络错误:" + req.error);
                     //关闭文件流

@@ -35,7 +35,8 @@ public class FirmwareUpgradeTipsTextStyle : MonoBehaviour
                             go_text.text = splictcontext[index];
                             // A child joins the shown list only when its callback runs, and
                             // ResetChild can only recycle children that are in that list.
-                            mGoList.Add(go);
+                            if (!mGoList.Contains(go))
+                                mGoList.Add(go);
                         }
                     });
                 }

@@ -290,9 +290,10 @@ namespace Module.Account
                                 {
                                     // On failure the sent amount is added back to anything that
                                     // built up meanwhile. Example: 50 sent and failed, 10 added
-                                    // since, so 60 is pending.
+                                    // since, so 60 is pending. A replacement type keeps any newer
+                                    // pending value, otherwise the sent value is restored.
                                     int CacheDataReset = BRIRERELPlayerPrefs.GetInt(GetCurrentAccount() + type.ToString(), 0);
-                                    BRIRERELPlayerPrefs.SetInt(GetCurrentAccount() + type.ToString(), CacheData + CacheDataReset);
+                                    BRIRERELPlayerPrefs.SetInt(GetCurrentAccount() + type.ToString(), isCover ? (CacheDataReset > 0 ? CacheDataReset : CacheData) : CacheData + CacheDataReset);
                                     Debuger.Log("log_ver1.0", "masterboard update data failed, recover: " + type + "," + CacheDataReset);
                                 }
                                 );
@@ -431,7 +432,7 @@ namespace Module.Account
         /// </summary>
         public void UpdateUserMasterRoadCompleteLevel(long level)
         {
-            int levelSaved = BRIRERELPlayerPrefs.GetInt(GetCurrentAccount() + UserGrowthDataType.MasterRoadCompleteLevel.ToString(), 0);
+            int levelSaved = (int)UserGrowthDataDict[UserGrowthDataType.MasterRoadCompleteLevel.ToString()];
             int newLevel = (int)level;
             if (newLevel > levelSaved)
             {
@@ -445,7 +446,7 @@ namespace Module.Account
         /// </summary>
         public void UpdateUserChallengeShootScore(long sccore)
         {
-            int scoreSaved = BRIRERELPlayerPrefs.GetInt(GetCurrentAccount() + UserGrowthDataType.ChallengeTargetPracticeScore.ToString(), 0);
+            int scoreSaved = (int)UserGrowthDataDict[UserGrowthDataType.ChallengeTargetPracticeScore.ToString()];
             int newScore = (int)sccore;
             if (newScore > scoreSaved)
             {

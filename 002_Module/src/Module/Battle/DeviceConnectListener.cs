@@ -62,12 +62,15 @@ namespace Module.Battle
 
         private void OnInBackground(params object[] args)
         {
-            // Only entering the background clears the battle flag. Returning to the foreground
-            // never sets it back, so connection changes are ignored after the app has once been
-            // backgrounded.
+            // Entering the background clears the battle flag and returning to the foreground
+            // sets it back, so connection changes are ignored only while the app is backgrounded.
             if ((bool)args[0])
             {
                 isBattleState = false;
+            }
+            else
+            {
+                isBattleState = true;
             }
         }
 

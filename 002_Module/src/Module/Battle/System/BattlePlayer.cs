@@ -288,6 +288,7 @@ namespace Module.Battle.System
             }
             while (startPos.name.Contains("-used") || !startPos.name.Contains(Base.CONTROL.IControl.GetTeamID(mTeamCount, mID) == 0 ? "Red" : "Blue"))
             {
+                yield return null;
                 startPos = NetworkManager.singleton.GetStartPosition();
             }
             startPos.name += "-used";

@@ -31,6 +31,11 @@ namespace Module.Battle.View
             }
         }
 
+        private void OnDisable()
+        {
+            OnDestroy();
+        }
+
         private void OnDestroy()
         {
             if (SingleOrBattle) {

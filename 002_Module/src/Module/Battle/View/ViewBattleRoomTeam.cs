@@ -100,6 +100,7 @@ namespace Module.Battle.View
             int Gametime = (int)args[2];
             int maxHp = (int)args[3];
             int speed = (int)args[4];
+            mSpeed = speed;
             mReviverEnable = (int)args[5] == 1;
             int stronghold = (int)args[6];
 
@@ -297,8 +298,9 @@ namespace Module.Battle.View
 
             foreach (var item in mPlayerDic)
             {
-                // A team id outside judge, blue and red leaves tempObj as it was from the step
-                // before, so that slot is drawn again with this player's data.
+                // A team id outside judge, blue and red leaves tempObj null, so the player is
+                // skipped.
+                tempObj = null;
                 switch ((ETeamType)item.Value.teamID)
                 {
                     case ETeamType.EJudge:
@@ -577,8 +579,8 @@ namespace Module.Battle.View
         public void OnChnageSpeed()
         {
             int speed = transform.Find("RoomSettingPanel/HostModeSetting/Viewport/Content/Speed/ButtonSelect").GetComponent<ButtonSelect>().mCurrSelect;
-            // Sends only when the value changes; mSpeed starts at 1 and is not updated by incoming
-            // room info, so picking 1 first sends nothing.
+            // Sends only when the value changes; mSpeed starts at 1 and follows incoming room
+            // info.
             if (speed != mSpeed)
             {
                 mSpeed = speed;

@@ -34,8 +34,8 @@ namespace Module.Challenger
 
             if (mode == "Race")
             {
-                // A new CheckPoint child is created on each race start rather than updating the
-                // old one.
+                // The CheckPoint child of the last race start is replaced, so only one exists.
+                raceData.DeleteChildData("CheckPoint");
                 raceData.CreatChildData("CheckPoint", raceDataCheckPoint);
             }
 

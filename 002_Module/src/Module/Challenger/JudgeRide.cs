@@ -42,6 +42,7 @@ namespace Module.Challenger
         void OnEnable()
         {
             RePlay();
+            InitilizeState();
         }
 
         void RePlay()
@@ -183,6 +184,8 @@ namespace Module.Challenger
                     o.transform.Find("Text").GetComponent<Text>().text = idd;
                     o.SetActive(true);
                 }
+                _root._hitNum = 0;
+                _root._targetNum = _markers.Count;
             }
 
             IEnumerator Judge()
@@ -223,7 +226,7 @@ namespace Module.Challenger
                 for (int i = 0; i < markRoot.childCount; i++)
                 {
                     Transform t = markRoot.GetChild(i);
-                    if (t.name == "Marker") continue;
+                    if (t.name == "Marker" || !t.gameObject.activeSelf) continue;
                     if (t.Find("Text").GetComponent<Text>().text == cID)
                     {
                         // The first clone whose text matches is hidden and counted, then the

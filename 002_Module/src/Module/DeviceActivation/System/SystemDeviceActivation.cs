@@ -528,9 +528,7 @@ namespace Module.DeviceActivation.System
                 #region 重试
                 // A robot change lands here too, though RobotChange, if running, stops all
                 // coroutines first.
-                if (mActivationController.GetRobotActivation().errorCode == RMActivationErrorCode.RobotActivateFailed ||
-                    mActivationController.GetRobotActivation().errorCode == RMActivationErrorCode.RobotActivateDataError ||
-                    mActivationController.GetRobotActivation().errorCode == RMActivationErrorCode.RobotChanged)
+                if (!isReTest && mActivationController.GetRobotActivation().errorCode != RMActivationErrorCode.None)
                 {
                     // Logs the timeout text whatever the actual error code is.
                     Debuger.Log("log_ver1.0", "激活失败：" + GetMessageText(RMActivationErrorCode.RobotActivateTimeout));

@@ -118,6 +118,7 @@ namespace Module.FeedBack.View
         /// </summary>
         private void OnLogicStateChange(params object[] args)
         {
+            U3DSingleton<VirtualControlManager>.Instance.SetVisibility(false);
             EventMachine.SendEvent(CommonEventID.Event_UIView_Close, ModuleType.MT_FeedBack);
         }
         /// <summary>

@@ -164,6 +164,9 @@ namespace Module.FirmwareUpgrade.System {
                 EventMachine.Unregister(FUEventID.Event_GetServerCfgFinish, OnGetServerCfgEvent);
                 EventMachine.Unregister(FUEventID.Event_GetDeviceCfgFinish, OnGetDeviceCfgEvent);
                 EventMachine.Unregister(FUEventID.Event_DeviceConectChange, OnDeviceConectChange);
+                if (mRoot.mNeedWaitChecking) {
+                    Singleton<ClockMachine>.Instance.DestroyClock("StateWaitChecking");
+                }
 
                 // A request still in flight on exit is marked failed, so the next Enter issues it
                 // again. Its late finish event is not seen, because the handler is already
@@ -468,9 +471,9 @@ namespace Module.FirmwareUpgrade.System {
             private void UpdataWaitDownTips() {
                 string str = "";
                 if (mRoot.mNetworkState == NetworkReachability.NotReachable) {
-                    str = Languages.GetTextByKey("firmware_upgrade_waitdown_4g_tips");
-                } else {
                     str = Languages.GetTextByKey("firmware_upgrade_waitdown_nonetwork_tips");
+                } else {
+                    str = Languages.GetTextByKey("firmware_upgrade_waitdown_4g_tips");
                 }
 
                 EventMachine.SendEvent(FUEventID.Event_UIUpdateWaitDownTips, str);

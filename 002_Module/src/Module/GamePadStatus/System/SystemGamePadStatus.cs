@@ -65,6 +65,12 @@ namespace Module.GamePadStatus.System
                     OpenGamePadStatusView(mNextStatus);
                     mNextStatus = GamePadStatusType.None;
                 }
+                else if (mLowBatteryStatusList.Count > 0)
+                {
+                    GamePadStatusType status = mLowBatteryStatusList[0];
+                    mLowBatteryStatusList.RemoveAt(0);
+                    OpenGamePadStatusView(status);
+                }
             });
         }
 
@@ -109,6 +115,12 @@ namespace Module.GamePadStatus.System
                     if (mNextStatus == mCurrentStatus)
                     {
                         mNextStatus = GamePadStatusType.None;
+                        if (mLowBatteryStatusList.Count > 0)
+                        {
+                            GamePadStatusType status = mLowBatteryStatusList[0];
+                            mLowBatteryStatusList.RemoveAt(0);
+                            OpenGamePadStatusView(status);
+                        }
                     }
                     else
                     {

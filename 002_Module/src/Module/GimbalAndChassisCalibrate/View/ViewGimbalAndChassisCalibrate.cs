@@ -314,10 +314,10 @@ namespace Module.GimbalAndChassisCalibrate.View
             // 100, which is also the point where the side screen takes over below.
             transform.Find("Start/WaitProgress").GetComponent<Slider>().value = progress + 6;
             // Only the EWait phase switches from the waiting bar to the per-side screen. The state
-            // is left as EWait, so each later report of 94 or more redraws that screen again.
+            // then moves to EProgress, so later reports of 94 or more do not redraw that screen.
             if (progress >= 94 && mChassisCalibrateStatus == ECalibrateStatus.EWait)
             {
-                mChassisCalibrateStatus = ECalibrateStatus.EWait;
+                mChassisCalibrateStatus = ECalibrateStatus.EProgress;
                 ShowCarSideStatus();
                 Calibratting(CorverIMUSideToCalibrateStep(mIMUCalibrateCurrSide));
             }
@@ -386,15 +386,14 @@ namespace Module.GimbalAndChassisCalibrate.View
 
         private void OnGimbalCalibrateStatusCallBack(params object[] args)
         {
-            // Only the first status seen during progress is handled, because the state becomes
-            // EFinish before the value is read. A REQUESTING status therefore also ends acceptance
-            // and the timeout check.
+            // Only the first final status seen during progress is handled. A REQUESTING status
+            // keeps the state at EProgress, so later statuses and the timeout check still apply.
             if (mGimbalCalibrateStatus != ECalibrateStatus.EProgress) return;
             mGimbalCalibrateStatus = ECalibrateStatus.EFinish;
             GimbalCalibrationStatus status = (GimbalCalibrationStatus)args[0];
             if (status == GimbalCalibrationStatus.REQUESTING)
             {
-
+                mGimbalCalibrateStatus = ECalibrateStatus.EProgress;
             }
             else if (status == GimbalCalibrationStatus.FINISH_FAILD)
             {

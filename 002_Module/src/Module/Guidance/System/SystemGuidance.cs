@@ -222,8 +222,8 @@ namespace Module.Guidance.System
         }
 
         /// <summary>
-        /// The none state is set directly, so its Enter does not run here. The step table is first
-        /// filled when none is entered through a transition.
+        /// The none state is set directly, so its Enter does not run here. The step table is
+        /// therefore filled here as well.
         /// </summary>
         void InitilizeState()
         {
@@ -238,6 +238,7 @@ namespace Module.Guidance.System
             mStateMachine.Add(state.end, new StateEnd());
 
             mStateMachine.SetCurrentState(state.none);
+            InitilizeStep();
         }
 
         class StateNone : State<SystemGuidance>
@@ -272,8 +273,8 @@ namespace Module.Guidance.System
         class StateStart : State<SystemGuidance>
         {
             /// <summary>
-            /// A field of the state instance: it is not reset on Enter, only when the connection
-            /// drops. A second run in the same session starts with a spent clock.
+            /// A field of the state instance: it is reset on Enter and when the connection
+            /// drops.
             /// </summary>
             float mClock = 5.0f;
             IControl mController = null;
@@ -281,6 +282,7 @@ namespace Module.Guidance.System
             public override void Enter(SystemGuidance root)
             {
                 StatisticManager.Set(StatisticType.GuidanceStep, 1);
+                mClock = 5.0f;
                 BRIRERELFunctionEnableParamValue ee = new BRIRERELFunctionEnableParamValue();
                 // AI functions are disabled for the whole walkthrough and re-enabled in
                 // StateEnd.Exit.

@@ -283,12 +283,12 @@ namespace Module.InnerTools.View
                 else if (insfraredCurrentMode == GunFireMode.many)
                 {
                     mode = 2;
-                    fireMode = (uint)slider.value;
+                    fireMode = (uint)insfraredSlider.value;
                 }
                 else if (insfraredCurrentMode == GunFireMode.continuous)
                 {
                     mode = 3;
-                    fireMode = uint.Parse(timeField.text);
+                    fireMode = uint.Parse(insfraredTimeField.text);
                 }
             }
         }

@@ -317,6 +317,13 @@ namespace Module.InnerTools.View
                 return;
             }
             misInit = true;
+            // When the kept logic component already holds chosen versions, show those instead of
+            // the default picks.
+            if (!string.IsNullOrEmpty(mSystemTestTool.mLowVersion))
+            {
+                UpdateVersionList();
+                return;
+            }
             var lowDropDown = transform.Find("Viewport/Content/FirmwareLowVersionSelectNode/Dropdown").GetComponent<Dropdown>();
             lowDropDown.options.Clear();
             var highDropDown = transform.Find("Viewport/Content/FirmwareHightVersionSelectNode/Dropdown").GetComponent<Dropdown>();

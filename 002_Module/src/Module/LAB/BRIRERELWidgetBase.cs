@@ -296,9 +296,9 @@ namespace Module.LAB
             {
                 if (param.type == 2)
                 {
-                    // float.Parse follows the current culture, so a decimal point may be rejected
-                    // under cultures that use a comma.
-                    r = float.Parse(param.value);
+                    // The value is parsed with the invariant culture, so a decimal point is
+                    // expected whatever the device culture.
+                    r = float.Parse(param.value, global::System.Globalization.CultureInfo.InvariantCulture);
                 }
                 else
                 {

@@ -118,6 +118,10 @@ namespace Module.LAB
             if (attributeInfoParamValue.invokeFunction == (int)BRIRERELWidgetCommonFunction.Create)
             {
                 widgetBase = this.CreateWidget(attributeInfoParamValue);
+                if (widgetBase == null)
+                {
+                    return;
+                }
 
                 // Queued messages are replayed in arrival order, so the last queued value for an
                 // attribute wins.
@@ -189,8 +193,12 @@ namespace Module.LAB
                 case BRIRERELWidgetType.JoyStick:
                     break;
             }
-            // This line throws for a null widgetBase, which covers JoyStick and any type value
-            // outside the cases above.
+            // A null widgetBase, which covers JoyStick and any type value outside the cases
+            // above, is returned as null.
+            if (widgetBase == null)
+            {
+                return null;
+            }
             widgetBase.widgetType = (BRIRERELWidgetType)attributeInfoParamValue.widgetType;
             widgetBase.widgetIndex = attributeInfoParamValue.widgetIndex;
 

@@ -237,8 +237,13 @@ namespace Module.LAB.View
            if(state == LABScriptState.Complete || state == LABScriptState.None)
             {
                 BRIREREL.Foundations.Debuger.Log("log_ver1.0", "RUN the code on real car");
-				// Needs a current project; if there is none, this throws.
-				needRunKey = Singleton<BRIRERELLabManager>.Instance.CurrentEditingProject.GuidNum;
+				// Needs a current project; if there is none, the click is ignored.
+				var project = Singleton<BRIRERELLabManager>.Instance.CurrentEditingProject;
+				if (project == null)
+				{
+					return;
+				}
+				needRunKey = project.GuidNum;
 				UpdateState(LABScriptState.Uploading);
                 TimeoutUnavailableState(true,mUploadingTimeoutKey);
             }

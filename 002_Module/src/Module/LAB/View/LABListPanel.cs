@@ -122,9 +122,9 @@ namespace Module.LAB.View
         {
             if (confirm)
             {
-                // Reads the displayed Text child, not the InputField value. An empty name closes
+                // Reads the InputField value, not the displayed Text child. An empty name closes
                 // nothing and keeps the alert open.
-                String newSkillName = renameAlert.transform.Find("Content/Name/Text").GetComponent<Text>().text;
+                String newSkillName = renameAlert.transform.Find("Content/Name").GetComponent<InputField>().text;
                 if (String.IsNullOrEmpty(newSkillName))
                     return;
                 renameAlert.gameObject.SetActive(false);

@@ -118,8 +118,10 @@ namespace Module.LAB.View
             // again so it does not outlive the screen.
             Toast.ToastAction = VirtualControlManager.Instance.WebToast;
 
-            // Each enable resets to the web-page-full-screen layout flags, matching the sizes set
-            // in Awake.
+            // Each enable restores the web-page-full-screen layout and flags, matching the sizes
+            // set in Awake.
+            SetFPVFullScreenDirect(false);
+            SetWebPageFullScreenDirect(true);
             isFPVFullScreen = false;
             isWebPageFullScreen = true;
 
@@ -493,7 +495,7 @@ namespace Module.LAB.View
             statusPanel.transform.parent.GetComponent<RectTransform>().DOKill(false);
             labFPVPanel.transform.parent.GetComponent<RectTransform>().DOKill(false);
             fpvButton.transform.parent.GetComponent<RectTransform>().DOKill(false);
-            webPage.transform.parent.GetComponent<RectTransform>().DOKill(false);
+            webPage.GetComponent<RectTransform>().DOKill(true);
 
             if (isFPVFullScreen)
             {
@@ -544,7 +546,7 @@ namespace Module.LAB.View
             statusPanel.transform.parent.GetComponent<RectTransform>().DOKill(false);
             labFPVPanel.transform.parent.GetComponent<RectTransform>().DOKill(false);
             fpvButton.transform.parent.GetComponent<RectTransform>().DOKill(false);
-            webPage.transform.parent.GetComponent<RectTransform>().DOKill(false);
+            webPage.GetComponent<RectTransform>().DOKill(true);
             if (isWebPageFullScreen)
             {
                 var old = statusPanel.transform.parent.GetComponent<RectTransform>().anchoredPosition;
@@ -561,9 +563,9 @@ namespace Module.LAB.View
 
                 webPage.GetComponent<RectTransform>().sizeDelta = ScreenSizeDelta;
                 Base.TOOL.U3DSingleton<VirtualControlManager>.Instance.SetMargins(0, 0, 0, 0);
-                // The event payload here is false when the page becomes full screen, the opposite
-                // of the animated path, which sends true.
-                EventMachine.SendEvent(LABEventID.ModuleWebPageExpand, false);
+                // The event payload here is true when the page becomes full screen, as on the
+                // animated path.
+                EventMachine.SendEvent(LABEventID.ModuleWebPageExpand, true);
             }
             else
             {
@@ -580,7 +582,7 @@ namespace Module.LAB.View
 
                 webPage.GetComponent<RectTransform>().sizeDelta = new Vector2(ScreenSizeDelta.x - defaultWebPageRightMargin, ScreenSizeDelta.y);
                 Base.TOOL.U3DSingleton<VirtualControlManager>.Instance.SetMargins(0, 0, defaultWebPageRightMargin, 0);
-                EventMachine.SendEvent(LABEventID.ModuleWebPageExpand, true);
+                EventMachine.SendEvent(LABEventID.ModuleWebPageExpand, false);
             }
         }
 

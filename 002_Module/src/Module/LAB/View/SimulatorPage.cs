@@ -129,10 +129,12 @@ public class SimulatorPage : MonoBehaviour
 
     private void InitSimulator()
     {
-        // Loops until a camera tagged "VirtualCamera" is found; without one this never exits and
-        // the frame hangs.
-        while (mVirtualCamera == null)//not every time enter the sence ,"VirtualCamera" can find
-            mVirtualCamera = GameObject.FindGameObjectWithTag("VirtualCamera").GetComponent<Camera>();
+        // Looks once for a camera tagged "VirtualCamera"; without one the simulator is left
+        // uninitialised.
+        GameObject cameraObject = GameObject.FindGameObjectWithTag("VirtualCamera");//not every time enter the sence ,"VirtualCamera" can find
+        if (cameraObject != null)
+            mVirtualCamera = cameraObject.GetComponent<Camera>();
+        if (mVirtualCamera == null) return;
         mCameraRoot = mVirtualCamera.transform.parent;
 
         RenderTexture rtt = Resources.Load<RenderTexture>("GameRenderTexture");
@@ -325,7 +327,7 @@ public class SimulatorPage : MonoBehaviour
                 {
                     break;
                 }
-                if (touch.phase == TouchPhase.Moved)
+                if (touch.phase == TouchPhase.Moved || touch.phase == TouchPhase.Stationary)
                 {
                     if (i == 0)
                     {
@@ -339,14 +341,14 @@ public class SimulatorPage : MonoBehaviour
                         // Direction is found only once both touch positions for this step are
                         // known.
                         isEnlargeFlag = isEnlarge(oldPos1, oldPos2, newPos1, newPos2);
+                        oldPos1 = newPos1;
+                        oldPos2 = newPos2;
+                        // Zoom amount is the sum of both touches' movement, signed by pinch direction;
+                        // runs once per step, after both touches are read.
+                        EnalrgeVirtualCameraView((Mathf.Abs(deltaDist2.x + deltaDist1.x)
+                            + Mathf.Abs(deltaDist1.y + deltaDist2.y)) * isEnlargeFlag);
                     }
-                    oldPos1 = newPos1;
-                    oldPos2 = newPos2;
                 }
-                // Zoom amount is the sum of both touches' movement, signed by pinch direction;
-                // runs once per touch in the loop.
-                EnalrgeVirtualCameraView((Mathf.Abs(deltaDist2.x + deltaDist1.x)
-                    + Mathf.Abs(deltaDist1.y + deltaDist2.y)) * isEnlargeFlag);
             }
         }
         if (Input.GetMouseButton(1))
@@ -541,10 +543,10 @@ public class SimulatorPage : MonoBehaviour
 
     private bool isEqual(Quaternion q1, Quaternion q2)
     {
-        // Compared by Euler angles, so two close rotations across the 0/360 boundary never count
-        // as equal.
-        Vector3 tempV = (q1.eulerAngles - q2.eulerAngles);
-        if (tempV.magnitude <= 0.001f) return true;
+        // Compared by the angle between the rotations, so close rotations count as equal at any
+        // Euler angle.
+        float angle = Quaternion.Angle(q1, q2);
+        if (angle <= 0.001f) return true;
         return false;
     }
 }

@@ -347,6 +347,7 @@ namespace Module.LAB.Virtual
             project.CodeType = DspCodeType.PYTHON_CODE;
 
             Singleton<BRIRERELLabManager>.Instance.SaveProject(project);
+            ackMessageIfNeeded(message);
         }
 
         protected override void OnGetCarStatus(VirtualWebMessage message)

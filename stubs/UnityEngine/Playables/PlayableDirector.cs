@@ -17,6 +17,11 @@ namespace UnityEngine.Playables
             }
         }
 
+        public PlayState state { get { return mPlaying ? PlayState.Playing : PlayState.Paused; } }
+
+        /// <summary>No timeline asset is held, so the stand-in's timeline has no end of its own.</summary>
+        public double duration { get { return double.PositiveInfinity; } }
+
         public void Play()
         {
             if (mPlaying)
@@ -32,5 +37,11 @@ namespace UnityEngine.Playables
             mTime = time;
             mPlaying = false;
         }
+    }
+
+    public enum PlayState
+    {
+        Paused,
+        Playing
     }
 }

@@ -64,9 +64,11 @@ namespace Module.Menu.View
             }
             mPlayableDirector.time = start;
             mPlayableDirector.Play();
-            // Playback runs 0.5 s past the clip end before pausing, so the next clip's first
-            // frames can show.
-            while (mPlayableDirector.time <= end+0.5f)
+            // Playback runs 0.5 s past the clip end (or until the timeline stops or reaches its
+            // end) before pausing, so the next clip's first frames can show.
+            while (mPlayableDirector.time <= end+0.5f
+                && mPlayableDirector.state == PlayState.Playing
+                && mPlayableDirector.time < mPlayableDirector.duration)
             {
                 yield return null;
             }

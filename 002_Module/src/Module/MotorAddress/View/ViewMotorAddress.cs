@@ -238,9 +238,9 @@ namespace Module.MotorAddress.View
             transform.Find("Stage2/RobotImage/Motor" + montorID + "/TestImage").GetComponent<Animator>().Play("Test");
             transform.Find("Stage2/RobotImage/Motor" + montorID + "/TestImage").GetComponent<Image>().color = Color.gray;
             transform.Find("Stage2/RobotImage/Motor" + montorID + "/Rate").gameObject.SetActive(true);
-            // Only the newest countdown is kept, so pressing a second wheel before the first is
-            // released leaves the first coroutine running.
+            // Each wheel keeps its own countdown, so releasing one wheel stops only that wheel.
             mTestCountDown = TestCountDown(montorID);
+            mTestCountDowns[montorID] = mTestCountDown;
             StartCoroutine(mTestCountDown);
         }
 
@@ -253,11 +253,14 @@ namespace Module.MotorAddress.View
             transform.Find("Stage2/RobotImage/Motor" + montorID + "/TestImage").GetComponent<Animator>().Play("Standy");
             transform.Find("Stage2/RobotImage/Motor" + montorID + "/TestImage").GetComponent<Image>().color = Color.white;
             transform.Find("Stage2/RobotImage/Motor" + montorID + "/Rate").gameObject.SetActive(false);
-            // Stopping early skips the end of TestCountDown, so that wheel's zero-speed message is
-            // never sent and the wheel is not marked ready.
-            if (mTestCountDown != null)
+            // Stopping early skips the end of TestCountDown, so the wheel is not marked ready; the
+            // zero-speed message is sent here instead.
+            IEnumerator countDown;
+            if (mTestCountDowns.TryGetValue(montorID, out countDown))
             {
-                StopCoroutine(mTestCountDown);
+                StopCoroutine(countDown);
+                mTestCountDowns.Remove(montorID);
+                EventMachine.SendEvent(MotorAddressEventID.SendMotorTest, montorID, false);
             }
         }
 
@@ -378,6 +381,7 @@ namespace Module.MotorAddress.View
 
         #region 轮子测试倒计时
         IEnumerator mTestCountDown = null;
+        Dictionary<int, IEnumerator> mTestCountDowns = new Dictionary<int, IEnumerator>();
         /// <summary>
         /// 轮子测试倒计时
         /// </summary>
@@ -421,6 +425,7 @@ namespace Module.MotorAddress.View
                 transform.Find("Stage2/OkButton").gameObject.SetActive(true);
                 mIsWheelReady.Clear();
             }
+            mTestCountDowns.Remove(id);
             EventMachine.SendEvent(MotorAddressEventID.SendMotorTest, id, false);
         }
 

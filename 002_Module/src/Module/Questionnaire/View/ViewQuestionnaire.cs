@@ -144,11 +144,16 @@ namespace Module.Questionnaire.View
             {
                 // The answer and age scales are offset by one: answer 3 matches age 4. Answer 1
                 // also matches age 1, and answer 6 or more matches age 7 or more. If none of these
-                // holds, both answer_equal and answer_not_equal are left at their model defaults.
+                // holds, the age is recorded as a mismatch.
                 if ((rm_Questionnaire.answer_age + 1 == rm_Questionnaire.user_age) || (rm_Questionnaire.answer_age == 1 && rm_Questionnaire.user_age == 1) || (rm_Questionnaire.answer_age >= 6 && rm_Questionnaire.user_age >= 7))
                 {
                     rm_Questionnaire.answer_equal_user_age = rm_Questionnaire.user_age.ToString();
                     rm_Questionnaire.answer_not_equal_user_age = "0";
+                }
+                else
+                {
+                    rm_Questionnaire.answer_equal_user_age = "0";
+                    rm_Questionnaire.answer_not_equal_user_age = rm_Questionnaire.user_age.ToString();
                 }
             }
             else

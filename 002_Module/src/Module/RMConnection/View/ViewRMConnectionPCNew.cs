@@ -325,7 +325,8 @@ namespace Module.RMConnection.View
         private void OnWiFiLinkMode(params object[] args)
         {
             LinkMode linkMode = (LinkMode)args[0];
-            if (IsConnect && isNeedUpdateSavedPassword && linkMode == LinkMode.Station && isInStationPanel)
+            if (IsConnect && isNeedUpdateSavedPassword && linkMode == LinkMode.Station && isInStationPanel
+                && BRIREREL.Foundations.Singleton<BRIRERELServiceManager>.Instance.Connection.NetworkInterfaceType != BRIRERELNetworkInterfaceType.Ethernet)
             {
                 BRIRERELPlayerPrefs.SetString(connect_prefix_wifi_pwd + WiFiName, PasswordInputField.text);
                 Debuger.Log(TAG, "ViewRMConnectionPCNew: SavePwd.Count:" + PasswordInputField.text.Length + ",SSID:" + WiFiName);

@@ -916,6 +916,11 @@ namespace App.Tests
                 ViewRoboticArmInstall1 arm = placed.GetComponent<ViewRoboticArmInstall1>();
                 RobotSets(BRIRERELKeys.BRIRERELRobomasterServoOnlineModules, List(1, 3));
                 app.Do("wait 0.1");
+                // The IDs the robot holds are picked beforehand: the vice servo on the first panel, the main one on the second.
+                RobotSets(BRIRERELKeys.BRIRERELMainControllerArmServoID, new BRIRERELArmServoIDParamValue { MainServoID = 3, ViceServoID = 1 });
+                app.Do("wait 0.1");
+                Assert.True(Engine.FindPath(view + "/InstallPanel/Panel1/ItemsPanel/Item1").GetComponent<Toggle>().isOn);
+                Assert.True(Engine.FindPath(view + "/InstallPanel/Panel2/ItemsPanel/Item3").GetComponent<Toggle>().isOn);
 
                 Part("ViewRoboticArmInstall1", "InstallPanel/Panel1/ItemsPanel/Item3");
                 app.Do("toggle " + view + "/InstallPanel/Panel1/ItemsPanel/Item3 on");

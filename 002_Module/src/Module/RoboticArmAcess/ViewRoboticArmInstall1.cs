@@ -90,13 +90,13 @@ namespace Module.RoboticArmAcess
             BRIRERELArmServoIDParamValue ids = (BRIRERELArmServoIDParamValue)args[0];
             // The toggles are preselected from the IDs the robot reports. An ID with no matching
             // item is skipped.
-            if (transform.Find($"InstallPanel/Panel1/ItemsPanel/Item{ids.MainServoID}") != null)
+            if (transform.Find($"InstallPanel/Panel1/ItemsPanel/Item{ids.ViceServoID}") != null)
             {
-                transform.Find($"InstallPanel/Panel1/ItemsPanel/Item{ids.MainServoID}").GetComponent<Toggle>().isOn = true;
+                transform.Find($"InstallPanel/Panel1/ItemsPanel/Item{ids.ViceServoID}").GetComponent<Toggle>().isOn = true;
             }
-            if (transform.Find($"InstallPanel/Panel2/ItemsPanel/Item{ids.ViceServoID}") != null)
+            if (transform.Find($"InstallPanel/Panel2/ItemsPanel/Item{ids.MainServoID}") != null)
             {
-                transform.Find($"InstallPanel/Panel2/ItemsPanel/Item{ids.ViceServoID}").GetComponent<Toggle>().isOn = true;
+                transform.Find($"InstallPanel/Panel2/ItemsPanel/Item{ids.MainServoID}").GetComponent<Toggle>().isOn = true;
             }
         }
 

@@ -255,19 +255,19 @@ namespace Module.Setting.View
             // choice. On a tie, the higher index wins.
             for (int i = mColorArray.Length - 1; i >= 0; i--)
             {
-                // This checks the reported color's hue. If it is non-zero, every preset is
-                // compared by hue, including white and black, whose hue is 0.
+                // This checks the reported color's hue. If it is non-zero, every preset except
+                // white and black, which have no hue, is compared by hue.
                 if (colorH != 0)
                 {
                     float tempDelta = Mathf.Abs(colorH - GetH(mColorArray[i].r, mColorArray[i].g, mColorArray[i].b));
-                    // Hue distances above 180 are flattened to 180 rather than wrapped around the
-                    // circle, so all far-apart hues count as equally far.
+                    // Hue distances above 180 are wrapped around the circle, so hues just below
+                    // 360 count as close to 0.
                     if (tempDelta > 180)
                     {
-                        tempDelta = 180f;
+                        tempDelta = 360f - tempDelta;
                     }
                     Debuger.Log("log_ver1.0", "minDelta:" + minDelta + " tempDelta:" + tempDelta);
-                    if (minDelta > tempDelta)
+                    if (minDelta > tempDelta && !(mColorArray[i].r == mColorArray[i].g && mColorArray[i].g == mColorArray[i].b))
                     {
                         selectedType = i;
                         minDelta = tempDelta;

@@ -38,8 +38,10 @@ namespace Module.Tutorial.View
         {
             #region
 
-            // Hidden, not destroyed. Reopening keeps currentIndex on the last page, because it is
-            // never reset.
+            // Hidden, not destroyed. currentIndex is reset and the first page shown again, so
+            // reopening starts from the beginning.
+            currentIndex = 0;
+            items[0].gameObject.SetActive(true);
             gameObject.SetActive(false);
 
             EventMachine.SendEvent(TutorialEventID.CloseButtonClick);

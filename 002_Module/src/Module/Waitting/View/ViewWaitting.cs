@@ -84,6 +84,7 @@ namespace Module.Waitting.View
             }
             else if (args.Length == 1)
             {
+                GetComponent<CanvasGroup>().alpha = 1;
                 transform.Find("Text").GetComponent<Text>().text = (string) args[0];
             }
 

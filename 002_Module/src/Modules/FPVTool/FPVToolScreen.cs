@@ -203,9 +203,8 @@ namespace Modules.FPVTool
                 renderTex.height = (int)rect.height;
                 camobj.GetComponent<Camera>().targetTexture = renderTex;
 
-                // ToInt32 truncates the native pointer to 32 bits before it is widened back to
-                // long.
-                onUpdateTexture(renderTex.GetNativeTexturePtr().ToInt32(), renderTex.width, renderTex.height);
+                // ToInt64 keeps the full native pointer when it is passed as long.
+                onUpdateTexture(renderTex.GetNativeTexturePtr().ToInt64(), renderTex.width, renderTex.height);
             }
         }
 

@@ -66,7 +66,12 @@ namespace RecordAudio
                 return;
             }
             int pos = Microphone.GetPosition(mMicphoneName);
-            if(pos - mLastIndex< mMicrophoneFrameSize)
+            int available = pos - mLastIndex;
+            if(available < 0)
+            {
+                available += mClip.samples;
+            }
+            if(available < mMicrophoneFrameSize)
             {
                 return;
             }
@@ -78,10 +83,15 @@ namespace RecordAudio
             }
             // mLastIndex always advances by whole microphone frames, so no sample is read twice or
             // skipped between frames.
-            while (pos - mLastIndex >= mMicrophoneFrameSize)
+            while (available >= mMicrophoneFrameSize)
             {
                 mClip.GetData(mMicrophoneFrameData, mLastIndex);
                 mLastIndex += mMicrophoneFrameSize;
+                available -= mMicrophoneFrameSize;
+                if(Application.platform == RuntimePlatform.OSXPlayer && mLastIndex >= mClip.samples)
+                {
+                    mLastIndex -= mClip.samples;
+                }
                 if(mSamplingRate != mRecordSamplingRate)
                 {
                     ResamlplerOneFrame(mMicrophoneFrameData);
@@ -92,7 +102,10 @@ namespace RecordAudio
                     // GetData has already filled mFrameRecord.
                     FloatArrayToShortArray(mFrameRecord, (uint)mFrameRecord.Length, ref mShortFrameRecord);
                 }
-                EncordOneFrame(mShortFrameRecord, 0, mFileStream);
+                if (mFileStream != null)
+                {
+                    EncordOneFrame(mShortFrameRecord, 0, mFileStream);
+                }
             }
             CaculateFFT();
         }

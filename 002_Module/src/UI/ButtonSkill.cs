@@ -78,6 +78,7 @@ namespace UI
                 if (!IsWait) return;
                 if (mCDCoroutine != null)
                     StopCoroutine(mCDCoroutine);
+                mClock = 0;
                 IsWait = false;
                 mButton.image.fillAmount = 1;
                 mText.text = "";
@@ -100,6 +101,7 @@ namespace UI
                 mClock -= Time.deltaTime * 0.99f;
                 IsWait = mClock > 0;
             }
+            mClock = 0;
             mButton.image.fillAmount = 1;
             mText.text = "";
         }

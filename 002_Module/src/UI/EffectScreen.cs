@@ -193,6 +193,10 @@ namespace UI
 
         public void Knock(Vector3 dir)
         {
+            if (!mIsScreenEffect)
+            {
+                return;
+            }
             mKnockTime = 0;
             mKnockOffset = new Vector4(dir.x, dir.y, dir.z);
         }
@@ -209,12 +213,19 @@ namespace UI
             // mFireOffset is never assigned and stays zero, so the fire curve has no visual result
             // here; only vibration and the timer reset happen.
             HandheldVibrate.CreateVibrateLevel1();
-            mFireTime = 0;
+            if (mIsScreenEffect)
+            {
+                mFireTime = 0;
+            }
         }
 
         public void Hieted(int id)
         {
             Debuger.Warning("log_ver1.0", "-------------->Hieted " + id);
+            if (!mIsScreenEffect)
+            {
+                return;
+            }
             // ids 1 to 6 each flash one edge and pick a knock direction. Any other id gets no
             // flash, keeps the previous knock offset, and still adds noise and restarts the knock.
             switch (id)

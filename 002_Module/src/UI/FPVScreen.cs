@@ -145,13 +145,13 @@ namespace UI
                 HandheldVibrate.CreateVibrateLevel2();
             }
 
-            // The state follows the old HP: a handler that sees oldHP 0 and newHP 50 still sets
-            // the dead state, and normal is only set once an update starts from above zero.
-            if (oldHP <= 0)
+            // The state follows the new HP: zero or below sets the dead state, above zero sets
+            // the normal state.
+            if (newHP <= 0)
             {
                 U3DSingleton<EffectScreen>.Instance.SetStateDead();
             }
-            else if (oldHP > 0)
+            else if (newHP > 0)
             {
                 //从死亡中醒来，刷新一次页面状态
                 U3DSingleton<EffectScreen>.Instance.SetStateNormal();
@@ -207,8 +207,8 @@ namespace UI
 
                 camobj.GetComponent<Camera>().targetTexture = rendertexture;
                 
-                // ToInt32 truncates the native pointer to 32 bits before widening it to long.
-                this.onUpdateTexture(rendertexture.GetNativeTexturePtr().ToInt32(), rendertexture.width, rendertexture.height);
+                // ToInt64 keeps the full native pointer on both 32-bit and 64-bit devices.
+                this.onUpdateTexture(rendertexture.GetNativeTexturePtr().ToInt64(), rendertexture.width, rendertexture.height);
             }
 
             // Pulls the current connection state once, so the EffectScreen gets a value even if no

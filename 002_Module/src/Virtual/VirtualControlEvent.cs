@@ -23,6 +23,7 @@ namespace Virtual
         loginExpired,
         GoProgramEditPage,
         GoGuideMenu,
-        All
+        All,
+        StopPushWifiQuality
     }
 }

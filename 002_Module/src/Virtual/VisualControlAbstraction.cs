@@ -49,8 +49,8 @@ namespace Virtual
                     e = VirtualControlEvent.StartPushWifiQuality;
                     break;
                 case "closeWifiSignal":
-                    // closeWifiSignal sends StartPushWifiQuality.
-                    e = VirtualControlEvent.StartPushWifiQuality;
+                    // closeWifiSignal sends StopPushWifiQuality.
+                    e = VirtualControlEvent.StopPushWifiQuality;
                     break;
                 case "bookCarStatus":
                     e = VirtualControlEvent.StartPushScratchState;

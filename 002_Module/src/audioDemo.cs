@@ -91,7 +91,7 @@ public class audioDemo : MonoBehaviour
         {
             mRecordContent.transform.GetChild(k).gameObject.SetActive(false);
         }
-        FileInfo[] allFile = rootDir.GetFiles("*.opus");
+        FileInfo[] allFile = rootDir.Exists ? rootDir.GetFiles("*.opus") : new FileInfo[0];
         foreach (FileInfo fi in allFile)
         {
             if (File.Exists(fi.FullName))

@@ -309,12 +309,12 @@ namespace BRIREREL
         /// <summary>
         /// Param: Long
         /// </summary>
-        [KeyProperty(0x02000000 | 10, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Read | KeyAccessType.AccessType_Write)]
+        [KeyProperty(0x02000000 | 10, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Read)]
         BRIRERELMainControllerGetRecordSetting,
         /// <summary>
         /// Param: Long
         /// </summary>
-        [KeyProperty(0x02000000 | 11, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Read)]
+        [KeyProperty(0x02000000 | 11, typeof(BRIRERELLongParamValue), KeyAccessType.AccessType_Read | KeyAccessType.AccessType_Write)]
         BRIRERELMainControllerSetRecordSetting,
         /// <summary>
         /// Param: Long

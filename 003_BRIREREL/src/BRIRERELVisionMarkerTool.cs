@@ -49,7 +49,7 @@ namespace BRIREREL
 				for (int j = i + 1; j < rects.Count; j++)
 				{
 					BRIRERELVisionRect rect_next = rects[j];
-					if (visited.Contains(rect_prev))
+					if (visited.Contains(rect_next))
 					{
 						continue;
 					}
@@ -133,7 +133,7 @@ namespace BRIREREL
 				for (int j = i + 1; j < rects.Count; j++)
 				{
 					BRIRERELVisionRectAdvanced rect_next = rects[j];
-					if (visited.Contains(rect_prev))
+					if (visited.Contains(rect_next))
 					{
 						continue;
 					}

@@ -19,6 +19,10 @@ namespace BRIREREL.Robot.Component
 
 		private Texture2D mRawVideoTexture;
 
+		private Texture2D mExternalTexture;
+
+		private Sprite mExternalSprite;
+
 		private void Awake()
 		{
 			if (mImageTex == null)
@@ -46,13 +50,24 @@ namespace BRIREREL.Robot.Component
 				return;
 			}
 
+			if (mExternalSprite != null)
+			{
+				Destroy(mExternalSprite);
+			}
+			if (mExternalTexture != null)
+			{
+				Destroy(mExternalTexture);
+			}
+
 			Texture2D externalTexture = Texture2D.CreateExternalTexture(width, height, TextureFormat.RGB24, false, false, (IntPtr)textureID);
+			mExternalTexture = externalTexture;
 			externalTexture.wrapMode = TextureWrapMode.MirrorOnce;
 
 			// Assigning a sprite can change the Image material, so the material is saved and put
 			// back.
 			Material orignMaterial = mImageTex.material;
-			mImageTex.sprite = Sprite.Create(externalTexture, new Rect(0,0, externalTexture.width,externalTexture.height), new Vector2(0,0));
+			mExternalSprite = Sprite.Create(externalTexture, new Rect(0,0, externalTexture.width,externalTexture.height), new Vector2(0,0));
+			mImageTex.sprite = mExternalSprite;
 			mImageTex.material = orignMaterial;
 		}
 	

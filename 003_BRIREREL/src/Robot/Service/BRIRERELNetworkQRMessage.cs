@@ -112,6 +112,10 @@ namespace BRIREREL.Robot.Service
             }
             string bssid_str = Encoding.UTF8.GetString(bssid_bytes);
             Debug.LogFormat("QRInfo: AppID: {0}, SSID: {1}, Pwd: {2}, CC: {3}, BSSID: {4}", appid, ssid_str, string.IsNullOrEmpty(pwd_str) ? string.Empty : "******", cc_str, bssid_str);
+            this.SSID = ssid_str;
+            this.Password = pwd_str;
+            this.CountryCode = cc_str;
+            this.BSSID = has_bssid ? BitConverter.ToString(bssid_bytes) : string.Empty;
         }
 
         private bool Valid()

@@ -99,9 +99,8 @@ namespace Module.FirmwareUpgrade
 
 		public static string LoadFile(string fileName)
 		{
-			bool flag = File.Exists(fileName);
 			string result;
-			if (flag)
+			if (File.Exists(fileName))
 			{
 				Stream stream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read);
 				StreamReader streamReader = new StreamReader(stream, Encoding.GetEncoding("utf-8"));
@@ -128,22 +127,20 @@ namespace Module.FirmwareUpgrade
 
 		public static bool ParserCFGByContent(string content, string dir, ref FirmwareRelease pCfgRelease)
 		{
-			bool flag = pCfgRelease == null;
-			if (flag)
+			if (pCfgRelease == null)
 			{
 				pCfgRelease = new FirmwareRelease();
 			}
-			int num = content.IndexOf("<brirerel>");
+			int tagIndex = content.IndexOf("<brirerel>");
 			// A tag at index 0 also fails, so content starting right at the tag is rejected.
-			bool flag2 = num <= 0;
-			if (flag2)
+			if (tagIndex <= 0)
 			{
 				Debug.Log("CFG 文件错误");
 				return false;
 			}
 			// Text before the tag and trailing NUL padding are cut off so LoadXml gets only the
 			// document.
-			content = content.Substring(num).Trim(new char[]
+			content = content.Substring(tagIndex).Trim(new char[]
 			{
 				'\0'
 			});
@@ -163,16 +160,14 @@ namespace Module.FirmwareUpgrade
 			// release node holding the module nodes. The attributes are read without checks, so a
 			// missing one throws NullReferenceException rather than returning false.
 			XmlNode xmlNode = xmlDocument.FirstChild.FirstChild;
-			bool flag3 = xmlNode != null;
-			if (!flag3)
+			if (xmlNode == null)
 			{
 				Debug.Log("解析CFG文件错误");
 				return false;
 			}
 			pCfgRelease.deviceid = xmlNode.Attributes["id"].Value;
 			XmlNode xmlNode2 = xmlNode.FirstChild.FirstChild;
-			bool flag4 = xmlNode2 != null;
-			if (!flag4)
+			if (xmlNode2 == null)
 			{
 				Debug.Log("解析CFG文件错误");
 				return false;
@@ -217,35 +212,32 @@ namespace Module.FirmwareUpgrade
 		/// </summary>
 		public static int CompareVersion(string ver1, string ver2)
 		{
-			bool flag = string.IsNullOrEmpty(ver1) || string.IsNullOrEmpty(ver2);
 			int result;
-			if (flag)
+			if (string.IsNullOrEmpty(ver1) || string.IsNullOrEmpty(ver2))
 			{
 				result = 0;
 			}
 			else
 			{
-				string[] array = ver1.Split(new char[]
+				string[] parts1 = ver1.Split(new char[]
 				{
 					'.'
 				});
-				string[] array2 = ver2.Split(new char[]
+				string[] parts2 = ver2.Split(new char[]
 				{
 					'.'
 				});
-				for (int i = 0; i < array.Length && i < array2.Length; i++)
+				for (int i = 0; i < parts1.Length && i < parts2.Length; i++)
 				{
-					int num;
-					int.TryParse(array[i], out num);
-					int num2;
-					int.TryParse(array2[i], out num2);
-					bool flag2 = num > num2;
-					if (flag2)
+					int segment1;
+					int.TryParse(parts1[i], out segment1);
+					int segment2;
+					int.TryParse(parts2[i], out segment2);
+					if (segment1 > segment2)
 					{
 						return 1;
 					}
-					bool flag3 = num < num2;
-					if (flag3)
+					if (segment1 < segment2)
 					{
 						return -1;
 					}
@@ -261,18 +253,16 @@ namespace Module.FirmwareUpgrade
 		/// </summary>
 		public static bool UnpackTarFiles(string strFilePath, string strUnpackDir)
 		{
-			bool flag;
+			bool unpacked;
 			try
 			{
-				bool flag2 = !File.Exists(strFilePath);
-				if (flag2)
+				if (!File.Exists(strFilePath))
 				{
-					flag = false;
+					unpacked = false;
 				}
 				else
 				{
-					bool flag3 = !Directory.Exists(strUnpackDir);
-					if (flag3)
+					if (!Directory.Exists(strUnpackDir))
 					{
 						Directory.CreateDirectory(strUnpackDir);
 					}
@@ -289,42 +279,39 @@ namespace Module.FirmwareUpgrade
 						}
 						string directoryName = Path.GetDirectoryName(nextEntry.Name);
 						string fileName = Path.GetFileName(nextEntry.Name);
-						bool flag4 = directoryName != string.Empty;
-						if (flag4)
+						if (directoryName != string.Empty)
 						{
 							Directory.CreateDirectory(strUnpackDir + directoryName);
 						}
-						bool flag5 = fileName != string.Empty;
-						if (flag5)
+						if (fileName != string.Empty)
 						{
 							FileStream fileStream = File.Create(strUnpackDir + nextEntry.Name);
-							int num = 2048;
+							int bytesRead = 2048;
 							byte[] buffer = new byte[2048];
 							// Read returns 0 at the end of the current entry, which ends this
 							// file's copy.
 							for (;;)
 							{
-								num = tarInputStream.Read(buffer, 0, buffer.Length);
-								bool flag6 = num <= 0;
-								if (flag6)
+								bytesRead = tarInputStream.Read(buffer, 0, buffer.Length);
+								if (bytesRead <= 0)
 								{
 									break;
 								}
-								fileStream.Write(buffer, 0, num);
+								fileStream.Write(buffer, 0, bytesRead);
 							}
 							fileStream.Close();
 						}
 					}
 					tarInputStream.Close();
 					baseInputStream.Close();
-					flag = true;
+					unpacked = true;
 				}
 			}
 			catch (Exception)
 			{
-				flag = false;
+				unpacked = false;
 			}
-			return flag;
+			return unpacked;
 		}
 
 		private static bool IsInsideDir(string baseDir, string target)
@@ -348,8 +335,7 @@ namespace Module.FirmwareUpgrade
 		{
 			foreach (string ext in FirmwareUtils.exts)
 			{
-				bool flag = filename.EndsWith(ext);
-				if (flag)
+				if (filename.EndsWith(ext))
 				{
 					return false;
 				}

@@ -417,8 +417,7 @@ namespace Module.Battle.System
         public override bool OnSerialize(NetworkWriter writer, bool forceAll)
         {
             // This behaviour has no synced fields, so it always reports that nothing was written.
-            bool result = default;
-            return result;
+            return false;
         }
 
         public override void OnDeserialize(NetworkReader reader, bool initialState)

@@ -504,8 +504,7 @@ namespace Module.InnerTools.View
 
         private string GetSignature(string info)
         {
-            string lSignatureInfo = FilesHelper.md5(info).ToLower();
-            return lSignatureInfo;
+            return FilesHelper.md5(info).ToLower();
         }
 
         private bool ParseVersionList(string json)

@@ -422,8 +422,7 @@ public class SimulatorPage : MonoBehaviour
     {
         Vector3 point = Quaternion.AngleAxis(angle, axis)
             * (position - center);
-        Vector3 resultVec3 = center + point;
-        return resultVec3;
+        return center + point;
     }
 
     public void OnEyeToogleChange(bool enable)

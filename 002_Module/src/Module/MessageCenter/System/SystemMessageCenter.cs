@@ -28,7 +28,7 @@ namespace Module.MessageCenter.System
             // when the product is EP Lite.
             NotWantToShow = new List<int> {
                 0x03000101, 0x03000102, 0x01000010, 0x01001004, 0x01001005, 0x01001006, 0x01001007,
-                0x18008001, 0x18009001                  // 【SDK-23214】自动调整指南针方法会导致 SDK 上报失败，故隐藏自动调整指南针的错误提示
+                0x18008001, 0x18009001                  // 自动调整指南针方法会导致 SDK 上报失败，故隐藏自动调整指南针的错误提示
             };
             EDUOnlineModules = new List<BRIRERELRobotDeviceType>() {
                 BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_ESC, BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_SERVO,

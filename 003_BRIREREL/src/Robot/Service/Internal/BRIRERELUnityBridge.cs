@@ -108,8 +108,7 @@ namespace BRIREREL.Robot.Service.Internal
 
         public IntPtr GetRenderEventFun()
         {
-            IntPtr ret_ptr = GetRenderEventFunc();
-            return ret_ptr;
+            return GetRenderEventFunc();
         }
 
         #endregion

@@ -282,7 +282,7 @@ namespace Module.Battle.System
         [ClientRpc]
         void RpcChangeJudgeState(int value)
         {
-            COMMON.EventMachine.SendEvent(BattleEventID.EventID_JudgeStateChange, (int)value);
+            COMMON.EventMachine.SendEvent(BattleEventID.EventID_JudgeStateChange, value);
         }
 
         [ClientRpc]

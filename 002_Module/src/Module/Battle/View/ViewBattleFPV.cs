@@ -574,7 +574,7 @@
               {
                   // The loop can stop with time just past tweenTime, so padding is set to exactly
                   // 0 here.
-                  verticalLayoutGroup.padding = new RectOffset(rectOffset.left, rectOffset.right, (int)0, rectOffset.bottom);
+                  verticalLayoutGroup.padding = new RectOffset(rectOffset.left, rectOffset.right, 0, rectOffset.bottom);
               }
               yield return true;
           }

@@ -451,7 +451,7 @@ namespace Module.DeviceActivation.System
 
                 // Any other non-zero code is only logged and the flow moves on as if validation
                 // had passed.
-                if ((int)mActivationController.GetRobotActivation().errorCode != 0)
+                if (mActivationController.GetRobotActivation().errorCode != RMActivationErrorCode.None)
                 {
                     Debuger.Error("log_ver1.0", "Server Activation Info : " + mActivationController.GetRobotActivation().errorCode);
                 }

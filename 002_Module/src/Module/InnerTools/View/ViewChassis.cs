@@ -244,7 +244,7 @@ namespace Module.InnerTools.View{
 			if(mode == ChassisSettingMode.speed){
 				// X and Y are slider*10 offset by 35, Z is slider*10 offset by 3600; e.g. X = 1.2
 				// gives 12+35 = 47, shifted left 2 gives 188.
-				uint flag = (uint)(isSpeedRunning == true ? 1 : (uint)0);
+				uint flag = isSpeedRunning == true ? 1 : (uint)0;
 
 				// The 7-bit X and Y fields hold 0..127, so slider*10 must stay within -35..92 or
 				// bits spill into the next field; a negative sum cast to uint sets high bits.
@@ -256,7 +256,7 @@ namespace Module.InnerTools.View{
 
 				BRIRERELServiceManager.Instance.Command.directSendValue(BRIRERELKeys.BRIRERELMainControllerChassisSpeedMode,flag);
 			}else{
-				uint flag = (uint)(isFollowRunning == true ? 1 : (uint)0);
+				uint flag = isFollowRunning == true ? 1 : (uint)0;
 
 				flag |= ((uint)(((int)(followSpeedXSlider.value * 10) + 35)) << 2);
 				flag |= ((uint)((int)(followSpeedYSlider.value * 10) + 35) << 9);

@@ -30,7 +30,7 @@ namespace Module.LAB.View
             // The top margin is about 5.2% of the screen width, rounded, so the controls stay
             // clear of the top bar. For example, a width of 1920 gives 100.
             int winHeight = (int)(Screen.width * 0.052083332f + 0.5);
-            VirtualControlManager.Instance.SetMargins((int)0, winHeight, (int)0, (int)0);
+            VirtualControlManager.Instance.SetMargins(0, winHeight, 0, 0);
             InitUI();
 		}
 

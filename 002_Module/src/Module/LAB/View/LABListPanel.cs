@@ -390,7 +390,7 @@ namespace Module.LAB.View
             // project is still tagged.
             foreach (var item in Singleton<BRIRERELLabManager>.Instance.SkillProjects.Values)
             {
-                if (((BRIRERELScratchProject)item).GuidNum == project.GuidNum)
+                if (item.GuidNum == project.GuidNum)
                 {
                     isSkillProject = true;
                     break;

@@ -191,19 +191,19 @@ namespace Module.Setting.View
 
 
             //陀螺仪
-            bool gyro = (bool)SettingManager.GetValue<bool>("Control", "Gyro");
+            bool gyro = SettingManager.GetValue<bool>("Control", "Gyro");
             content.Find("GyroNode/SwitchButton").GetComponent<Toggle>().isOn = gyro;
 
             //陀螺仪灵敏度
-            int gyroSensitivity = (int)SettingManager.GetValue<int>("Control", "GyroSensitivity");
+            int gyroSensitivity = SettingManager.GetValue<int>("Control", "GyroSensitivity");
             content.Find("GyroSensitivityNode/Slider").GetComponent<Slider>().value = gyroSensitivity;
 
             //压感设备
-            bool forceTouch = (bool)SettingManager.GetValue<bool>("Control", "ForceTouch");
+            bool forceTouch = SettingManager.GetValue<bool>("Control", "ForceTouch");
             content.Find("ForceTouchNode/SwitchButton").GetComponent<Toggle>().isOn = forceTouch;
 
             //压感灵敏度
-            int forceTouchSensitivity = (int)SettingManager.GetValue<int>("Control", "ForceTouchSensitivity");
+            int forceTouchSensitivity = SettingManager.GetValue<int>("Control", "ForceTouchSensitivity");
             content.Find("ForceTouchSensitivityNode/Slider").GetComponent<Slider>().value = forceTouchSensitivity;
 
             int reticleType = 0;
@@ -304,11 +304,11 @@ namespace Module.Setting.View
             EventMachine.SendEvent(CommonEventID.Event_AnalyticEventWithDict, "rm_app_setting_function_value", analyticsParams);
 
             //灵敏度
-            content.Find("SensitivityNode/TapToggle").GetComponent<TapToggle>().SetType((int)SettingManager.GetValue<int>("Control", "SensitivityMode" + mControltype));
+            content.Find("SensitivityNode/TapToggle").GetComponent<TapToggle>().SetType(SettingManager.GetValue<int>("Control", "SensitivityMode" + mControltype));
             var sensitivityNode = content.Find("SensitivityNode").GetComponent<RectTransform>();
             var sensitivityTable = content.Find("SensitivityNode/MoveNode").GetComponent<CanvasGroup>();
             int type2 = 0;
-            if ((int)SettingManager.GetValue<int>("Control", "SensitivityMode" + mControltype) == 0)
+            if (SettingManager.GetValue<int>("Control", "SensitivityMode" + mControltype) == 0)
             {
                 sensitivityNode.sizeDelta = new Vector2(1400, 138);
                 sensitivityTable.alpha = 0;
@@ -329,10 +329,10 @@ namespace Module.Setting.View
             analyticsParams.Add("value", type2.ToString());
             EventMachine.SendEvent(CommonEventID.Event_AnalyticEventWithDict, "rm_app_setting_function_value", analyticsParams);
 
-            content.Find("SensitivityNode/MoveNode/MoveFBNode/Slider").GetComponent<Slider>().value = (int)SettingManager.GetValue<int>("Control", "MoveFBSensitivity" + mControltype);
-            content.Find("SensitivityNode/MoveNode/MoveLRNode/Slider").GetComponent<Slider>().value = (int)SettingManager.GetValue<int>("Control", "MoveLRSensitivity" + mControltype);
-            content.Find("SensitivityNode/MoveNode/GimbalYawNode/Slider").GetComponent<Slider>().value = (int)SettingManager.GetValue<int>("Control", "GimbalYawSensitivity" + mControltype);
-            content.Find("SensitivityNode/MoveNode/GimbalPitchNode/Slider").GetComponent<Slider>().value = (int)SettingManager.GetValue<int>("Control", "GimbalPitchSensitivity" + mControltype);
+            content.Find("SensitivityNode/MoveNode/MoveFBNode/Slider").GetComponent<Slider>().value = SettingManager.GetValue<int>("Control", "MoveFBSensitivity" + mControltype);
+            content.Find("SensitivityNode/MoveNode/MoveLRNode/Slider").GetComponent<Slider>().value = SettingManager.GetValue<int>("Control", "MoveLRSensitivity" + mControltype);
+            content.Find("SensitivityNode/MoveNode/GimbalYawNode/Slider").GetComponent<Slider>().value = SettingManager.GetValue<int>("Control", "GimbalYawSensitivity" + mControltype);
+            content.Find("SensitivityNode/MoveNode/GimbalPitchNode/Slider").GetComponent<Slider>().value = SettingManager.GetValue<int>("Control", "GimbalPitchSensitivity" + mControltype);
 
             // Only devices whose model starts with "iphone" can show force touch, and only when
             // the platform reports touch pressure support; all others always hide it.
@@ -763,10 +763,10 @@ namespace Module.Setting.View
                 SettingManager.SetValue(GimbalYawSensitivityCustom, "Control", "GimbalYawSensitivity" + mControltype);
                 SettingManager.SetValue(GimbalPitchSensitivityCustom, "Control", "GimbalPitchSensitivity" + mControltype);
 
-                content.Find("SensitivityNode/MoveNode/MoveFBNode/Slider").GetComponent<Slider>().value = (int)SettingManager.GetValue<int>("Control", "MoveFBSensitivity" + mControltype);
-                content.Find("SensitivityNode/MoveNode/MoveLRNode/Slider").GetComponent<Slider>().value = (int)SettingManager.GetValue<int>("Control", "MoveLRSensitivity" + mControltype);
-                content.Find("SensitivityNode/MoveNode/GimbalYawNode/Slider").GetComponent<Slider>().value = (int)SettingManager.GetValue<int>("Control", "GimbalYawSensitivity" + mControltype);
-                content.Find("SensitivityNode/MoveNode/GimbalPitchNode/Slider").GetComponent<Slider>().value = (int)SettingManager.GetValue<int>("Control", "GimbalPitchSensitivity" + mControltype);
+                content.Find("SensitivityNode/MoveNode/MoveFBNode/Slider").GetComponent<Slider>().value = SettingManager.GetValue<int>("Control", "MoveFBSensitivity" + mControltype);
+                content.Find("SensitivityNode/MoveNode/MoveLRNode/Slider").GetComponent<Slider>().value = SettingManager.GetValue<int>("Control", "MoveLRSensitivity" + mControltype);
+                content.Find("SensitivityNode/MoveNode/GimbalYawNode/Slider").GetComponent<Slider>().value = SettingManager.GetValue<int>("Control", "GimbalYawSensitivity" + mControltype);
+                content.Find("SensitivityNode/MoveNode/GimbalPitchNode/Slider").GetComponent<Slider>().value = SettingManager.GetValue<int>("Control", "GimbalPitchSensitivity" + mControltype);
 
                 // Slider range is 0-100 on screen; the gamepad gets value/100 × 2, so 50 sends 1.0
                 // and 100 sends 2.0.

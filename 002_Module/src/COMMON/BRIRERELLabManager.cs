@@ -87,7 +87,7 @@ namespace COMMON
         /// </summary>
         private int FindNameNumberWithRegex(string regString, string dismissProjectGuid)
         {
-            int num = 0;
+            int maxNumber = 0;
             Regex regex = new Regex(regString);
             List<int> list = new List<int>();
             foreach (BRIRERELScratchProject project in this.ScratchProjectDictionary.Values)
@@ -123,24 +123,24 @@ namespace COMMON
                                 list.Add(item);
                             }
                         }
-                        if (num < item)
+                        if (maxNumber < item)
                         {
-                            num = item;
+                            maxNumber = item;
                         }
                     }
                 }
             }
-            int num3 = 1;
-            // The loop stops at num + 1 at the latest, which is always free, so the result is
+            int freeNumber = 1;
+            // The loop stops at maxNumber + 1 at the latest, which is always free, so the result is
             // never above max + 1.
-            for (; num3 <= (num + 1); num3++)
+            for (; freeNumber <= (maxNumber + 1); freeNumber++)
             {
-                if (list.IndexOf(num3) == -1)
+                if (list.IndexOf(freeNumber) == -1)
                 {
                     break;
                 }
             }
-            return num3;
+            return freeNumber;
         }
 
         private string GetCurrentUntitleName()
@@ -200,16 +200,16 @@ namespace COMMON
         /// </summary>
         public string GetUnusedTitle(string title, string dismissProjectGuid)
         {
-            bool flag = false;
+            bool titleTaken = false;
             foreach (BRIRERELScratchProject project in this.ScratchProjectDictionary.Values)
             {
                 if ((project.GuidNum != dismissProjectGuid) && (project.Title == title))
                 {
-                    flag = true;
+                    titleTaken = true;
                     break;
                 }
             }
-            if (!flag)
+            if (!titleTaken)
             {
                 return title;
             }

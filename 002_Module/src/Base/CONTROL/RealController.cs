@@ -105,13 +105,13 @@ namespace Base.CONTROL
             {
                 if (result.Succeeded)
                 {
-                    bool tempMessage = result.Value.BoolValue;
-                    if(tempMessage)
+                    bool isGamePadConnected = result.Value.BoolValue;
+                    if(isGamePadConnected)
                     {
                         BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELRobomasterSystemLEDLightEffect);
                         BRIRERELServiceManager.Instance.Command.performAction(BRIRERELKeys.BRIRERELGimbalResetPosition);
                     }
-                    Listener.Send(BRIRERELKeys.BRIRERELRobomasterGamePadConnection, tempMessage);
+                    Listener.Send(BRIRERELKeys.BRIRERELRobomasterGamePadConnection, isGamePadConnected);
                 }
             }, true);
             BRIRERELServiceManager.Instance.Command.StartListeningOnKey(BRIRERELKeys.BRIRERELGimbalConnection, this, delegate (BRIRERELResult result)
@@ -150,32 +150,32 @@ namespace Base.CONTROL
                     BRIRERELListParamValue listParam = result.Value as BRIRERELListParamValue;
                     if (listParam != null)
                     {
-                        List<BRIRERELRobotDeviceType> temp = new List<BRIRERELRobotDeviceType>();
+                        List<BRIRERELRobotDeviceType> workingDevices = new List<BRIRERELRobotDeviceType>();
                         for (int i = 0; i < listParam.list.Count; i++)
                         {
-                            temp.Add((BRIRERELRobotDeviceType)listParam.list[i]);
+                            workingDevices.Add((BRIRERELRobotDeviceType)listParam.list[i]);
                         }
                         // For each of these four device types, an event fires only when its
                         // presence changes between the old and new lists.
-                        if (temp.Contains(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_GIMBAL) != WorkingDeviceList.Contains(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_GIMBAL))
+                        if (workingDevices.Contains(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_GIMBAL) != WorkingDeviceList.Contains(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_GIMBAL))
                         {
-                            COMMON.EventMachine.SendEvent(COMMON.CommonEventID.Event_RobotGimbalConnect, temp.Contains(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_GIMBAL));
+                            COMMON.EventMachine.SendEvent(COMMON.CommonEventID.Event_RobotGimbalConnect, workingDevices.Contains(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_GIMBAL));
                         }
-                        if (temp.Contains(BRIRERELRobotDeviceType.WATER_GUN) != WorkingDeviceList.Contains(BRIRERELRobotDeviceType.WATER_GUN))
+                        if (workingDevices.Contains(BRIRERELRobotDeviceType.WATER_GUN) != WorkingDeviceList.Contains(BRIRERELRobotDeviceType.WATER_GUN))
                         {
-                            COMMON.EventMachine.SendEvent(COMMON.CommonEventID.Event_RobotWaterGunConnect, temp.Contains(BRIRERELRobotDeviceType.WATER_GUN));
+                            COMMON.EventMachine.SendEvent(COMMON.CommonEventID.Event_RobotWaterGunConnect, workingDevices.Contains(BRIRERELRobotDeviceType.WATER_GUN));
                         }
-                        if (temp.Contains(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_ARM) != WorkingDeviceList.Contains(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_ARM))
+                        if (workingDevices.Contains(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_ARM) != WorkingDeviceList.Contains(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_ARM))
                         {
-                            COMMON.EventMachine.SendEvent(COMMON.CommonEventID.Event_RobotArmConnect, temp.Contains(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_ARM));
+                            COMMON.EventMachine.SendEvent(COMMON.CommonEventID.Event_RobotArmConnect, workingDevices.Contains(BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_ARM));
                         }
-                        if (temp.Contains(BRIRERELRobotDeviceType.Claw) != WorkingDeviceList.Contains(BRIRERELRobotDeviceType.Claw))
+                        if (workingDevices.Contains(BRIRERELRobotDeviceType.Claw) != WorkingDeviceList.Contains(BRIRERELRobotDeviceType.Claw))
                         {
-                            COMMON.EventMachine.SendEvent(COMMON.CommonEventID.Event_RobotClawConnect, temp.Contains(BRIRERELRobotDeviceType.Claw));
+                            COMMON.EventMachine.SendEvent(COMMON.CommonEventID.Event_RobotClawConnect, workingDevices.Contains(BRIRERELRobotDeviceType.Claw));
                         }
                         // The list is replaced only after the comparisons above, since they read
                         // the old contents.
-                        WorkingDeviceList = temp;
+                        WorkingDeviceList = workingDevices;
                         Listener.Send(BRIRERELKeys.BRIRERELRobomasterSystemWorkingDevices, WorkingDeviceList);
                         Debuger.Log("log_ver1.0", "working devices num:" + GetWorkingDeviceIDList().Count);
                         for (int i = 0; i < GetWorkingDeviceIDList().Count; i++)

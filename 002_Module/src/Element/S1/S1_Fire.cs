@@ -224,14 +224,14 @@ namespace Element.S1
         {
             // Firing is blocked only when all three hold: pitch above 10, safe mode on, and gun
             // type 0. Gun type 1 is never blocked, whatever the pitch.
-            var temp = _GimbalPitch > 10f && SafeMode.GetValue<bool>() && Guntype.GetValue<int>() == 0;
+            var safeLock = _GimbalPitch > 10f && SafeMode.GetValue<bool>() && Guntype.GetValue<int>() == 0;
             // The lock event is sent only on a change, not every frame, so listeners see one event
             // per transition.
-            if (temp != mSafeLock)
+            if (safeLock != mSafeLock)
             {
-                EventMachine.SendEvent(ElementEventID.Event_SafeModeLock, temp);
+                EventMachine.SendEvent(ElementEventID.Event_SafeModeLock, safeLock);
             }
-            mSafeLock = temp;
+            mSafeLock = safeLock;
 
             // The toast coroutine sets _ToastLock for one second, so holding fire shows at most
             // one warning per second rather than one per frame.

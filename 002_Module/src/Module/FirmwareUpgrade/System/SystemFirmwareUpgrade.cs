@@ -232,8 +232,8 @@ namespace Module.FirmwareUpgrade.System {
             /// connection checks again.
             /// </summary>
             private void OnDeviceConectChange(params object[] args) {
-                bool p = (bool) args[0];
-                if (p == false) {
+                bool isConnected = (bool) args[0];
+                if (isConnected == false) {
                     if (mDeviceCfgCheckState == CheckingState.Checking) {
                         mRoot.mDeviceFirmwareRelease.Reset();
                         EventMachine.SendEvent(FUEventID.Event_GetDeviceCfgFinish, CheckingState.CheckFailed);
@@ -509,8 +509,8 @@ namespace Module.FirmwareUpgrade.System {
             }
 
             private void OnDeviceConectChange(params object[] args) {
-                bool p = (bool) args[0];
-                if (p) {
+                bool isConnected = (bool) args[0];
+                if (isConnected) {
                     mRoot.mStateMachine.ChangeState(FirmwareUpgradeState.LoadCheckingCfg);
                 }
             }
@@ -624,8 +624,8 @@ namespace Module.FirmwareUpgrade.System {
             }
 
             private void OnDeviceConectChange(params object[] args) {
-                bool p = (bool) args[0];
-                if (!p) {
+                bool isConnected = (bool) args[0];
+                if (!isConnected) {
                     mRoot.mStateMachine.ChangeState(FirmwareUpgradeState.LoadCheckingCfg);
                 }
             }
@@ -677,11 +677,11 @@ namespace Module.FirmwareUpgrade.System {
             }
 
             private void OnUploadStatus(params object[] args) {
-                int u = (int) args[0];
+                int uploadStatus = (int) args[0];
                 // Any nonzero upload status counts as a failure: progress is reset, the state
                 // returns to checking, and a retry prompt is shown. Only 0 moves on to
                 // DeviceUpgradeing.
-                if (u != 0) {
+                if (uploadStatus != 0) {
                     mRoot.mUpdataUploadProgress = 0;
                     mRoot.mStateMachine.ChangeState(FirmwareUpgradeState.LoadCheckingCfg);
                     string content = Languages.GetTextByKey("firmware_upgrade_install_popup_trans_error_desc");
@@ -694,8 +694,8 @@ namespace Module.FirmwareUpgrade.System {
             }
 
             private void OnDeviceConectChange(params object[] args) {
-                bool p = (bool) args[0];
-                if (p == false) {
+                bool isConnected = (bool) args[0];
+                if (isConnected == false) {
                     mRoot.mStateMachine.ChangeState(FirmwareUpgradeState.LoadCheckingCfg);
                     InfoShow.ShowPrompt(Languages.GetTextByKey("firmware_upgrade_install_popup_trans_break_desc"),
                         () => { },
@@ -748,10 +748,10 @@ namespace Module.FirmwareUpgrade.System {
 
 
             private void OnUpgradeStatus(params object[] args) {
-                int p = (int) args[0];
+                int upgradeStatus = (int) args[0];
                 // Status 1 means the device finished and the new version is shown. Any other value
                 // starts a new check.
-                if (1 == p) {
+                if (1 == upgradeStatus) {
                     mRoot.mStateMachine.ChangeState(FirmwareUpgradeState.LastVersion);
                 } else {
                     mRoot.mStateMachine.ChangeState(FirmwareUpgradeState.LoadCheckingCfg);
@@ -759,8 +759,8 @@ namespace Module.FirmwareUpgrade.System {
             }
 
             private void OnDeviceConectChange(params object[] args) {
-                bool p = (bool) args[0];
-                if (p) {
+                bool isConnected = (bool) args[0];
+                if (isConnected) {
                     string nowSsid = Singleton<BRIRERELServiceManager>.Instance.Connection.CurrentSSID;
                     string nowIP = Singleton<BRIRERELServiceManager>.Instance.Connection.CurrentConnectIP;
                     if (!string.Equals(mTartSSID, nowSsid) || !string.Equals(mTartIP, nowIP)) {
@@ -824,10 +824,10 @@ namespace Module.FirmwareUpgrade.System {
             }
 
             private void OnDeviceConectChange(params object[] args) {
-                bool p = (bool) args[0];
+                bool isConnected = (bool) args[0];
                 // Any reconnection during the reboot ends the wait and checks the versions again.
                 // A reconnect is taken as the reboot having finished.
-                if (p) {
+                if (isConnected) {
                     mRoot.mStateMachine.ChangeState(FirmwareUpgradeState.LoadCheckingCfg);
                 }
             }
@@ -1993,8 +1993,8 @@ namespace Module.FirmwareUpgrade.System {
         }
 
         private void OnOpenFirmwareUpgradeView(params object[] args) {
-            ModuleType p = (ModuleType) args[0];
-            if (p == ModuleType.MT_FirmwareUpgrade) {
+            ModuleType moduleType = (ModuleType) args[0];
+            if (moduleType == ModuleType.MT_FirmwareUpgrade) {
                 mIsOpenFirmwareView = true;
                 FirmwareUpgradeState currentState = (FirmwareUpgradeState) mStateMachine.CurrentStateKey();
                 // When the view opens in an idle result state, a new check runs. After a failure

@@ -22,7 +22,7 @@ namespace Module.LAB.Virtual
         //当前界面的类型
         private BRIREREL.DspCodeType m_currentCodePageType;
 
-        #region rposer
+        #region lifecycle
         /// <summary>
         /// Listeners are removed before the control is locked, so no robot event arrives while the
         /// web controllers are being torn down.

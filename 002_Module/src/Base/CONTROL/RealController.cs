@@ -2282,17 +2282,17 @@ namespace Base.CONTROL
 
         public override void SendDeviceLEDColor(BRIRERELRobotDeviceType deviceType, DJILEDColorParamValue colorParamValue)
         {
-            if (deviceType == BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_MIXBOARD_SENSOR_HUB || deviceType == BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_MIXBOARD_SENSOR_HUB || deviceType == BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_MIXBOARD_SENSOR_HUB || deviceType == BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_MIXBOARD_SENSOR_HUB)
+            if (deviceType == BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_MIXBOARD_SENSOR_HUB)
             {
                 //ArmLED
                 BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterSensorAdapterLEDColor, colorParamValue, null);
             }
-            else if (deviceType == BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_SERVO || deviceType == BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_SERVO || deviceType == BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_SERVO || deviceType == BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_SERVO)
+            else if (deviceType == BRIRERELRobotDeviceType.BRIREREL_ROBOT_DEVICE_TYPE_SERVO)
             {
                 //ClawLED
                 BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterServoLEDColor, colorParamValue, null);
             }
-            else if (deviceType == BRIRERELRobotDeviceType.ROBOT_DEVICE_TOF || deviceType == BRIRERELRobotDeviceType.ROBOT_DEVICE_TOF || deviceType == BRIRERELRobotDeviceType.ROBOT_DEVICE_TOF || deviceType == BRIRERELRobotDeviceType.ROBOT_DEVICE_TOF || deviceType == BRIRERELRobotDeviceType.ROBOT_DEVICE_TOF || deviceType == BRIRERELRobotDeviceType.ROBOT_DEVICE_TOF)
+            else if (deviceType == BRIRERELRobotDeviceType.ROBOT_DEVICE_TOF)
             {
                 //ToFLED
                 BRIRERELServiceManager.Instance.Command.SetValueForKey(BRIRERELKeys.BRIRERELRobomasterTOFLEDColor, colorParamValue, null);

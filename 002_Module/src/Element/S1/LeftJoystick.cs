@@ -415,7 +415,7 @@ namespace Element.S1 {
 
                 root.mCurrStickPos = _Pos;
                 root.mCurrRockerPos = root.mDefaultPos;
-                root.mIsTouch = (_Pos.y != 0 || _Pos.x != 0);
+                root.mIsTouch = (_Pos.y != root.mDefaultPos.y || _Pos.x != root.mDefaultPos.x);
             }
 
             public override void Exit(LeftJoystick root) {
@@ -608,6 +608,7 @@ namespace Element.S1 {
                 var camobj = GameObject.FindGameObjectWithTag("VirtualCamera");
                 while (camobj == null) {
                     yield return new WaitForSeconds(0.25f);
+                    camobj = GameObject.FindGameObjectWithTag("VirtualCamera");
                 }
             }
 
@@ -632,10 +633,8 @@ namespace Element.S1 {
                 zoom *= 10;
             }
             mZoom = zoom;
-            // Here the factor is (400 - zoom) / 300. Zoom 100 gives 1, 200 gives 0.667 and 400
-            // gives 0, which pulls the reticle to the centre.
-            ReticleA.GetComponent<RectTransform>().anchoredPosition = new Vector2(mReticleOffeset.x * mFPVSize.x * 0.5f * ((400 - zoom) / 300.0f) , mReticleOffeset.y * mFPVSize.y * 0.5f * ((400 - zoom) / 300.0f));
-            ReticleB.GetComponent<RectTransform>().anchoredPosition = new Vector2(mReticleOffeset.x * mFPVSize.x * 0.5f * ((400 - zoom) / 300.0f) , mReticleOffeset.y * mFPVSize.y * 0.5f * ((400 - zoom) / 300.0f));
+            ReticleA.GetComponent<RectTransform>().anchoredPosition = new Vector2(mReticleOffeset.x * mFPVSize.x * 0.5f * (mZoom / 100.0f) , mReticleOffeset.y * mFPVSize.y * 0.5f * (mZoom / 100.0f));
+            ReticleB.GetComponent<RectTransform>().anchoredPosition = new Vector2(mReticleOffeset.x * mFPVSize.x * 0.5f * (mZoom / 100.0f) , mReticleOffeset.y * mFPVSize.y * 0.5f * (mZoom / 100.0f));
 
             if (mCurrReticle != null) {
                 EventMachine.SendEvent(CommonEventID.Event_ReticleTypeChange , (ReticleType) ReticleTypeData.GetValue<int>() , mCurrReticle.transform);

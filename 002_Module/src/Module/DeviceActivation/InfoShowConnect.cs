@@ -61,9 +61,6 @@ namespace Module.DeviceActivation
         /// <param name="cancelAction">"返回"执行的Action</param>
         public void ShowPrompt( int step,global::System.Action okAction = null, global::System.Action cancelAction = null)
         {
-            // Step is set before the object is activated, so both animators must be reachable
-            // while it is still inactive.
-            Step = step;
             // Both callbacks are replaced on every call, so a null leaves that button with no
             // action.
             mOKAction = okAction;
@@ -72,6 +69,9 @@ namespace Module.DeviceActivation
             {
                 gameObject.SetActive(true);
             }
+            // Step is set once the object is active: an inactive animator drops the state it is
+            // asked to play.
+            Step = step;
         }
         public void ClosePrompt()
         {

@@ -30,10 +30,10 @@ namespace Module.RoboticArmAcess
 
         private void Awake()
         {
-            InitUI();
             // The control is chosen once, at creation time, from GlobeValue.IsSimulator. Changing
             // that flag afterwards does not affect this view.
             mControl = ControllerFactory.GetControl(GlobeValue.IsSimulator ? ConnectMode.UnReal : ConnectMode.Real);
+            InitUI();
             mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterSystemConnection, OnRobotConnect, this);
             mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterArmConnection, OnRoboticArmConnect, this);
             mControl.AddListener(BRIRERELKeys.BRIRERELRobomasterClawConnection, OnGripperConnect, this);

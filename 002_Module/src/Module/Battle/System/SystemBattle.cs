@@ -385,6 +385,7 @@ namespace Module.Battle.System
         {
             private SystemBattle mRoot;
             private bool _isEnterRoom;
+            private Coroutine mClientCoroutine;
 
             public override void Enter(SystemBattle root)
             {
@@ -404,7 +405,7 @@ namespace Module.Battle.System
                     }
                     else
                     {
-                        mRoot.mCoroutineTool.StartCoroutine(StartClient());
+                        mClientCoroutine = mRoot.mCoroutineTool.StartCoroutine(StartClient());
                     }
                 }
 
@@ -448,6 +449,12 @@ namespace Module.Battle.System
 
             private void OnBackToLobby(params object[] args)
             {
+                // A join still running would time out in the lobby and take it back there again.
+                if (mClientCoroutine != null)
+                {
+                    mRoot.mCoroutineTool.StopCoroutine(mClientCoroutine);
+                    mClientCoroutine = null;
+                }
                 mRoot.mStateMachine.ChangeState(State.Lobby);
             }
 

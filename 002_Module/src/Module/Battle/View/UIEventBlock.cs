@@ -12,8 +12,8 @@ namespace Module.Battle.View
         public static bool mIsEventBlock = false;
 
         /// <summary>
-        /// Returns true when the caller should ignore the tap: either a lock was already active, or
-        /// this call has just set one.
+        /// Returns true when this call set the lock and the tap goes ahead, false when the lock
+        /// of an earlier tap is still active and the caller should ignore this one.
         /// </summary>
         public static bool EventBlock(bool wiat = false, float clock = 0.5f)
         {
@@ -33,8 +33,9 @@ namespace Module.Battle.View
                         COMMON.Waitting.CloseWitting();
                     }
                 });
+                return true;
             }
-            return mIsEventBlock;
+            return false;
         }
     }
 }

@@ -89,7 +89,7 @@
               // The robot info node sits on the parent and is hidden while this view exists.
               transform.parent.Find("RobotInfoNode").gameObject.SetActive(false);
 
-              foreach (Button btn in transform.parent.Find("RobotInfoNode").GetComponentsInChildren<Button>())
+              foreach (Button btn in transform.parent.Find("RobotInfoNode").GetComponentsInChildren<Button>(true))
               {
                   btn.interactable = true; //需要切换为 true 才能恢复。
               }

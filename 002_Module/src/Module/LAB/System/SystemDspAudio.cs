@@ -129,12 +129,6 @@ namespace Module.LAB.System
             {
                 DecodeAudioList = new List<short[]>();
             }
-            else
-            {
-                // The list is cleared here on the caller's thread while the worker thread fills
-                // it, so a new play request discards frames from the previous one.
-                DecodeAudioList.Clear();
-            }
 
             // 使用线程解码
             global::System.Threading.Thread readThread = new global::System.Threading.Thread(StartDecodeThread);
@@ -159,6 +153,9 @@ namespace Module.LAB.System
             DecodeParam param = (DecodeParam)oroccess;
             lock (Decodelock)
             {
+                // Cleared under the lock, so a new play request discards only the frames of a
+                // clip already assembled.
+                DecodeAudioList.Clear();
                 List<byte[]> audioList = new List<byte[]>();
                 //解析录音包
                 if (param.filedata != null)

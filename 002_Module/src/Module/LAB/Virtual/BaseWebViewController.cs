@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 using Base;
 using COMMON;
@@ -1673,7 +1674,7 @@ namespace Module.LAB.Virtual
             }
             var message2 = new VirtualWebAckMessage(new VirtualWebAudioNodeListDataMessage(nodeList));
             var json  = JsonConvert.SerializeObject(message2);
-            string scriptFormat = "jsbridge." + callBack + "(JSON.parse('" + json + "'));";
+            string scriptFormat = "jsbridge." + callBack + "(" + json + ");";
             m_webView.EvaluateJS(scriptFormat);
         }
 
@@ -1739,7 +1740,7 @@ namespace Module.LAB.Virtual
             try
             {
                 
-                Dictionary<string, string> pageVal = JsonConvert.DeserializeObject<Dictionary<string, string>>(list);
+                IEnumerable<KeyValuePair<string, string>> pageVal = JsonConvert.DeserializeObject<List<Dictionary<string, string>>>("[" + list + "]").SelectMany(item => item);
                 foreach (var val in pageVal)
                 {
                     string recordFilePath = GetRecordAudioFilePath(val.Value);

@@ -92,6 +92,8 @@ namespace App.Tests
             Step(app, "LAP", -1);
             app.Do("wait 1");
             Engine.FindPath(kRoom).GetComponent<ViewBattleRoomRace>().OnReady(true);
+            // A second tap within the half second the first one locks is dropped: the player stays ready.
+            Engine.FindPath(kRoom).GetComponent<ViewBattleRoomRace>().OnReady(false);
             app.Do("wait 1");
             Assert.Equal("2", TextAt(kRoom + "/ReadyButton/Text"));
             app.Do("wait 4");
@@ -207,6 +209,8 @@ namespace App.Tests
                     .GetAvailableValueForKey(BRIRERELKeys.BRIRERELRobomasterSystemGameRoleConfig).Value;
                 Assert.Equal(16, role.numberOfTeams);
                 Assert.True(Engine.FindPath(kBattle + "/FPVBattlePanel/JoystickPanel").activeSelf);
+                // The robot info that readying locked is shown again, and it answers again.
+                Assert.True(Engine.FindPath(kBattle + "/RobotInfoNode/RobotInfo").GetComponent<Button>().interactable);
             }
         }
 

@@ -864,9 +864,12 @@ namespace App.Tests
             try
             {
                 using (RunningApp app = StartAtMenu())
+                using (RobotActions actions = new RobotActions())
                 {
                     ModulesPage(app).OnAddNodeNewArm();
                     ViewRoboticArmInstall arm = View<ViewRoboticArmInstall>();
+                    // The servos are put in addressing mode as the first step opens.
+                    Assert.True(actions.Contains(BRIRERELKeys.BRIRERELMainControllerServoAddressing));
                     app.Do("wait 3.5");
                     Assert.True(Engine.FindPath(view + "/InstallPanel/Panel1/OkButton").GetComponent<Button>().interactable);
 

@@ -767,10 +767,18 @@ namespace App.Tests
         {
             using (Solo app = new Solo())
             {
+                const string kBead = "robot BRIRERELRobomasterSystemSightBeadPosition {\"zoomOutSightBeadPositionX\":5500,\"zoomOutSightBeadPositionY\":4500}";
+                RectTransform reticle = (RectTransform)Engine.FindPath(kView + "/ReticlePanel/Reticle/reticleA").transform;
+                app.Do(kBead);
                 Gamepad(app, BRIRERELKeys.BRIRERELRobomasterGamePadMouseRightButton);
                 app.Do("wait 1");
                 Assert.Equal(400, RobotValue<BRIRERELParamValue>(BRIRERELKeys.BRIRERELCameraDigitalZoomFactor).IntValue);
                 Assert.DoesNotContain("SettingButton", Shown(app, kView));
+                // Zoomed in, the reticle already stands where the next report of the same sight bead puts it.
+                Vector2 zoomed = reticle.anchoredPosition;
+                app.Do(kBead.Replace("5500", "5000"));
+                app.Do(kBead);
+                Assert.Equal(zoomed, reticle.anchoredPosition);
 
                 Gamepad(app, BRIRERELKeys.BRIRERELRobomasterGamePadMouseRightButton);
                 app.Do("wait 1");
